@@ -1,0 +1,8 @@
+namespace BrivaRel.GarvaNor.Data
+{
+    public enum LookupTypes : int
+    {
+        Database,
+        FixedList
+    }
+}

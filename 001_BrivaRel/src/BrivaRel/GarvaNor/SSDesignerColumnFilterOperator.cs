@@ -1,0 +1,24 @@
+using System;
+
+namespace BrivaRel.GarvaNor
+{
+    [Serializable]
+    public class SSDesignerColumnFilterOperator
+    {
+        public SSDesignerColumnFilterOperator()
+        {
+            ColumnFilterType = DesignerColumnFilterOperatorType.TextFilter;
+            OperatorName = "";
+            OperatorKey = "";
+            Operator = "";
+        }
+
+        public DesignerColumnFilterOperatorType ColumnFilterType { get; set; }
+
+        public string OperatorName { get; set; }
+
+        public string OperatorKey { get; set; }
+
+        public string Operator { get; set; }
+    }
+}

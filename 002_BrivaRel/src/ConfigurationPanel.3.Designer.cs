@@ -1,0 +1,6 @@
+namespace BrivaRel
+{
+    public partial class ConfigurationPanel : global::System.Windows.Forms.UserControl
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using Microsoft.Data.SqlClient;
+
+namespace BrivaRel.Database
+{
+    public partial class Export
+    {
+        public Export()
+        {
+        }
+    }
+}

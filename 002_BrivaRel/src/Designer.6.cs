@@ -1,0 +1,6 @@
+namespace BrivaRel
+{
+    public partial class Designer
+    {
+    }
+}

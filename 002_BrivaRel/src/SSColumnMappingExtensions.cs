@@ -1,0 +1,191 @@
+using BrivaRel.GarvaNor;
+using BrivaRel.GarvaNor.Data;
+using System;
+using System.Globalization;
+using System.Linq;
+
+namespace BrivaRel
+{
+    /// <summary>
+    /// Extension class for <see cref="SSColumnMapping"/>.
+    /// </summary>
+    public static class SSColumnMappingExtensions
+    {
+        /// <summary>
+        /// Get dot net variable type based on a SSColumnMapping
+        /// </summary>
+        /// <param name="objColumnMapping"></param>
+        /// <returns></returns>
+        public static Type GetDotNetType(this SSColumnMapping objColumnMapping)
+        {
+            // A null ColumnType, or any type not listed below, falls through to the exception.
+            if (objColumnMapping.ColumnType != null)
+                switch (objColumnMapping.ColumnType)
+                {
+                    case DatabaseColumnTypes.bigint:
+                        return typeof(Int64);
+                    case DatabaseColumnTypes.bit:
+                        return typeof(Boolean);
+                    case DatabaseColumnTypes.numeric:
+                    case DatabaseColumnTypes.money:
+                    case DatabaseColumnTypes.smallmoney:
+                    // float and tinyint are carried as Decimal, while integer, smallint and
+                    // mediumint map to Int32.
+                    case DatabaseColumnTypes.@float:
+                    case DatabaseColumnTypes.tinyint:
+                    case DatabaseColumnTypes.decimals:
+                        return typeof(Decimal);
+                    case DatabaseColumnTypes.@char:
+                    case DatabaseColumnTypes.nchar:
+                    case DatabaseColumnTypes.nvarchar:
+                    case DatabaseColumnTypes.varchar:
+                    case DatabaseColumnTypes.text:
+                    // uniqueidentifier and time are carried as strings. The separate uniqueier
+                    // entry maps to Guid, and timespan maps to TimeSpan.
+                    case DatabaseColumnTypes.uniqueidentifier:
+                    case DatabaseColumnTypes.time:
+                        return typeof(String);
+                    case DatabaseColumnTypes.date:
+                    case DatabaseColumnTypes.datetime:
+                    case DatabaseColumnTypes.datetime2:
+                    case DatabaseColumnTypes.smalldatetime:
+                        return typeof(DateTime);
+                    case DatabaseColumnTypes.datetimeoffset:
+                        return typeof(DateTimeOffset);
+                    case DatabaseColumnTypes.integer:
+                    case DatabaseColumnTypes.smallint:
+                    case DatabaseColumnTypes.mediumint:
+                        return typeof(Int32);
+                    case DatabaseColumnTypes.timespan:
+                        return typeof(TimeSpan);
+                    case DatabaseColumnTypes.uniqueier:
+                        return typeof(Guid);
+                }
+
+            throw new Exception("Requested column is not defined!");
+        }
+
+        /// <summary>
+        /// Determines if the underlying column type is a date.
+        /// </summary>
+        /// <returns></returns>
+        public static bool ColumnIsDate(this SSColumnMapping objColumnMapping)
+        {
+            // datetimeoffset counts as a date here, although GetDotNetType maps it to
+            // DateTimeOffset rather than DateTime.
+            if (objColumnMapping.ColumnType == DatabaseColumnTypes.date ||
+                objColumnMapping.ColumnType == DatabaseColumnTypes.datetime ||
+                objColumnMapping.ColumnType == DatabaseColumnTypes.datetime2 ||
+                objColumnMapping.ColumnType == DatabaseColumnTypes.smalldatetime ||
+                objColumnMapping.ColumnType == DatabaseColumnTypes.datetimeoffset)
+            {
+                return true;
+            }
+
+            return false;
+        }
+
+        /// <summary>
+        /// Determines if the underlying column type is a time.
+        /// </summary>
+        /// <returns></returns>
+        public static bool ColumnIsTime(this SSColumnMapping objColumnMapping)
+        {
+            return objColumnMapping.ColumnType == DatabaseColumnTypes.time;
+        }
+
+        /// <summary>
+        /// Determines if the underlying column type is an integer number.
+        /// </summary>
+        /// <returns></returns>
+        public static bool ColumnIsNumber(this SSColumnMapping objColumnMapping)
+        {
+            // Includes money, which GetDotNetType maps to Decimal. numeric, decimals, float and
+            // smallmoney are not included.
+            return objColumnMapping.ColumnType == DatabaseColumnTypes.bigint
+                || objColumnMapping.ColumnType == DatabaseColumnTypes.integer
+                || objColumnMapping.ColumnType == DatabaseColumnTypes.money
+                || objColumnMapping.ColumnType == DatabaseColumnTypes.smallint
+                || objColumnMapping.ColumnType == DatabaseColumnTypes.tinyint
+                || objColumnMapping.ColumnType == DatabaseColumnTypes.mediumint;
+        }
+
+        /// <summary>
+        /// Get a DateTime from the Excel date value.
+        /// </summary>
+        /// <param name="objColumnMapping"></param>
+        /// <param name="strExcelDateValue"></param>
+        /// <returns></returns>
+        public static DateTime GetDateTimeFromExcelDate(this SSColumnMapping objColumnMapping, string strExcelDateValue)
+        {
+            DateTime objDateTime = new DateTime();
+
+            double dblExcelDate;
+            // en-US parsing makes "." the decimal separator whatever the user's locale.
+            // NumberStyles.Any also accepts thousands separators and currency symbols.
+            if (double.TryParse(strExcelDateValue, NumberStyles.Any, System.Globalization.CultureInfo.GetCultureInfo("en-US"), out dblExcelDate)) // excel dates are passed as number 
+            {
+                try
+                {
+                    // Excel counts a leap day that does not exist in its first year, so serials
+                    // below 60 are one day behind OLE Automation dates. Serial 59 becomes 60,
+                    // while serial 60 and above are left unchanged.
+                    if (dblExcelDate <= 59) // Excel/Lotus 2/29/1900 bug
+                        dblExcelDate = dblExcelDate + 1;
+                    // Serials outside the OLE Automation range throw here. The empty catch then
+                    // returns default(DateTime).
+                    objDateTime = DateTime.FromOADate(dblExcelDate);
+                }
+                catch
+                {
+                }
+            }
+            else // if not excel date then try to read it as date
+            {
+                // Non-numeric text is parsed with the current culture. Unlike the numeric path, a
+                // parse failure throws to the caller.
+                objDateTime = DateTime.Parse(strExcelDateValue);
+            }
+
+            return objDateTime;
+        }
+
+        /// <summary>
+        /// Get time from the Excel time value.
+        /// </summary>
+        /// <param name="objColumnMapping"></param>
+        /// <param name="strExcelTimeValue"></param>
+        /// <returns></returns>
+        public static TimeSpan GetTimeFromExcelDate(this SSColumnMapping objColumnMapping, string strExcelTimeValue)
+        {
+            var objTimeSpan = new TimeSpan();
+
+            double dblExcelTime;
+            if (double.TryParse(strExcelTimeValue, NumberStyles.Any, System.Globalization.CultureInfo.GetCultureInfo("en-US"), out dblExcelTime)) // excel dates are passed as number 
+            {
+                try
+                {
+                    // Numeric input yields a time only for time columns; other column types get
+                    // TimeSpan.Zero. The whole-day part is dropped: 0.5 gives 12:00 and 1.25 gives
+                    // 06:00.
+                    if (objColumnMapping.ColumnType == DatabaseColumnTypes.time)
+                    {
+                        objTimeSpan = DateTime.FromOADate(dblExcelTime).TimeOfDay;
+                    }
+                }
+                catch
+                {
+                }
+            }
+            else // if not excel time then try to read it as time
+            {
+                // Text input gives the time of day whatever the column type, and throws if it
+                // cannot be parsed.
+                objTimeSpan = DateTime.Parse(strExcelTimeValue).TimeOfDay;
+            }
+
+            return objTimeSpan;
+        }
+
+    }
+}

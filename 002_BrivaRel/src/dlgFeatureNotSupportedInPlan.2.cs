@@ -1,0 +1,9 @@
+using System.Windows.Forms;
+
+namespace BrivaRel
+{
+    public partial class dlgFeatureNotSupportedInPlan : Form
+    {
+
+    }
+}

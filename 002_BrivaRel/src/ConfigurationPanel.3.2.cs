@@ -353,7 +353,7 @@ namespace BrivaRel
 
                 SSWorkbookUtilities.GetActiveSSWorkbook(Globals.SSAddIn.Application.ActiveWorkbook).SaveSSDocSetting();
 
-                UsageTrackingUtilities.TrackFunnelStep(UsageTrackingUtilities.ActivationFunnelSteps.TableSelected, "");
+                UsageTrackingUtilities.TrackFunnelStep(UsageTrackingUtilities.ActivationFunnelSteps.ActivationFunnelStep80_TableSelected, "");
                 UsageTracking.TrackAction("Table selected", "Selected table " + objDesignerSetting.MappedToDatabase + "." + objDesignerSetting.MappedToSchema + "." + objDesignerSetting.MappedToTable + ", columns: " + lstDatabaseColumns.Count.ToString() + ", time (ms): " + sw.ElapsedMilliseconds.ToString());
 
                 this.Cursor = Cursors.Default;

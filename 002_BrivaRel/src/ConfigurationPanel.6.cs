@@ -114,7 +114,7 @@ namespace BrivaRel
 
             // The identity column is recomputed only for TABLE settings. Other table types keep
             // whatever IdentityColumn they had.
-            if (objSSDesignerSetting.TableType == TableType.TABLE)
+            if (objSSDesignerSetting.TableType == TableType.Table)
             {
               // Only the first identity column found is used. With none, the value becomes an
               // empty string, never null.

@@ -34,7 +34,7 @@ namespace BrivaRel
             // datetimeoffset columns get a DateTimeOffset with the machine's local UTC offset at
             // that moment. The constructor takes whole milliseconds, so anything finer is dropped.
             // All other column types store the string.
-            if (columnMapping.ColumnType == DatabaseColumnTypes.datetimeoffset)
+            if (columnMapping.ColumnType == DatabaseColumnTypes.Datetimeoffset)
             {
                 input[columnMapping.DatabaseColumnName] = new DateTimeOffset(dateTime.Year, dateTime.Month, dateTime.Day,
                                                                              dateTime.Hour, dateTime.Minute,

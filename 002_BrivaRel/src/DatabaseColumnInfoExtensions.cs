@@ -41,16 +41,16 @@ namespace BrivaRel
                 // with scale 7 gives "7".
                 switch (columnInfo.ColumnType)
                 {
-                    case DatabaseColumnTypes.@decimal:
-                    case DatabaseColumnTypes.numeric:
-                    case DatabaseColumnTypes.smallmoney:
-                    case DatabaseColumnTypes.money:
+                    case DatabaseColumnTypes.Decimal:
+                    case DatabaseColumnTypes.Numeric:
+                    case DatabaseColumnTypes.Smallmoney:
+                    case DatabaseColumnTypes.Money:
                         strColumnLength = columnInfo.Precision.ToString() + "," + columnInfo.Scale.ToString();
                         break;
 
-                    case DatabaseColumnTypes.datetime2:
-                    case DatabaseColumnTypes.datetimeoffset:
-                    case DatabaseColumnTypes.time:
+                    case DatabaseColumnTypes.Datetime2:
+                    case DatabaseColumnTypes.Datetimeoffset:
+                    case DatabaseColumnTypes.Time:
                         strColumnLength = columnInfo.Scale.ToString();
                         break;
                 }

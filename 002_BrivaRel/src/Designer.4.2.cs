@@ -20,10 +20,10 @@ namespace BrivaRel
                 {
                     switch (objFilter.Type)
                     {
-                        case GarvaNor.DesignerFilterTypes.General:
+                        case GarvaNor.DesignerFilterTypes.ColumnFilter:
                             switch(objFilter.ColumnFilterOperator.ColumnFilterType)
                             {
-                                case GarvaNor.DesignerColumnFilterOperatorType.Numeric:
+                                case GarvaNor.DesignerColumnFilterOperatorType.NumberFilter:
                                     strWHERE += strTableAlias + ".[" + EscapeIdentifier(objFilter.DatabaseColumn) + "] ";
 
                                     switch (objFilter.ColumnFilterOperator.OperatorKey)
@@ -41,7 +41,7 @@ namespace BrivaRel
                                             break;
                                     }
                                     break; 
-                                case GarvaNor.DesignerColumnFilterOperatorType.Text:
+                                case GarvaNor.DesignerColumnFilterOperatorType.TextFilter:
                                     switch (objFilter.ColumnFilterOperator.OperatorKey)
                                     {
                                         case "EQUALS":
@@ -70,7 +70,7 @@ namespace BrivaRel
                                             break;
                                     }
                                     break;
-                                case GarvaNor.DesignerColumnFilterOperatorType.Date:
+                                case GarvaNor.DesignerColumnFilterOperatorType.DateFilter:
                                     switch (objFilter.ColumnFilterOperator.OperatorKey)
                                     {
                                         case "BETWEEN":
@@ -120,12 +120,12 @@ namespace BrivaRel
                                             break;
                                     }
                                     break;
-                                case GarvaNor.DesignerColumnFilterOperatorType.Bool:
+                                case GarvaNor.DesignerColumnFilterOperatorType.BitFilter:
                                     strWHERE += strTableAlias + ".[" + EscapeIdentifier(objFilter.DatabaseColumn) + "] " + objFilter.ColumnFilterOperator.Operator;
                                     break;
                             }
                             break;
-                        case GarvaNor.DesignerFilterTypes.CustomSQL:
+                        case GarvaNor.DesignerFilterTypes.CustomWHERE:
                             strWHERE += objFilter.Value1;
                             break;
                     }

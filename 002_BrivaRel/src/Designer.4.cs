@@ -33,13 +33,13 @@ namespace BrivaRel
                         strORDERBYClause = strORDERBYClause +
                             "[" + strTableName + "].[" +
                             objSort.SortColumn + "]" +
-                            (objSort.SortOrder == GarvaNor.SSSortOrder.Ascending.ToString() ? " ASC " : " DESC ");
+                            (objSort.SortOrder == GarvaNor.SSSortOrder.AtoZ.ToString() ? " ASC " : " DESC ");
                     }
                     else
                     {
                         strORDERBYClause = strORDERBYClause + " " +
                             lookup.GetLookupTextSQL() +
-                            (objSort.SortOrder == GarvaNor.SSSortOrder.Ascending.ToString() ? " ASC " : " DESC ");
+                            (objSort.SortOrder == GarvaNor.SSSortOrder.AtoZ.ToString() ? " ASC " : " DESC ");
                     }
 
                     if (lstSortSettings.IndexOf(objSort) < lstSortSettings.Count - 1)

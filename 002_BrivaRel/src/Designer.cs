@@ -72,7 +72,7 @@ public partial class Designer
 			{
 				// Validation failures return before any setting, name or table has been touched,
 				// so only the UI state and the two COM references need undoing here.
-				case DesignerSettingsErrors.KeyIsMissing:
+				case DesignerSettingsErrors.NoKeyColumn:
 					Globals.SSAddIn.Application.ScreenUpdating = true;
 					Globals.SSAddIn.Application.EnableEvents = true;
 					AddinUtilities.FinalReleaseComObject(objStartPoint);
@@ -86,7 +86,7 @@ public partial class Designer
 						DialogResult result3 = System.Windows.Forms.MessageBox.Show(Constants.KeyColumnIsRequiredString + System.Environment.NewLine + System.Environment.NewLine + Constants.InformationValid, Constants.notValidText);
 					}
 					return;
-				case DesignerSettingsErrors.ColumnDefiniationIsEmpty:
+				case DesignerSettingsErrors.KeysNotUnique:
 					Globals.SSAddIn.Application.ScreenUpdating = true;
 					Globals.SSAddIn.Application.EnableEvents = true;
 					AddinUtilities.FinalReleaseComObject(objStartPoint);
@@ -228,7 +228,7 @@ public partial class Designer
 				strSQL += "FROM " + System.Environment.NewLine + "[" + objDesignerSetting.MappedToDatabase + Constants.FullStopString + objDesignerSetting.MappedToSchema + Constants.FullStopString + objDesignerSetting.MappedToTable + Constants.AsString + objDesignerSetting.MappedToTable + Constants.FromTestString + System.Environment.NewLine;
                 // Only SQL lookups are joined; fixed-list lookups add no join. FilterSQL is
                 // appended after TVFString only when it is non-empty, so it must never be null.
-                List<SSDesignerColumnLookup> lst_Column_Lookups = objDesignerSetting.lstColumnLookups.FindAll(x => x.LookupType == LookupTypes.SQLLookup);
+                List<SSDesignerColumnLookup> lst_Column_Lookups = objDesignerSetting.lstColumnLookups.FindAll(x => x.LookupType == LookupTypes.Database);
 			    if (lst_Column_Lookups.Count > 0)
 				{
 					foreach (var objLookup in lst_Column_Lookups)
@@ -338,7 +338,7 @@ public partial class Designer
 				}
                 // Unlike the non-pivot joins, the alias is the bracketed lookup column name and
                 // the ON clause uses the bare column name without the table prefix.
-                List<SSDesignerColumnLookup> lstPivotLookups = objDesignerSetting.lstColumnLookups.FindAll(x => x.LookupType == LookupTypes.SQLLookup);
+                List<SSDesignerColumnLookup> lstPivotLookups = objDesignerSetting.lstColumnLookups.FindAll(x => x.LookupType == LookupTypes.Database);
 				String strPivotJoins = "";
 				foreach (var objLookup in lstPivotLookups)
 				{
@@ -409,7 +409,7 @@ public partial class Designer
 			{
 				SSColumnMapping objNewColMap = new SSColumnMapping();
 
-				if (objDesignerColumnSettings.DatabaseColumnInfo.ColumnType == DatabaseColumnTypes.SQL_VARCHAR || objDesignerColumnSettings.DatabaseColumnInfo.ColumnType == DatabaseColumnTypes.SQL_NVARCHAR)
+				if (objDesignerColumnSettings.DatabaseColumnInfo.ColumnType == DatabaseColumnTypes.Varchar || objDesignerColumnSettings.DatabaseColumnInfo.ColumnType == DatabaseColumnTypes.Nvarchar)
 				{
 					objNewColMap.ColumnLength = objDesignerColumnSettings.DatabaseColumnInfo.Precision;
 					objNewColMap.ColumnLengthScale = objDesignerColumnSettings.DatabaseColumnInfo.Scale;
@@ -458,19 +458,19 @@ public partial class Designer
 					// match.
 					if (objDesignerSetting.ModifiedByColumnName == objDesignerColumnSettings.DatabaseColumnInfo.DatabaseColumnName)
 					{
-						objNewColMap.MappingType = MappingTypes.ModifiedByColumn;
+						objNewColMap.MappingType = MappingTypes.ModifiedBy;
 					}
 					else if (objDesignerSetting.ModifiedDateColumnName == objDesignerColumnSettings.DatabaseColumnInfo.DatabaseColumnName)
 					{
-						objNewColMap.MappingType = MappingTypes.ModifiedDateColumn;
+						objNewColMap.MappingType = MappingTypes.ModifiedDateTime;
 					}
 					else if (objDesignerSetting.CreatedByColumnName == objDesignerColumnSettings.DatabaseColumnInfo.DatabaseColumnName)
 					{
-						objNewColMap.MappingType = MappingTypes.CreatedByColumn;
+						objNewColMap.MappingType = MappingTypes.CreatedBy;
 					}
 					else if (objDesignerSetting.CreatedDateColumnName == objDesignerColumnSettings.DatabaseColumnInfo.DatabaseColumnName)
 					{
-						objNewColMap.MappingType = MappingTypes.CreatedDateColumn;
+						objNewColMap.MappingType = MappingTypes.CreatedDateTime;
 					}
 					else
 					{
@@ -481,18 +481,18 @@ public partial class Designer
 						{
 							if (objDesignerColumnSettings.IsFormulaColumn == false)
 							{
-								objNewColMap.MappingType = MappingTypes.ReadOnlyColumn;
+								objNewColMap.MappingType = MappingTypes.UnusedDBColumn;
 							}
 							else
 							{
 								if (objDesignerColumnSettings.MappedToSQLQuery.Length > 0)
 								{
-									objNewColMap.MappingType = MappingTypes.MappedSQLQuery;
+									objNewColMap.MappingType = MappingTypes.MapToSQLQuery;
 									objNewColMap.MappedToSQLQuery = objDesignerColumnSettings.MappedToSQLQuery;
 								}
 								else
 								{
-									objNewColMap.MappingType = MappingTypes.Column;
+									objNewColMap.MappingType = MappingTypes.MapToSpreadsheet;
 								}
 							}
 						}
@@ -500,12 +500,12 @@ public partial class Designer
 						{
 							if (objDesignerColumnSettings.MappedToSQLQuery.Length > 0)
 							{
-								objNewColMap.MappingType = MappingTypes.MappedSQLQuery;
+								objNewColMap.MappingType = MappingTypes.MapToSQLQuery;
 								objNewColMap.MappedToSQLQuery = objDesignerColumnSettings.MappedToSQLQuery;
 							}
 							else
 							{
-								objNewColMap.MappingType = MappingTypes.Column;
+								objNewColMap.MappingType = MappingTypes.MapToSpreadsheet;
 							}
 						}
 					}
@@ -517,19 +517,19 @@ public partial class Designer
 					// become the pivoted headers rather than a column of their own.
 					if (objDesignerColumnSettings.MappedToSQLQuery.Length > 0)
 					{
-						objNewColMap.MappingType = MappingTypes.MappedSQLQuery;
+						objNewColMap.MappingType = MappingTypes.MapToSQLQuery;
 						objNewColMap.MappedToSQLQuery = objDesignerColumnSettings.MappedToSQLQuery;
 					}
 					else if (objDesignerSetting.PivotKeyColumn == objDesignerColumnSettings.DatabaseColumnInfo.DatabaseColumnName)
 					{
-						objNewColMap.MappingType = MappingTypes.PivotedKey;
+						objNewColMap.MappingType = MappingTypes.PivotKeyColumn;
 						objNewColMap.AbsoluteSheetColumnIndex = 0;
 						objNewColMap.SpreadsheetColumnName = "";
 					}
 					else
 					{
 						objNewColMap.AbsoluteSheetColumnIndex = 0;
-						objNewColMap.MappingType = MappingTypes.NotUsedColumn;
+						objNewColMap.MappingType = MappingTypes.UnusedDBColumn;
 						objNewColMap.SpreadsheetColumnName = "";
 					}
 				}
@@ -634,7 +634,7 @@ public partial class Designer
 						continue;
 					}
 					SetupColumnNumberFormatting(objDesignerColumnSetting, objStartPoint, intIndex);
-					if (objDesignerColumnSetting.IsKeyColumn || objDesignerColumnSetting.IsReadOnly || objColMapping.MappingType == MappingTypes.CreatedByColumn || objColMapping.MappingType == MappingTypes.CreatedDateColumn || objColMapping.MappingType == MappingTypes.ModifiedByColumn || objColMapping.MappingType == MappingTypes.ModifiedDateColumn)
+					if (objDesignerColumnSetting.IsKeyColumn || objDesignerColumnSetting.IsReadOnly || objColMapping.MappingType == MappingTypes.CreatedBy || objColMapping.MappingType == MappingTypes.CreatedDateTime || objColMapping.MappingType == MappingTypes.ModifiedBy || objColMapping.MappingType == MappingTypes.ModifiedDateTime)
 					{
 						objStartPoint.ListObject.ListColumns.get_Item(intIndex).DataBodyRange.Font.Color = System.Drawing.ColorTranslator.ToOle(System.Drawing.Color.DarkGray);
 					}
@@ -709,7 +709,7 @@ public partial class Designer
                                     SSColumnMapping insertedColMapping = lst_Col_Mapping.Find(x => x.AbsoluteSheetColumnIndex == excelTableChange.CurrentExcelColumnIndex);
                                     SSDesignerColumn newInsertedExcelColumn = lstShownSettings.Find(x => x.DatabaseColumnInfo.DatabaseColumnName == insertedColMapping.DatabaseColumnName);
                                     SetupColumnNumberFormatting(newInsertedExcelColumn, objStartPoint, excelTableChange.CurrentExcelColumnIndex - intColumnNotTrimmed + 1);
-                                    if (newInsertedExcelColumn.IsKeyColumn || newInsertedExcelColumn.IsReadOnly || insertedColMapping.MappingType == MappingTypes.CreatedByColumn || insertedColMapping.MappingType == MappingTypes.CreatedDateColumn || insertedColMapping.MappingType == MappingTypes.ModifiedByColumn || insertedColMapping.MappingType == MappingTypes.ModifiedDateColumn)
+                                    if (newInsertedExcelColumn.IsKeyColumn || newInsertedExcelColumn.IsReadOnly || insertedColMapping.MappingType == MappingTypes.CreatedBy || insertedColMapping.MappingType == MappingTypes.CreatedDateTime || insertedColMapping.MappingType == MappingTypes.ModifiedBy || insertedColMapping.MappingType == MappingTypes.ModifiedDateTime)
                                     {
                                         objStartPoint.ListObject.ListColumns.get_Item(excelTableChange.CurrentExcelColumnIndex - intColumnNotTrimmed + 1).DataBodyRange.Font.Color = System.Drawing.ColorTranslator.ToOle(System.Drawing.Color.DarkGray);
                                         break;
@@ -754,7 +754,7 @@ public partial class Designer
                                     {
                                         var objColMapping = lst_Col_Mapping.Find(x => x.DatabaseColumnName == objDesignerColumnSetting.DatabaseColumnInfo.DatabaseColumnName);
                                         int intIndex = objDesignerSetting.GetExcelTableIndexForColumn(objDesignerColumnSetting);
-                                        if (objDesignerColumnSetting.IsKeyColumn || objDesignerColumnSetting.IsReadOnly || objColMapping.MappingType == MappingTypes.CreatedByColumn || objColMapping.MappingType == MappingTypes.CreatedDateColumn || objColMapping.MappingType == MappingTypes.ModifiedByColumn || objColMapping.MappingType == MappingTypes.ModifiedDateColumn)
+                                        if (objDesignerColumnSetting.IsKeyColumn || objDesignerColumnSetting.IsReadOnly || objColMapping.MappingType == MappingTypes.CreatedBy || objColMapping.MappingType == MappingTypes.CreatedDateTime || objColMapping.MappingType == MappingTypes.ModifiedBy || objColMapping.MappingType == MappingTypes.ModifiedDateTime)
                                         {
                                             objStartPoint.ListObject.ListColumns.get_Item(intIndex).DataBodyRange.Font.Color = System.Drawing.ColorTranslator.ToOle(System.Drawing.Color.DarkGray);
                                         }
@@ -783,9 +783,9 @@ public partial class Designer
                                         // Key and audit columns add no table column. Every other
                                         // shown column appends one at the end before its formats
                                         // are reset.
-                                        if (!objColMapping.IsKeyColumn && objColMapping.MappingType != MappingTypes.CreatedByColumn && objColMapping.MappingType != MappingTypes.CreatedDateColumn && objColMapping.MappingType != MappingTypes.ModifiedByColumn)
+                                        if (!objColMapping.IsKeyColumn && objColMapping.MappingType != MappingTypes.CreatedBy && objColMapping.MappingType != MappingTypes.CreatedDateTime && objColMapping.MappingType != MappingTypes.ModifiedBy)
                                         {
-                                            if (objColMapping.MappingType != MappingTypes.ModifiedDateColumn)
+                                            if (objColMapping.MappingType != MappingTypes.ModifiedDateTime)
                                             {
                                                 objStartPoint.ListObject.ListColumns.Add();
                                             }
@@ -793,7 +793,7 @@ public partial class Designer
                                         
                                         object removeFormats2 = objStartPoint.ListObject.ListColumns.get_Item(intIndex).DataBodyRange.ClearFormats();
                                         SetupColumnNumberFormatting(objDesignerColumnSetting, objStartPoint, intIndex);
-                                        if (objDesignerColumnSetting.IsKeyColumn || objDesignerColumnSetting.IsReadOnly || objColMapping.MappingType == MappingTypes.CreatedByColumn || objColMapping.MappingType == MappingTypes.CreatedDateColumn || objColMapping.MappingType == MappingTypes.ModifiedByColumn || objColMapping.MappingType == MappingTypes.ModifiedDateColumn)
+                                        if (objDesignerColumnSetting.IsKeyColumn || objDesignerColumnSetting.IsReadOnly || objColMapping.MappingType == MappingTypes.CreatedBy || objColMapping.MappingType == MappingTypes.CreatedDateTime || objColMapping.MappingType == MappingTypes.ModifiedBy || objColMapping.MappingType == MappingTypes.ModifiedDateTime)
                                         {
                                             objStartPoint.ListObject.ListColumns.get_Item(intIndex).DataBodyRange.Font.Color = System.Drawing.ColorTranslator.ToOle(System.Drawing.Color.DarkGray);
                                         }
@@ -1003,9 +1003,9 @@ public partial class Designer
 			string strConflictDetectionColumn = "";
 			// Conflict detection needs at least one Column mapping, a ConflictDetectedColumn
 			// mapping, the setting enabled, and no pivoted columns. Otherwise it stays off.
-			if (lst_Col_Mapping.Find(x => x.MappingType == MappingTypes.Column) != null)
+			if (lst_Col_Mapping.Find(x => x.MappingType == MappingTypes.MapToSpreadsheet) != null)
 			{
-				if (lst_Col_Mapping.Find(x => x.MappingType == MappingTypes.ConflictDetectedColumn) != null)
+				if (lst_Col_Mapping.Find(x => x.MappingType == MappingTypes.ModifiedDateTime) != null)
 				{
 					//Ok we have a conflict detection column
 					if (objDesignerSetting.IsConflictDetectionEnabled)
@@ -1013,7 +1013,7 @@ public partial class Designer
 						if (objDesignerSetting.HasPivotedColumns() == false)
 						{
 							boolcreateConflict = true;
-							strConflictDetectionColumn = lst_Col_Mapping.Find(x => x.MappingType == MappingTypes.ConflictDetectedColumn).DatabaseColumnName;
+							strConflictDetectionColumn = lst_Col_Mapping.Find(x => x.MappingType == MappingTypes.ModifiedDateTime).DatabaseColumnName;
 						}
 					}
 				}
@@ -1030,10 +1030,10 @@ public partial class Designer
 				{
 					if (objDesignerSetting.lstColumnSettings.Find(x => x.DatabaseColumnInfo.DatabaseColumnName == objLookup.DatabaseColumnName).ShowColumn)
 					{
-						if (objLookup.LookupType == LookupTypes.Fixed_List)
+						if (objLookup.LookupType == LookupTypes.FixedList)
 						{
 							var objFK = new SSForeignKey();
-							objFK.LookupType = LookupTypes.Fixed_List;
+							objFK.LookupType = LookupTypes.FixedList;
 							objFK.AllowNullForNullableColumns = objLookup.AllowNullForNullableColumns;
 							objFK.DisableCreationExcelDataValidationList = objLookup.DisableCreationExcelDataValidationList;
 							objFK.lstLookupFixedList = objLookup.GetListWithFixedItems();
@@ -1047,7 +1047,7 @@ public partial class Designer
 						else
 						{
 							var objFK = new SSForeignKey();
-							objFK.LookupType = LookupTypes.SQLLookup;
+							objFK.LookupType = LookupTypes.Database;
                             objFK.AllowNullForNullableColumns = objLookup.AllowNullForNullableColumns;
                             objFK.DisableCreationExcelDataValidationList = objLookup.DisableCreationExcelDataValidationList;
                             objFK.Database = objLookup.LookupInDatabase;
@@ -1127,7 +1127,7 @@ public partial class Designer
 			AddinUtilities.FinalReleaseComObject(objActiveWorksheet);
 
 			//Populate the data
-			dlgProgress frmData = new dlgProgress(dlgProgress.enumProcessTasks.populatePreviewFromRefresh, objSSWorkbook, objNewSSImport.ImportName, true, true, new List<string>());
+			dlgProgress frmData = new dlgProgress(dlgProgress.enumProcessTasks.ImportFromDatabase, objSSWorkbook, objNewSSImport.ImportName, true, true, new List<string>());
 			var excelWindow = ExcelWorkbookUtilities.GetExcelWindow();
             var dialogResult = frmData.ShowDialog(excelWindow);
 			excelWindow.ReleaseHandle();

@@ -164,8 +164,8 @@ namespace BrivaRel
                             break;
                         case GarvaNor.DatabaseColumnTypes.Char:
                         case GarvaNor.DatabaseColumnTypes.Varchar:
-                        case GarvaNor.DatabaseColumnTypes.NChar:
-                        case GarvaNor.DatabaseColumnTypes.NVarchar:
+                        case GarvaNor.DatabaseColumnTypes.Nchar:
+                        case GarvaNor.DatabaseColumnTypes.Nvarchar:
                             // A length of -1 is written as the max variant.
                             if (columnSetting.DatabaseColumnInfo.Length == -1)
                             {
@@ -174,7 +174,7 @@ namespace BrivaRel
                             }
                             int length = columnSetting.DatabaseColumnInfo.Length;
 
-                            if (columnSetting.DatabaseColumnInfo.ColumnType == GarvaNor.DatabaseColumnTypes.NChar || columnSetting.DatabaseColumnInfo.ColumnType == GarvaNor.DatabaseColumnTypes.NVarchar)
+                            if (columnSetting.DatabaseColumnInfo.ColumnType == GarvaNor.DatabaseColumnTypes.Nchar || columnSetting.DatabaseColumnInfo.ColumnType == GarvaNor.DatabaseColumnTypes.Nvarchar)
                             {
                                 // Length is in bytes and Unicode types take two bytes per
                                 // character, so a length of 100 becomes NVARCHAR(50).
@@ -185,7 +185,7 @@ namespace BrivaRel
                             break;
 
                         case GarvaNor.DatabaseColumnTypes.Float:
-                        case GarvaNor.DatabaseColumnTypes.DateTime2:
+                        case GarvaNor.DatabaseColumnTypes.Datetime2:
                             // Only the scale is emitted here, so a DateTime2 with scale 7 becomes
                             // DateTime2(7).
                             strLength = "(" + columnSetting.DatabaseColumnInfo.Scale.ToString() + ")";

@@ -71,10 +71,10 @@ namespace BrivaRel
                     }
                     designerFilter.DatabaseColumn = comboColumnFilterColumn.SelectedItem.ToString();
                     designerFilter.ColumnFilterOperator = filterOperator;
-                    designerFilter.Type = DesignerFilterTypes.ColumnReference;
+                    designerFilter.Type = DesignerFilterTypes.ColumnFilter;
                     switch (filterOperator.ColumnFilterType)
                     {
-                        case DesignerColumnFilterOperatorType.Numeric:
+                        case DesignerColumnFilterOperatorType.NumberFilter:
                             switch (filterOperator.OperatorKey)
                             {
                                 case "IsNull":
@@ -95,7 +95,7 @@ namespace BrivaRel
                                     break;
                             }
                             break;
-                        case DesignerColumnFilterOperatorType.NCharVarChar:
+                        case DesignerColumnFilterOperatorType.TextFilter:
                             switch (filterOperator.OperatorKey)
                             {
                                 case "IsNull":
@@ -110,7 +110,7 @@ namespace BrivaRel
                                     break;
                             }
                             break;
-                        case DesignerColumnFilterOperatorType.Date:
+                        case DesignerColumnFilterOperatorType.DateFilter:
                             switch (filterOperator.OperatorKey)
                             {
                                 case "IsNull":

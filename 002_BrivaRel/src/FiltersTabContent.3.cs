@@ -57,10 +57,10 @@ namespace BrivaRel
                     string strOperatorKey = objDesignerFilter.ColumnFilterOperator.OperatorKey;
                     switch (objDesignerFilter.ColumnFilterOperator.ColumnFilterType)
                     {
-                        case DesignerColumnFilterOperatorType.TextValue:
+                        case DesignerColumnFilterOperatorType.TextFilter:
                             txtColumnFilterSingleValue.Text = objDesignerFilter.Value1;
                             break;
-                        case DesignerColumnFilterOperatorType.NumericValue:
+                        case DesignerColumnFilterOperatorType.NumberFilter:
                             if (strOperatorKey == DesignerColumnFilterType.Between.ToString() ||
                                 strOperatorKey == DesignerColumnFilterType.NotBetween.ToString())
                             {
@@ -72,7 +72,7 @@ namespace BrivaRel
                                 txtColumnFilterSingleValue.Text = objDesignerFilter.Value1;
                             }
                             break;
-                        case DesignerColumnFilterOperatorType.DateTimeValue:
+                        case DesignerColumnFilterOperatorType.DateFilter:
                             // For date columns only the operators listed here fill a box. Any
                             // other key leaves the value boxes as they were.
                             if (strOperatorKey == DesignerColumnFilterType.Between.ToString() ||
@@ -198,7 +198,7 @@ namespace BrivaRel
 
                 switch (objSelectedFilter.ColumnFilterOperator.ColumnFilterType)
                 {
-                    case DesignerColumnFilterOperatorType.NumericValue:
+                    case DesignerColumnFilterOperatorType.NumberFilter:
                         decimal decimalResult;
                         // Decimal parsing uses the current culture, so the accepted decimal
                         // separator depends on the user's settings.
@@ -207,7 +207,7 @@ namespace BrivaRel
                         if (decimal.TryParse(objSelectedFilter.Value2, out decimalResult) == true)
                             bIsSecondValueValid = true;
                         break;
-                    case DesignerColumnFilterOperatorType.DateTimeValue:
+                    case DesignerColumnFilterOperatorType.DateFilter:
                         var filterDatabaseColumn = objSelectedFilter.DatabaseColumn;
                         // Throws if no column setting matches the filter's column; the catch then
                         // reports it and returns false. DateTimeOffset columns are checked as

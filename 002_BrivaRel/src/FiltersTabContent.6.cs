@@ -87,12 +87,12 @@ namespace BrivaRel
                 _lstComboBoxFilterTypes = new List<ComboBoxFilterType>();
                 _lstColumnFilterOperators = new BrivaRel.GarvaNor.SSDesignerColumnFilterOperator().GetColumnFilterOperators();
                 //Combo box items for Type
-                _lstComboBoxFilterTypes.Add(new ComboBoxFilterType() { FilterTypeKey = Enum.GetName(typeof(BrivaRel.GarvaNor.DesignerFilterTypes), BrivaRel.GarvaNor.DesignerFilterTypes.RowFilter), FilterTypeName = "Row Filter" });
+                _lstComboBoxFilterTypes.Add(new ComboBoxFilterType() { FilterTypeKey = Enum.GetName(typeof(BrivaRel.GarvaNor.DesignerFilterTypes), BrivaRel.GarvaNor.DesignerFilterTypes.NewFilter), FilterTypeName = "Row Filter" });
                 // Keys are enum names so they equal the Type cell values, which are written with
                 // Type.ToString(). A cell value missing from this list makes the grid raise a
                 // DataError.
                 _lstComboBoxFilterTypes.Add(new ComboBoxFilterType() { FilterTypeKey = Enum.GetName(typeof(BrivaRel.GarvaNor.DesignerFilterTypes), BrivaRel.GarvaNor.DesignerFilterTypes.ColumnFilter), FilterTypeName = "Column Filter" });
-                _lstComboBoxFilterTypes.Add(new ComboBoxFilterType() { FilterTypeKey = Enum.GetName(typeof(BrivaRel.GarvaNor.DesignerFilterTypes), BrivaRel.GarvaNor.DesignerFilterTypes.CustomTSQLFilter), FilterTypeName = "Custom T-SQL Filter" });
+                _lstComboBoxFilterTypes.Add(new ComboBoxFilterType() { FilterTypeKey = Enum.GetName(typeof(BrivaRel.GarvaNor.DesignerFilterTypes), BrivaRel.GarvaNor.DesignerFilterTypes.CustomWHERE), FilterTypeName = "Custom T-SQL Filter" });
 
                 InitializeComponent();
             }
@@ -205,7 +205,7 @@ namespace BrivaRel
                     // Column filters match no case, so their FilterDetails cell stays empty.
                     switch (objDesignerFilter.Type)
                     {
-                        case BrivaRel.GarvaNor.DesignerFilterTypes.RowFilter:
+                        case BrivaRel.GarvaNor.DesignerFilterTypes.NewFilter:
                             {
                                 // Values of 100 characters or fewer add nothing, and both Value1
                                 // and Value2 must be non-null. With a 150-character Value1 and a
@@ -217,7 +217,7 @@ namespace BrivaRel
                                 (objDesignerFilter.Value1.Length > 100 ? "[..]" + objDesignerFilter.Value1 + "[..]" : "") +
                                 (objDesignerFilter.Value2.Length > 100 ? "[..]" + objDesignerFilter.Value2.Length.ToString() + "[..]" : "") + ")"; break;
                             }
-                        case BrivaRel.GarvaNor.DesignerFilterTypes.CustomTSQLFilter:
+                        case BrivaRel.GarvaNor.DesignerFilterTypes.CustomWHERE:
                             {
                                 gvFilter.Rows[iRowCount].Cells["FilterDetails"].Value = objDesignerFilter.Value1; break;
                             }
@@ -230,7 +230,7 @@ namespace BrivaRel
                 int irowCount = gvFilter.Rows.Add(new DataGridViewRow());
                 // The trailing blank row defaults to Row Filter and is where a new filter is
                 // entered.
-                gvFilter.Rows[irowCount].Cells["Type"].Value = Enum.GetName(typeof(BrivaRel.GarvaNor.DesignerFilterTypes), BrivaRel.GarvaNor.DesignerFilterTypes.RowFilter);
+                gvFilter.Rows[irowCount].Cells["Type"].Value = Enum.GetName(typeof(BrivaRel.GarvaNor.DesignerFilterTypes), BrivaRel.GarvaNor.DesignerFilterTypes.NewFilter);
                 gvFilter.Rows[irowCount].Height = 25;
                 // The blank icon marks the one row that holds no saved filter; saved rows get the
                 // trash icon.
@@ -418,7 +418,7 @@ namespace BrivaRel
 
                 SSWorkbook objSSWorkbook = SSWorkbookUtilities.GetActiveSSWorkbook(Globals.SSAddIn.Application.ActiveWorkbook);
                 List<string> lstVisibleSheetsInActiveWorkbooks = ExcelWorkbookUtilities.GetVisibleSheetsInActiveWorkbook();
-                dlgInsertParameter objInsertParameter = new dlgInsertParameter(dictColumnsVarName, objSSWorkbook.objPersistedDocSettings.lstSSImportFilters, lstVisibleSheetsInActiveWorkbooks, dlgInsertParameter.InsertFromDialog.FromFilterTab);
+                dlgInsertParameter objInsertParameter = new dlgInsertParameter(dictColumnsVarName, objSSWorkbook.objPersistedDocSettings.lstSSImportFilters, lstVisibleSheetsInActiveWorkbooks, dlgInsertParameter.InsertFromDialog.GeneralInsert);
                 var dialogResult = objInsertParameter.ShowDialog();
 
                 // Only OK inserts. The returned text replaces the current selection in

@@ -30,7 +30,7 @@ namespace BrivaRel
 
                 // If the filter is already a custom WHERE with the same text, there is nothing to
                 // validate or refresh.
-                if (objFilter.Type == DesignerFilterTypes.CustomWHEREClause && objFilter.Value1 == sOriginalWHERE)
+                if (objFilter.Type == DesignerFilterTypes.CustomWHERE && objFilter.Value1 == sOriginalWHERE)
                     return;
 
                 // Keep the original type and value so they can be restored if validation fails.
@@ -39,7 +39,7 @@ namespace BrivaRel
 
                 // The filter is changed in place before validating, because the validator is given
                 // the whole filter list and must see the candidate clause in it.
-                objFilter.Type = DesignerFilterTypes.CustomWHEREClause;
+                objFilter.Type = DesignerFilterTypes.CustomWHERE;
                 objFilter.Value1 = sOriginalWHERE;
 
                 string strValidationMessage = "";
@@ -57,10 +57,10 @@ namespace BrivaRel
                     return;
                 }
 
-                objFilter.Type = DesignerFilterTypes.CustomWHEREClause;
+                objFilter.Type = DesignerFilterTypes.CustomWHERE;
                 objFilter.Value1 = sOriginalWHERE;
                 // Keep the grid row's Type cell in step with the filter object.
-                gvFilter.SelectedRows[0].Cells[Type.Index].Value = DesignerFilterTypes.CustomWHEREClause;
+                gvFilter.SelectedRows[0].Cells[Type.Index].Value = DesignerFilterTypes.CustomWHERE;
 
                 // The sheet is updated first, and only then are the filter views refreshed from
                 // the active workbook.
@@ -96,41 +96,41 @@ namespace BrivaRel
 
                 switch (_objDesignerSetting.lstColumnSettings.Find(x => x.DatabaseColumnInfo.DatabaseColumnName == comboColumnFilterColumn.SelectedItem.ToString()).DatabaseColumnInfo.ColumnType)
                 {
-                    case DatabaseColumnTypes.BigInt:
+                    case DatabaseColumnTypes.Bigint:
                     case DatabaseColumnTypes.Decimal:
                     case DatabaseColumnTypes.Float:
                     case DatabaseColumnTypes.Int:
                     case DatabaseColumnTypes.Money:
                     case DatabaseColumnTypes.Numeric:
                     case DatabaseColumnTypes.Real:
-                    case DatabaseColumnTypes.SmallInt:
-                    case DatabaseColumnTypes.SmallMoney:
-                    case DatabaseColumnTypes.TinyInt:
+                    case DatabaseColumnTypes.Smallint:
+                    case DatabaseColumnTypes.Smallmoney:
+                    case DatabaseColumnTypes.Tinyint:
 
                         comboColumnFilterCondition.Enabled = true;
-                        comboColumnFilterCondition.DataSource = _lstColumnFilterOperators.FindAll(x => x.ColumnFilterType == DesignerColumnFilterOperatorType.Numeric).ToList();
+                        comboColumnFilterCondition.DataSource = _lstColumnFilterOperators.FindAll(x => x.ColumnFilterType == DesignerColumnFilterOperatorType.NumberFilter).ToList();
 
                         break;
 
                     case DatabaseColumnTypes.Char:
-                    case DatabaseColumnTypes.NChar:
-                    case DatabaseColumnTypes.NText:
-                    case DatabaseColumnTypes.NVarChar:
+                    case DatabaseColumnTypes.Nchar:
+                    case DatabaseColumnTypes.Ntext:
+                    case DatabaseColumnTypes.Nvarchar:
                     case DatabaseColumnTypes.Text:
-                    case DatabaseColumnTypes.VarChar:
-                    case DatabaseColumnTypes.UniqueIdentifier:
+                    case DatabaseColumnTypes.Varchar:
+                    case DatabaseColumnTypes.Uniqueidentifier:
 
                         comboColumnFilterCondition.Enabled = true;
                         // Text columns and uniqueidentifier only get "Other" operators that are
                         // not tied to a specific column type (null or empty
                         // SupportsDatabaseColumnType).
-                        comboColumnFilterCondition.DataSource = _lstColumnFilterOperators.FindAll(x => x.ColumnFilterType == DesignerColumnFilterOperatorType.Other).FindAll(x => string.IsNullOrEmpty(x.SupportsDatabaseColumnType));
+                        comboColumnFilterCondition.DataSource = _lstColumnFilterOperators.FindAll(x => x.ColumnFilterType == DesignerColumnFilterOperatorType.TextFilter).FindAll(x => string.IsNullOrEmpty(x.SupportsDatabaseColumnType));
                         break;
 
                     case DatabaseColumnTypes.Date:
-                    case DatabaseColumnTypes.DateTime:
-                    case DatabaseColumnTypes.DateTime2:
-                    case DatabaseColumnTypes.SmallDateTime:
+                    case DatabaseColumnTypes.Datetime:
+                    case DatabaseColumnTypes.Datetime2:
+                    case DatabaseColumnTypes.Smalldatetime:
                     case DatabaseColumnTypes.Timestamp:
                     case DatabaseColumnTypes.Time:
 
@@ -142,20 +142,20 @@ namespace BrivaRel
                         if (_objDesignerSetting.lstColumnSettings.Find(x => x.DatabaseColumnInfo.DatabaseColumnName == comboColumnFilterColumn.SelectedItem.ToString()).DatabaseColumnInfo.ColumnType == DatabaseColumnTypes.Time)
 
                             comboColumnFilterCondition.DataSource 
-                                = _lstColumnFilterOperators.FindAll(x => x.ColumnFilterType == DesignerColumnFilterOperatorType.DateTime).ToList()
+                                = _lstColumnFilterOperators.FindAll(x => x.ColumnFilterType == DesignerColumnFilterOperatorType.DateFilter).ToList()
                                                            .FindAll(x => x.SupportsDatabaseColumnType == DatabaseColumnTypes.Time.ToString()).FindAll(x => !x.OperatorKey.StartsWith("DateTimePart"));
 
                         else comboColumnFilterCondition.DataSource 
-                                    = _lstColumnFilterOperators.FindAll(x => x.ColumnFilterType == DesignerColumnFilterOperatorType.DateTime).ToList()
+                                    = _lstColumnFilterOperators.FindAll(x => x.ColumnFilterType == DesignerColumnFilterOperatorType.DateFilter).ToList()
                                                                .FindAll(x => !x.OperatorKey.StartsWith("NextTimePart")).FindAll(x=> x.SupportsDatabaseColumnType != DatabaseColumnTypes.Time.ToString());
                         break;
 
-                    case DatabaseColumnTypes.Binary:
+                    case DatabaseColumnTypes.Bit:
 
                         comboColumnFilterCondition.Enabled = true;
                         // Only operators whose SupportsDatabaseColumnType is null are offered
                         // here.
-                        comboColumnFilterCondition.DataSource = _lstColumnFilterOperators.FindAll(x => x.ColumnFilterType == DesignerColumnFilterOperatorType.Binary).FindAll(x => x.SupportsDatabaseColumnType == null);
+                        comboColumnFilterCondition.DataSource = _lstColumnFilterOperators.FindAll(x => x.ColumnFilterType == DesignerColumnFilterOperatorType.BitFilter).FindAll(x => x.SupportsDatabaseColumnType == null);
                         break;
                 }
 
@@ -203,7 +203,7 @@ namespace BrivaRel
 
                 switch (objOperator.ColumnFilterType)
                 {
-                    case DesignerColumnFilterOperatorType.Numeric:
+                    case DesignerColumnFilterOperatorType.NumberFilter:
 
                         // The two-value equality operators show both double-value boxes.
                         if (objOperator.OperatorKey == "DoubleEqual" || objOperator.OperatorKey == "DoubleNotEqual")
@@ -237,7 +237,7 @@ namespace BrivaRel
 
                         break;
 
-                    case DesignerColumnFilterOperatorType.Text:
+                    case DesignerColumnFilterOperatorType.TextFilter:
 
                         if (objOperator.OperatorKey == "DoubleEqual" ||
                             objOperator.OperatorKey == "DoubleNotEqual")
@@ -282,7 +282,7 @@ namespace BrivaRel
 
                         break;
 
-                    case DesignerColumnFilterOperatorType.DateTime:
+                    case DesignerColumnFilterOperatorType.DateFilter:
 
                         if (objOperator.OperatorKey == "IS NULL" || objOperator.OperatorKey == "IS NOT NULL")
                         {
@@ -303,7 +303,7 @@ namespace BrivaRel
 
                         break;
 
-                    case DesignerColumnFilterOperatorType.Binary:
+                    case DesignerColumnFilterOperatorType.BitFilter:
 
                         txtColumnFilterSingleValue.Visible = true;
                         txtFilterDoubleValue1.Visible = true;

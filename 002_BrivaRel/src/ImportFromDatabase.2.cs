@@ -77,7 +77,7 @@ namespace BrivaRel
                 // Outside production, or in design mode, this flag also enables preview updates,
                 // the duplicate warning and the intro dialog.
                 bool _bShowDatabaseExecutionTimesInPopup = (
-                    AddinUtilities.GetAddInSettings().objApplicationMode != SSApplicationMode.Prod) || (_objSSWorkbook.objDocumentUserMode == DocumentUserModes.Design);
+                    AddinUtilities.GetAddInSettings().objApplicationMode != SSApplicationMode.Production) || (_objSSWorkbook.objDocumentUserMode == DocumentUserModes.Design);
 
                 // A newly created hidden sheet stays hidden even when the debugging flag is set;
                 // only an existing one is made visible. Either way it is registered as a managed
@@ -178,7 +178,7 @@ namespace BrivaRel
                         SSExportSetting objSSExportSetting = _objDocSettings.lstSSExportSettings.Find(x => x.UniqueID == objDesignerSetting.CreatedBySSExportSettingID);
 
                         // integrity group keys are replaced by their lookup values
-                        foreach (SSForeignKey objLookup in objSSExportSetting.lstIntegrityCheck.FindAll(y => y.LookupType == LookupTypes.IntegirtyGroup).ToList())
+                        foreach (SSForeignKey objLookup in objSSExportSetting.lstIntegrityCheck.FindAll(y => y.LookupType == LookupTypes.Database).ToList())
                         {
                             int _intColumnsLeftOfInsertTableColumn = objSSExportSetting.lstColumnMapping.Find(x => x.DatabaseColumn == objLookup.ParentDatabaseColumnName).AbsoluteSheetColumnIndex - objRange.Column;
 
@@ -384,10 +384,10 @@ namespace BrivaRel
 
                                         switch (objSSImport.lstSpreadsheetColumns[j].ColumnType)
                                         {
-                                            case DatabaseColumnTypes.DateTime:
-                                            case DatabaseColumnTypes.DateTime2:
-                                            case DatabaseColumnTypes.DateTimeoffset:
-                                            case DatabaseColumnTypes.SmallDateTime:
+                                            case DatabaseColumnTypes.Datetime:
+                                            case DatabaseColumnTypes.Datetime2:
+                                            case DatabaseColumnTypes.Datetimeoffset:
+                                            case DatabaseColumnTypes.Smalldatetime:
                                                 // Date values arrive as DateTime ticks in text.
                                                 // Empty values and the null identifier are both
                                                 // written as the null identifier.
@@ -621,7 +621,7 @@ namespace BrivaRel
                         int _iIntegrityColBehindImportCol = objWSExport.Range[objSSImport.InsertIntoCell].Column;
                         int _iIntegrityCrowns = objWSExport.Range[objSSImport.InsertIntoCell].Row + _iInsertHeadersRowCount; // row under all headers
 
-                        List<int> lstImportMapping = objSSExportSetting.lstColumnMapping.FindAll(x => x.MappingType == MappingTypes.IntegrityMapping).Select(x => x.AbsoluteSheetColumnIndex).ToList();
+                        List<int> lstImportMapping = objSSExportSetting.lstColumnMapping.FindAll(x => x.MappingType == MappingTypes.MapToSpreadsheet).Select(x => x.AbsoluteSheetColumnIndex).ToList();
                         if (lstImportMapping.Count == 0) continue;
 
                         int _iMinIntegCol = lstImportMapping.Min();
@@ -713,7 +713,7 @@ namespace BrivaRel
 
                         if (objColumnMapping == null) continue;
 
-                        if (objColumnMapping.MappingType == MappingTypes.None) continue;
+                        if (objColumnMapping.MappingType == MappingTypes.UnusedDBColumn) continue;
 
                         // The list starts below the header row. With ExportAllRows it runs to the
                         // last row of the sheet so that appended rows get the dropdown too.

@@ -35,11 +35,11 @@ namespace BrivaRel
 
 			// Store Excel calculation mode
 			if (Globals.SSAddIn.Application.Calculation == XlCalculation.xlCalculationManual)
-				_ExcelCalculationMethod = ExcelCalculationMethod.xlCalculationManual;
+				_ExcelCalculationMethod = ExcelCalculationMethod.Manual;
 			else if (Globals.SSAddIn.Application.Calculation == XlCalculation.xlCalculationSemiautomatic)
-				_ExcelCalculationMethod = ExcelCalculationMethod.xlCalculationSemiautomatic;
+				_ExcelCalculationMethod = ExcelCalculationMethod.SemiAutomatic;
 			else
-				_ExcelCalculationMethod = ExcelCalculationMethod.xlCalculationAutomatic;
+				_ExcelCalculationMethod = ExcelCalculationMethod.Automatic;
 			#endregion
 		}
 		#region "Properties"

@@ -226,7 +226,7 @@ namespace BrivaRel
 
                             // A workbook already in design mode skips the click-design-mode step:
                             // the progress panel opens with that step marked done.
-                            if (objWorkbook != null && objWorkbook.objDocumentUserMode == SSDocumentMode.ddmDesignMode)
+                            if (objWorkbook != null && objWorkbook.objDocumentUserMode == SSDocumentMode.DesignMode)
                             {
                                 // A new panel is created only when none is alive, so repeated
                                 // calls never stack duplicates.

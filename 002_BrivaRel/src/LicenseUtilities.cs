@@ -26,7 +26,7 @@ namespace BrivaRel
                 GarvaNor.PlanNames currentPlan = Globals.SSAddIn.CurrentLicensePlan.CurrentPlanName;
                 PlanNames PlanForFeature = Globals.SSAddIn.CurrentLicensePlan.GetPlanSupportingFeature(feature);
 
-                dlgFeatureNotSupportedInPlan dlgFeatureNotNotSupported = new dlgFeatureNotSupportedInPlan(feature, currentPlan, PlanForFeature, dlgFeatureNotSupportedInPlan.DialogViewEnum.DialogFeature);
+                dlgFeatureNotSupportedInPlan dlgFeatureNotNotSupported = new dlgFeatureNotSupportedInPlan(feature, currentPlan, PlanForFeature, dlgFeatureNotSupportedInPlan.DialogViewEnum.SelectedFeatureNotSupported);
                 var nativeWindow = ExcelWorkbookUtilities.GetExcelWindow();
                 resultDialog = dlgFeatureNotNotSupported.ShowDialog(nativeWindow);
                 // Release the handle only after the modal dialog has returned, because the dialog

@@ -22,43 +22,43 @@ namespace BrivaRel
             if (objColumnMapping.ColumnType != null)
                 switch (objColumnMapping.ColumnType)
                 {
-                    case DatabaseColumnTypes.bigint:
+                    case DatabaseColumnTypes.Bigint:
                         return typeof(Int64);
-                    case DatabaseColumnTypes.bit:
+                    case DatabaseColumnTypes.Bit:
                         return typeof(Boolean);
-                    case DatabaseColumnTypes.numeric:
-                    case DatabaseColumnTypes.money:
-                    case DatabaseColumnTypes.smallmoney:
+                    case DatabaseColumnTypes.Numeric:
+                    case DatabaseColumnTypes.Money:
+                    case DatabaseColumnTypes.Smallmoney:
                     // float and tinyint are carried as Decimal, while integer, smallint and
                     // mediumint map to Int32.
-                    case DatabaseColumnTypes.@float:
-                    case DatabaseColumnTypes.tinyint:
-                    case DatabaseColumnTypes.decimals:
+                    case DatabaseColumnTypes.Float:
+                    case DatabaseColumnTypes.Tinyint:
+                    case DatabaseColumnTypes.Decimal:
                         return typeof(Decimal);
-                    case DatabaseColumnTypes.@char:
-                    case DatabaseColumnTypes.nchar:
-                    case DatabaseColumnTypes.nvarchar:
-                    case DatabaseColumnTypes.varchar:
-                    case DatabaseColumnTypes.text:
+                    case DatabaseColumnTypes.Char:
+                    case DatabaseColumnTypes.Nchar:
+                    case DatabaseColumnTypes.Nvarchar:
+                    case DatabaseColumnTypes.Varchar:
+                    case DatabaseColumnTypes.Text:
                     // uniqueidentifier and time are carried as strings. The separate uniqueier
                     // entry maps to Guid, and timespan maps to TimeSpan.
-                    case DatabaseColumnTypes.uniqueidentifier:
-                    case DatabaseColumnTypes.time:
+                    case DatabaseColumnTypes.Uniqueidentifier:
+                    case DatabaseColumnTypes.Time:
                         return typeof(String);
-                    case DatabaseColumnTypes.date:
-                    case DatabaseColumnTypes.datetime:
-                    case DatabaseColumnTypes.datetime2:
-                    case DatabaseColumnTypes.smalldatetime:
+                    case DatabaseColumnTypes.Date:
+                    case DatabaseColumnTypes.Datetime:
+                    case DatabaseColumnTypes.Datetime2:
+                    case DatabaseColumnTypes.Smalldatetime:
                         return typeof(DateTime);
-                    case DatabaseColumnTypes.datetimeoffset:
+                    case DatabaseColumnTypes.Datetimeoffset:
                         return typeof(DateTimeOffset);
-                    case DatabaseColumnTypes.integer:
-                    case DatabaseColumnTypes.smallint:
-                    case DatabaseColumnTypes.mediumint:
+                    case DatabaseColumnTypes.Int:
+                    case DatabaseColumnTypes.Smallint:
+                    case DatabaseColumnTypes.Mediumint:
                         return typeof(Int32);
-                    case DatabaseColumnTypes.timespan:
+                    case DatabaseColumnTypes.Timespan:
                         return typeof(TimeSpan);
-                    case DatabaseColumnTypes.uniqueier:
+                    case DatabaseColumnTypes.Uniqueier:
                         return typeof(Guid);
                 }
 
@@ -73,11 +73,11 @@ namespace BrivaRel
         {
             // datetimeoffset counts as a date here, although GetDotNetType maps it to
             // DateTimeOffset rather than DateTime.
-            if (objColumnMapping.ColumnType == DatabaseColumnTypes.date ||
-                objColumnMapping.ColumnType == DatabaseColumnTypes.datetime ||
-                objColumnMapping.ColumnType == DatabaseColumnTypes.datetime2 ||
-                objColumnMapping.ColumnType == DatabaseColumnTypes.smalldatetime ||
-                objColumnMapping.ColumnType == DatabaseColumnTypes.datetimeoffset)
+            if (objColumnMapping.ColumnType == DatabaseColumnTypes.Date ||
+                objColumnMapping.ColumnType == DatabaseColumnTypes.Datetime ||
+                objColumnMapping.ColumnType == DatabaseColumnTypes.Datetime2 ||
+                objColumnMapping.ColumnType == DatabaseColumnTypes.Smalldatetime ||
+                objColumnMapping.ColumnType == DatabaseColumnTypes.Datetimeoffset)
             {
                 return true;
             }
@@ -91,7 +91,7 @@ namespace BrivaRel
         /// <returns></returns>
         public static bool ColumnIsTime(this SSColumnMapping objColumnMapping)
         {
-            return objColumnMapping.ColumnType == DatabaseColumnTypes.time;
+            return objColumnMapping.ColumnType == DatabaseColumnTypes.Time;
         }
 
         /// <summary>
@@ -102,12 +102,12 @@ namespace BrivaRel
         {
             // Includes money, which GetDotNetType maps to Decimal. numeric, decimals, float and
             // smallmoney are not included.
-            return objColumnMapping.ColumnType == DatabaseColumnTypes.bigint
-                || objColumnMapping.ColumnType == DatabaseColumnTypes.integer
-                || objColumnMapping.ColumnType == DatabaseColumnTypes.money
-                || objColumnMapping.ColumnType == DatabaseColumnTypes.smallint
-                || objColumnMapping.ColumnType == DatabaseColumnTypes.tinyint
-                || objColumnMapping.ColumnType == DatabaseColumnTypes.mediumint;
+            return objColumnMapping.ColumnType == DatabaseColumnTypes.Bigint
+                || objColumnMapping.ColumnType == DatabaseColumnTypes.Int
+                || objColumnMapping.ColumnType == DatabaseColumnTypes.Money
+                || objColumnMapping.ColumnType == DatabaseColumnTypes.Smallint
+                || objColumnMapping.ColumnType == DatabaseColumnTypes.Tinyint
+                || objColumnMapping.ColumnType == DatabaseColumnTypes.Mediumint;
         }
 
         /// <summary>
@@ -168,7 +168,7 @@ namespace BrivaRel
                     // Numeric input yields a time only for time columns; other column types get
                     // TimeSpan.Zero. The whole-day part is dropped: 0.5 gives 12:00 and 1.25 gives
                     // 06:00.
-                    if (objColumnMapping.ColumnType == DatabaseColumnTypes.time)
+                    if (objColumnMapping.ColumnType == DatabaseColumnTypes.Time)
                     {
                         objTimeSpan = DateTime.FromOADate(dblExcelTime).TimeOfDay;
                     }

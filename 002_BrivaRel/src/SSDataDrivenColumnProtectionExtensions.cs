@@ -100,7 +100,7 @@ namespace BrivaRel
             }
 
             // Lock and unlock as required
-            if (datadrivenProtection.ColumnLockingType == SSDataDrivenColumnProtection.enumColumnLockingType.LockCellsAndApplyWorksheetProtection 
+            if (datadrivenProtection.ColumnLockingType == SSDataDrivenColumnProtection.enumColumnLockingType.ProtectAndColor 
                 || (int)datadrivenProtection.ColumnLockingType == 1)
             {
                 // The whole range is locked first and then the editable block is unlocked.
@@ -122,7 +122,7 @@ namespace BrivaRel
 
             // This also runs for LockCellsAndApplyWorksheetProtection, so that type both locks and
             // colours. The type whose numeric value is 2 only colours.
-            if (datadrivenProtection.ColumnLockingType == SSDataDrivenColumnProtection.enumColumnLockingType.LockCellsAndApplyWorksheetProtection 
+            if (datadrivenProtection.ColumnLockingType == SSDataDrivenColumnProtection.enumColumnLockingType.ProtectAndColor 
                 || (int)datadrivenProtection.ColumnLockingType == 2)
             {
                 // Row Colouring

@@ -17,10 +17,10 @@ namespace BrivaRel
         public static Boolean ColumnIsDate(this SSDesignerColumn objDesignerColumn)
         {
             if (objDesignerColumn.DatabaseColumnInfo.ColumnType == DatabaseColumnTypes.Date ||
-                objDesignerColumn.DatabaseColumnInfo.ColumnType == DatabaseColumnTypes.DateTime ||
-                objDesignerColumn.DatabaseColumnInfo.ColumnType == DatabaseColumnTypes.DateTime2 ||
-                objDesignerColumn.DatabaseColumnInfo.ColumnType == DatabaseColumnTypes.DateTimeOffset ||
-                objDesignerColumn.DatabaseColumnInfo.ColumnType == DatabaseColumnTypes.SmallDateTime)
+                objDesignerColumn.DatabaseColumnInfo.ColumnType == DatabaseColumnTypes.Datetime ||
+                objDesignerColumn.DatabaseColumnInfo.ColumnType == DatabaseColumnTypes.Datetime2 ||
+                objDesignerColumn.DatabaseColumnInfo.ColumnType == DatabaseColumnTypes.Datetimeoffset ||
+                objDesignerColumn.DatabaseColumnInfo.ColumnType == DatabaseColumnTypes.Smalldatetime)
             {
                 return true;
             }
@@ -49,19 +49,19 @@ namespace BrivaRel
         public static Boolean ColumnIsNumber(this SSDesignerColumn objDesignerColumn)
         {
             if (objDesignerColumn.DatabaseColumnInfo.ColumnType == DatabaseColumnTypes.Int ||
-                objDesignerColumn.DatabaseColumnInfo.ColumnType == DatabaseColumnTypes.SmallInt ||
+                objDesignerColumn.DatabaseColumnInfo.ColumnType == DatabaseColumnTypes.Smallint ||
                 objDesignerColumn.DatabaseColumnInfo.ColumnType == DatabaseColumnTypes.Float ||
                 objDesignerColumn.DatabaseColumnInfo.ColumnType == DatabaseColumnTypes.Undefined ||
                 objDesignerColumn.DatabaseColumnInfo.ColumnType == DatabaseColumnTypes.Bit ||
-                objDesignerColumn.DatabaseColumnInfo.ColumnType == DatabaseColumnTypes.BigInt ||
+                objDesignerColumn.DatabaseColumnInfo.ColumnType == DatabaseColumnTypes.Bigint ||
                 objDesignerColumn.DatabaseColumnInfo.ColumnType == DatabaseColumnTypes.Decimal ||
                 objDesignerColumn.DatabaseColumnInfo.ColumnType == DatabaseColumnTypes.Int ||
                 objDesignerColumn.DatabaseColumnInfo.ColumnType == DatabaseColumnTypes.Money ||
                 objDesignerColumn.DatabaseColumnInfo.ColumnType == DatabaseColumnTypes.Numeric ||
                 objDesignerColumn.DatabaseColumnInfo.ColumnType == DatabaseColumnTypes.Real ||
-                objDesignerColumn.DatabaseColumnInfo.ColumnType == DatabaseColumnTypes.SmallInt ||
-                objDesignerColumn.DatabaseColumnInfo.ColumnType == DatabaseColumnTypes.SmallMoney ||
-                objDesignerColumn.DatabaseColumnInfo.ColumnType == DatabaseColumnTypes.TinyInt)
+                objDesignerColumn.DatabaseColumnInfo.ColumnType == DatabaseColumnTypes.Smallint ||
+                objDesignerColumn.DatabaseColumnInfo.ColumnType == DatabaseColumnTypes.Smallmoney ||
+                objDesignerColumn.DatabaseColumnInfo.ColumnType == DatabaseColumnTypes.Tinyint)
             {
                 return true;
             }
@@ -76,11 +76,11 @@ namespace BrivaRel
         public static Boolean ColumnIsText(this SSDesignerColumn objDesignerColumn)
         {
             if (objDesignerColumn.DatabaseColumnInfo.ColumnType == DatabaseColumnTypes.Char ||
-                      objDesignerColumn.DatabaseColumnInfo.ColumnType == DatabaseColumnTypes.NChar ||
-                      objDesignerColumn.DatabaseColumnInfo.ColumnType == DatabaseColumnTypes.NText ||
-                      objDesignerColumn.DatabaseColumnInfo.ColumnType == DatabaseColumnTypes.NVarChar ||
+                      objDesignerColumn.DatabaseColumnInfo.ColumnType == DatabaseColumnTypes.Nchar ||
+                      objDesignerColumn.DatabaseColumnInfo.ColumnType == DatabaseColumnTypes.Ntext ||
+                      objDesignerColumn.DatabaseColumnInfo.ColumnType == DatabaseColumnTypes.Nvarchar ||
                       objDesignerColumn.DatabaseColumnInfo.ColumnType == DatabaseColumnTypes.Text ||
-                      objDesignerColumn.DatabaseColumnInfo.ColumnType == DatabaseColumnTypes.VarChar)
+                      objDesignerColumn.DatabaseColumnInfo.ColumnType == DatabaseColumnTypes.Varchar)
             {
                 return true;
             }

@@ -198,7 +198,7 @@ namespace BrivaRel
         public static DesignerSettingsErrors IsDesignerSettingsValid(this SSDesignerSetting objDesignerSetting, SSDBConnection objDBConnection, string strSQLPassword)
         {
             //Check if we have key columns else return an error
-            if (objDesignerSetting.lstColumnSettings.Count(x => x.IsKeyColumn == true) == 0) { return DesignerSettingsErrors.arrErrors_keycolumnmissing; }
+            if (objDesignerSetting.lstColumnSettings.Count(x => x.IsKeyColumn == true) == 0) { return DesignerSettingsErrors.NoKeyColumn; }
 
             //If the sheet has pivoted columns we skip the duplicate rows test.
             if (!objDesignerSetting.HasPivotedColumns())
@@ -215,12 +215,12 @@ namespace BrivaRel
                 {
                     // A non-empty result from AreTableRowsUnique means at least one key value
                     // occurs on more than one row.
-                    return DesignerSettingsErrors.arrErrors_duplicaterows;
+                    return DesignerSettingsErrors.KeysNotUnique;
                 }
 
             }
 
-            return DesignerSettingsErrors.arrErrors_success;
+            return DesignerSettingsErrors.NoError;
         }
 
         /// <summary>
@@ -233,54 +233,54 @@ namespace BrivaRel
             // this/last/next Week, Month and Year, and it is empty for the text pattern operators.
             List<SSDesignerColumnFilterOperator> lstFilterOperators = new List<SSDesignerColumnFilterOperator>()
             {
-                new SSDesignerColumnFilterOperator{ColumnFilterType=DesignerColumnFilterOperatorType.cftNumber,OperatorName="is Equal to",Operator="=",OperatorKey="="},
-                new SSDesignerColumnFilterOperator{ColumnFilterType=DesignerColumnFilterOperatorType.cftNumber,OperatorName="is Not Equal to",Operator="<>",OperatorKey="<>"},
-                new SSDesignerColumnFilterOperator{ColumnFilterType=DesignerColumnFilterOperatorType.cftNumber,OperatorName="is Greater than",Operator=">",OperatorKey=">"},
-                new SSDesignerColumnFilterOperator{ColumnFilterType=DesignerColumnFilterOperatorType.cftNumber,OperatorName="is Greater than or Equal to",Operator=">=",OperatorKey=">="},
-                new SSDesignerColumnFilterOperator{ColumnFilterType=DesignerColumnFilterOperatorType.cftNumber,OperatorName="is Less than",Operator="<",OperatorKey="<"},
-                new SSDesignerColumnFilterOperator{ColumnFilterType=DesignerColumnFilterOperatorType.cftNumber,OperatorName="is Less than or Equal to",Operator="<=",OperatorKey="<="},
-                new SSDesignerColumnFilterOperator{ColumnFilterType=DesignerColumnFilterOperatorType.cftNumber,OperatorName="is Between",Operator="BETWEEN",OperatorKey="Between"},
-                new SSDesignerColumnFilterOperator{ColumnFilterType=DesignerColumnFilterOperatorType.cftNumber,OperatorName="is Not Between",Operator="NOT BETWEEN",OperatorKey="NotBetween"},
-                new SSDesignerColumnFilterOperator{ColumnFilterType=DesignerColumnFilterOperatorType.cftNumber,OperatorName="is Empty",Operator="IS NULL",OperatorKey="IsEmpty"},
-                new SSDesignerColumnFilterOperator{ColumnFilterType=DesignerColumnFilterOperatorType.cftNumber,OperatorName="is Not Empty",Operator="IS NOT NULL",OperatorKey="IsNotEmpty"},
+                new SSDesignerColumnFilterOperator{ColumnFilterType=DesignerColumnFilterOperatorType.NumberFilter,OperatorName="is Equal to",Operator="=",OperatorKey="="},
+                new SSDesignerColumnFilterOperator{ColumnFilterType=DesignerColumnFilterOperatorType.NumberFilter,OperatorName="is Not Equal to",Operator="<>",OperatorKey="<>"},
+                new SSDesignerColumnFilterOperator{ColumnFilterType=DesignerColumnFilterOperatorType.NumberFilter,OperatorName="is Greater than",Operator=">",OperatorKey=">"},
+                new SSDesignerColumnFilterOperator{ColumnFilterType=DesignerColumnFilterOperatorType.NumberFilter,OperatorName="is Greater than or Equal to",Operator=">=",OperatorKey=">="},
+                new SSDesignerColumnFilterOperator{ColumnFilterType=DesignerColumnFilterOperatorType.NumberFilter,OperatorName="is Less than",Operator="<",OperatorKey="<"},
+                new SSDesignerColumnFilterOperator{ColumnFilterType=DesignerColumnFilterOperatorType.NumberFilter,OperatorName="is Less than or Equal to",Operator="<=",OperatorKey="<="},
+                new SSDesignerColumnFilterOperator{ColumnFilterType=DesignerColumnFilterOperatorType.NumberFilter,OperatorName="is Between",Operator="BETWEEN",OperatorKey="Between"},
+                new SSDesignerColumnFilterOperator{ColumnFilterType=DesignerColumnFilterOperatorType.NumberFilter,OperatorName="is Not Between",Operator="NOT BETWEEN",OperatorKey="NotBetween"},
+                new SSDesignerColumnFilterOperator{ColumnFilterType=DesignerColumnFilterOperatorType.NumberFilter,OperatorName="is Empty",Operator="IS NULL",OperatorKey="IsEmpty"},
+                new SSDesignerColumnFilterOperator{ColumnFilterType=DesignerColumnFilterOperatorType.NumberFilter,OperatorName="is Not Empty",Operator="IS NOT NULL",OperatorKey="IsNotEmpty"},
 
-                new SSDesignerColumnFilterOperator{ColumnFilterType=DesignerColumnFilterOperatorType.cftText,OperatorName="is Equal to",Operator="=",OperatorKey="="},
-                new SSDesignerColumnFilterOperator{ColumnFilterType=DesignerColumnFilterOperatorType.cftText,OperatorName="is Not Equal to",Operator="<>",OperatorKey="<>"},
-                new SSDesignerColumnFilterOperator{ColumnFilterType=DesignerColumnFilterOperatorType.cftText,OperatorName="contains",Operator="",OperatorKey="Contains"},
-                new SSDesignerColumnFilterOperator{ColumnFilterType=DesignerColumnFilterOperatorType.cftText,OperatorName="do not contain",Operator="",OperatorKey="NotContains"},
-                new SSDesignerColumnFilterOperator{ColumnFilterType=DesignerColumnFilterOperatorType.cftText,OperatorName="begins with",Operator="",OperatorKey="begins with"},
-                new SSDesignerColumnFilterOperator{ColumnFilterType=DesignerColumnFilterOperatorType.cftText,OperatorName="ends with",Operator="",OperatorKey="EndsWith"},
-                new SSDesignerColumnFilterOperator{ColumnFilterType=DesignerColumnFilterOperatorType.cftText,OperatorName="equals (case insensitive)",Operator="LIKE",OperatorKey="EqualsI"},
-                new SSDesignerColumnFilterOperator{ColumnFilterType=DesignerColumnFilterOperatorType.cftText,OperatorName="does not equal (case insensitive)",Operator="NOT LIKE",OperatorKey="NotEqualsI"},
-                new SSDesignerColumnFilterOperator{ColumnFilterType=DesignerColumnFilterOperatorType.cftText,OperatorName="is Empty",Operator="IS NULL",OperatorKey="IsEmpty"},
-                new SSDesignerColumnFilterOperator{ColumnFilterType=DesignerColumnFilterOperatorType.cftText,OperatorName="is Not Empty",Operator="IS NOT NULL",OperatorKey="IsNotEmpty"},
+                new SSDesignerColumnFilterOperator{ColumnFilterType=DesignerColumnFilterOperatorType.TextFilter,OperatorName="is Equal to",Operator="=",OperatorKey="="},
+                new SSDesignerColumnFilterOperator{ColumnFilterType=DesignerColumnFilterOperatorType.TextFilter,OperatorName="is Not Equal to",Operator="<>",OperatorKey="<>"},
+                new SSDesignerColumnFilterOperator{ColumnFilterType=DesignerColumnFilterOperatorType.TextFilter,OperatorName="contains",Operator="",OperatorKey="Contains"},
+                new SSDesignerColumnFilterOperator{ColumnFilterType=DesignerColumnFilterOperatorType.TextFilter,OperatorName="do not contain",Operator="",OperatorKey="NotContains"},
+                new SSDesignerColumnFilterOperator{ColumnFilterType=DesignerColumnFilterOperatorType.TextFilter,OperatorName="begins with",Operator="",OperatorKey="begins with"},
+                new SSDesignerColumnFilterOperator{ColumnFilterType=DesignerColumnFilterOperatorType.TextFilter,OperatorName="ends with",Operator="",OperatorKey="EndsWith"},
+                new SSDesignerColumnFilterOperator{ColumnFilterType=DesignerColumnFilterOperatorType.TextFilter,OperatorName="equals (case insensitive)",Operator="LIKE",OperatorKey="EqualsI"},
+                new SSDesignerColumnFilterOperator{ColumnFilterType=DesignerColumnFilterOperatorType.TextFilter,OperatorName="does not equal (case insensitive)",Operator="NOT LIKE",OperatorKey="NotEqualsI"},
+                new SSDesignerColumnFilterOperator{ColumnFilterType=DesignerColumnFilterOperatorType.TextFilter,OperatorName="is Empty",Operator="IS NULL",OperatorKey="IsEmpty"},
+                new SSDesignerColumnFilterOperator{ColumnFilterType=DesignerColumnFilterOperatorType.TextFilter,OperatorName="is Not Empty",Operator="IS NOT NULL",OperatorKey="IsNotEmpty"},
 
-                new SSDesignerColumnFilterOperator{ColumnFilterType=DesignerColumnFilterOperatorType.cftDateTime,OperatorName="is Equal to",Operator="=",OperatorKey="="},
-                new SSDesignerColumnFilterOperator{ColumnFilterType=DesignerColumnFilterOperatorType.cftDateTime,OperatorName="is Greater than",Operator=">",OperatorKey=">"},
-                new SSDesignerColumnFilterOperator{ColumnFilterType=DesignerColumnFilterOperatorType.cftDateTime,OperatorName="is Greater than or Equal to",Operator=">=",OperatorKey=">="},
-                new SSDesignerColumnFilterOperator{ColumnFilterType=DesignerColumnFilterOperatorType.cftDateTime,OperatorName="is Less than",Operator="<",OperatorKey="<"},
-                new SSDesignerColumnFilterOperator{ColumnFilterType=DesignerColumnFilterOperatorType.cftDateTime,OperatorName="is Less than or Equal to",Operator="<=",OperatorKey="<="},
-                new SSDesignerColumnFilterOperator{ColumnFilterType=DesignerColumnFilterOperatorType.cftDateTime,OperatorName="is Between",Operator="BETWEEN",OperatorKey="Between"},
-                new SSDesignerColumnFilterOperator{ColumnFilterType=DesignerColumnFilterOperatorType.cftDateTime,OperatorName="is Not Between",Operator="NOT BETWEEN",OperatorKey="NotBetween"},
-                new SSDesignerColumnFilterOperator{ColumnFilterType=DesignerColumnFilterOperatorType.cftDateTime,OperatorName="is Today",Operator="TODAY",OperatorKey="Today"},
-                new SSDesignerColumnFilterOperator{ColumnFilterType=DesignerColumnFilterOperatorType.cftDateTime,OperatorName="was Yesterday",Operator="YESTERDAY",OperatorKey="Yesterday"},
-                new SSDesignerColumnFilterOperator{ColumnFilterType=DesignerColumnFilterOperatorType.cftDateTime,OperatorName="is Tomorrow",Operator="TOMORROW",OperatorKey="Tomorrow"},
-                new SSDesignerColumnFilterOperator{ColumnFilterType=DesignerColumnFilterOperatorType.cftDateTime,OperatorName="this Week",Operator="WEEK",OperatorKey="ThisWeek"},
-                new SSDesignerColumnFilterOperator{ColumnFilterType=DesignerColumnFilterOperatorType.cftDateTime,OperatorName="this Month",Operator="MONTH",OperatorKey="ThisMonth"},
-                new SSDesignerColumnFilterOperator{ColumnFilterType=DesignerColumnFilterOperatorType.cftDateTime,OperatorName="this Year",Operator="YEAR",OperatorKey="ThisYear"},
-                new SSDesignerColumnFilterOperator{ColumnFilterType=DesignerColumnFilterOperatorType.cftDateTime,OperatorName="last Week",Operator="WEEK",OperatorKey="LastWeek"},
-                new SSDesignerColumnFilterOperator{ColumnFilterType=DesignerColumnFilterOperatorType.cftDateTime,OperatorName="last Month",Operator="MONTH",OperatorKey="LastMonth"},
-                new SSDesignerColumnFilterOperator{ColumnFilterType=DesignerColumnFilterOperatorType.cftDateTime,OperatorName="Last Year",Operator="YEAR",OperatorKey="LastYear"},
-                new SSDesignerColumnFilterOperator{ColumnFilterType=DesignerColumnFilterOperatorType.cftDateTime,OperatorName="next Week",Operator="WEEK",OperatorKey="NextWeek"},
-                new SSDesignerColumnFilterOperator{ColumnFilterType=DesignerColumnFilterOperatorType.cftDateTime,OperatorName="next Month",Operator="MONTH",OperatorKey="NextMonth"},
-                new SSDesignerColumnFilterOperator{ColumnFilterType=DesignerColumnFilterOperatorType.cftDateTime,OperatorName="next Year",Operator="YEAR",OperatorKey="NextYear"},
-                new SSDesignerColumnFilterOperator{ColumnFilterType=DesignerColumnFilterOperatorType.cftDateTime,OperatorName="is Empty",Operator="IS NULL",OperatorKey="IsEmpty"},
-                new SSDesignerColumnFilterOperator{ColumnFilterType=DesignerColumnFilterOperatorType.cftDateTime,OperatorName="is Not Empty",Operator="IS NOT NULL",OperatorKey="IsNotEmpty"},
+                new SSDesignerColumnFilterOperator{ColumnFilterType=DesignerColumnFilterOperatorType.DateFilter,OperatorName="is Equal to",Operator="=",OperatorKey="="},
+                new SSDesignerColumnFilterOperator{ColumnFilterType=DesignerColumnFilterOperatorType.DateFilter,OperatorName="is Greater than",Operator=">",OperatorKey=">"},
+                new SSDesignerColumnFilterOperator{ColumnFilterType=DesignerColumnFilterOperatorType.DateFilter,OperatorName="is Greater than or Equal to",Operator=">=",OperatorKey=">="},
+                new SSDesignerColumnFilterOperator{ColumnFilterType=DesignerColumnFilterOperatorType.DateFilter,OperatorName="is Less than",Operator="<",OperatorKey="<"},
+                new SSDesignerColumnFilterOperator{ColumnFilterType=DesignerColumnFilterOperatorType.DateFilter,OperatorName="is Less than or Equal to",Operator="<=",OperatorKey="<="},
+                new SSDesignerColumnFilterOperator{ColumnFilterType=DesignerColumnFilterOperatorType.DateFilter,OperatorName="is Between",Operator="BETWEEN",OperatorKey="Between"},
+                new SSDesignerColumnFilterOperator{ColumnFilterType=DesignerColumnFilterOperatorType.DateFilter,OperatorName="is Not Between",Operator="NOT BETWEEN",OperatorKey="NotBetween"},
+                new SSDesignerColumnFilterOperator{ColumnFilterType=DesignerColumnFilterOperatorType.DateFilter,OperatorName="is Today",Operator="TODAY",OperatorKey="Today"},
+                new SSDesignerColumnFilterOperator{ColumnFilterType=DesignerColumnFilterOperatorType.DateFilter,OperatorName="was Yesterday",Operator="YESTERDAY",OperatorKey="Yesterday"},
+                new SSDesignerColumnFilterOperator{ColumnFilterType=DesignerColumnFilterOperatorType.DateFilter,OperatorName="is Tomorrow",Operator="TOMORROW",OperatorKey="Tomorrow"},
+                new SSDesignerColumnFilterOperator{ColumnFilterType=DesignerColumnFilterOperatorType.DateFilter,OperatorName="this Week",Operator="WEEK",OperatorKey="ThisWeek"},
+                new SSDesignerColumnFilterOperator{ColumnFilterType=DesignerColumnFilterOperatorType.DateFilter,OperatorName="this Month",Operator="MONTH",OperatorKey="ThisMonth"},
+                new SSDesignerColumnFilterOperator{ColumnFilterType=DesignerColumnFilterOperatorType.DateFilter,OperatorName="this Year",Operator="YEAR",OperatorKey="ThisYear"},
+                new SSDesignerColumnFilterOperator{ColumnFilterType=DesignerColumnFilterOperatorType.DateFilter,OperatorName="last Week",Operator="WEEK",OperatorKey="LastWeek"},
+                new SSDesignerColumnFilterOperator{ColumnFilterType=DesignerColumnFilterOperatorType.DateFilter,OperatorName="last Month",Operator="MONTH",OperatorKey="LastMonth"},
+                new SSDesignerColumnFilterOperator{ColumnFilterType=DesignerColumnFilterOperatorType.DateFilter,OperatorName="Last Year",Operator="YEAR",OperatorKey="LastYear"},
+                new SSDesignerColumnFilterOperator{ColumnFilterType=DesignerColumnFilterOperatorType.DateFilter,OperatorName="next Week",Operator="WEEK",OperatorKey="NextWeek"},
+                new SSDesignerColumnFilterOperator{ColumnFilterType=DesignerColumnFilterOperatorType.DateFilter,OperatorName="next Month",Operator="MONTH",OperatorKey="NextMonth"},
+                new SSDesignerColumnFilterOperator{ColumnFilterType=DesignerColumnFilterOperatorType.DateFilter,OperatorName="next Year",Operator="YEAR",OperatorKey="NextYear"},
+                new SSDesignerColumnFilterOperator{ColumnFilterType=DesignerColumnFilterOperatorType.DateFilter,OperatorName="is Empty",Operator="IS NULL",OperatorKey="IsEmpty"},
+                new SSDesignerColumnFilterOperator{ColumnFilterType=DesignerColumnFilterOperatorType.DateFilter,OperatorName="is Not Empty",Operator="IS NOT NULL",OperatorKey="IsNotEmpty"},
 
-                new SSDesignerColumnFilterOperator{ColumnFilterType=DesignerColumnFilterOperatorType.cftCheckBox,OperatorName="is Checked",Operator="= 1",OperatorKey="Checked"},
-                new SSDesignerColumnFilterOperator{ColumnFilterType=DesignerColumnFilterOperatorType.cftCheckBox,OperatorName="is Not Checked",Operator="= 0",OperatorKey="NotChecked"},
-                new SSDesignerColumnFilterOperator{ColumnFilterType=DesignerColumnFilterOperatorType.cftCheckBox,OperatorName="is Empty",Operator="IS NULL",OperatorKey="IsEmpty"},
-                new SSDesignerColumnFilterOperator{ColumnFilterType=DesignerColumnFilterOperatorType.cftCheckBox,OperatorName="is Not Empty",Operator="IS NOT NULL",OperatorKey="IsNotEmpty"},
+                new SSDesignerColumnFilterOperator{ColumnFilterType=DesignerColumnFilterOperatorType.BitFilter,OperatorName="is Checked",Operator="= 1",OperatorKey="Checked"},
+                new SSDesignerColumnFilterOperator{ColumnFilterType=DesignerColumnFilterOperatorType.BitFilter,OperatorName="is Not Checked",Operator="= 0",OperatorKey="NotChecked"},
+                new SSDesignerColumnFilterOperator{ColumnFilterType=DesignerColumnFilterOperatorType.BitFilter,OperatorName="is Empty",Operator="IS NULL",OperatorKey="IsEmpty"},
+                new SSDesignerColumnFilterOperator{ColumnFilterType=DesignerColumnFilterOperatorType.BitFilter,OperatorName="is Not Empty",Operator="IS NOT NULL",OperatorKey="IsNotEmpty"},
             };
 
             return lstFilterOperators;

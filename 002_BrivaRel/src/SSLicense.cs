@@ -262,7 +262,7 @@ namespace BrivaRel
             string strAppMode = objAppMode.ToString();
             string strMachineKey;
 
-            if (Globals.SSAddIn.InstallerType == InstallerType.Windows)
+            if (Globals.SSAddIn.InstallerType == InstallerType.PerUser)
             {
                 strKeyString = strComputerName + strAppMode;
                 strKeyString = strKeyString.Replace(" ", "");

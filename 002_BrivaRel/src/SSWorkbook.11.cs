@@ -138,7 +138,7 @@ namespace BrivaRel
 
                 _lastTimeReadOnlyDialogShown = new DateTime(1976, 12, 11);
 
-                objDocumentUserMode = SSDocumentMode.NotSelected;
+                objDocumentUserMode = SSDocumentMode.DesignMode;
 
                 lstExportChangeTracking = new List<ExportChangeTracking>();
                 lstImportChangeTracking = new List<ImportChangeTracking>();
@@ -359,7 +359,7 @@ namespace BrivaRel
                     {
                         ExcelWorksheetUtilities.EndEditMode();
 
-                        dlgProgress objTest = new dlgProgress(dlgProgress.enumProcessTasks.RefreshImportData, this, false, false);
+                        dlgProgress objTest = new dlgProgress(dlgProgress.enumProcessTasks.ImportFromDatabase, this, false, false);
 
                         NativeWindow myWindow = ExcelWorkbookUtilities.GetExcelWindow();
                         objTest.ShowDialog(myWindow);
@@ -458,7 +458,7 @@ namespace BrivaRel
                                                            objPersistedDocSettings.lstSSManagedSheetNames.GetStaticSheetName((Excel.Worksheet)Globals.SSAddIn.Application.ActiveSheet)))
                 {
 
-                    objDocumentUserMode = SSDocumentMode.Designer;
+                    objDocumentUserMode = SSDocumentMode.DesignMode;
                     SetDesignerPanelVisability(true);
                     Globals.Ribbons.BrivaRelRibbon.SetupSSRibbonTurnDesignModeOnOrOff();
 
@@ -481,7 +481,7 @@ namespace BrivaRel
 
             try
             {
-                objDocumentUserMode = SSDocumentMode.UserPanel;
+                objDocumentUserMode = SSDocumentMode.UserMode;
                 Globals.Ribbons.BrivaRelRibbon.SetupSSRibbonTurnDesignModeOnOrOff();
 
                 _isDesignerTaskPaneUpdatedFromCode = false;

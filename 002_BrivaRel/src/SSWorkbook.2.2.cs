@@ -51,7 +51,7 @@ namespace BrivaRel
                 {
                     if (Globals.SSAddIn.BrivaRelLicense.CheckLicenseDuringRefreshAndSumbit())
                     {
-                        var dlgFilterColumn = new dlgProgress(dlgProgress.enumProcessTasks.LoadDataFromDatabase, this,
+                        var dlgFilterColumn = new dlgProgress(dlgProgress.enumProcessTasks.ImportFromDatabase, this,
                             e.bRefreshDataForAllSheets, true, e.filterName);
 
                         var xlWindowWrapperx = ExcelWorkbookUtilities.GetExcelWindow();
@@ -145,7 +145,7 @@ namespace BrivaRel
                             if (Globals.SSAddIn.BrivaRelLicense.CheckLicenseDuringRefreshAndSumbit())
                             {
                                 //Submit data to DB
-                                var dlgFilterColumn = new dlgProgress(dlgProgress.enumProcessTasks.SubmitDataToDB, this, false, true);
+                                var dlgFilterColumn = new dlgProgress(dlgProgress.enumProcessTasks.SubmitToDatabase, this, false, true);
 
                                 var xlWindowWrapperx = ExcelWorkbookUtilities.GetExcelWindow();
 
@@ -189,7 +189,7 @@ namespace BrivaRel
                                         {
                                             //if there are no filters, and only designers - lets retrieve data
                                             var dlgFetchData = new dlgProgress(
-                                                dlgProgress.enumProcessTasks.LoadDataFromDatabase, this, false, true);
+                                                dlgProgress.enumProcessTasks.ImportFromDatabase, this, false, true);
                                             var xlWindowWrappery = ExcelWorkbookUtilities.GetExcelWindow();
                                             DialogResult result2 = dlgFetchData.ShowDialog(xlWindowWrappery);
                                             xlWindowWrappery.ReleaseHandle();
@@ -218,7 +218,7 @@ namespace BrivaRel
                     Globals.SSAddIn.objPersistedApplicationSettings.UpdateLastTimeSavedToDB();
                     if (Globals.SSAddIn.BrivaRelLicense.CheckLicenseDuringRefreshAndSumbit())
                     {
-                        var dlgExport = new dlgProgress(dlgProgress.enumProcessTasks.SubmitDataToDB, this, false, false);
+                        var dlgExport = new dlgProgress(dlgProgress.enumProcessTasks.SubmitToDatabase, this, false, false);
 
                         var xlWindowWrapperx = ExcelWorkbookUtilities.GetExcelWindow();
 
@@ -333,7 +333,7 @@ namespace BrivaRel
                     {
                        var dockPanel = (SelectImportDataFilter) tpUserPanel.Control;
 
-                        if (objDocumentUserMode == SSDocumentMode.ProductionMode)
+                        if (objDocumentUserMode == SSDocumentMode.DesignMode)
                         {
                             dockPanel.ShowInfoText(true, objDocumentUserMode);
                         }

@@ -61,7 +61,7 @@ namespace BrivaRel
                 LogHandler.LogInfoLevelDebug("PERF: Start of SAVE Handling ", MethodBase.GetCurrentMethod().Name);
                 #region SAVE SSWorkbook
 
-                if (objDocumentUserMode == SSDocumentMode.FilterMode)
+                if (objDocumentUserMode == SSDocumentMode.UserMode)
                 {
                     if (!SSWorkbookUtilities.DoesSSWorkbookHasImportOrExport(this))
                     {

@@ -118,7 +118,7 @@ public partial class SSWorkbook : IDisposable
 				});
 			}
 			// If we are in author mode, make the Configuration Panel pane relevant to the sheet that was selected
-			if (objDocumentUserMode == BrivaRel.GarvaNor.SSDocumentMode.Author)
+			if (objDocumentUserMode == BrivaRel.GarvaNor.SSDocumentMode.DesignMode)
 			{
 				Globals.SSAddIn.Application.Cursor = Excel.XlMousePointer.xlWait;
 				ConfigurationPanel objConfigurationPanel = this.GetDesignerConfigurationControl();

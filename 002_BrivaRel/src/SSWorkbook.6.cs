@@ -63,7 +63,7 @@ namespace BrivaRel
                     }
                 }
 
-                bool isDesignerMode = AddinUtilities.GetAddInSettings().objApplicationMode == SSApplicationMode.Normal && objDocumentUserMode == SSDocumentMode.Designer;
+                bool isDesignerMode = AddinUtilities.GetAddInSettings().objApplicationMode == SSApplicationMode.Designer && objDocumentUserMode == SSDocumentMode.DesignMode;
                 CheckForChangeResults changeResults = DBSyncChangeTrackingUtility.CheckIfWorksheetChangeInfluenceDBSync(this, Target, isDesignerMode);
 
                 if (changeResults.CancelPreviousOperation)
@@ -430,7 +430,7 @@ namespace BrivaRel
                             exportSetting.iNumberOfRowsInTable = listObject.ListRows.Count;
                         }
 
-                        if (objDocumentUserMode == SSDocumentMode.User && !isChangeReverted)
+                        if (objDocumentUserMode == SSDocumentMode.UserMode && !isChangeReverted)
                         {
                             if (!pasteOverTableBorderFirstEventFired)
                             {

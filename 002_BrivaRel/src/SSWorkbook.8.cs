@@ -854,7 +854,7 @@ namespace BrivaRel
                     }
                     objSSExportSetting.ExportHasUnsavedDBChanges = true;
                     // Called once per recorded row.
-                    UsageTrackingUtilities.TrackFunnelStep(UsageTrackingUtilities.ActivationFunnelSteps.SaveFirstChangeToDB, "");
+                    UsageTrackingUtilities.TrackFunnelStep(UsageTrackingUtilities.ActivationFunnelSteps.ActivationFunnelStep90_ValueUpdatedInExcel, "");
                     // The intro dialog is shown only in Local_DB mode, only before it has been
                     // marked shown, and only while no live instance exists. That keeps it to one
                     // dialog even though this runs once per row.

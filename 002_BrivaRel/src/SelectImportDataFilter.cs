@@ -509,7 +509,7 @@ namespace BrivaRel
             try
             {
                 // Do not display this message when there is no panel width
-                if (!_lstTreeFilters.Any() && _documentUserMode == SSDocumentMode.CLIENT_SIDE && !_isSmallSize)
+                if (!_lstTreeFilters.Any() && _documentUserMode == SSDocumentMode.DesignMode && !_isSmallSize)
                 {
                     lblAddTreeFilters.Visible = true;
                     linkReadMore.Visible = true;
@@ -587,7 +587,7 @@ namespace BrivaRel
             _documentUserMode = documentMode;
 
             // Do not display this message when there is no panel width or when server-side
-            if (show == true && !_isSmallSize && documentMode == SSDocumentMode.CLIENT_SIDE)
+            if (show == true && !_isSmallSize && documentMode == SSDocumentMode.DesignMode)
             {
                 if (tvFilters.Nodes.Count == 0)
                 {
@@ -627,7 +627,7 @@ namespace BrivaRel
                 {
 
                     var activeStaticSheetName = _objSSWorkbook.objPersistedDocSettings.lstSSManagedSheetNames.GetStaticSheetName((Microsoft.Office.Interop.Excel.Worksheet)Globals.SSAddIn.Application.ActiveSheet);
-                    var dataProcessingScripts = _objSSWorkbook.objPersistedDocSettings.DataProcessingScripts.Where(dps => ((dps.IsEnabled == true) && (dps.ScriptType == SSDataProcessingScript.SSDataProcessingScriptType.USER_EXECUTABLE) && (dps.lstSheetsToExecute.Contains(activeStaticSheetName) || (dps.ExecuteForAllSheets)))).ToList();
+                    var dataProcessingScripts = _objSSWorkbook.objPersistedDocSettings.DataProcessingScripts.Where(dps => ((dps.IsEnabled == true) && (dps.ScriptType == DataProcessingScriptType.USER_EXECUTABLE) && (dps.lstSheetsToExecute.Contains(activeStaticSheetName) || (dps.ExecuteForAllSheets)))).ToList();
 
                     if (dataProcessingScripts.Any())
                     {
@@ -921,10 +921,10 @@ namespace BrivaRel
                             filtersUsedByInvisibleWorksheets.Add(objFilter);
                 
                 //Filters to be displayed in Filter Selection pane
-                var filtersToDisplay = _documentUserMode != SSDocumentMode.CLIENT_SIDE ? filtersUsedByWorksheet : _lstTreeFilters;
+                var filtersToDisplay = _documentUserMode != SSDocumentMode.DesignMode ? filtersUsedByWorksheet : _lstTreeFilters;
 
                 // Do not display this message when there is no panel width
-                if (_documentUserMode == SSDocumentMode.CLIENT_SIDE && !filtersToDisplay.Any() && !_isSmallSize)
+                if (_documentUserMode == SSDocumentMode.DesignMode && !filtersToDisplay.Any() && !_isSmallSize)
                 {
                     lblAddTreeFilters.Visible = true;
                     linkReadMore.Visible = true;
@@ -1649,7 +1649,7 @@ namespace BrivaRel
                     var strFullErrorMsg = Resources.uMsgExecuteSQLError + _dataProcessingScript.Name + Resources.uMsgExecuteSQLErrorPossibleCause + System.Environment.NewLine + System.Environment.NewLine + Resources.uMsgExecuteSQLErrorDetails + strErrorMsg;
                     e.Result = strFullErrorMsg;
 
-                    if (AddinUtilities.GetAddInSettings().objApplicationMode == SSApplicationMode.ADMIN && _objSSWorkbook.objDocumentUserMode == SSDocumentMode.CLIENT_SIDE)
+                    if (AddinUtilities.GetAddInSettings().objApplicationMode == SSApplicationMode.Designer && _objSSWorkbook.objDocumentUserMode == SSDocumentMode.DesignMode)
                     {
                         _strErrorMsg = strFullErrorMsg;
                     }

@@ -80,8 +80,8 @@ namespace BrivaRel
                 _lstSortsSettings = new List<SSDesignerSort>();
                 _objSortOrderComboItems = new List<SortOrderComboboxItem>();
                 // ASC must stay first, because index 0 is used as the default order for new rows.
-                _objSortOrderComboItems.Add(new SortOrderComboboxItem () { SortOrderText = "ASC", SortOrderKey = SSSortOrder.ASC.ToString() });
-                _objSortOrderComboItems.Add(new SortOrderComboboxItem () { SortOrderText = "DESC", SortOrderKey = SSSortOrder.DESC.ToString() });
+                _objSortOrderComboItems.Add(new SortOrderComboboxItem () { SortOrderText = "ASC", SortOrderKey = SSSortOrder.AtoZ.ToString() });
+                _objSortOrderComboItems.Add(new SortOrderComboboxItem () { SortOrderText = "DESC", SortOrderKey = SSSortOrder.ZtoA.ToString() });
                 InitializeComponent();
             }
             catch (Exception ex)

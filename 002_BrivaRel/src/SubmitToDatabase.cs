@@ -372,7 +372,7 @@ namespace BrivaRel
 
 
         // Track whenever the user has used the save feature with intention
-        UsageTrackingUtilities.TrackFunnelStep(UsageTrackingUtilities.ActivationFunnelSteps.DataStoredIntoTargetDBSuccessfully, "");
+        UsageTrackingUtilities.TrackFunnelStep(UsageTrackingUtilities.ActivationFunnelSteps.ActivationFunnelStep100_UserClickedSaveToDatabase, "");
 
         string strCellParameterError = "";
 
@@ -913,7 +913,7 @@ namespace BrivaRel
         }
 
         // Track whenever the user has submitted data in a trial successfully
-        UsageTrackingUtilities.TrackFunnelStep(UsageTrackingUtilities.ActivationFunnelSteps.DataStoredInTrialSuccessfully, "");
+        UsageTrackingUtilities.TrackFunnelStep(UsageTrackingUtilities.ActivationFunnelSteps.ActivationFunnelStep110_ChangesSavedToSQLServer, "");
 
         // Show the save intro if it has not already been shown
         bool shareIntroAlreadyDisplayed = false;

@@ -305,7 +305,7 @@ namespace BrivaRel
                     iLastProgressUpdateRow = iPercent;
                 }
                 BrivaRel.GarvaNor.Data.SSColumnMapping objColumn = new BrivaRel.GarvaNor.Data.SSColumnMapping();
-                objColumn.MappingType = BrivaRel.GarvaNor.MappingTypes.Base;
+                objColumn.MappingType = BrivaRel.GarvaNor.MappingTypes.MapToSpreadsheet;
                 objColumn.DatabaseColumnName = lstHeaderNames[iColumn];
                 objColumn.AbsoluteSheetColumnIndex = iFirstDataColumn + iColumn;
 
@@ -320,14 +320,14 @@ namespace BrivaRel
                 // header column, in sheet order, as GetTableData builds it.
                 List<string> lstCellValuesInThisColumn = (from dcr in lstDataRows
                                                           select dcr.C[iColumn] into y select y.V).ToList();
-                objColumn.ColumnType = DatabaseColumnTypes.VarChar;
+                objColumn.ColumnType = DatabaseColumnTypes.Varchar;
                 objColumn.ColumnLength = 0;
                 // Dates are recognised only by the column's number format, never from cell values,
                 // because Value2 gives dates as serial numbers.
                 if (sColumnNumberFormat.Contains("dd/mm/") || sColumnNumberFormat.Contains("mm-dd-yy")
                     || sColumnNumberFormat.Contains("yyyy-mm-dd"))
                 {
-                    objColumn.ColumnType = DatabaseColumnTypes.DateTime;
+                    objColumn.ColumnType = DatabaseColumnTypes.Datetime;
                     foreach (string sCellValue in lstCellValuesInThisColumn)
                     {
                         if (sCellValue.ToUpper() == "NULL" || sCellValue.Length == 0)
@@ -521,17 +521,17 @@ namespace BrivaRel
                     }
                     else if (bIsBooleanColumn)
                     {
-                        objColumn.ColumnType = DatabaseColumnTypes.Boolean;
+                        objColumn.ColumnType = DatabaseColumnTypes.Bit;
                         objColumn.IsNullable = bHasNulls;
                     }
                     else if (bIsGuidColumn)
                     {
-                        objColumn.ColumnType = DatabaseColumnTypes.Guid;
+                        objColumn.ColumnType = DatabaseColumnTypes.Uniqueidentifier;
                         objColumn.IsNullable = bHasNulls;
                     }
                     else
                     {
-                        objColumn.ColumnType = DatabaseColumnTypes.VarChar;
+                        objColumn.ColumnType = DatabaseColumnTypes.Varchar;
                         objColumn.ColumnLength = 0;
                         // Only a literal "NULL" makes a text column nullable here, while empty
                         // cells do not. ColumnLength 0 makes CreateSQLTable emit VARCHAR(MAX).
@@ -622,7 +622,7 @@ namespace BrivaRel
                     {
                         switch (objColumn.MappingType)
                         {
-                            case BrivaRel.GarvaNor.MappingTypes.Base:
+                            case BrivaRel.GarvaNor.MappingTypes.MapToSpreadsheet:
                                 {
                                     // The parameter name comes from the absolute sheet column, so
                                     // sheet column 3 becomes "@3". The per-row loop rebuilds the
@@ -634,7 +634,7 @@ namespace BrivaRel
                                         new SqlParameter(sParamName, DBUtilities.GetSqlDbTypeFromString(objColumn.ColumnType.ToString())));
                                     break;
                                 }
-                            case BrivaRel.GarvaNor.MappingTypes.Add:
+                            case BrivaRel.GarvaNor.MappingTypes.CreatedBy:
                                 {
                                     string sCol = "@VTC_ADDED_COL";
 
@@ -654,7 +654,7 @@ namespace BrivaRel
                                     break;
                                 }
 
-                            case BrivaRel.GarvaNor.MappingTypes.Timestamp:
+                            case BrivaRel.GarvaNor.MappingTypes.ModifiedDateTime:
                                 {
                                     string sCol = "@VTC_TIMESTAMP";
 
@@ -668,7 +668,7 @@ namespace BrivaRel
                                     break;
                                 }
 
-                            case BrivaRel.GarvaNor.MappingTypes.AddUpdate:
+                            case BrivaRel.GarvaNor.MappingTypes.ModifiedBy:
                                 {
                                     string sCol = "@SSADD_UPD_USER";
 
@@ -685,7 +685,7 @@ namespace BrivaRel
                                     break;
                                 }
 
-                            case MappingTypes.Static:
+                            case MappingTypes.CreatedDateTime:
                                 {
                                     string sCol = "@VTC_ADDED_TMSTAMP";
 
@@ -702,7 +702,7 @@ namespace BrivaRel
                                     break;
                                 }
 
-                            case MappingTypes.None:
+                            case MappingTypes.UnusedDBColumn:
                                 {
                                     break;
                                 }
@@ -711,9 +711,9 @@ namespace BrivaRel
                         // A separator follows every mapped column except the last non-None,
                         // non-identity one, which keeps the column and parameter lists aligned.
                         // None columns add neither a name nor a separator.
-                        if (objColumn.MappingType != MappingTypes.None)
+                        if (objColumn.MappingType != MappingTypes.UnusedDBColumn)
                         {
-                            if (objColumn != lstTableColumns.FindAll(x => x.MappingType != MappingTypes.None && x.DatabaseColumnName != IdentityColumn).Last())
+                            if (objColumn != lstTableColumns.FindAll(x => x.MappingType != MappingTypes.UnusedDBColumn && x.DatabaseColumnName != IdentityColumn).Last())
                             {
                                 sColumnList += ", ";
                                 sParamList += ", ";
@@ -728,7 +728,7 @@ namespace BrivaRel
 
                     foreach (BrivaRel.GarvaNor.DCR dcrRow in lstDataRows)
                     {
-                        List<BrivaRel.GarvaNor.Data.SSColumnMapping> lstCols = lstTableColumns.FindAll(x => x.DatabaseColumnName != IdentityColumn && x.MappingType == MappingTypes.Base);
+                        List<BrivaRel.GarvaNor.Data.SSColumnMapping> lstCols = lstTableColumns.FindAll(x => x.DatabaseColumnName != IdentityColumn && x.MappingType == MappingTypes.MapToSpreadsheet);
                         foreach (BrivaRel.GarvaNor.Data.SSColumnMapping objColumn in lstCols)
                         {
 
@@ -856,9 +856,9 @@ namespace BrivaRel
                             : ""
                         )
                         + ( objColumn.ColumnType == DatabaseColumnTypes.Money 
-                            || objColumn.ColumnType == DatabaseColumnTypes.VarChar
+                            || objColumn.ColumnType == DatabaseColumnTypes.Varchar
                             || objColumn.ColumnType == DatabaseColumnTypes.Char
-                            || objColumn.ColumnType == DatabaseColumnTypes.VarBinary
+                            || objColumn.ColumnType == DatabaseColumnTypes.Varbinary
                             ? "(" + (objColumn.ColumnLength > 0 
                             ? objColumn.ColumnLength.ToString() : "MAX" ) + ")" 
                             : ""

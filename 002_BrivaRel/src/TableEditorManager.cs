@@ -379,12 +379,12 @@ namespace BrivaRel
                 string strLength = string.Empty;
                 switch (column.ColumnType)
                 {
-                    case DatabaseColumnTypes.binary:
-                    case DatabaseColumnTypes.varbinary:
+                    case DatabaseColumnTypes.Binary:
+                    case DatabaseColumnTypes.Varbinary:
                         strLength = strLength + "(" + column.Length.ToString() + ")";
                         break;
-                    case DatabaseColumnTypes.nchar:
-                    case DatabaseColumnTypes.nvarchar:
+                    case DatabaseColumnTypes.Nchar:
+                    case DatabaseColumnTypes.Nvarchar:
                         if (column.Length > 0)
                         {
                             strLength = strLength + "(" + column.Length.ToString() + ")";
@@ -394,8 +394,8 @@ namespace BrivaRel
                             strLength = strLength + "(max)";
                         }
                         break;
-                    case DatabaseColumnTypes.numeric:
-                    case DatabaseColumnTypes.@decimal:
+                    case DatabaseColumnTypes.Numeric:
+                    case DatabaseColumnTypes.Decimal:
                         strLength = strLength + "(" + column.Precision.ToString() + "," + column.Scale.ToString() + ")";
                         break;
                 }
@@ -542,12 +542,12 @@ namespace BrivaRel
                 string strLength = string.Empty;
                 switch (column.ColumnType)
                 {
-                    case DatabaseColumnTypes.binary:
-                    case DatabaseColumnTypes.varbinary:
+                    case DatabaseColumnTypes.Binary:
+                    case DatabaseColumnTypes.Varbinary:
                         strLength = strLength + "(" + column.Length.ToString() + ")";
                         break;
-                    case DatabaseColumnTypes.nchar:
-                    case DatabaseColumnTypes.nvarchar:
+                    case DatabaseColumnTypes.Nchar:
+                    case DatabaseColumnTypes.Nvarchar:
                         if (column.Length > 0)
                         {
                             strLength = strLength + "(" + column.Length.ToString() + ")";
@@ -557,8 +557,8 @@ namespace BrivaRel
                             strLength = strLength + "(max)";
                         }
                         break;
-                    case DatabaseColumnTypes.numeric:
-                    case DatabaseColumnTypes.@decimal:
+                    case DatabaseColumnTypes.Numeric:
+                    case DatabaseColumnTypes.Decimal:
                         strLength = strLength + "(" + column.Precision.ToString() + "," + column.Scale.ToString() + ")";
                         break;
                 }
@@ -784,18 +784,18 @@ namespace BrivaRel
             }
             switch (databaseColumnInfo1.ColumnType)
             {
-                case DatabaseColumnTypes.binary:
-                case DatabaseColumnTypes.varbinary:
-                case DatabaseColumnTypes.nchar:
-                case DatabaseColumnTypes.nvarchar:
+                case DatabaseColumnTypes.Binary:
+                case DatabaseColumnTypes.Varbinary:
+                case DatabaseColumnTypes.Nchar:
+                case DatabaseColumnTypes.Nvarchar:
                     if (databaseColumnInfo1.Length != databaseColumnInfo2.Length)
                     {
                         return false;
                     }
 
                     break;
-                case DatabaseColumnTypes.numeric:
-                case DatabaseColumnTypes.@decimal:
+                case DatabaseColumnTypes.Numeric:
+                case DatabaseColumnTypes.Decimal:
                     if (databaseColumnInfo1.Scale != databaseColumnInfo2.Scale || databaseColumnInfo1.Precision != databaseColumnInfo2.Precision)
                     {
                         return false;

@@ -20,5 +20,9 @@ namespace BrivaRel {
         public static void TrackAction(string ActionName) { Handler.TrackAction(ActionName); }
         public static void TrackAction(string ActionName, string ActionDetails) { Handler.TrackAction(ActionName, ActionDetails); }
         public static void TrackError(string ErrorMsg) { Handler.TrackError(ErrorMsg); }
+
+        public enum TrackedActionsEnum {
+            DataStoredIntoTargetDBSuccessfully
+        }
     }
 }

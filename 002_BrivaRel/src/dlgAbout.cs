@@ -57,7 +57,7 @@ namespace BrivaRel
             try
             {
                 string installerType;
-                if (Globals.SSAddIn.InstallerType == InstallerType.InnoSetup)
+                if (Globals.SSAddIn.InstallerType == InstallerType.PerMachine)
                     installerType = QlmLicenseLib.Resources.Resources.InnoSetup;
                 else
                     installerType = QlmLicenseLib.Resources.Resources.MSI;
@@ -435,15 +435,15 @@ namespace BrivaRel
                 {
                     // If ActiveWorkbook was DESIGNER and license changed to EDITOR then need to change our app mode to EDITOR
                     // Otherwise DESIGNER mode will be enabled until user clicks on a worksheet that will trigger our mode check
-                    if (Globals.SSAddIn.BrivaRelLicense.IsLicenseDesignerOrEditor() == SSApplicationMode.Editor)
+                    if (Globals.SSAddIn.BrivaRelLicense.IsLicenseDesignerOrEditor() == SSApplicationMode.DataUser)
                     {
                         // The active workbook may not be a tracked workbook, in which case this
                         // returns null.
                         var ssWb = SSWorkbookUtilities.GetActiveSSWorkbook(Globals.SSAddIn.Application.ActiveWorkbook);
-                        if (ssWb != null && ssWb.objDocumentUserMode == SSDocumentMode.Designer)
+                        if (ssWb != null && ssWb.objDocumentUserMode == SSDocumentMode.DesignMode)
                         {
                             // The mode is switched before DisableDesignerMode is called.
-                            ssWb.objDocumentUserMode = SSDocumentMode.Editor;
+                            ssWb.objDocumentUserMode = SSDocumentMode.UserMode;
                             ssWb.DisableDesignerMode();
                         }
                     }

@@ -94,7 +94,7 @@ namespace BrivaRel
                             string strTextDBColumnTypes = Convert.ToString(GarvaNor.DatabaseColumnTypes.Varchar) + ","
                                                         + Convert.ToString(GarvaNor.DatabaseColumnTypes.Nvarchar) + ","
                                                         + Convert.ToString(GarvaNor.DatabaseColumnTypes.Char) + ","
-                                                        + Convert.ToString(GarvaNor.DatabaseColumnTypes.NChar) + ","
+                                                        + Convert.ToString(GarvaNor.DatabaseColumnTypes.Nchar) + ","
                                                         + Convert.ToString(GarvaNor.DatabaseColumnTypes.Text) + ",";
 
 

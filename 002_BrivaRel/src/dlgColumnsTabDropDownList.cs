@@ -258,7 +258,7 @@ namespace BrivaRel
                 List<string> lstVisibleSheets = ExcelWorkbookUtilities.GetVisibleSheetsInActiveWorkbook();
                 Dictionary<string, HashSet<string>> dictTreeFilterGroupParameters = (ssWorkbook.GetImportFilterControl(false)._TreeFilterGroupParameters);
                 dlgInsertParameter dlgParams = new dlgInsertParameter(dictColumnsInSrcTable, ssWorkbook.objPersistedDocSettings.lstSSImportFilters, 
-                    lstVisibleSheets, dictTreeFilterGroupParameters, dlgInsertParameter.InsertFromDialog.DropDownListFilter);
+                    lstVisibleSheets, dictTreeFilterGroupParameters, dlgInsertParameter.InsertFromDialog.GeneralInsert);
                 dlgParams.ShowDialog();
                 if (dlgParams.DialogResult == DialogResult.OK)
                 {
@@ -323,7 +323,7 @@ namespace BrivaRel
                 }
                 else
                 {
-                    objUpdatedLookupColumn.LookupType = LookupTypes.DataDriven;
+                    objUpdatedLookupColumn.LookupType = LookupTypes.Database;
 
                     // Index 0 counts as no selection, the same as -1, so the first item of each
                     // list is never accepted as a choice. The same rule applies to the three

@@ -690,7 +690,7 @@ namespace BrivaRel
                 // strSQLPasswordNotSavedInDocument on the worker thread, where the controls cannot
                 // be read.
                 GetValuesFromGUIControls();
-                UsageTrackingUtilities.TrackFunnelStep(UsageTrackingUtilities.ActivationFunnelSteps.SignInClickedOrNewBrivaRelheetClicked);
+                UsageTrackingUtilities.TrackFunnelStep(UsageTrackingUtilities.ActivationFunnelSteps.ActivationFunnelStep60_DBConnectionTested);
 
                 // A fresh worker is created for each test, and each handler detaches itself from
                 // it when it runs.
@@ -835,14 +835,14 @@ namespace BrivaRel
                     if (this._bConnectionSucceeded == true)
                     {
                         //inform dll
-                        UsageTrackingUtilities.TrackFunnelStep(UsageTrackingUtilities.ActivationFunnelSteps.SignInSucceeded);
+                        UsageTrackingUtilities.TrackFunnelStep(UsageTrackingUtilities.ActivationFunnelSteps.ActivationFunnelStep70_DBConnectionSucceeded);
 
                         // Only OK picks a default database, and only for an Azure SQL Database on
                         // a worksheet document; Test connection skips this.
                         if (this._bCloseDialogAfterConnectionTest)
                         {
                             //If SQL Azure DB, and it is a worksheet, then have user select the database.
-                            if (this.objUpdatedDBConnection.ServerEdition == SSDBConnection.ServerEditions.SQLAzureDatabase && this._objDocumentMode == SSDocumentMode.SSDocumentModeWorksheet)
+                            if (this.objUpdatedDBConnection.ServerEdition == SQLServerEditions.SQL_Azure && this._objDocumentMode == SSDocumentMode.SSDocumentModeWorksheet)
                             {
                                 // The listing runs on a copy with DefaultDatabase cleared, so
                                 // objUpdatedDBConnection keeps its own value for the checks below.

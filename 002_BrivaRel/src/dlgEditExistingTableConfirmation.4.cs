@@ -21,16 +21,16 @@ namespace BrivaRel
 		{
 			switch (columnDataType)
 			{
-				case DatabaseColumnTypes.nvarchar:
-				case DatabaseColumnTypes.varchar:
+				case DatabaseColumnTypes.Nvarchar:
+				case DatabaseColumnTypes.Varchar:
 					gvTableColumns.Rows[rowIndex].Cells["Length"].ReadOnly = false;
 					if (gvTableColumns.Rows[rowIndex].Tag != null)
 					{
 						var columnInfo = (DatabaseColumnInfo)gvTableColumns.Rows[rowIndex].Tag;
 						// Stored type is also variable-length text, so its length is shown as is.
 						// Otherwise the row is changing type and falls back to "Max".
-						if (columnInfo.ColumnType == DatabaseColumnTypes.nvarchar
-							|| columnInfo.ColumnType == DatabaseColumnTypes.varchar)
+						if (columnInfo.ColumnType == DatabaseColumnTypes.Nvarchar
+							|| columnInfo.ColumnType == DatabaseColumnTypes.Varchar)
 						{
 							gvTableColumns.Rows[rowIndex].Cells["Length"].Value = columnInfo.Length;
 						}
@@ -44,14 +44,14 @@ namespace BrivaRel
 						gvTableColumns.Rows[rowIndex].Cells["Length"].Value = "Max";
 					}
 					break;
-				case DatabaseColumnTypes.nchar:
-				case DatabaseColumnTypes.@char:
+				case DatabaseColumnTypes.Nchar:
+				case DatabaseColumnTypes.Char:
 					gvTableColumns.Rows[rowIndex].Cells["Length"].ReadOnly = false;
 					if (gvTableColumns.Rows[rowIndex].Tag != null)
 					{
 						var columnInfo = (DatabaseColumnInfo)gvTableColumns.Rows[rowIndex].Tag;
-						if (columnInfo.ColumnType == DatabaseColumnTypes.nchar
-							|| columnInfo.ColumnType == DatabaseColumnTypes.@char)
+						if (columnInfo.ColumnType == DatabaseColumnTypes.Nchar
+							|| columnInfo.ColumnType == DatabaseColumnTypes.Char)
 						{
 							// A zero or negative stored length shows as blank rather than "0".
 							gvTableColumns.Rows[rowIndex].Cells["Length"].Value = (columnInfo.Length > 0 ? columnInfo.Length.ToString() : "");
@@ -66,8 +66,8 @@ namespace BrivaRel
 						gvTableColumns.Rows[rowIndex].Cells["Length"].Value = "1";
 					}
 					break;
-				case DatabaseColumnTypes.decimal_t:
-				case DatabaseColumnTypes.numeric:
+				case DatabaseColumnTypes.Decimal:
+				case DatabaseColumnTypes.Numeric:
 					gvTableColumns.Rows[rowIndex].Cells["Length"].ReadOnly = true;
 					if (gvTableColumns.Rows[rowIndex].Tag != null)
 					{

@@ -92,8 +92,8 @@ namespace BrivaRel
 
                     // Because SQL column max length is a byte, not a character length,
                     // the number of characters that can be stored is half (except for (n)text and (n)varchar(max))
-                    if (objColumn.ColumnType == DatabaseColumnTypes.NVarChar ||
-                        objColumn.ColumnType == DatabaseColumnTypes.NChar)
+                    if (objColumn.ColumnType == DatabaseColumnTypes.Nvarchar ||
+                        objColumn.ColumnType == DatabaseColumnTypes.Nchar)
                     {
                         // Only positive byte lengths are halved, so an nvarchar(50) reported as
                         // 100 shows 50. Zero or negative lengths are kept as they are.
@@ -105,11 +105,11 @@ namespace BrivaRel
 
                     // Only character, binary and decimal types keep their length/precision/scale
                     if (objColumn.ColumnType != DatabaseColumnTypes.Char &&
-                        objColumn.ColumnType != DatabaseColumnTypes.VarChar &&
-                        objColumn.ColumnType != DatabaseColumnTypes.NChar &&
-                        objColumn.ColumnType != DatabaseColumnTypes.NVarChar &&
+                        objColumn.ColumnType != DatabaseColumnTypes.Varchar &&
+                        objColumn.ColumnType != DatabaseColumnTypes.Nchar &&
+                        objColumn.ColumnType != DatabaseColumnTypes.Nvarchar &&
                         objColumn.ColumnType != DatabaseColumnTypes.Binary &&
-                        objColumn.ColumnType != DatabaseColumnTypes.VarBinary &&
+                        objColumn.ColumnType != DatabaseColumnTypes.Varbinary &&
                         objColumn.ColumnType != DatabaseColumnTypes.Decimal &&
                         objColumn.ColumnType != DatabaseColumnTypes.Numeric)
                     {

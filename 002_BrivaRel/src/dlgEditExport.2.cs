@@ -241,7 +241,7 @@ namespace BrivaRel
                         // no sheet column, index -1, and are never keys.
                         objModifiedSSExportSetting.lstColumnMapping.Add(new SSColumnMapping
                                                                             {
-                                                                                MappingType = MappingTypes.DoNotUseColumn,
+                                                                                MappingType = MappingTypes.UnusedDBColumn,
                                                                                 DatabaseColumnName = objColInfo.DatabaseColumnName,
                                                                                 ColumnType = objColInfo.ColumnType,
                                                                                 ColumnLength = intTableColumnLength,
@@ -271,7 +271,7 @@ namespace BrivaRel
                     {
                         objModifiedSSExportSetting.lstColumnMapping.Add(new SSColumnMapping
                                                                             {
-                                                                                MappingType = MappingTypes.CreatedDate,
+                                                                                MappingType = MappingTypes.CreatedDateTime,
                                                                                 DatabaseColumnName = objColInfo.DatabaseColumnName,
                                                                                 ColumnType = objColInfo.ColumnType,
                                                                                 ColumnLength = intTableColumnLength,
@@ -318,7 +318,7 @@ namespace BrivaRel
 
                         objModifiedSSExportSetting.lstColumnMapping.Add(new SSColumnMapping
                                                                             {
-                                                                                MappingType = MappingTypes.ModifiedTime,
+                                                                                MappingType = MappingTypes.ModifiedDateTime,
                                                                                 DatabaseColumnName = objColInfo.DatabaseColumnName,
                                                                                 ColumnType = objColInfo.ColumnType,
                                                                                 ColumnLength = intTableColumnLength,
@@ -333,7 +333,7 @@ namespace BrivaRel
                     {
                         objModifiedSSExportSetting.lstColumnMapping.Add(new SSColumnMapping
                                                                             {
-                                                                                MappingType = MappingTypes.SQLUserName,
+                                                                                MappingType = MappingTypes.InsertSQLUserName,
                                                                                 DatabaseColumnName = objColInfo.DatabaseColumnName,
                                                                                 ColumnType = objColInfo.ColumnType,
                                                                                 ColumnLength = intTableColumnLength,
@@ -414,7 +414,7 @@ namespace BrivaRel
                             objModifiedSSExportSetting.lstColumnMapping.Add   (
                                 new SSColumnMapping
                                 {
-                                    MappingType = MappingTypes.FilterAndFilterPart,
+                                    MappingType = MappingTypes.InsertFilterValue,
                                     InsertFilterValue_Part = intInsertFilterValuePartID,
                                     DatabaseColumnName = objColInfo.DatabaseColumnName,
                                     ColumnType = objColInfo.ColumnType,
@@ -441,7 +441,7 @@ namespace BrivaRel
                             // other mapping type uses -1 and false.
                             objModifiedSSExportSetting.lstColumnMapping.Add(new SSColumnMapping
                                                                                 {
-                                                                                    MappingType = MappingTypes.SpreadsheetColumn,
+                                                                                    MappingType = MappingTypes.MapToSpreadsheet,
                                                                                     DatabaseColumnName = objColInfo.DatabaseColumnName,
                                                                                     ColumnType = objColInfo.ColumnType,
                                                                                     ColumnLength = intTableColumnLength,

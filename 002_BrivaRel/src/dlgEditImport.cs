@@ -372,7 +372,7 @@ namespace BrivaRel
                 SSWorkbook objSSWorkbook = SSWorkbookUtilities.GetActiveSSWorkbook(Globals.SSAddIn.Application.ActiveWorkbook);
                 List<String> lstSheetsInWorkbook = ExcelWorkbookUtilities.GetVisibleSheetsInActiveWorkbook();
                 Dictionary<String, HashSet<String>> lstTreeFilterGroups = objSSWorkbook.GetImportFilterControl(true)._TreeFilterGroupParameters;
-                dlgInsertParameter objInsertParameter = new dlgInsertParameter(lstInputValues, objSSWorkbook.objPersistedDocSettings.lstSSImportFilters, lstSheetsInWorkbook, lstTreeFilterGroups, dlgInsertParameter.InsertFromDialog.ImportParameter);
+                dlgInsertParameter objInsertParameter = new dlgInsertParameter(lstInputValues, objSSWorkbook.objPersistedDocSettings.lstSSImportFilters, lstSheetsInWorkbook, lstTreeFilterGroups, dlgInsertParameter.InsertFromDialog.DatabaseImport);
                 DialogResult result = objInsertParameter.ShowDialog();
 
                 if (objInsertParameter.DialogResult == DialogResult.OK)

@@ -253,7 +253,7 @@ using Process = System.Diagnostics.Process;
                 //get the import filters and the visible sheets as a list
                 List<String> lstVisibleSheetsInWorkbook = ExcelWorkbookUtilities.GetVisibleSheetsInActiveWorkbook();
 
-                dlgInsertParameter frmInsertCellparm = new dlgInsertParameter(dctCustomQueryParameterInfo, objCurrentWB.objPersistedDocSettings.lstSSImportFilters, lstVisibleSheetsInWorkbook, dlgInsertParameter.InsertFromDialog.dlgEditImportFilter);
+                dlgInsertParameter frmInsertCellparm = new dlgInsertParameter(dctCustomQueryParameterInfo, objCurrentWB.objPersistedDocSettings.lstSSImportFilters, lstVisibleSheetsInWorkbook, dlgInsertParameter.InsertFromDialog.TreeFilters);
 
                 DialogResult dlgResult = frmInsertCellparm.ShowDialog();
                 if (frmInsertCellparm.DialogResult == System.Windows.Forms.DialogResult.OK)

@@ -231,7 +231,7 @@ namespace BrivaRel
                 List<string> lstSheets = ExcelWorkbookUtilities.GetVisibleSheetsInActiveWorkbook();
                 Dictionary<string, HashSet<string>> dictPath = curSSWorkbook.GetImportFilterControl().GetTreeFilterGroupParameters();
 
-                dlgInsertParameter dlg = new dlgInsertParameter(dictCurrentParameter, curSSWorkbook.objPersistedDocSettings.lstSSImportFilters, lstSheets, dictPath, dlgInsertParameter.InsertFromDialog.NONE);
+                dlgInsertParameter dlg = new dlgInsertParameter(dictCurrentParameter, curSSWorkbook.objPersistedDocSettings.lstSSImportFilters, lstSheets, dictPath, dlgInsertParameter.InsertFromDialog.DesignerColumnDetails);
                 DialogResult dlgResult = dlg.ShowDialog();
 
                 if(dlg.DialogResult == DialogResult.OK)

@@ -88,7 +88,7 @@ namespace BrivaRel.Database
 
                 switch (objColMapping.ColumnType)
                 {
-                    case DatabaseColumnTypes.@decimal: //decimal
+                    case DatabaseColumnTypes.Decimal: //decimal
                         if (objColMapping.IsNullable == true && strValue.Length == 0)
                         {
                             if (objDocSettings.ReplaceNullWithEmptyDefaultValue == true)
@@ -109,7 +109,7 @@ namespace BrivaRel.Database
                         }
                         break;
 
-                    case DatabaseColumnTypes.@BIT: //bool
+                    case DatabaseColumnTypes.Bit: //bool
                         if (objColMapping.IsNullable == true && strValue.Length == 0)
                         {
                             if (objDocSettings.ReplaceNullWithEmptyDefaultValue == true)
@@ -127,12 +127,12 @@ namespace BrivaRel.Database
                         }
                         break;
 
-                    case DatabaseColumnTypes.DOUBLE: //double //float
-                    case DatabaseColumnTypes.FLOAT:
-                    case DatabaseColumnTypes.MONEY: //decimal
-                    case DatabaseColumnTypes.SMALLMONEY:
-                    case DatabaseColumnTypes.REAL: //float
-                    case DatabaseColumnTypes.SINGLE: //float
+                    case DatabaseColumnTypes.Double: //double //float
+                    case DatabaseColumnTypes.Float:
+                    case DatabaseColumnTypes.Money: //decimal
+                    case DatabaseColumnTypes.Smallmoney:
+                    case DatabaseColumnTypes.Real: //float
+                    case DatabaseColumnTypes.Single: //float
 
                         if (objColMapping.IsNullable == true && strValue.Length == 0)
                         {
@@ -159,7 +159,7 @@ namespace BrivaRel.Database
                         }
                         break;
 
-                    case DatabaseColumnTypes.INT: //int
+                    case DatabaseColumnTypes.Int: //int
                         if (objColMapping.IsNullable == true && strValue.Length == 0)
                         {
                             if (objDocSettings.ReplaceNullWithEmptyDefaultValue == true)
@@ -177,7 +177,7 @@ namespace BrivaRel.Database
                         }
                         break;
 
-                    case DatabaseColumnTypes.SMALLINT: //Int16
+                    case DatabaseColumnTypes.Smallint: //Int16
                         if (objColMapping.IsNullable == true && strValue.Length == 0)
                         {
                             if (objDocSettings.ReplaceNullWithEmptyDefaultValue == true)
@@ -197,7 +197,7 @@ namespace BrivaRel.Database
 
 
 
-                    case DatabaseColumnTypes.TINYINT: //byte
+                    case DatabaseColumnTypes.Tinyint: //byte
                         if (objColMapping.IsNullable == true && strValue.Length == 0)
                         {
                             if (objDocSettings.ReplaceNullWithEmptyDefaultValue == true)
@@ -215,7 +215,7 @@ namespace BrivaRel.Database
                         }
                         break;
 
-                    case DatabaseColumnTypes.UNIQUEIDENTIFIER: //Guid/uniqueIdentifier
+                    case DatabaseColumnTypes.Uniqueidentifier: //Guid/uniqueIdentifier
                         if (objColMapping.IsNullable == true && strValue.Length == 0)
                         {
 
@@ -234,11 +234,11 @@ namespace BrivaRel.Database
                         }
                         break;
 
-                    case DatabaseColumnTypes.@char: //string //char
-                    case DatabaseColumnTypes.@nchar: //string //nchar
-                    case DatabaseColumnTypes.@nvarchar: //string //nvarchar
-                    case DatabaseColumnTypes.@varchar: //string //varchar
-                    case DatabaseColumnTypes.@XML: //string //xml
+                    case DatabaseColumnTypes.Char: //string //char
+                    case DatabaseColumnTypes.Nchar: //string //nchar
+                    case DatabaseColumnTypes.Nvarchar: //string //nvarchar
+                    case DatabaseColumnTypes.Varchar: //string //varchar
+                    case DatabaseColumnTypes.Xml: //string //xml
                         if (objColMapping.ColumnLength > 0)
                         {
                             if (strValue.Length > objColMapping.ColumnLength)
@@ -255,12 +255,12 @@ namespace BrivaRel.Database
                         objExcelValue = strValue;
                         break;
 
-                    case DatabaseColumnTypes.TEXT: //string
-                    case DatabaseColumnTypes.NTEXT: //string
+                    case DatabaseColumnTypes.Text: //string
+                    case DatabaseColumnTypes.Ntext: //string
                         objExcelValue = strValue;
                         break;
 
-                    case DatabaseColumnTypes.Variant: //object //sql_variant
+                    case DatabaseColumnTypes.Sql_variant: //object //sql_variant
                         if (objColMapping.IsNullable == true && strValue.Length == 0)
                         {
                             if (objDocSettings.ReplaceNullWithEmptyDefaultValue == true)
@@ -278,10 +278,10 @@ namespace BrivaRel.Database
                         }
                         break;
 
-                    case DatabaseColumnTypes.DateTime: //DateTime //datetime
-                    case DatabaseColumnTypes.SMALLDATETIME: //DateTime
-                    case DatabaseColumnTypes.DATE: //DateTime
-                    case DatabaseColumnTypes.DateTime2: //DateTime
+                    case DatabaseColumnTypes.Datetime: //DateTime //datetime
+                    case DatabaseColumnTypes.Smalldatetime: //DateTime
+                    case DatabaseColumnTypes.Date: //DateTime
+                    case DatabaseColumnTypes.Datetime2: //DateTime
                         if (objColMapping.IsNullable == true && strValue.Length == 0)
                         {
                             if (objDocSettings.ReplaceNullWithEmptyDefaultValue == true)
@@ -299,7 +299,7 @@ namespace BrivaRel.Database
                         }
                         break;
 
-                    case DatabaseColumnTypes.TIME: //TimeSpan
+                    case DatabaseColumnTypes.Time: //TimeSpan
                         if (objColMapping.IsNullable == true && strValue.Length == 0)
                         {
                             objExcelValue = null;
@@ -310,7 +310,7 @@ namespace BrivaRel.Database
                         }
                         break;
 
-                    case DatabaseColumnTypes.DateTimeOffset: //DateTimeOffset
+                    case DatabaseColumnTypes.Datetimeoffset: //DateTimeOffset
                         if (objColMapping.IsNullable == true && strValue.Length == 0)
                         {
                             if (objDocSettings.ReplaceNullWithEmptyDefaultValue == true)

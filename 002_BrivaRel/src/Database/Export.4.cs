@@ -51,8 +51,8 @@ namespace BrivaRel.Database
                         SetProgressText.DynamicInvoke("Conflict detection. This may take a while...");
 
                         //Get settings that we need from our export settings
-                        SSColumnMapping objLastSavedColumnMapping = objExportSetting.lstColumnMapping.Find(x => (int)x.MappingType == (int)SSColumnMappingExtensions.MappingTypes.LastSavedColumn);
-                        SSColumnMapping objLastSavedByColumnMapping = objExportSetting.lstColumnMapping.Find(x => (int)x.MappingType == (int)SSColumnMappingExtensions.MappingTypes.LastSavedByColumn);
+                        SSColumnMapping objLastSavedColumnMapping = objExportSetting.lstColumnMapping.Find(x => (int)x.MappingType == (int)MappingTypes.ModifiedDateTime);
+                        SSColumnMapping objLastSavedByColumnMapping = objExportSetting.lstColumnMapping.Find(x => (int)x.MappingType == (int)MappingTypes.ModifiedBy);
 
                         objDbCommand.Parameters.Clear();
                         //Build our sql query.
@@ -64,12 +64,12 @@ namespace BrivaRel.Database
                         {
                             switch (objKeyColumn.MappingType)
                             {
-                                case SSColumnMappingExtensions.MappingTypes.Column:
+                                case MappingTypes.MapToSpreadsheet:
                                     strQuery += "[" + EscapeIdentifier(objKeyColumn.DatabaseColumnName) + "] = @param" + objKeyColumn.AbsoluteSheetColumnIndex.ToString();
                                     objDbCommand.Parameters.Add(new SqlParameter("@param" + objKeyColumn.AbsoluteSheetColumnIndex,
                                         DBUtilities.GetSqlDbTypeFromString(objKeyColumn.ColumnType.ToString())));
                                     break;
-                                case SSColumnMappingExtensions.MappingTypes.WorksheetParameter:
+                                case MappingTypes.InsertFilterValue:
                                     string strParameterName = "@SSFilter_" + objKeyColumn.FilterName.Replace(" ", "_");
                                     string strParameterValue = objDocSettings.lstLastSelectedFilterValues.Find(objFilterValue => objFilterValue.FilterName_ID == objKeyColumn.FilterName).FilterValues;
                                     //If we have multiple parts, we need to handle where their value comes from and create consistent names
@@ -93,7 +93,7 @@ namespace BrivaRel.Database
                                         objKeyColumn,
                                         objDocSettings);
                                     break;
-                                case SSColumnMappingExtensions.MappingTypes.SQLQuery:
+                                case MappingTypes.MapToSQLQuery:
                                     string strParameterString = "";
                                     strQuery += "[" + EscapeIdentifier(objKeyColumn.DatabaseColumnName) + "] = (" + objKeyColumn.MappedToSQLQuery + ")";
                                     strQuery = DBUtilities.InsertSQLParameterValues(strQuery,
@@ -127,7 +127,7 @@ namespace BrivaRel.Database
                             
                             for (int i = startIndex; i <= stopIndex; i++)
                             {
-                                foreach (SSColumnMapping objExcelKeyColumn in lstExportSettingMappings.FindAll(x => x.MappingType == SSColumnMappingExtensions.MappingTypes.Column)) // can only do primary key columns for this mapping type
+                                foreach (SSColumnMapping objExcelKeyColumn in lstExportSettingMappings.FindAll(x => x.MappingType == MappingTypes.MapToSpreadsheet)) // can only do primary key columns for this mapping type
                                 {
                                     DBUtilities.SetParameterValue(objDbCommand.Parameters["@param" + objExcelKeyColumn.AbsoluteSheetColumnIndex],
                                         lstChangedSpreadsheetRows[i].K.PrimaryKeyValue.Find(x => x.I == objExcelKeyColumn.AbsoluteSheetColumnIndex).V,
@@ -142,7 +142,7 @@ namespace BrivaRel.Database
                                     DateTime ConflictDetectionDBTimestamp;
                                     if (!objDBReader.IsDBNull(objDBReader.GetOrdinal(objLastSavedColumnMapping.DatabaseColumnName)))
                                     {
-                                        if (objLastSavedColumnMapping.ColumnType == DatabaseColumnTypes.DateTimeOffset)
+                                        if (objLastSavedColumnMapping.ColumnType == DatabaseColumnTypes.Datetimeoffset)
                                         {
                                             ConflictDetectionDBTimestamp =
                                                 objDBReader.GetDateTimeOffset(objDBReader.GetOrdinal(objLastSavedColumnMapping.DatabaseColumnName))
@@ -156,7 +156,7 @@ namespace BrivaRel.Database
 
                                         PrimaryKey objPrimaryKey = new PrimaryKey();
 
-                                        foreach (SSColumnMapping objKeyColumn in lstExportSettingMappings.FindAll(x => (int)x.MappingType == (int)SSColumnMappingExtensions.MappingTypes.Column))
+                                        foreach (SSColumnMapping objKeyColumn in lstExportSettingMappings.FindAll(x => (int)x.MappingType == (int)MappingTypes.MapToSpreadsheet))
                                         {
                                             string strValue = "";
                                             if (objKeyColumn.ColumnIsDate())
@@ -215,7 +215,7 @@ namespace BrivaRel.Database
                                             //Create a new row
                                             DCR dcRow = new DCR();
 
-                                            foreach (SSColumnMapping objKeyColumn in objExportSetting.lstColumnMapping.FindAll(x => (int)x.MappingType == (int)SSColumnMappingExtensions.MappingTypes.Column))
+                                            foreach (SSColumnMapping objKeyColumn in objExportSetting.lstColumnMapping.FindAll(x => (int)x.MappingType == (int)MappingTypes.MapToSpreadsheet))
                                             {
                                                 //For each of the mapped columns, add them to our DCR's row object
                                                 dcRow.C.Add(new C

@@ -84,7 +84,7 @@ namespace BrivaRel.Database
                 {
                     lstKeyColumns = objExportRange.lstColumnMapping.FindAll(x => x.IsKeyColumn).OrderBy(x => x.AbsoluteSheetColumnIndex).ToList();
 
-                    List<SSColumnMapping> lstFilterKeyColumns = objExportRange.lstColumnMapping.FindAll(x => x.IsKeyColumn && x.MappingType == MappingTypes.FilterValue);
+                    List<SSColumnMapping> lstFilterKeyColumns = objExportRange.lstColumnMapping.FindAll(x => x.IsKeyColumn && x.MappingType == MappingTypes.InsertFilterValue);
                     List<DCR> lstModifiedDataRows = objExportRange.lstChangedRows.FindAll(x => x.M == true);
                     List<DCR> lstDeletedRows = objExportRange.lstChangedRows.FindAll(x => x.D == true);
                     List<DCR> lstInsertedRows = objExportRange.lstChangedRows.FindAll(x => x.I == true);
@@ -133,18 +133,18 @@ namespace BrivaRel.Database
 
                         foreach (SSColumnMapping objColumn in lstKeyColumns)
                         {
-                            if (objColumn.MappingType == MappingTypes.RangeColumn)
+                            if (objColumn.MappingType == MappingTypes.MapToSpreadsheet)
                             {
                                 strDeleteCommand += "[" + objColumn.DatabaseColumnName + "] = " + Common.strSQLParameterStart + objColumn.AbsoluteSheetColumnIndex;
                                 DeleteCommand.Parameters.Add(new SqlParameter(Common.strSQLParameterStart + objColumn.AbsoluteSheetColumnIndex, DBUtilities.GetSqlDbTypeFromString(objColumn.ColumnType.ToString()))).SourceColumn = objColumn.DatabaseColumnName;
 
                                 DeleteDataTable.Columns.Add(objColumn.DatabaseColumnName, objColumn.GetDotNetType());
                             }
-                            else if (objColumn.MappingType == MappingTypes.CurrentRangeValueAsFixedValue)
+                            else if (objColumn.MappingType == MappingTypes.PivotKeyColumn)
                             {
                                 continue;
                             }
-                            else if (objColumn.MappingType == MappingTypes.FilterValue)
+                            else if (objColumn.MappingType == MappingTypes.InsertFilterValue)
                             {
                                 string pName = Common.strSQLCommandStart + objColumn.FilterName.Replace("@", "");
                                 strDeleteCommand += "[" + objColumn.DatabaseColumnName + "] = " + pName;
@@ -152,7 +152,7 @@ namespace BrivaRel.Database
 
                                 DeleteDataTable.Columns.Add(objColumn.DatabaseColumnName, objColumn.GetDotNetType());
                             }
-                            else if (objColumn.MappingType == MappingTypes.CellFormulaQuery)
+                            else if (objColumn.MappingType == MappingTypes.MapToSQLQuery)
                             {
                                 string strInQuery = "";
                                 strDeleteCommand += " [" + objColumn.DatabaseColumnName + "] = " + objColumn.MappedToSQLQuery;
@@ -173,7 +173,7 @@ namespace BrivaRel.Database
 
                         DeleteCommand.CommandText = strDeleteCommand;
 
-                        List<SSColumnMapping> lstIncludeInPrimaryKeyColumns = lstKeyColumns.FindAll(x => x.MappingType == MappingTypes.RangeColumn);
+                        List<SSColumnMapping> lstIncludeInPrimaryKeyColumns = lstKeyColumns.FindAll(x => x.MappingType == MappingTypes.MapToSpreadsheet);
 
                         foreach (DCR objRowData in lstDeletedRows)
                         {
@@ -248,10 +248,10 @@ namespace BrivaRel.Database
                         UpdateDataTable.TableName = objExportRange.MappedToTable;
 
                         List<SSColumnMapping> lstUpdateAndIncludeInPrimaryKeyColumns = objExportRange.lstColumnMapping.FindAll(x => x.IncludeInSQLUpdate == true);
-                        List<SSColumnMapping> lstRangeColumnsToUpdate = lstUpdateAndIncludeInPrimaryKeyColumns.FindAll(x => x.MappingType == MappingTypes.RangeColumn);
+                        List<SSColumnMapping> lstRangeColumnsToUpdate = lstUpdateAndIncludeInPrimaryKeyColumns.FindAll(x => x.MappingType == MappingTypes.MapToSpreadsheet);
                         List<Int32> lstRangeColumnsToUpdateRangeColumnAbsoluteExcelIndex = lstRangeColumnsToUpdate.Select(x => x.AbsoluteSheetColumnIndex).ToList();
-                        List<SSColumnMapping> lstIncludeInPrimaryKeyColumns = lstKeyColumns.FindAll(x => x.MappingType == MappingTypes.RangeColumn);
-                        List<SSColumnMapping> lstFilterColumns = objExportRange.lstColumnMapping.FindAll(x => x.MappingType == MappingTypes.FilterValue);
+                        List<SSColumnMapping> lstIncludeInPrimaryKeyColumns = lstKeyColumns.FindAll(x => x.MappingType == MappingTypes.MapToSpreadsheet);
+                        List<SSColumnMapping> lstFilterColumns = objExportRange.lstColumnMapping.FindAll(x => x.MappingType == MappingTypes.InsertFilterValue);
 
                         strUpdatePart1 = "UPDATE [" + objExportRange.MappedToDatabase + "].[" + objExportRange.MappedToSchema + "].[" + objExportRange.MappedToTable + "]" + Environment.NewLine + " SET ";
 
@@ -259,14 +259,14 @@ namespace BrivaRel.Database
                         {
                             switch (objUpdateColumn.MappingType)
                             {
-                                case MappingTypes.RangeColumn:
+                                case MappingTypes.MapToSpreadsheet:
                                     {
                                         string strDestinationColumnCurrentValue = Common.strSQLColCurrentValueParameter + objUpdateColumn.AbsoluteSheetColumnIndex;
                                         DBUtilities.SetEmptyParameterValue(UpdateCommand.Parameters.Add(new SqlParameter(strDestinationColumnCurrentValue, DBUtilities.GetSqlDbTypeFromString(objUpdateColumn.ColumnType.ToString()))));
                                         dctRangeColumnsAbsoluteExcelIndexAndCurrentValueParameter.Add(objUpdateColumn.AbsoluteSheetColumnIndex, "[" + objUpdateColumn.DatabaseColumnName + "] = " + strDestinationColumnCurrentValue);
                                         break;
                                     }
-                                case MappingTypes.FilterValue:
+                                case MappingTypes.InsertFilterValue:
                                     {
                                         string fName = "@FilterValue_" + objUpdateColumn.FilterName.Replace("@", "");
                                         if (strUpdateFilterValues.Length > 0)
@@ -278,7 +278,7 @@ namespace BrivaRel.Database
                                         UpdateCommand.Parameters[fName].SourceColumn = objUpdateColumn.DatabaseColumnName;
                                         break;
                                     }
-                                case MappingTypes.SSDocumentUserLastUpdatedOnSaveToDB:
+                                case MappingTypes.ModifiedBy:
                                     {
                                         objSQLLightUpdatedCol = objUpdateColumn;
                                         string strUserParameter = "@UserLastUpdated";
@@ -287,7 +287,7 @@ namespace BrivaRel.Database
                                         UpdateCommand.Parameters[strUserParameter].SourceColumn = objUpdateColumn.DatabaseColumnName;
                                         break;
                                     }
-                                case MappingTypes.SSDocumentDateLastUpdatedOnSaveToDB:
+                                case MappingTypes.ModifiedDateTime:
                                     {
                                         objSQLLightModifiedDateCol = objUpdateColumn;
                                         string strDateParameter = "@DateLastUpdated";
@@ -296,10 +296,10 @@ namespace BrivaRel.Database
                                         UpdateCommand.Parameters[strDateParameter].SourceColumn = objUpdateColumn.DatabaseColumnName;
                                         break;
                                     }
-                                case MappingTypes.SearchSpreadsExternalSQLQuery:
+                                case MappingTypes.InsertSQLUserName:
                                     strUpdateDefaultValues = strUpdateDefaultValues + " [" + objUpdateColumn.DatabaseColumnName + "] = DEFAULT";
                                     break;
-                                case MappingTypes.CellFormulaQuery:
+                                case MappingTypes.MapToSQLQuery:
                                     {
                                         string inClause = "";
                                         if (strUpdateFormulaValues.Length > 0)
@@ -318,21 +318,21 @@ namespace BrivaRel.Database
 
                         foreach (SSColumnMapping objKeyColumn in lstKeyColumns)
                         {
-                            if (objKeyColumn.MappingType == MappingTypes.RangeColumn)
+                            if (objKeyColumn.MappingType == MappingTypes.MapToSpreadsheet)
                             {
                                 strUpdatePart2 += "[" + objKeyColumn.DatabaseColumnName + "] = " + Common.strSQLParameterStart + objKeyColumn.AbsoluteSheetColumnIndex;
                                 UpdateCommand.Parameters.Add(new SqlParameter(Common.strSQLParameterStart + objKeyColumn.AbsoluteSheetColumnIndex, DBUtilities.GetSqlDbTypeFromString(objKeyColumn.ColumnType.ToString()))).SourceColumn = objKeyColumn.DatabaseColumnName;
                             }
-                            else if (objKeyColumn.MappingType != MappingTypes.CurrentRangeValueAsFixedValue)
+                            else if (objKeyColumn.MappingType != MappingTypes.PivotKeyColumn)
                             {
-                                if (objKeyColumn.MappingType == MappingTypes.FilterValue)
+                                if (objKeyColumn.MappingType == MappingTypes.InsertFilterValue)
                                 {
                                     string pName = Common.strSQLCommandStart + objKeyColumn.FilterName.Replace("@", "");
                                     strUpdatePart2 += "[" + objKeyColumn.DatabaseColumnName + "] = " + pName;
                                     UpdateCommand.Parameters.Add(new SqlParameter(pName, DBUtilities.GetSqlDbTypeFromString(objKeyColumn.ColumnType.ToString())));
                                     UpdateCommand.Parameters[pName].SourceColumn = objKeyColumn.DatabaseColumnName;
                                 }
-                                else if (objKeyColumn.MappingType == MappingTypes.CellFormulaQuery)
+                                else if (objKeyColumn.MappingType == MappingTypes.MapToSQLQuery)
                                 {
                                     string inClause = "";
                                     strUpdatePart2 += " [" + objKeyColumn.DatabaseColumnName + "] = " + objKeyColumn.MappedToSQLQuery;
@@ -346,7 +346,7 @@ namespace BrivaRel.Database
                                 }
                             }
 
-                            if (objKeyColumn.MappingType != MappingTypes.CurrentRangeValueAsFixedValue)
+                            if (objKeyColumn.MappingType != MappingTypes.PivotKeyColumn)
                             {
                                 if (lstKeyColumns.IndexOf(objKeyColumn) != (lstKeyColumns.Count - 1))
                                 {
@@ -396,7 +396,7 @@ namespace BrivaRel.Database
 
                                     foreach (SSColumnMapping objColumn in lstKeyColumns)
                                     {
-                                        if (objColumn.MappingType != MappingTypes.FilterValue)
+                                        if (objColumn.MappingType != MappingTypes.InsertFilterValue)
                                         {
                                             UpdateDataTable.Columns.Add(objColumn.DatabaseColumnName, objColumn.GetDotNetType());
                                         }
@@ -544,14 +544,14 @@ namespace BrivaRel.Database
                                     List<Int32> lstNonPivotedIndexes = lstCurrentRowChangedIndexes.FindAll(x => x < firstPivotedColumnAbsoluteExcelIndex || x > lastPivotedColumnAbsoluteExcelIndex);
                                     List<Int32> lstPivotedIndexes = lstCurrentRowChangedIndexes.FindAll(x => x >= firstPivotedColumnAbsoluteExcelIndex && x <= lastPivotedColumnAbsoluteExcelIndex);
 
-                                    if (iterationType != UpdatePivotRowIterationType.PivotedColumns || lstPivotedIndexes.Count != 0)
+                                    if (iterationType != UpdatePivotRowIterationType.UpdatePivotColumns || lstPivotedIndexes.Count != 0)
                                     {
-                                        if (iterationType != UpdatePivotRowIterationType.NonPivotedColumns || lstNonPivotedIndexes.Count != 0)
+                                        if (iterationType != UpdatePivotRowIterationType.UpdateNonPivotColumns || lstNonPivotedIndexes.Count != 0)
                                         {
                                             KeyDisplayForErrorMessage = string.Join(",", objRowData.K.PrimaryKeyValue.Select(x => (Common.strForExternalKeyFormating + x.V + Common.strForExternalKeyFormating)).ToArray());
                                             y_Id_For_Msg = objRowData.K.TemporaryRowIndex.ToString();
 
-                                            if ((iterationType == UpdatePivotRowIterationType.PivotedColumns && blnFirstRow) || (iterationType == UpdatePivotRowIterationType.NonPivotedColumns && !lstPreviousNonPivotedIndexes.SequenceEqual(lstNonPivotedIndexes)))
+                                            if ((iterationType == UpdatePivotRowIterationType.UpdatePivotColumns && blnFirstRow) || (iterationType == UpdatePivotRowIterationType.UpdateNonPivotColumns && !lstPreviousNonPivotedIndexes.SequenceEqual(lstNonPivotedIndexes)))
                                             {
                                                 blnFirstRow = false;
                                                 string strUpdatePivotValue = "";
@@ -591,7 +591,7 @@ namespace BrivaRel.Database
                                                     UpdateDataTable.Columns.Add(objColumn.DatabaseColumnName, objColumn.GetDotNetType());
                                                 }
 
-                                                if (iterationType == UpdatePivotRowIterationType.NonPivotedColumns)
+                                                if (iterationType == UpdatePivotRowIterationType.UpdateNonPivotColumns)
                                                 {
                                                     int iPivotKeyParameterIndex = UpdateCommand.Parameters.IndexOf("@PivotKey");
                                                     if (iPivotKeyParameterIndex >= 0)
@@ -599,7 +599,7 @@ namespace BrivaRel.Database
                                                         UpdateCommand.Parameters.RemoveAt(iPivotKeyParameterIndex);
                                                     }
 
-                                                    lstChangedColumns = objExportRange.lstColumnMapping.FindAll(x => x.MappingType == MappingTypes.RangeColumn && x.IncludeInSQLUpdate == true && lstNonPivotedIndexes.Contains(x.AbsoluteSheetColumnIndex));
+                                                    lstChangedColumns = objExportRange.lstColumnMapping.FindAll(x => x.MappingType == MappingTypes.MapToSpreadsheet && x.IncludeInSQLUpdate == true && lstNonPivotedIndexes.Contains(x.AbsoluteSheetColumnIndex));
 
                                                     foreach (SSColumnMapping objColumn in lstChangedColumns)
                                                     {
@@ -617,7 +617,7 @@ namespace BrivaRel.Database
                                                     }
                                                 }
 
-                                                if (iterationType == UpdatePivotRowIterationType.PivotedColumns)
+                                                if (iterationType == UpdatePivotRowIterationType.UpdatePivotColumns)
                                                 {
                                                     UpdateCommand.Parameters.Add(new SqlParameter("@PivotKey", DBUtilities.GetSqlDbTypeFromString(PivotKeyMapping.ColumnType.ToString())));
                                                     UpdateCommand.Parameters["@PivotKey"].SourceColumn = PivotKeyMapping.DatabaseColumnName;
@@ -661,7 +661,7 @@ namespace BrivaRel.Database
                                                     + strUpdatePivotKey;
                                             }
 
-                                            if (iterationType == UpdatePivotRowIterationType.NonPivotedColumns)
+                                            if (iterationType == UpdatePivotRowIterationType.UpdateNonPivotColumns)
                                             {
                                                 DataRow dr = UpdateDataTable.NewRow();
 
@@ -718,7 +718,7 @@ namespace BrivaRel.Database
                                                 UpdateDataTable.Rows.Add(dr);
                                             }
 
-                                            if (iterationType == UpdatePivotRowIterationType.PivotedColumns)
+                                            if (iterationType == UpdatePivotRowIterationType.UpdatePivotColumns)
                                             {
                                                 DCR objNewPivotedRow = lstToUpdateModifiedPivotedValues.Find(x => x.K.PrimaryKeyHash == objRowData.K.PrimaryKeyHash);
 
@@ -775,7 +775,7 @@ namespace BrivaRel.Database
                                                 }
                                             }
 
-                                            if (iterationType == UpdatePivotRowIterationType.NonPivotedColumns)
+                                            if (iterationType == UpdatePivotRowIterationType.UpdateNonPivotColumns)
                                             {
                                                 lstPreviousNonPivotedIndexes = lstNonPivotedIndexes;
                                             }
@@ -831,8 +831,8 @@ namespace BrivaRel.Database
 
                         List<SSColumnMapping> lstInsertColumns = objExportRange.lstColumnMapping.FindAll(x => x.IncludeInSQLInsert == true && x.DatabaseColumnName != objExportRange.IdentityColumn);
 
-                        List<SSColumnMapping> lstNonFixedValueColumns = lstInsertColumns.FindAll(x => x.MappingType > MappingTypes.FixedValue);
-                        List<SSColumnMapping> lstFilterColumns = objExportRange.lstColumnMapping.FindAll(x => x.MappingType == MappingTypes.FilterValue);
+                        List<SSColumnMapping> lstNonFixedValueColumns = lstInsertColumns.FindAll(x => x.MappingType > MappingTypes.UnusedDBColumn);
+                        List<SSColumnMapping> lstFilterColumns = objExportRange.lstColumnMapping.FindAll(x => x.MappingType == MappingTypes.InsertFilterValue);
 
                         string strInsertPart1 = "";
                         string strInsertPart2 = "";
@@ -841,19 +841,19 @@ namespace BrivaRel.Database
 
                         foreach (SSColumnMapping objColumn in lstInsertColumns)
                         {
-                            if (objColumn.HasDefaultValue && objColumn.ColumnType == DatabaseColumnTypes.TimeStamp)
+                            if (objColumn.HasDefaultValue && objColumn.ColumnType == DatabaseColumnTypes.Timestamp)
                             {
                                 continue;
                             }
 
-                            if (objColumn.MappingType != MappingTypes.FixedValue && objColumn.MappingType != MappingTypes.CellFormulaQuery)
+                            if (objColumn.MappingType != MappingTypes.UnusedDBColumn && objColumn.MappingType != MappingTypes.MapToSQLQuery)
                             {
                                 InsertDataTable.Columns.Add(objColumn.DatabaseColumnName, objColumn.GetDotNetType());
                             }
 
                             switch (objColumn.MappingType)
                             {
-                                case MappingTypes.RangeColumn:
+                                case MappingTypes.MapToSpreadsheet:
                                     {
                                         string strParameterName = Common.strSQLColCurrentValueParameter + objColumn.AbsoluteSheetColumnIndex;
                                         strInsertPart1 = strInsertPart1 + "[" + objColumn.DatabaseColumnName + "]";
@@ -861,7 +861,7 @@ namespace BrivaRel.Database
                                         InsertCommand.Parameters.Add(new SqlParameter(strParameterName, DBUtilities.GetSqlDbTypeFromString(objColumn.ColumnType.ToString()))).SourceColumn = objColumn.DatabaseColumnName;
                                         break;
                                     }
-                                case MappingTypes.CurrentRangeValueAsFixedValue:
+                                case MappingTypes.PivotKeyColumn:
                                     {
                                         string strParameterName = "@PivotKey";
                                         strInsertPart1 = strInsertPart1 + "[" + objColumn.DatabaseColumnName + "]";
@@ -869,7 +869,7 @@ namespace BrivaRel.Database
                                         InsertCommand.Parameters.Add(new SqlParameter(strParameterName, DBUtilities.GetSqlDbTypeFromString(objColumn.ColumnType.ToString()))).SourceColumn = objColumn.DatabaseColumnName;
                                         break;
                                     }
-                                case MappingTypes.FilterValue:
+                                case MappingTypes.InsertFilterValue:
                                     {
                                         string strParameterName = "@FilterValue_" + lstFilterColumns.IndexOf(objColumn);
                                         strInsertPart1 = strInsertPart1 + "[" + objColumn.DatabaseColumnName + "]";
@@ -878,7 +878,7 @@ namespace BrivaRel.Database
                                         InsertCommand.Parameters[strParameterName].SourceColumn = objColumn.DatabaseColumnName;
                                         break;
                                     }
-                                case MappingTypes.SSDocumentDateCreatedOnSaveToDB:
+                                case MappingTypes.CreatedDateTime:
                                     {
                                         string strParameterName = "@DateCreated";
                                         strInsertPart1 = strInsertPart1 + "[" + objColumn.DatabaseColumnName + "]";
@@ -886,7 +886,7 @@ namespace BrivaRel.Database
                                         InsertCommand.Parameters.Add(new SqlParameter(strParameterName, DBUtilities.GetSqlDbTypeFromString(objColumn.ColumnType.ToString()))).SourceColumn = objColumn.DatabaseColumnName;
                                         break;
                                     }
-                                case MappingTypes.SSDocumentUser:
+                                case MappingTypes.CreatedBy:
                                     {
                                         string strParameterName = "@UserCreated";
                                         strInsertPart1 = strInsertPart1 + "[" + objColumn.DatabaseColumnName + "]";
@@ -894,7 +894,7 @@ namespace BrivaRel.Database
                                         InsertCommand.Parameters.Add(new SqlParameter(strParameterName, DBUtilities.GetSqlDbTypeFromString(objColumn.ColumnType.ToString()))).SourceColumn = objColumn.DatabaseColumnName;
                                         break;
                                     }
-                                case MappingTypes.SSDocumentUserLastUpdatedOnSaveToDB:
+                                case MappingTypes.ModifiedBy:
                                     {
                                         string strParameterName = "@UserLastUpdated";
                                         strInsertPart1 = strInsertPart1 + "[" + objColumn.DatabaseColumnName + "]";
@@ -902,7 +902,7 @@ namespace BrivaRel.Database
                                         InsertCommand.Parameters.Add(new SqlParameter(strParameterName, DBUtilities.GetSqlDbTypeFromString(objColumn.ColumnType.ToString()))).SourceColumn = objColumn.DatabaseColumnName;
                                         break;
                                     }
-                                case MappingTypes.SSDocumentDateLastUpdatedOnSaveToDB:
+                                case MappingTypes.ModifiedDateTime:
                                     {
                                         string strParameterName = "@DateLastUpdated";
                                         strInsertPart1 = strInsertPart1 + "[" + objColumn.DatabaseColumnName + "]";
@@ -910,11 +910,11 @@ namespace BrivaRel.Database
                                         InsertCommand.Parameters.Add(new SqlParameter(strParameterName, DBUtilities.GetSqlDbTypeFromString(objColumn.ColumnType.ToString()))).SourceColumn = objColumn.DatabaseColumnName;
                                         break;
                                     }
-                                case MappingTypes.SearchSpreadsExternalSQLQuery:
+                                case MappingTypes.InsertSQLUserName:
                                     strInsertPart1 = strInsertPart1 + "[" + objColumn.DatabaseColumnName + "]";
                                     strInsertPart2 += "DEFAULT";
                                     break;
-                                case MappingTypes.CellFormulaQuery:
+                                case MappingTypes.MapToSQLQuery:
                                     {
                                         string strInQuery = "";
                                         strInsertPart1 = strInsertPart1 + "[" + objColumn.DatabaseColumnName + "]";
@@ -923,7 +923,7 @@ namespace BrivaRel.Database
                                         strInsertPart2 = CellParameter.InsertCellParameterValues(strInsertPart2, CellParameter.GetCellParametersInQuery(strInsertPart2, Common.strSQLCommandStart, ref strInQuery));
                                         break;
                                     }
-                                case MappingTypes.FixedValue:
+                                case MappingTypes.UnusedDBColumn:
                                     if (objColumn.UserDefinedDefaultValue.Length > 0)
                                     {
                                         string strParameterName = "@FixedValue_" + objExportRange.lstColumnMapping.IndexOf(objColumn);
@@ -935,11 +935,11 @@ namespace BrivaRel.Database
                                     break;
                             }
 
-                            if (objColumn.MappingType != MappingTypes.FixedValue || objColumn.UserDefinedDefaultValue.Length > 0)
+                            if (objColumn.MappingType != MappingTypes.UnusedDBColumn || objColumn.UserDefinedDefaultValue.Length > 0)
                             {
                                 if (!object.ReferenceEquals(objColumn, objLastInsertColumn))
                                 {
-                                    if (objColumn.ColumnType != DatabaseColumnTypes.TimeStamp || !objColumn.HasDefaultValue)
+                                    if (objColumn.ColumnType != DatabaseColumnTypes.Timestamp || !objColumn.HasDefaultValue)
                                     {
                                         strInsertPart1 += ", ";
                                         strInsertPart2 += ", ";
@@ -969,7 +969,7 @@ namespace BrivaRel.Database
                                 DataRow dr = InsertDataTable.NewRow();
                                 foreach (SSColumnMapping objColumn in lstNonFixedValueColumns)
                                 {
-                                    if (objColumn.HasDefaultValue && objColumn.ColumnType == DatabaseColumnTypes.TimeStamp)
+                                    if (objColumn.HasDefaultValue && objColumn.ColumnType == DatabaseColumnTypes.Timestamp)
                                     {
                                         continue;
                                     }
@@ -979,12 +979,12 @@ namespace BrivaRel.Database
                                     ColumnType = objColumn.ColumnType.ToString();
                                     columnLength = objColumn.ColumnLength;
 
-                                    if (objColumn.MappingType == MappingTypes.RangeColumn)
+                                    if (objColumn.MappingType == MappingTypes.MapToSpreadsheet)
                                     {
                                         strColumnValueForErrorMessage = objRowData.C.Find(x => x.Ar == objColumn.AbsoluteSheetColumnIndex).V;
                                         dr[objColumn.DatabaseColumnName] = DBUtilities.ConvertExcelValueToDataTableValue(strColumnValueForErrorMessage, objColumn, objDocSettings);
                                     }
-                                    else if (objColumn.MappingType == MappingTypes.FilterValue)
+                                    else if (objColumn.MappingType == MappingTypes.InsertFilterValue)
                                     {
                                         strColumnValueForErrorMessage = objDocSettings.lstLastSelectedFilterValues.Find(x => x.FilterName == objColumn.FilterName).FilterValues;
 
@@ -1000,23 +1000,23 @@ namespace BrivaRel.Database
 
                                         dr[objColumn.DatabaseColumnName] = strColumnValueForErrorMessage;
                                     }
-                                    else if (objColumn.MappingType == MappingTypes.SSDocumentUser)
+                                    else if (objColumn.MappingType == MappingTypes.CreatedBy)
                                     {
                                         dr[objColumn.DatabaseColumnName] = strColumnValueForErrorMessage = strUserWindowsLogin;
                                     }
-                                    else if (objColumn.MappingType == MappingTypes.SSDocumentDateCreatedOnSaveToDB)
+                                    else if (objColumn.MappingType == MappingTypes.CreatedDateTime)
                                     {
                                         strColumnValueForErrorMessage = dr.AddDateTimeColumn(objColumn, dtLastSaved);
                                     }
-                                    else if (objColumn.MappingType == MappingTypes.SSDocumentUserLastUpdatedOnSaveToDB)
+                                    else if (objColumn.MappingType == MappingTypes.ModifiedBy)
                                     {
                                         dr[objColumn.DatabaseColumnName] = strColumnValueForErrorMessage = strUserWindowsLogin;
                                     }
-                                    else if (objColumn.MappingType == MappingTypes.SSDocumentDateLastUpdatedOnSaveToDB)
+                                    else if (objColumn.MappingType == MappingTypes.ModifiedDateTime)
                                     {
                                         strColumnValueForErrorMessage = dr.AddDateTimeColumn(objColumn, dtLastSaved);
                                     }
-                                    else if (objColumn.MappingType != MappingTypes.CellFormulaQuery && objColumn.MappingType != MappingTypes.SearchSpreadsExternalSQLQuery)
+                                    else if (objColumn.MappingType != MappingTypes.MapToSQLQuery && objColumn.MappingType != MappingTypes.InsertSQLUserName)
                                     {
                                         throw new Exception("Invalid mapping type for insert.");
                                     }
@@ -1073,7 +1073,7 @@ namespace BrivaRel.Database
                                             {
                                                 dr[objColumn.DatabaseColumnName] = PivotedColumnsToBeInserted.DatabaseKey;
                                             }
-                                            else if (objColumn.MappingType == MappingTypes.FilterValue)
+                                            else if (objColumn.MappingType == MappingTypes.InsertFilterValue)
                                             {
                                                 string filterValue = objDocSettings.lstLastSelectedFilterValues.Find(x => x.FilterName == objColumn.FilterName).FilterValues;
 
@@ -1089,23 +1089,23 @@ namespace BrivaRel.Database
 
                                                 dr[objColumn.DatabaseColumnName] = filterValue;
                                             }
-                                            else if (objColumn.MappingType == MappingTypes.SSDocumentUser)
+                                            else if (objColumn.MappingType == MappingTypes.CreatedBy)
                                             {
                                                 dr[objColumn.DatabaseColumnName] = strUserWindowsLogin;
                                             }
-                                            else if (objColumn.MappingType == MappingTypes.SSDocumentDateCreatedOnSaveToDB)
+                                            else if (objColumn.MappingType == MappingTypes.CreatedDateTime)
                                             {
                                                 dr.AddDateTimeColumn(objColumn, dtLastSaved);
                                             }
-                                            else if (objColumn.MappingType == MappingTypes.SSDocumentUserLastUpdatedOnSaveToDB)
+                                            else if (objColumn.MappingType == MappingTypes.ModifiedBy)
                                             {
                                                 dr[objColumn.DatabaseColumnName] = strUserWindowsLogin;
                                             }
-                                            else if (objColumn.MappingType == MappingTypes.SSDocumentDateLastUpdatedOnSaveToDB)
+                                            else if (objColumn.MappingType == MappingTypes.ModifiedDateTime)
                                             {
                                                 dr.AddDateTimeColumn(objColumn, dtLastSaved);
                                             }
-                                            else if (objColumn.MappingType != MappingTypes.CellFormulaQuery)
+                                            else if (objColumn.MappingType != MappingTypes.MapToSQLQuery)
                                             {
                                                 if (objColumn.IsKeyColumn)
                                                 {
@@ -1155,7 +1155,7 @@ namespace BrivaRel.Database
                                     Row_.K.PrimaryKeyValue.Find(x => x.Ar == iIdentityColIndex).V = InsertDataTable.Rows[iCounter][strIdentityColumnName].ToString();
                                     Row_.K.PrimaryKeyHash = "";
 
-                                    List<SSColumnMapping> lstPrimaryKeyColumns = lstKeyColumns.FindAll(x => x.MappingType == MappingTypes.RangeColumn);
+                                    List<SSColumnMapping> lstPrimaryKeyColumns = lstKeyColumns.FindAll(x => x.MappingType == MappingTypes.MapToSpreadsheet);
                                     foreach (SSColumnMapping objColMap in lstPrimaryKeyColumns)
                                     {
                                         Row_.K.AddKeyToHash(Row_.K.PrimaryKeyValue.Find(x => x.Ar == objColMap.AbsoluteSheetColumnIndex).V);

@@ -154,7 +154,7 @@ namespace BrivaRel.Database
             try
             {
                 dlgDatabaseConnection dlgSwitchServer = new dlgDatabaseConnection(_dbConnection, _SQLPasswordNotSavedInDocument,
-                    SSApplicationMode.EXCEL, SSDocumentMode.CLIENT, true, false);
+                    SSApplicationMode.SSApplicationModeExcel, SSDocumentMode.CLIENT, true, false);
 
                 // The Excel cursor is reset before and after the dialog so it does not stay busy.
                 Globals.SSAddIn.Application.Cursor = Microsoft.Office.Interop.Excel.XlMousePointer.xlDefault;

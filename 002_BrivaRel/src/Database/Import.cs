@@ -68,7 +68,7 @@ namespace BrivaRel.Database
 
                         // max display rows
                         SSDesignerSetting objDesignerSetting = objDocSettings.lstSSDesignerSettings.Find(x => x.SSDesignerSettingID == objIS.CreatedBySSDesignerSettingID);
-                        if (objDocMode == SSDocumentMode.Production && objDesignerSetting != null)
+                        if (objDocMode == SSDocumentMode.DesignMode && objDesignerSetting != null)
                         {
                             if (objDesignerSetting.PreviewLimit > 0)
                             {
@@ -128,20 +128,20 @@ namespace BrivaRel.Database
 
                                                 switch (eDbType)
                                                 {
-                                                    case DatabaseColumnTypes.money:
-                                                    case DatabaseColumnTypes.smallmoney:
-                                                    case DatabaseColumnTypes.@decimal:
-                                                    case DatabaseColumnTypes.numeric:
-                                                    case DatabaseColumnTypes.@float:
-                                                    case DatabaseColumnTypes.@real:
+                                                    case DatabaseColumnTypes.Money:
+                                                    case DatabaseColumnTypes.Smallmoney:
+                                                    case DatabaseColumnTypes.Decimal:
+                                                    case DatabaseColumnTypes.Numeric:
+                                                    case DatabaseColumnTypes.Float:
+                                                    case DatabaseColumnTypes.Real:
                                                         {
                                                             strValue = dataReader[i].ToString().Replace(NumberFormatInfo.CurrentInfo.NumberDecimalSeparator, ".");
                                                         }
                                                         break;
-                                                    case DatabaseColumnTypes.datetime:
-                                                    case DatabaseColumnTypes.timestamp:
-                                                    case DatabaseColumnTypes.smalldatetime:
-                                                    case DatabaseColumnTypes.date:
+                                                    case DatabaseColumnTypes.Datetime:
+                                                    case DatabaseColumnTypes.Timestamp:
+                                                    case DatabaseColumnTypes.Smalldatetime:
+                                                    case DatabaseColumnTypes.Date:
                                                         {
                                                             if (dataReader[i].ToString().Length > 0)
                                                             {
@@ -149,7 +149,7 @@ namespace BrivaRel.Database
                                                             }
                                                         }
                                                         break;
-                                                    case DatabaseColumnTypes.datetimeoffset:
+                                                    case DatabaseColumnTypes.Datetimeoffset:
                                                         {
                                                             if (dataReader[i].ToString().Length > 0)
                                                             {
@@ -202,7 +202,7 @@ namespace BrivaRel.Database
                                 }
                                 LogHandler.LogInfoLevelHigh("Transaction rolled back: " + Environment.NewLine + "Line: " + exSQL.Errors[0].LineNumber.ToString() + Environment.NewLine + "Error: " + exSQL.Errors[0].Message + Environment.NewLine, MethodBase.GetCurrentMethod().Name);
 
-                                if (AddinUtilities.GetAddInSettings().objApplicationMode == SSApplicationMode.StandAlone && objDocMode == SSDocumentMode.Production)
+                                if (AddinUtilities.GetAddInSettings().objApplicationMode == SSApplicationMode.Designer && objDocMode == SSDocumentMode.DesignMode)
                                 {
                                     strErrorMessage = "There was a problem with one of the queries." + Environment.NewLine + "Check the query '" + objIS.ImportName + "' around line " + exSQL.Errors[0].LineNumber + Environment.NewLine + Environment.NewLine + "BrivaRel reported the following error: " + Environment.NewLine + "Line: " + exSQL.Errors[0].LineNumber.ToString() + Environment.NewLine + "Error: " + exSQL.Errors[0].Message + Environment.NewLine + Environment.NewLine + "SQL script: " + Environment.NewLine + strSQLText;
                                 }
@@ -377,7 +377,7 @@ namespace BrivaRel.Database
                 {
                     if (!hasToEnd) 
                     {
-                        foreach (SSDataProcessingScript dps in objSSWorkbook.objPersistedDocSettings.DataProcessingScripts.Where(dps => dps.IsEnabled && dps.ScriptType == DataProcessingScriptType.PreLoad && dps.lstSheetsToExecute.Contains(sheet)).ToList())
+                        foreach (SSDataProcessingScript dps in objSSWorkbook.objPersistedDocSettings.DataProcessingScripts.Where(dps => dps.IsEnabled && dps.ScriptType == DataProcessingScriptType.PreDataPull && dps.lstSheetsToExecute.Contains(sheet)).ToList())
                         {
                             string customName = dps.Name;
                             try
@@ -398,7 +398,7 @@ namespace BrivaRel.Database
                                 objSQLDBBCmd.RollbackTransaction();
                                 isTransactionRolledBack = true;
                                 LogHandler.LogInfoLevelHigh("Transaction rolled back: " + Environment.NewLine + "Line: " + sqlex.Errors[0].LineNumber.ToString() + Environment.NewLine + "Error: " + sqlex.Errors[0].Message + Environment.NewLine, MethodBase.GetCurrentMethod().Name);
-                                if (AddinUtilities.GetAddInSettings().objApplicationMode == SSApplicationMode.StandAlone && objDocMode == SSDocumentMode.Production)
+                                if (AddinUtilities.GetAddInSettings().objApplicationMode == SSApplicationMode.Designer && objDocMode == SSDocumentMode.DesignMode)
                                 {
                                     strErrorMessage = "There was a problem with one of the pre-loading queries." + Environment.NewLine + "Check the query '" + customName + "' around line " + sqlex.Errors[0].LineNumber +
                                         Environment.NewLine + Environment.NewLine + "BrivaRel reported the following error: " + Environment.NewLine + "Line: " + sqlex.Errors[0].LineNumber.ToString() + Environment.NewLine + "Error: " + sqlex.Errors[0].Message +
@@ -492,7 +492,7 @@ namespace BrivaRel.Database
                     }
                 }
 
-                if (AddinUtilities.GetAddInSettings().objApplicationMode == SSApplicationMode.StandAlone && objDBConnection.AuthenticationType == SQLAuthentication.Windows && objUsedServer != null)
+                if (AddinUtilities.GetAddInSettings().objApplicationMode == SSApplicationMode.Designer && objDBConnection.AuthenticationType == SQLAuthentication.Windows && objUsedServer != null)
                 {
                     if (!objUsedServer.SavePasswordOnMachine)
                     {

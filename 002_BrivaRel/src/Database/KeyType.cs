@@ -8,5 +8,6 @@ namespace BrivaRel.Database
         Inserted,
         Updated,
         Deleted,
+        Database,
     }
 }

@@ -20,7 +20,7 @@ namespace BrivaRel.Database
                 List<ColumnConstraintInfo> lstConstraints = new List<ColumnConstraintInfo>();
 
                 //--For indexes MSSS is like [MySchemaName].[MyTableName].[MyIndex], while CORE is one level less: [MySchemaName].[MyTableName], just 2 levels
-                string strSys = objDBConnection.ServerEdition == SSDBConnection.ServerEditions.CORE ? "" : "[" + EscapeSqlIdentifier(strDatabaseName) + "].";
+                string strSys = objDBConnection.ServerEdition == SQLServerEditions.SQL_Azure ? "" : "[" + EscapeSqlIdentifier(strDatabaseName) + "].";
                 objSQLCommand.CommandText = "select " + Environment.NewLine +
                 "name as columnName" + Environment.NewLine +
                 ", CASE WHEN index_id = 1 THEN 'True' \r\nELSE 'False' END as isUnique " + Environment.NewLine +

@@ -31,7 +31,7 @@ namespace BrivaRel.Database
                 List<DCR> lstDCR = new List<DCR>();
                 List<SSColumnMapping> keyColumns = (objExportRange.lstColumnMapping.FindAll(x => x.IsKeyColumn)).OrderBy(x => x.AbsoluteSheetColumnIndex).ToList();
                 List<DCR> pivotColumns = objExportRange.lstChangedRows.FindAll(x => x.M);
-                SSColumnMapping keyValueColumn = keyColumns.Find(x => x.MappingType == MappingTypes.Pivot_Key);
+                SSColumnMapping keyValueColumn = keyColumns.Find(x => x.MappingType == MappingTypes.PivotKeyColumn);
 
                 SSColumnMapping pivotValueColumn = objExportRange.lstColumnMapping.Find(x => x.DatabaseColumnName == objExportRange.PivotValueColumn);
 
@@ -47,19 +47,19 @@ namespace BrivaRel.Database
                 {
                     switch (objKeyColumn.MappingType)
                     {
-                        case MappingTypes.Shared_Column:
+                        case MappingTypes.MapToSpreadsheet:
                             {
                                 strQuery += objKeyColumn.DatabaseColumnName + @" = @InsertColumn" + objKeyColumn.AbsoluteSheetColumnIndex.ToString();
                                 objSSDbCommand.Parameters.Add(new SqlParameter("@InsertColumn" + objKeyColumn.AbsoluteSheetColumnIndex.ToString(), DBUtilities.GetSqlDbTypeFromString(objKeyColumn.ColumnType.ToString())));
                                 break;
                             }
-                        case MappingTypes.Pivot_Key:
+                        case MappingTypes.PivotKeyColumn:
                             {
                                 strQuery += objKeyColumn.DatabaseColumnName + @" = @InsertColumnStatic";
                                 objSSDbCommand.Parameters.Add(new SqlParameter("@InsertColumnStatic", DBUtilities.GetSqlDbTypeFromString(objKeyColumn.ColumnType.ToString())));
                                 break;
                             }
-                        case MappingTypes.Shared_Filter:
+                        case MappingTypes.InsertFilterValue:
                             {
                                 string strParameterName = "@InsertFilter" + objKeyColumn.FilterName.Replace(" ", "");
                                 string strFilterValue = objDocSettings.lstLastSelectedFilterValues.Find(x => x.FilterName == objKeyColumn.FilterName).FilterValues;
@@ -82,7 +82,7 @@ namespace BrivaRel.Database
                                 DBUtilities.SetParameterValue(objSSDbCommand.Parameters[strParameterName], strFilterValue, objKeyColumn, objDocSettings);
                                 break;
                             }
-                        case MappingTypes.Query:
+                        case MappingTypes.MapToSQLQuery:
                             {
                                 string strInsertQueryParameterInformation = "";
                                 strQuery += @" (SELECT " + objKeyColumn.DatabaseColumnName + " FROM (" + objKeyColumn.MappedToSQLQuery;
@@ -117,7 +117,7 @@ namespace BrivaRel.Database
                         {
                             iChangeColumnIndexes = lst.Select(x => x.AbsoluteSheetColumnIndex).ToList();
                         }
-                        foreach (SSColumnMapping objPKColumn in keyColumns.FindAll(x => x.MappingType == MappingTypes.Shared_Column))
+                        foreach (SSColumnMapping objPKColumn in keyColumns.FindAll(x => x.MappingType == MappingTypes.MapToSpreadsheet))
                         {
                             DBUtilities.SetParameterValue(objSSDbCommand.Parameters["@InsertColumn" + objPKColumn.AbsoluteSheetColumnIndex.ToString()], pivotColumns[j].K.PrimaryKeyValue.Find(x => x.I == objPKColumn.AbsoluteSheetColumnIndex).V, objPKColumn, objDocSettings);
                         }

@@ -160,7 +160,7 @@ namespace BrivaRel.GUI
 
                 // The tile of the active mode is disabled the same way. Its hover flag is cleared
                 // and the tile repainted so no border stays drawn.
-                if (Globals.SSAddIn.objAddInSettings.objApplicationMode == SSApplicationMode.SSEditor)
+                if (Globals.SSAddIn.objAddInSettings.objApplicationMode == SSApplicationMode.DataUser)
                 {
                     picEditor.Click -= picEditor_Click;
                     picEditor.MouseEnter -= picEditor_MouseEnter;
@@ -206,12 +206,12 @@ namespace BrivaRel.GUI
             try
             {
                 SSLicenseInfo objLicSettings = Globals.SSAddIn.objPersistedApplicationSettings.GetLicenseInfoFromAppSettings();
-                objLicSettings.ApplicationModeOverride = SSApplicationMode.SSEditor;
+                objLicSettings.ApplicationModeOverride = SSApplicationMode.DataUser;
                 // The override is saved before ResetRibbon, which reads ApplicationModeOverride
                 // from this same object.
                 Globals.SSAddIn.objPersistedApplicationSettings.SaveLicenseInfoToAppSettings(objLicSettings);
 
-                Globals.SSAddIn.objAddInSettings.objApplicationMode = SSApplicationMode.SSEditor;
+                Globals.SSAddIn.objAddInSettings.objApplicationMode = SSApplicationMode.DataUser;
 
                 ResetRibbon(objLicSettings);
 
@@ -220,10 +220,10 @@ namespace BrivaRel.GUI
             catch (Exception ex)
             {
                 SSLicenseInfo objLicSettings = Globals.SSAddIn.objPersistedApplicationSettings.GetLicenseInfoFromAppSettings();
-                objLicSettings.ApplicationModeOverride = SSApplicationMode.SSDesigner;
+                objLicSettings.ApplicationModeOverride = SSApplicationMode.Designer;
                 Globals.SSAddIn.objPersistedApplicationSettings.SaveLicenseInfoToAppSettings(objLicSettings);
 
-                Globals.SSAddIn.objAddInSettings.objApplicationMode = SSApplicationMode.SSDesigner;
+                Globals.SSAddIn.objAddInSettings.objApplicationMode = SSApplicationMode.Designer;
 
                 AddinUtilities.HandleError(ex.ToString(), MethodBase.GetCurrentMethod().Name);
                 AddinUtilities.ShowWarningMsg("Changing of the edition failed.");
@@ -239,10 +239,10 @@ namespace BrivaRel.GUI
             try
             {
                 SSLicenseInfo objLicSettings = Globals.SSAddIn.objPersistedApplicationSettings.GetLicenseInfoFromAppSettings();
-                objLicSettings.ApplicationModeOverride = SSApplicationMode.SSDesigner;
+                objLicSettings.ApplicationModeOverride = SSApplicationMode.Designer;
                 Globals.SSAddIn.objPersistedApplicationSettings.SaveLicenseInfoToAppSettings(objLicSettings);
 
-                Globals.SSAddIn.objAddInSettings.objApplicationMode = SSApplicationMode.SSDesigner;
+                Globals.SSAddIn.objAddInSettings.objApplicationMode = SSApplicationMode.Designer;
 
                 ResetRibbon(objLicSettings);
 
@@ -251,10 +251,10 @@ namespace BrivaRel.GUI
             catch (Exception ex)
             {
                 SSLicenseInfo objLicSettings = Globals.SSAddIn.objPersistedApplicationSettings.GetLicenseInfoFromAppSettings();
-                objLicSettings.ApplicationModeOverride = SSApplicationMode.SSEditor;
+                objLicSettings.ApplicationModeOverride = SSApplicationMode.DataUser;
                 Globals.SSAddIn.objPersistedApplicationSettings.SaveLicenseInfoToAppSettings(objLicSettings);
 
-                Globals.SSAddIn.objAddInSettings.objApplicationMode = SSApplicationMode.SSEditor;
+                Globals.SSAddIn.objAddInSettings.objApplicationMode = SSApplicationMode.DataUser;
 
                 AddinUtilities.HandleError(ex.ToString(), MethodBase.GetCurrentMethod().Name);
                 AddinUtilities.ShowWarningMsg("Changing of the edition failed.");
@@ -828,7 +828,7 @@ namespace BrivaRel.GUI
                 // and the override is editor.
                 if (licenseInfo.CurrentTrialPlan != "")
                 {
-                    if (licenseInfo.ApplicationModeOverride == SSApplicationMode.SSEditor)
+                    if (licenseInfo.ApplicationModeOverride == SSApplicationMode.DataUser)
                     {
                         objActiveSSWorkbook.DisableDesignerMode();
                     }

@@ -24,10 +24,10 @@ namespace BrivaRel.License
         /// </summary>
         public ActiveLicensePlan()
         {
-			_currentPlanName = BrivaRel.GarvaNor.PlanNames.BASIC;
+			_currentPlanName = BrivaRel.GarvaNor.PlanNames.Basic;
             _BrivaRelPlans = new System.Collections.Generic.List<SSLicensePlan>();
 
-            var objBasicPlan = new SSLicensePlan(BrivaRel.GarvaNor.PlanNames.BASIC);
+            var objBasicPlan = new SSLicensePlan(BrivaRel.GarvaNor.PlanNames.Basic);
 			                                     
 			objBasicPlan.Features.Add(new SSLicensePlanFeature(BrivaRel.GarvaNor.FeatureNames.TABLES_ALLOWED, 
 				AddinResources.BasicLicensed_TablesAllowed, BrivaRel.GarvaNor.FeatureCategories.TABLE_MANIPULATION));
@@ -56,7 +56,7 @@ namespace BrivaRel.License
 			// Each plan is added to the list only after its features are filled in.
 			this._BrivaRelPlans.Add(objBasicPlan);
 
-            var objProPlan = new SSLicensePlan(BrivaRel.GarvaNor.PlanNames.PRO);
+            var objProPlan = new SSLicensePlan(BrivaRel.GarvaNor.PlanNames.Pro);
 			                                                
 			objProPlan.Features.Add(new SSLicensePlanFeature(BrivaRel.GarvaNor.FeatureNames.POSTSAVE_SQL_FOR_WORKSHEET,
 			    AddinResources.ProLicensed_PostsaveSqlForWorksheet, BrivaRel.GarvaNor.FeatureCategories.POST_SAVE_SQL));
@@ -72,7 +72,7 @@ namespace BrivaRel.License
 
             this._BrivaRelPlans.Add(objProPlan);
 
-            var objPremiumPlan = new SSLicensePlan(BrivaRel.GarvaNor.PlanNames.PREMIUM);
+            var objPremiumPlan = new SSLicensePlan(BrivaRel.GarvaNor.PlanNames.Premium);
 
             this._BrivaRelPlans.Add(objPremiumPlan);
         }
@@ -90,27 +90,27 @@ namespace BrivaRel.License
 
         public bool IsBasicPlan
         {
-            get { return _currentPlanName == BrivaRel.GarvaNor.PlanNames.BASIC; }
+            get { return _currentPlanName == BrivaRel.GarvaNor.PlanNames.Basic; }
         }
 
         public bool IsProPlan
         {
-            get { return _currentPlanName == BrivaRel.GarvaNor.PlanNames.PRO; }
+            get { return _currentPlanName == BrivaRel.GarvaNor.PlanNames.Pro; }
         }
 
         public bool IsPremiumPlan
         {
-            get { return _currentPlanName == BrivaRel.GarvaNor.PlanNames.PREMIUM; }
+            get { return _currentPlanName == BrivaRel.GarvaNor.PlanNames.Premium; }
         }
 
         public bool IsEnterprisePlan
         {
-            get { return _currentPlanName == BrivaRel.GarvaNor.PlanNames.ENTERPRISE; }
+            get { return _currentPlanName == BrivaRel.GarvaNor.PlanNames.Enterprise; }
         }
 
         public bool IsClassicPlan
         {
-            get { return _currentPlanName == BrivaRel.GarvaNor.PlanNames.CLASSIC_LICENSE; }
+            get { return _currentPlanName == BrivaRel.GarvaNor.PlanNames.Classic; }
         }
 
         /// <summary>
@@ -147,21 +147,21 @@ namespace BrivaRel.License
             // Only the current plan's own feature list is checked, so features listed under a
             // lower tier are not counted for a higher one. Any plan not named here, such as
             // CLASSIC_LICENSE, reports every feature as unsupported.
-            if (_currentPlanName == PlanNames.BASIC)
+            if (_currentPlanName == PlanNames.Basic)
             {
-                return GetPlan(PlanNames.BASIC).Features.Find(x => x.FeatureName == feature) != null;
+                return GetPlan(PlanNames.Basic).Features.Find(x => x.FeatureName == feature) != null;
             }
-            else if (_currentPlanName == PlanNames.PRO)
+            else if (_currentPlanName == PlanNames.Pro)
             {
-                return GetPlan(PlanNames.PRO).Features.Find(x => x.FeatureName == feature) != null;
+                return GetPlan(PlanNames.Pro).Features.Find(x => x.FeatureName == feature) != null;
             }
-            else if (_currentPlanName == PlanNames.PREMIUM)
+            else if (_currentPlanName == PlanNames.Premium)
             {
-                return GetPlan(PlanNames.PREMIUM).Features.Find(x => x.FeatureName == feature) != null;
+                return GetPlan(PlanNames.Premium).Features.Find(x => x.FeatureName == feature) != null;
             }
-            else if (_currentPlanName == PlanNames.ENTERPRISE)
+            else if (_currentPlanName == PlanNames.Enterprise)
             {
-                if(GetPlan(PlanNames.ENTERPRISE).Features.Find(x => x.FeatureName == feature) != null)
+                if(GetPlan(PlanNames.Enterprise).Features.Find(x => x.FeatureName == feature) != null)
                     return true;
             }
 			
@@ -178,19 +178,19 @@ namespace BrivaRel.License
             // Tiers are tried from lowest to highest, so the first match is the cheapest plan.
             // Premium has no features, so in practice only Basic or Pro is returned. Any feature
             // in no plan throws.
-            if (GetPlan(PlanNames.BASIC).Features.Find(x => x.FeatureName == feature) != null)
+            if (GetPlan(PlanNames.Basic).Features.Find(x => x.FeatureName == feature) != null)
             {
-                return PlanNames.BASIC;
+                return PlanNames.Basic;
             }
 
-            if (GetPlan(PlanNames.PRO).Features.Find(x => x.FeatureName == feature) != null)
+            if (GetPlan(PlanNames.Pro).Features.Find(x => x.FeatureName == feature) != null)
             {
-                return PlanNames.PRO;
+                return PlanNames.Pro;
             }
 
-            if (GetPlan(PlanNames.PREMIUM).Features.Find(x => x.FeatureName == feature) != null)
+            if (GetPlan(PlanNames.Premium).Features.Find(x => x.FeatureName == feature) != null)
             {
-                return PlanNames.PREMIUM;
+                return PlanNames.Premium;
             }
 
             throw new System.Exception(@"This feature" + feature.ToString() + @" has not been added to this release");
@@ -202,18 +202,18 @@ namespace BrivaRel.License
             // so callers never see the exception.
             try
             {
-                var lowestPlanNameForFeatures = PlanNames.BASIC;
-                if (lstFeatures.Intersect(GetPlan(PlanNames.BASIC).Features).Count() > 0)
+                var lowestPlanNameForFeatures = PlanNames.Basic;
+                if (lstFeatures.Intersect(GetPlan(PlanNames.Basic).Features).Count() > 0)
                 {
-                    lowestPlanNameForFeatures = PlanNames.PRO;
+                    lowestPlanNameForFeatures = PlanNames.Pro;
                 }
-                else if (lstFeatures.Intersect(GetPlan(PlanNames.PRO).Features).Count() > 0)
+                else if (lstFeatures.Intersect(GetPlan(PlanNames.Pro).Features).Count() > 0)
                 {
-                    lowestPlanNameForFeatures = PlanNames.PREMIUM;
+                    lowestPlanNameForFeatures = PlanNames.Premium;
                 }
-                else if (lstFeatures.Intersect(GetPlan(PlanNames.PREMIUM).Features).Count() > 0)
+                else if (lstFeatures.Intersect(GetPlan(PlanNames.Premium).Features).Count() > 0)
                 {
-                    lowestPlanNameForFeatures = PlanNames.ENTERPRISE;
+                    lowestPlanNameForFeatures = PlanNames.Enterprise;
                 }
 
                 return lowestPlanNameForFeatures;
@@ -222,7 +222,7 @@ namespace BrivaRel.License
             {
             	AddinUtilities.HandleError(ex.ToString(), MethodBase.GetCurrentMethod().Name);
 				AddinUtilities.ShowWarningMsg(AddinResources.LicensePlanHandleFailed);
-                return PlanNames.BASIC;
+                return PlanNames.Basic;
             }
         }
 
@@ -236,28 +236,28 @@ namespace BrivaRel.License
 
         public string GetPlanName(PlanNames Plan)
 		{
-			if (Plan == PlanNames.BASIC)
+			if (Plan == PlanNames.Basic)
 			{
 				return AddinResources.PlanBasic;
 			}
 
-			if (Plan == PlanNames.PRO)
+			if (Plan == PlanNames.Pro)
 			{
 				return AddinResources.PlanPro;
 			}  
 			
-			if (Plan == PlanNames.PREMIUM)
+			if (Plan == PlanNames.Premium)
 			{
 				return AddinResources.PlanPremium;
 			}  
 			
-			if (Plan == PlanNames.ENTERPRISE)
+			if (Plan == PlanNames.Enterprise)
 			{
 				return AddinResources.PlanEnterprise;
 			}
 			
 			// The Classic scheme has a fixed English label rather than a resource string.
-			if(Plan == PlanNames.CLASSIC_LICENSE)
+			if(Plan == PlanNames.Classic)
 			{
 				return "SQL Spreads using Classic License Scheme";
 			}
@@ -274,24 +274,24 @@ namespace BrivaRel.License
         public void AreUnsupportedFeaturesUsedInDocument(SSPersistedDocSettings objDocumentSettings, ref List<SSLicensePlanFeature> lstUnsupportedFeaturesInUse, PlanNames LicensePlan)
         {
             var allFeatureByOtherPlans = new List<SSLicensePlanFeature>(); // Features which are available for other plans
-            if (LicensePlan == PlanNames.BASIC)
+            if (LicensePlan == PlanNames.Basic)
             {
                 // ENTERPRISE matches no entry in the plan list, so only Pro and Premium features
                 // are collected here.
-                allFeatureByOtherPlans.AddRange(_BrivaRelPlans.FindAll(x => x.Name == PlanNames.PRO ||
-                    x.Name == PlanNames.PREMIUM ||
-                    x.Name == PlanNames.ENTERPRISE).SelectMany(y => y.Features));
+                allFeatureByOtherPlans.AddRange(_BrivaRelPlans.FindAll(x => x.Name == PlanNames.Pro ||
+                    x.Name == PlanNames.Premium ||
+                    x.Name == PlanNames.Enterprise).SelectMany(y => y.Features));
             }
 
-            if (LicensePlan == PlanNames.PRO)
+            if (LicensePlan == PlanNames.Pro)
             {
-                allFeatureByOtherPlans.AddRange(_BrivaRelPlans.FindAll(x => x.Name == PlanNames.PREMIUM ||
-                    x.Name == PlanNames.ENTERPRISE).SelectMany(y => y.Features));
+                allFeatureByOtherPlans.AddRange(_BrivaRelPlans.FindAll(x => x.Name == PlanNames.Premium ||
+                    x.Name == PlanNames.Enterprise).SelectMany(y => y.Features));
             }
 
-            if (LicensePlan == PlanNames.PREMIUM)
+            if (LicensePlan == PlanNames.Premium)
             {
-                allFeatureByOtherPlans.AddRange(_BrivaRelPlans.FindAll(x => x.Name == PlanNames.ENTERPRISE).
+                allFeatureByOtherPlans.AddRange(_BrivaRelPlans.FindAll(x => x.Name == PlanNames.Enterprise).
                     SelectMany(y => y.Features));
             }
 

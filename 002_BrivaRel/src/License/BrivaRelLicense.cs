@@ -111,7 +111,7 @@ namespace BrivaRel.License
             _qlmVersion = "3.0";
 
             LicenseStatus = enumLicenseStatus.NoLicense;
-            LicenseApplicationMode = SSApplicationMode.Lite;
+            LicenseApplicationMode = SSApplicationMode.DataUser;
             LicenseMessage = "";
             LicenseMessageDetails = "";
             ShowOfflineWarning = false;
@@ -728,9 +728,9 @@ namespace BrivaRel.License
                     var activeSSWorkbook = Globals.SSAddIn.Application.ActiveWorkbook.GetActiveSSWorkbook();
                     if (activeSSWorkbook != null)
                     {
-                        if (activeSSWorkbook.objDocumentUserMode == SSDocumentMode.Live) // take special care for designer mode
+                        if (activeSSWorkbook.objDocumentUserMode == SSDocumentMode.DesignMode) // take special care for designer mode
                         {
-                            activeSSWorkbook.objDocumentUserMode = SSDocumentMode.Design;
+                            activeSSWorkbook.objDocumentUserMode = SSDocumentMode.DesignMode;
                             activeSSWorkbook.DisableDesignerMode();
                         }
                     }
@@ -1163,7 +1163,7 @@ namespace BrivaRel.License
             switch (_qlmLicense.GetFeatures(3))
             {
                 case 7:
-                    return SSApplicationMode.Editor;    // Lite = Editor
+                    return SSApplicationMode.DataUser;    // Lite = Editor
                 case 23:
                     return SSApplicationMode.Designer;  // Standard = Designer
                 default:
@@ -1187,7 +1187,7 @@ namespace BrivaRel.License
             switch (licenseFeatures.Substring(3, 1))
             {
                 case "7":
-                    return SSApplicationMode.Editor;    // Lite = Editor
+                    return SSApplicationMode.DataUser;    // Lite = Editor
                 case "2":
                     return SSApplicationMode.Designer;  // Standard = Designer
                 default:

@@ -81,7 +81,7 @@ namespace BrivaRel.License
         public SSLicenseV4()
         {
             LicenseStatus = enumLicenseStatusV4.NotValid;
-            ApplicationRoleMode = SSApplicationMode.NONE;
+            ApplicationRoleMode = SSApplicationMode.None;
             LicenseMessage = "";
         }
 
@@ -212,7 +212,7 @@ namespace BrivaRel.License
                     {
                         if (qlmLicense.IsValid() && (eLicenseStatus & QlmLicenseLib.ELicenseStatus.QLM_WRONGPRODUCT) != QlmLicenseLib.ELicenseStatus.QLM_WRONGPRODUCT)
                         {
-                            if (ApplicationRoleMode == SSApplicationMode.CLIENT)
+                            if (ApplicationRoleMode == SSApplicationMode.Client)
                             {
                                 LicenseStatus = enumLicenseStatusV4.ValidEvaluation;
                                 LicenseMessage = string.Format("Full Feature Trial");
@@ -244,7 +244,7 @@ namespace BrivaRel.License
                             {
                                 if (qlmLicense.ExpiryDate >= System.DateTime.Now)
                                 { // License expiry date is greater than Current Date
-                                    if (ApplicationRoleMode == SSApplicationMode.CLIENT)
+                                    if (ApplicationRoleMode == SSApplicationMode.Client)
                                     {
                                         LicenseStatus = enumLicenseStatusV4.ValidActivation;
                                         LicenseMessage = string.Format(@"License type: 'Node-locked License'; Activation is valid until: " + qlmLicense.ExpiryDate.ToShortDateString() + ".");
@@ -362,7 +362,7 @@ namespace BrivaRel.License
             string strLoginUserName = Environment.UserName;
             string strAppMode = objAppMode.ToString();
 
-            if (Globals.SSAddIn.InstallerType == InstallerType.LAUNCH)
+            if (Globals.SSAddIn.InstallerType == InstallerType.PerUser)
             { // No Domain Name or Login User Name fed (embedded Environment) for Launch Addin
                 strMachineKey = (strMachineName + strAppMode).Replace(((char)0).ToString(), "");
             }
@@ -420,11 +420,11 @@ namespace BrivaRel.License
             switch (license.GetFeatures(0))
             {
                 case 0:
-                    return SSApplicationMode.CLIENT;
+                    return SSApplicationMode.Client;
                 case 1:
-                    return SSApplicationMode.SERVER;
+                    return SSApplicationMode.Server;
                 default:
-                    return SSApplicationMode.NONE;
+                    return SSApplicationMode.None;
             }
         }
 

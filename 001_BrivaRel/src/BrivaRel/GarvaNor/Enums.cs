@@ -24,12 +24,17 @@ namespace BrivaRel.GarvaNor
     }
     public enum ParameterType : int
     {
-        WindowsUser
+        WindowsUser,
+        Text
     }
     public enum SSDocumentMode :int
     {
         DesignMode,
-        UserMode
+        UserMode,
+        CLIENT,
+        TemplateDocument,
+        UpdateBrivaRelTable,
+        SSDocumentModeWorksheet
        
     }
 
@@ -37,7 +42,18 @@ namespace BrivaRel.GarvaNor
     {
         None,
         Designer,
-        DataUser
+        DataUser,
+        Client,
+        Server,
+        Production,
+        Default,
+        SaveAsTemplate,
+        Local_DB,
+        BrivaRelFree,
+        EditExistingTable,
+        UpdateBrivaRelTable,
+        SSApplicationModeAppStudio,
+        SSApplicationModeExcel
     }
 
     public enum WizardSteps : int
@@ -83,7 +99,17 @@ namespace BrivaRel.GarvaNor
         Text,
         Ntext,
         Time,
-        Xml
+        Xml,
+        Binary,
+        Varbinary,
+        Timestamp,
+        Sql_variant,
+        Double,
+        Single,
+        Undefined,
+        Mediumint,
+        Timespan,
+        Uniqueier
     }
 
     public enum DataSaveErrorType:int
@@ -93,7 +119,19 @@ namespace BrivaRel.GarvaNor
         UpdateInvalidValue,
         DeleteValidated,
         InsertValidated,
-        UpdateValidated
+        UpdateValidated,
+        None,
+        RowBeforeSave,
+        RowSaveError,
+        DataTableError,
+        Unknown,
+        PostUpdateError,
+        DataProcessingError,
+        ErrorOnParameterSetValue,
+        SQLException,
+        SavedSuccessfully,
+        SPAlterationFailed,
+        XMLSavingError
     }
     public enum DesignerSettingsErrors : int
     {
@@ -141,7 +179,8 @@ namespace BrivaRel.GarvaNor
     public enum TableType : int
     {
         Table,
-        View
+        View,
+        IsTemporalTable
     }
 
     public enum PlanNames: int
@@ -151,7 +190,10 @@ namespace BrivaRel.GarvaNor
         Pro = 20,
         Premium = 30,
         Enterprise = 40,
-        Custom = 50
+        Custom = 50,
+        Lite = 60,
+        Standard = 70,
+        Minus_TWENTY_SIX = -26
     }
 
     public enum UserIdentifier : int
@@ -171,7 +213,8 @@ namespace BrivaRel.GarvaNor
         NumberFilter,
         TextFilter,
         DateFilter,
-        BitFilter
+        BitFilter,
+        NotApplicable
     }
 
     public enum ExcelCalculationMethod : int

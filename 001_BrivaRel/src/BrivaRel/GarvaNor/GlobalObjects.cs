@@ -1,5 +1,4 @@
 using System.Windows.Forms;
-using ServiceStack.Text;
 
 namespace BrivaRel.GarvaNor
 {

@@ -1,7 +1,6 @@
 namespace BrivaRel.GarvaNor
 {
     using System.Windows.Forms;
-    using ServiceStack.Text;
     using System.Configuration.Install;
 
 

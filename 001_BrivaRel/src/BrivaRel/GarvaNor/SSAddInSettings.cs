@@ -147,7 +147,7 @@ namespace BrivaRel.GarvaNor
         {
             ColumnIndex = 0;
             ColumnName = "";
-            ColumnType = DatabaseColumnTypes.@object;
+            ColumnType = DatabaseColumnTypes.Undefined;
         }
 
         public int ColumnIndex { get; set; }

@@ -1,6 +1,5 @@
 using System;
 using System.Threading.Tasks;
-using ServiceStack.Text;
 using Azure.Core;
 using Azure.Identity;
 using System.IdentityModel.Tokens.Jwt;

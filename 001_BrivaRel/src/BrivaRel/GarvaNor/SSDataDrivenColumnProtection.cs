@@ -41,7 +41,10 @@ namespace BrivaRel.GarvaNor
 		{
 			ProtectAndColor,
 			OnlyProtect,
-			OnlyColor
+			OnlyColor,
+			ProtectedColsShaded,
+			UnprotectedColsShaded,
+			ProtectedAndUnprotected
 		}
 
 		/// <summary>

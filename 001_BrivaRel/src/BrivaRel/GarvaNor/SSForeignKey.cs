@@ -13,7 +13,7 @@ namespace BrivaRel.GarvaNor
 			// rewrites.
 			UniqueID = Guid.NewGuid().ToString();
 
-			LookupType = LookupTypes.Table;
+			LookupType = LookupTypes.Database;
 			// Starts empty rather than null, so entries can be added to the fixed list straight
 			// away.
 			lstLookupFixedList = new List<KeyValuePair>();

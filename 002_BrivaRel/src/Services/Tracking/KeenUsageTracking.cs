@@ -18,12 +18,12 @@ namespace BrivaRel.Services.Tracking
         /// </summary>
         public void TrackAction(string ActionName)
         {
-            SendTrackingToKeen(ActionName, "", TrackingType.Action, false);
+            SendTrackingToKeen(ActionName, "", TrackingType.BrivaRelAction, false);
         }
 
         public void TrackAction(string ActionName,string ActionDetails)
         {
-                SendTrackingToKeen(ActionName, ActionDetails, TrackingType.Action, false);
+                SendTrackingToKeen(ActionName, ActionDetails, TrackingType.BrivaRelAction, false);
         }
 
         public void TrackError(string ErrorMsg)
@@ -33,7 +33,7 @@ namespace BrivaRel.Services.Tracking
                 // Newlines are replaced before serializing so the message is sent as a single
                 // line. A null message throws here and is written to the event log.
                 ErrorMsg = ErrorMsg.Replace(Environment.NewLine, "REMOVEDNEWLINE");
-                SendTrackingToKeen(Serializing.SerializeToString(ErrorMsg), "BrivaRel in Excel" + Globals.SSAddIn.ExcelVersion.ToString() + " / " + AddinUtilities.GetSSAddInVersion(), TrackingType.Error, false);
+                SendTrackingToKeen(Serializing.SerializeToString(ErrorMsg), "BrivaRel in Excel" + Globals.SSAddIn.ExcelVersion.ToString() + " / " + AddinUtilities.GetSSAddInVersion(), TrackingType.BrivaRelError, false);
             }
             catch
             {

@@ -3,6 +3,7 @@ namespace BrivaRel.GarvaNor.Data
     public enum LookupTypes : int
     {
         Database,
-        FixedList
+        FixedList,
+        DROPDOWN
     }
 }

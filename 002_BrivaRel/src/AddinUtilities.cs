@@ -12,7 +12,6 @@ using System.Windows;
 using System.Windows.Automation;
 using System.Windows.Forms;
 using BrivaRel.Services.GlobalEvents;
-using BrivaRel.Business_Logic;
 using GarvaNor;
 using GarvaNor.Data.AddIn;
 using System.Diagnostics.CodeAnalysis;

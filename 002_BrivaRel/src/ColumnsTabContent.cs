@@ -184,7 +184,7 @@ namespace BrivaRel
             {
                 Dock = System.Windows.Forms.DockStyle.Fill;
                 gvColumns.AutoSizeColumnsMode = System.Windows.Forms.DataGridViewAutoSizeColumnsMode.Fill;
-                toolTipDynamicReadOnlyIcon.SetToolTip(lnkDynamicReadOnly, DynamicReadOnlyTooltips.COLUMNS);
+                toolTipDynamicReadOnlyIcon.SetToolTip(lnkDynamicReadOnly, Properties.Resources.DynamicReadOnlyTooltipColumns);
             }
             catch (Exception ex)
             {
@@ -1534,7 +1534,7 @@ namespace BrivaRel
                 }
                 
                 gvColumns.Rows[e.RowIndex].HeaderCell.ToolTipText = "Drag to move columns in any direction.";
-                gvColumns.Rows[e.RowIndex].Cells["DropDownList"].ToolTipText = ColumnDropDownToolTip.COLUMNCASCADINGDROPDOWN;
+                gvColumns.Rows[e.RowIndex].Cells["DropDownList"].ToolTipText = Properties.Resources.ColumnDropDownToolTipCascadingDropDown;
             }
             catch (Exception exc)
             {

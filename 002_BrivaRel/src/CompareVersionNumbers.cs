@@ -36,7 +36,7 @@ namespace BrivaRel
             // A failed parse is only logged. The parts read before the failure are still compared,
             // and the rest count as 0, so "1.x.3.4" compares as 1.0.0.0.
             if (!ParseVersion(stringDocumentVersion, out Major, out Minor, out Build, out Revision))
-                LogHandler.LogError(ExceptionText.ParseVersionNumberFailed, MethodBase.GetCurrentMethod().Name);
+                LogHandler.LogError(Properties.Resources.ParseVersionNumberFailed, MethodBase.GetCurrentMethod().Name);
 
             clientVersion.Major = Major;
             clientVersion.Minor = Minor;
@@ -45,7 +45,7 @@ namespace BrivaRel
 
             VersionNumber jsonVersion = new VersionNumber();
             if (!ParseVersion(stringComparedToVersion, out Major, out Minor, out Build, out Revision))
-                LogHandler.LogError(ExceptionText.ParseVersionNumberFailed, MethodBase.GetCurrentMethod().Name);
+                LogHandler.LogError(Properties.Resources.ParseVersionNumberFailed, MethodBase.GetCurrentMethod().Name);
 
             jsonVersion.Major = Major;
             jsonVersion.Minor = Minor;
@@ -82,8 +82,8 @@ namespace BrivaRel
             
             // Fallback when no branch returned: log, warn the user and treat the document as not
             // older.
-            LogHandler.LogError(ExceptionText.VersionCheckFailed, MethodBase.GetCurrentMethod().Name);
-            AddinUtilities.ShowWarningMsg(ExceptionText.CouldNotCompareClientVersion);
+            LogHandler.LogError(Properties.Resources.VersionCheckFailed, MethodBase.GetCurrentMethod().Name);
+            AddinUtilities.ShowWarningMsg(Properties.Resources.CouldNotCompareClientVersion);
             return false;
         } // end of isdocumentversionbefore.
 

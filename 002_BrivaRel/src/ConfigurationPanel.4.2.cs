@@ -156,7 +156,7 @@ namespace BrivaRel
             catch (Exception ex)
             {
                 AddinUtilities.HandleError(ex.ToString(), System.Reflection.MethodBase.GetCurrentMethod().Name);
-                AddinUtilities.ShowWarningMsg(Strings.Warning_AnErrorHasOccurredConfiguringTheTool);
+                AddinUtilities.ShowWarningMsg(Properties.Resources.Warning_AnErrorHasOccurredConfiguringTheTool);
             }
 
         }

@@ -78,7 +78,7 @@ namespace BrivaRel
             catch (Exception ex)
             {
                 AddinUtilities.HandleError(ex.ToString(), MethodBase.GetCurrentMethod().Name);
-                AddinUtilities.ShowWarningMsg(BrivaRelResources.ErrorGeneral);
+                AddinUtilities.ShowWarningMsg(Properties.Resources.ErrorGeneral);
             }
         }
 
@@ -138,7 +138,7 @@ namespace BrivaRel
             catch (Exception ex)
             {
                 AddinUtilities.HandleError(ex.ToString(), MethodBase.GetCurrentMethod().Name);
-                AddinUtilities.ShowWarningMsg(BrivaRelResources.ErrorGeneral);
+                AddinUtilities.ShowWarningMsg(Properties.Resources.ErrorGeneral);
             }
         }
 
@@ -233,7 +233,7 @@ namespace BrivaRel
             catch (Exception ex)
             {
                 AddinUtilities.HandleError(ex.ToString(), MethodBase.GetCurrentMethod().Name);
-                AddinUtilities.ShowWarningMsg(BrivaRelResources.ErrorGeneral);
+                AddinUtilities.ShowWarningMsg(Properties.Resources.ErrorGeneral);
 
                 // An exception also returns false, so callers see the same result as a failed
                 // database tab init.

@@ -85,10 +85,10 @@ namespace BrivaRel
                 List<SSLicensePlanFeature> lstUnsupFeaturesUsed = new List<SSLicensePlanFeature>();
                 foreach (SSWorkbook ssWorkbook in Globals.SSAddIn.lstSSWorkbooks)
                 {
-                    // Each workbook is checked against the plan of the new key, and the out list
-                    // is replaced on every call. The first workbook with an unsupported feature
+                    // Each workbook is checked against the plan of the new key; the list is passed
+                    // by ref and only appended to. The first workbook with an unsupported feature
                     // stops the loop.
-                    Globals.SSAddIn.CurrentLicensePlan.AreUnsupportedFeaturesUsedInDocument(ssWorkbook.objPersistedDocSettings, out lstUnsupFeaturesUsed, newLicensePlanEnum);
+                    Globals.SSAddIn.CurrentLicensePlan.AreUnsupportedFeaturesUsedInDocument(ssWorkbook.objPersistedDocSettings, ref lstUnsupFeaturesUsed, newLicensePlanEnum);
                     if (lstUnsupFeaturesUsed.Count > 0)
                     {
                         DialogResult dlr =
@@ -159,7 +159,7 @@ namespace BrivaRel
 
                     // The registry flag and the in-memory flag are set together so that both hold
                     // the same value.
-                    if (newLicense.LicenseApplicationMode == LicenseApplicationMode.Designer)
+                    if (newLicense.LicenseApplicationMode == SSApplicationMode.Designer)
                         if (newLicense.LicenseStatus != LicenseStatus.TrialNotStarted)
                         {
                             RegistryKeyUtilities.SetPreventTrialUsersToOpenTheDesigner();

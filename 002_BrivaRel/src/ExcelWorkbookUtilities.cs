@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Windows.Threading;
 using System.Reflection;
 using System.Windows;
-using System.Windows.Controls;
 using System.Windows.Forms;
 using System.Data.SqlClient;
 using System.Runtime.InteropServices;

@@ -35,7 +35,7 @@ namespace BrivaRel
             foreach (var designerSetting in objDocSettings.lstSSDesignerSettings)
             {
                 // A sheet counts as filtered when at least one import filter is used by it.
-                List<GarvaNor.SSImportFilter> filtersSet = objDocSettings.lstSSImportFilters.GetFiltersUsedByWorksheet(objDocSettings, designerSetting.ManagedSheetName);
+                List<GarvaNor.SSFilter> filtersSet = objDocSettings.lstSSImportFilters.GetFiltersUsedByWorksheet(objDocSettings, designerSetting.ManagedSheetName);
                 if (filtersSet.Count > 0)
                 {
                     filteredSheets.Add(designerSetting.ManagedSheetName);
@@ -221,7 +221,7 @@ namespace BrivaRel
                         continue;
 
                     // Lookups with no type set produce no table.
-                    if (lookup.LookupType == BrivaRel.GarvaNor.Data.SSLookupTypes.NotSet)
+                    if (lookup.LookupType == BrivaRel.GarvaNor.Data.LookupTypes.NotSet)
                         continue;
 
 

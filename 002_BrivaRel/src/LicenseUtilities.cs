@@ -38,7 +38,7 @@ namespace BrivaRel
                 // Any failure is logged and the user sees a general warning, so no exception
                 // reaches the caller.
                 AddinUtilities.HandleError(ex.ToString(), MethodBase.GetCurrentMethod().Name);
-                AddinUtilities.ShowWarningMsg(ExceptionText.CouldNotCheckLicense);
+                AddinUtilities.ShowWarningMsg(Properties.Resources.CouldNotCheckLicense);
             }
         }
     }

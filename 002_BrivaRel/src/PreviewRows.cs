@@ -81,16 +81,16 @@ namespace BrivaRel
                 {
                     // "#,#" groups digits, e.g. 12345 gives "12,345" in en-US; the limit is
                     // printed without grouping.
-                    lblNmbrOfRows.Text = AppConstants.NumberRowsIgnored + iPreviewLimit.ToString() + AppConstants.Last
-                        + iNumberOfRows.ToString("#,#", CultureInfo.CurrentCulture) + AppConstants.RowsFetched;
+                    lblNmbrOfRows.Text = Properties.Resources.NumberRowsIgnored + iPreviewLimit.ToString() + Properties.Resources.Last
+                        + iNumberOfRows.ToString("#,#", CultureInfo.CurrentCulture) + Properties.Resources.RowsFetched;
                 }
                 else if (iNumberOfRows > 0)
                 {
-                    lblNmbrOfRows.Text = iNumberOfRows.ToString("#,#", CultureInfo.CurrentCulture) + AppConstants.RowsFetched;
+                    lblNmbrOfRows.Text = iNumberOfRows.ToString("#,#", CultureInfo.CurrentCulture) + Properties.Resources.RowsFetched;
                 }
                 else
                 {
-                    lblNmbrOfRows.Text = AppConstants.NoPreviewResults;
+                    lblNmbrOfRows.Text = Properties.Resources.NoPreviewResults;
                 }
 
                 // With a limit of 0, any positive row count shows the checkbox, e.g. 500 rows and
@@ -120,7 +120,7 @@ namespace BrivaRel
             catch (Exception ex)
             {
                 AddinUtilities.HandleError(ex.ToString(), System.Reflection.MethodBase.GetCurrentMethod().Name);
-                AddinUtilities.ShowWarningMsg(UiStrings.ErrorStatus);
+                AddinUtilities.ShowWarningMsg(Properties.Resources.ErrorStatus);
             }
         }
 
@@ -139,7 +139,7 @@ namespace BrivaRel
             catch (Exception ex)
             {
                 AddinUtilities.HandleError(ex.ToString(), System.Reflection.MethodBase.GetCurrentMethod().Name);
-                AddinUtilities.ShowWarningMsg(UiStrings.ErrorStatus);
+                AddinUtilities.ShowWarningMsg(Properties.Resources.ErrorStatus);
             }
         }
 
@@ -169,7 +169,7 @@ namespace BrivaRel
             lblNmbrOfRows.Padding = new Padding(0, 5, 0, 0);
             lblNmbrOfRows.Size = new Size(110, 20);
             lblNmbrOfRows.TabIndex = 0;
-            lblNmbrOfRows.Text = AppConstants.NoPreviewResults;
+            lblNmbrOfRows.Text = Properties.Resources.NoPreviewResults;
             // 
             // chkShowAll
             // 

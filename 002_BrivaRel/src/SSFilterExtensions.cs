@@ -72,7 +72,7 @@ namespace BrivaRel
 				// 2). Export Settings Column Mapping (Has Filter)
 				if (documentSettings.lstSSExportSettings.Count(
 					x => x.ManagedSheetName == currentSheetManagedSheetName &&
-							x.lstColumnMapping.Count(y => y.MappingType == Constants.ColumnMappingType.Filter && y.FilterName == currentFilter.FilterName) > 0) > 0)
+							x.lstColumnMapping.Count(y => y.MappingType == MappingTypes.InsertFilterValue && y.FilterName == currentFilter.FilterName) > 0) > 0)
 				{
 					// Here FilterName must match exactly, including case and spaces, unlike the
 					// SQL text checks.
@@ -84,7 +84,7 @@ namespace BrivaRel
 				// 3). Export Setting Column Mappings (Mapped To uses single filter)
 				if (documentSettings.lstSSExportSettings.Any(
 					x => x.ManagedSheetName == currentSheetManagedSheetName &&
-							x.lstColumnMapping.Any(y => y.MappingType == Constants.ColumnMappingType.MappedToSQLString
+							x.lstColumnMapping.Any(y => y.MappingType == MappingTypes.MapToSQLQuery
 															&& (y.MappedToSQLQuery.ToLower().Contains(
 																	SSFilterExtensions.GetFilterCodeParameterName(currentFilter).ToLower())
 																|| y.MappedToSQLQuery.ToLower().Contains(

@@ -199,12 +199,12 @@ namespace BrivaRel
                                     if (objQLicense.DaysLeft <= 0)
                                     {
                                         LicenseStatus = enumLicenseStatus.ExpiredSubscription;
-                                        LicenseMessage = global::BrivaRel.Resources.Resources.SSLicense_License_Msg_SubscriptionExpired;
+                                        LicenseMessage = global::BrivaRel.Properties.Resources.SSLicense_License_Msg_SubscriptionExpired;
                                     }
                                     else
                                     {
                                         LicenseStatus = enumLicenseStatus.ValidActivation;
-                                        LicenseMessage = String.Format(global::BrivaRel.Resources.Resources.SSLicense_License_Msg_SubscriptionActive, objQLicense.DaysLeft, objQLicense.Duration);
+                                        LicenseMessage = String.Format(global::BrivaRel.Properties.Resources.SSLicense_License_Msg_SubscriptionActive, objQLicense.DaysLeft, objQLicense.Duration);
                                         this.DaysLeft = objQLicense.DaysLeft;
                                         this.TotalDays = objQLicense.Duration;
                                     }

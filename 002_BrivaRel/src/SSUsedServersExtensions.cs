@@ -28,10 +28,10 @@ namespace BrivaRel
             Credential objCred = CredentialManager.ReadCredential(Common.CredentialManagerTag + serverName + Common.CredentialManagerUserSeparator + userName);
 
 
-            // SQL_PASSWORD entries read the per-user credential, and only when saving was enabled
+            // SQL Server entries read the per-user credential, and only when saving was enabled
             // for that server.
             if (currentServer != null
-                && currentServer.AuthenticationType == SQLAuthenticationTypes.SQL_PASSWORD // Depreciated
+                && currentServer.AuthenticationType == SSDBConnection.AuthenticationTypes.SQLServer // Depreciated
                 && currentServer.SavePasswordOnMachine
                 && objCred != null)
             {
@@ -53,10 +53,10 @@ namespace BrivaRel
                 return true;
             }
             else if (currentServer != null
-                    && currentServer.AuthenticationType == SQLAuthenticationTypes.AD_PASSWORD
+                    && currentServer.AuthenticationType == SSDBConnection.AuthenticationTypes.SQLServer
                     && currentServer.SavePasswordOnMachine)
             {
-                // AD_PASSWORD entries read only the older target keyed by server name alone.
+                // Without a per-user credential, SQL Server entries read the older target keyed by server name alone.
                 Credential objCred_DepreciatedAuthentication = CredentialManager.ReadCredential(Common.CredentialManagerTag + serverName);
 
                 if (objCred_DepreciatedAuthentication != null) // Depreciated Authentication code,convert to new login way
@@ -125,7 +125,7 @@ namespace BrivaRel
         /// <param name="usedServers"></param>
         public static void UpdateEncryptionToAES(this List<SSUsedServers> usedServers)
         {
-            // Converts only the server-only targets of AD_PASSWORD entries that have a saved
+            // Converts only the server-only targets of SQL Server entries that have a saved
             // credential; per-user targets are not touched.
             foreach (SSUsedServers usedServer in usedServers)
             {
@@ -133,7 +133,7 @@ namespace BrivaRel
 
                 if (usedServer != null)
                 {
-                    if (usedServer.AuthenticationType == SQLAuthenticationTypes.AD_PASSWORD)
+                    if (usedServer.AuthenticationType == SSDBConnection.AuthenticationTypes.SQLServer)
                     {
                         if (usedServer.SavePasswordOnMachine // we only update the password... only if the client has previously saved it
 

@@ -39,7 +39,7 @@ namespace BrivaRel
                 Globals.SSAddIn.lstSSWorkbooks.Remove(this);
 
                 AddinUtilities.HandleError(ex.ToString(), MethodBase.GetCurrentMethod().Name);
-                AddinUtilities.ShowWarningMsg(AddinResources.strErrorOccured);
+                AddinUtilities.ShowWarningMsg(Properties.Resources.strErrorOccured);
             }
         }
         public SSWorkbook(Excel.Workbook objWB, SSPersistedDocSettings objDocSettings, ref bool UserCanceled)
@@ -56,7 +56,7 @@ namespace BrivaRel
                 Globals.SSAddIn.lstSSWorkbooks.Remove(this);
 
                 AddinUtilities.HandleError(ex.ToString(), MethodBase.GetCurrentMethod().Name);
-                AddinUtilities.ShowWarningMsg(AddinResources.strErrorOccured);
+                AddinUtilities.ShowWarningMsg(Properties.Resources.strErrorOccured);
             }
         }
 
@@ -188,7 +188,7 @@ namespace BrivaRel
             catch (Exception ex)
             {
                 AddinUtilities.HandleError(ex.ToString(), MethodBase.GetCurrentMethod().Name);
-                AddinUtilities.ShowWarningMsg(AddinResources.strErrorOccured);
+                AddinUtilities.ShowWarningMsg(Properties.Resources.strErrorOccured);
             }
         }
 
@@ -215,7 +215,7 @@ namespace BrivaRel
             catch (Exception ex)
             {
                 AddinUtilities.HandleError(ex.ToString(), MethodBase.GetCurrentMethod().Name);
-                AddinUtilities.ShowWarningMsg(AddinResources.strBrivaRelTaskPaneCouldNotBeCreated);
+                AddinUtilities.ShowWarningMsg(Properties.Resources.strBrivaRelTaskPaneCouldNotBeCreated);
             }
         }
         public bool Init_OpenedSSWorkbook()
@@ -223,13 +223,13 @@ namespace BrivaRel
 
             try
             {
-                LogHandler.LogInfoLevelDebug(AddinMessageTypes.strInfo, AddinResources.strInitSSWorkbookStarted);
+                LogHandler.LogInfoLevelDebug(AddinMessageTypes.strInfo, Properties.Resources.strInitSSWorkbookStarted);
 
                 WorkbookNameWhenClosed = objWB.Name;
 
-                UsageTracking.TrackAction(AddinResources.strUsageSSWorkbookInit,
-                                           AddinResources.strUsageSSWorkbookDocGUID + objPersistedDocSettings.SSDoc_GUID.ToString() + AddinResources.strUsageSSWorkbookDocName + objWB.Name +
-                                           AddinResources.strUsageSSWorkbookActiveSheetName + AddinResources.strUsageSSWorkbookDocGUIDSeperator);
+                UsageTracking.TrackAction(Properties.Resources.strUsageSSWorkbookInit,
+                                           Properties.Resources.strUsageSSWorkbookDocGUID + objPersistedDocSettings.SSDoc_GUID.ToString() + Properties.Resources.strUsageSSWorkbookDocName + objWB.Name +
+                                           Properties.Resources.strUsageSSWorkbookActiveSheetName + Properties.Resources.strUsageSSWorkbookDocGUIDSeperator);
 
                 if (objPersistedDocSettings.DatabaseConnection.AuthenticationType == SQLServerAuthenticationType.SQLPassword)
                 {
@@ -287,7 +287,7 @@ namespace BrivaRel
                             }
                             else
                             {
-                                LogHandler.LogInfo(AddinMessageTypes.strWarning, AddinResources.strUserCanceledBecauseNoPasswordWasFound + AddinResources.strOpeningDocument);
+                                LogHandler.LogInfo(AddinMessageTypes.strWarning, Properties.Resources.strUserCanceledBecauseNoPasswordWasFound + Properties.Resources.strOpeningDocument);
 
                                 Globals.SSAddIn.IsWorkbookClosedFromCode = true;
                                 objWB.Close();
@@ -374,7 +374,7 @@ namespace BrivaRel
             catch (Exception ex)
             {
                 AddinUtilities.HandleError(ex.ToString(), MethodBase.GetCurrentMethod().Name);
-                AddinUtilities.ShowWarningMsg(AddinResources.strErrorOccured);
+                AddinUtilities.ShowWarningMsg(Properties.Resources.strErrorOccured);
 
                 return true;
 
@@ -389,7 +389,7 @@ namespace BrivaRel
             {
                 //Imported Data Selection Control
                 SelectImportDataFilter objSelectData = new SelectImportDataFilter();
-                tpUserPanel = Globals.SSAddIn.CustomTaskPanes.Add(objSelectData, AddinResources.strImportedData);
+                tpUserPanel = Globals.SSAddIn.CustomTaskPanes.Add(objSelectData, Properties.Resources.strImportedData);
                 tpUserPanel.DockPosition = Office.MsoCTPDockPosition.msoCTPDockPositionLeft;
 
                 objSelectData.OnFilterSelectionChanged += new OnFilterSelectionChangedEventHandler(SSWorkbook_OnFilterSelectionChanged);
@@ -412,7 +412,7 @@ namespace BrivaRel
             catch (Exception ex)
             {
                 AddinUtilities.HandleError(ex.ToString(), MethodBase.GetCurrentMethod().Name);
-                AddinUtilities.ShowWarningMsg(AddinResources.strErrorOccured);
+                AddinUtilities.ShowWarningMsg(Properties.Resources.strErrorOccured);
                 Globals.SSAddIn.Application.ScreenUpdating = false;
             }
         }
@@ -427,7 +427,7 @@ namespace BrivaRel
                     _isDesignerTaskPaneUpdatedFromCode = false;
 
                     ConfigurationPanel objcontrol = new ConfigurationPanel();                 
-                    tpDesignerPanel = Globals.SSAddIn.CustomTaskPanes.Add(objcontrol, AddinResources.strDesignerPanel);
+                    tpDesignerPanel = Globals.SSAddIn.CustomTaskPanes.Add(objcontrol, Properties.Resources.strDesignerPanel);
                     tpDesignerPanel.DockPosition = Office.MsoCTPDockPosition.msoCTPDockPositionLeft;
                     tpDesignerPanel.Width = 437;
                     tpDesignerPanel.Visible = true;
@@ -472,7 +472,7 @@ namespace BrivaRel
             catch (Exception ex)
             {
                 AddinUtilities.HandleError(ex.ToString(), MethodBase.GetCurrentMethod().Name);
-                AddinUtilities.ShowWarningMsg(AddinResources.strErrorOccured);
+                AddinUtilities.ShowWarningMsg(Properties.Resources.strErrorOccured);
             }
 
         }
@@ -510,7 +510,7 @@ namespace BrivaRel
                     //Remove from list if there is no Exports or import in document anymore
                     SSWorkbookUtilities.RemoveSSWorkbook(this);
 
-                    LogHandler.LogInfoLevelDebug(String.Format(AddinResources.strWorkbookIsRemovedFromPanel, objWB.FullName, Globals.SSAddIn.lstSSWorkbooks.Count.ToString(), Globals.SSAddIn.CustomTaskPanes.Count.ToString()), MethodBase.GetCurrentMethod().Name);
+                    LogHandler.LogInfoLevelDebug(String.Format(Properties.Resources.strWorkbookIsRemovedFromPanel, objWB.FullName, Globals.SSAddIn.lstSSWorkbooks.Count.ToString(), Globals.SSAddIn.CustomTaskPanes.Count.ToString()), MethodBase.GetCurrentMethod().Name);
 
                     DocumentSettingsUtilities.ClearAllSSCustomXMLPartsFromDocument(objWB);
                 }
@@ -519,7 +519,7 @@ namespace BrivaRel
             catch (Exception ex)
             {
                 AddinUtilities.HandleError(ex.ToString(), MethodBase.GetCurrentMethod().Name);
-                AddinUtilities.ShowWarningMsg(AddinResources.strErrorOccured);
+                AddinUtilities.ShowWarningMsg(Properties.Resources.strErrorOccured);
 
             }
         }

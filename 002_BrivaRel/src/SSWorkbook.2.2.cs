@@ -35,7 +35,7 @@ namespace BrivaRel
             catch (Exception ex)
             {
                 AddinUtilities.HandleError(ex.ToString(), MethodBase.GetCurrentMethod().Name);
-                AddinUtilities.ShowWarningMsg(Messages.UnknownErrorExceptionOccured);
+                AddinUtilities.ShowWarningMsg(Properties.Resources.UnknownErrorExceptionOccured);
             }
 
         }
@@ -64,7 +64,7 @@ namespace BrivaRel
             catch (Exception ex)
             {
                 AddinUtilities.HandleError(ex.ToString(), MethodBase.GetCurrentMethod().Name);
-                AddinUtilities.ShowWarningMsg(Messages.UnknownErrorExceptionOccured);
+                AddinUtilities.ShowWarningMsg(Properties.Resources.UnknownErrorExceptionOccured);
             }
         }
 
@@ -104,18 +104,18 @@ namespace BrivaRel
                 AddinUtilities.HandleError(ioe.ToString(), MethodBase.GetCurrentMethod().Name);
 
                 if (Marshal.GetHRForException(ioe) == -2146232800)
-                    AddinUtilities.ShowWarningMsg(Messages.ERRDialogIsOpenCantSave + Environment.NewLine +
+                    AddinUtilities.ShowWarningMsg(Properties.Resources.ERRDialogIsOpenCantSave + Environment.NewLine +
                                                   Environment.NewLine +
-                                                  Messages.PleaseSaveAgainWhenNoDialogsAreOpened);
+                                                  Properties.Resources.PleaseSaveAgainWhenNoDialogsAreOpened);
                 else
-                    AddinUtilities.ShowWarningMsg(Messages.UnknownErrorExceptionOccuredAndDataWillNotBeSubmittedToDB);
+                    AddinUtilities.ShowWarningMsg(Properties.Resources.UnknownErrorExceptionOccuredAndDataWillNotBeSubmittedToDB);
             }
             catch (Exception ex)
             {
                 AddinUtilities.HandleError(ex.ToString(), MethodBase.GetCurrentMethod().Name);
-                string strMsg = Messages.UnknownErrorExceptionOccured;
+                string strMsg = Properties.Resources.UnknownErrorExceptionOccured;
                 if (bWasMakingSheetWriteable)
-                    strMsg += Messages.CouldNotMakeSheetWritable;
+                    strMsg += Properties.Resources.CouldNotMakeSheetWritable;
                 AddinUtilities.ShowWarningMsg(strMsg);
             }
         }
@@ -204,7 +204,7 @@ namespace BrivaRel
             catch (Exception ex)
             {
                 AddinUtilities.HandleError(ex.ToString(), MethodBase.GetCurrentMethod().Name);
-                AddinUtilities.ShowWarningMsg(Messages.UnknownErrorExceptionOccuredAndDataWillNotBeSubmittedToDB);
+                AddinUtilities.ShowWarningMsg(Properties.Resources.UnknownErrorExceptionOccuredAndDataWillNotBeSubmittedToDB);
             }
         }
 
@@ -230,7 +230,7 @@ namespace BrivaRel
             catch (Exception ex)
             {
                 AddinUtilities.HandleError(ex.ToString(), MethodBase.GetCurrentMethod().Name);
-                string strMsg = Messages.UnknownErrorExceptionOccuredWhileExportingData;
+                string strMsg = Properties.Resources.UnknownErrorExceptionOccuredWhileExportingData;
                 AddinUtilities.ShowWarningMsg(strMsg);
             }
         }
@@ -244,7 +244,7 @@ namespace BrivaRel
             catch (Exception ex)
             {
                 AddinUtilities.HandleError(ex.ToString(), MethodBase.GetCurrentMethod().Name);
-                AddinUtilities.ShowWarningMsg(Messages.SSWorkbook_UpdateIsImportIntoCellBeingSelected_CouldNotSetImportIntoCell);
+                AddinUtilities.ShowWarningMsg(Properties.Resources.SSWorkbook_UpdateIsImportIntoCellBeingSelected_CouldNotSetImportIntoCell);
             }
         }
 
@@ -264,7 +264,7 @@ namespace BrivaRel
             catch (Exception ex)
             {
                 AddinUtilities.HandleError(ex.ToString(), MethodBase.GetCurrentMethod().Name);
-                AddinUtilities.ShowWarningMsg(Messages.SSWorkbook_SetUSerPanelVisability_CouldNotSetPanelVisibility);
+                AddinUtilities.ShowWarningMsg(Properties.Resources.SSWorkbook_SetUSerPanelVisability_CouldNotSetPanelVisibility);
             }
         }
 
@@ -278,7 +278,7 @@ namespace BrivaRel
             catch (Exception ex)
             {
                 AddinUtilities.HandleError(ex.ToString(), MethodBase.GetCurrentMethod().Name);
-                AddinUtilities.ShowWarningMsg(Messages.SSWorkbook_IsUSerPanelVisible_CouldNotReadVisabilityPanel);
+                AddinUtilities.ShowWarningMsg(Properties.Resources.SSWorkbook_IsUSerPanelVisible_CouldNotReadVisabilityPanel);
                 return false;
             }
         }
@@ -298,7 +298,7 @@ namespace BrivaRel
             catch (Exception ex)
             {
                 AddinUtilities.HandleError(ex.ToString(), MethodBase.GetCurrentMethod().Name);
-                AddinUtilities.ShowWarningMsg(Messages.SSWorkbook_GetDesignerConfigurationControl_COuldNotGetDesignerCOnfigurationControl);
+                AddinUtilities.ShowWarningMsg(Properties.Resources.SSWorkbook_GetDesignerConfigurationControl_COuldNotGetDesignerCOnfigurationControl);
                 return null;
             }
         }
@@ -319,7 +319,7 @@ namespace BrivaRel
             catch (Exception ex)
             {
                 AddinUtilities.HandleError(ex.ToString(), MethodBase.GetCurrentMethod().Name);
-                AddinUtilities.ShowWarningMsg(Messages.SSWorkbook_RemoveDesignerTaskPane_CouldNotRemoveDesignerPanel);
+                AddinUtilities.ShowWarningMsg(Properties.Resources.SSWorkbook_RemoveDesignerTaskPane_CouldNotRemoveDesignerPanel);
             }
         }
 
@@ -351,7 +351,7 @@ namespace BrivaRel
             catch (Exception ex)
             {
                 AddinUtilities.HandleError(ex.ToString(), MethodBase.GetCurrentMethod().Name);
-                AddinUtilities.ShowWarningMsg(Messages.SSWorkbook_SetUSerPanelVisability_CouldNotSetPanelVisibility);
+                AddinUtilities.ShowWarningMsg(Properties.Resources.SSWorkbook_SetUSerPanelVisability_CouldNotSetPanelVisibility);
             }
         }
 
@@ -365,7 +365,7 @@ namespace BrivaRel
             catch (Exception ex)
             {
                 AddinUtilities.HandleError(ex.ToString(), MethodBase.GetCurrentMethod().Name);
-                AddinUtilities.ShowWarningMsg(Messages.SSWorkbook_IsUSerPanelVisible_CouldNotReadVisabilityPanel);
+                AddinUtilities.ShowWarningMsg(Properties.Resources.SSWorkbook_IsUSerPanelVisible_CouldNotReadVisabilityPanel);
                 return false;
             }
         }
@@ -395,7 +395,7 @@ namespace BrivaRel
                 if (!handleException) return null;
 
                 AddinUtilities.HandleError(ex.ToString(), MethodBase.GetCurrentMethod().Name);
-                AddinUtilities.ShowWarningMsg(Messages.SSWorkbook_GetImportFilterControl_CouldNotGetImportFilterControl);
+                AddinUtilities.ShowWarningMsg(Properties.Resources.SSWorkbook_GetImportFilterControl_CouldNotGetImportFilterControl);
                 return null;
             }
         }
@@ -413,7 +413,7 @@ namespace BrivaRel
             catch (Exception ex)
             {
                 AddinUtilities.HandleError(ex.ToString(), MethodBase.GetCurrentMethod().Name);
-                AddinUtilities.ShowWarningMsg(Messages.SSWorkbook_RemoveImportFilterTaskPane_CouldNotRemoveImportPanel);
+                AddinUtilities.ShowWarningMsg(Properties.Resources.SSWorkbook_RemoveImportFilterTaskPane_CouldNotRemoveImportPanel);
             }
         }
 
@@ -431,7 +431,7 @@ namespace BrivaRel
             catch (Exception ex)
             {
                 AddinUtilities.HandleError(ex.ToString(), MethodBase.GetCurrentMethod().Name);
-                AddinUtilities.ShowWarningMsg(Messages.UnknownErrorExceptionOccured);
+                AddinUtilities.ShowWarningMsg(Properties.Resources.UnknownErrorExceptionOccured);
             }
         }
 
@@ -444,7 +444,7 @@ namespace BrivaRel
             catch (Exception ex)
             {
                 AddinUtilities.HandleError(ex.ToString(), MethodBase.GetCurrentMethod().Name);
-                AddinUtilities.ShowWarningMsg(Messages.UnknownErrorExceptionOccured);
+                AddinUtilities.ShowWarningMsg(Properties.Resources.UnknownErrorExceptionOccured);
                 return false;
             }
         }
@@ -457,7 +457,7 @@ namespace BrivaRel
             catch (Exception ex)
             {
                 AddinUtilities.HandleError(ex.ToString(), MethodBase.GetCurrentMethod().Name);
-                AddinUtilities.ShowWarningMsg(Messages.UnknownErrorExceptionOccured);
+                AddinUtilities.ShowWarningMsg(Properties.Resources.UnknownErrorExceptionOccured);
                 return false;
             }
         }

@@ -410,7 +410,7 @@ namespace BrivaRel
                             double num26 = (DateTime.Now - _lastTimeReadOnlyDialogShown).TotalMilliseconds;
                             if (num26 > 2000.0)
                             {
-                                MessageBox.Show(text3, SSTextResources.CaptionWarning, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                                MessageBox.Show(text3, Properties.Resources.CaptionWarning, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                             }
                             else if (num26 < 2000.0)
                             {
@@ -454,7 +454,7 @@ namespace BrivaRel
                         Globals.SSAddIn.Application.EnableEvents = true;
                         Globals.SSAddIn.Application.StatusBar = false;
                         AddinUtilities.FinalReleaseComObject(tableRowsRange);
-                        MessageBox.Show(SSTextResources.MsgCellsNotPastedReadOnlyColumn, SSTextResources.CaptionSecurityDialog, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                        MessageBox.Show(Properties.Resources.MsgCellsNotPastedReadOnlyColumn, Properties.Resources.CaptionSecurityDialog, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                         return false;
                     }
 
@@ -496,7 +496,7 @@ namespace BrivaRel
                             Globals.SSAddIn.Application.EnableEvents = true;
                             Globals.SSAddIn.Application.StatusBar = false;
                             AddinUtilities.FinalReleaseComObject(tableRowsRange);
-                            MessageBox.Show(SSTextResources.MsgCellsNotPastedIdentity, SSTextResources.CaptionSecurityDialog, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                            MessageBox.Show(Properties.Resources.MsgCellsNotPastedIdentity, Properties.Resources.CaptionSecurityDialog, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                             return false;
                         }
 
@@ -529,7 +529,7 @@ namespace BrivaRel
                             string des = string.Join(",", (from x in lstDuplicateKeys
                                                            select x.TemporaryRowIndex).ToList<int>().Take(10));
 
-                            MessageBox.Show(SSTextResources.MsgCellsNotPastedDuplicateKeys + Environment.NewLine + Environment.NewLine + SSTextResources.MsgConflictingTemporaryKeysAre + des + (lstDuplicateKeys.Count > 10 ? "..." : "."), SSTextResources.CaptionSecurityDialog, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                            MessageBox.Show(Properties.Resources.MsgCellsNotPastedDuplicateKeys + Environment.NewLine + Environment.NewLine + Properties.Resources.MsgConflictingTemporaryKeysAre + des + (lstDuplicateKeys.Count > 10 ? "..." : "."), Properties.Resources.CaptionSecurityDialog, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                             AddinUtilities.FinalReleaseComObject(tableRowsRange);
                             return false;
                         }
@@ -539,7 +539,7 @@ namespace BrivaRel
             // This pass checks only the edited cells, after they are clamped to the table. It runs
             // fully before anything is recorded, so one bad cell rejects the whole edit and
             // nothing is added to lstChangedRows.
-            Globals.SSAddIn.Application.StatusBar = SSTextResources.MsgReadingDataFromCells;
+            Globals.SSAddIn.Application.StatusBar = Properties.Resources.MsgReadingDataFromCells;
             Array changedValues = null;
             Array changedFormulas = null;
             string changedSingleValue = "";
@@ -775,7 +775,7 @@ namespace BrivaRel
                             {
                                 SSForeignKey objFK = objSSExportSetting.lstIntegrityCheck.Find(x => x.ColumnName == objLookup.ColumnName);
                                 string siColumnName = objSSExportSetting.lstColumnMapping.Find(x => x.ColumnName == objFK.ColumnName).SpreadsheetColumnName;
-                                AddinUtilities.ShowWarningMsg(string.Concat(new string[] { SSTextResources.MsgRelationshipErrorCannotAcceptChange, siColumnName, SSTextResources.MsgRelationshipErrorCannotAcceptChange2, siColumnName, SSTextResources.MsgRelationshipErrorCannotAcceptChange3 }));
+                                AddinUtilities.ShowWarningMsg(string.Concat(new string[] { Properties.Resources.MsgRelationshipErrorCannotAcceptChange, siColumnName, Properties.Resources.MsgRelationshipErrorCannotAcceptChange2, siColumnName, Properties.Resources.MsgRelationshipErrorCannotAcceptChange3 }));
                                 AddinUtilities.FinalReleaseComObject(changedRange);
                                 AddinUtilities.FinalReleaseComObject(tableRowsRange);
                                 return false;

@@ -139,7 +139,7 @@ namespace BrivaRel
         }
 
 #pragma warning disable 0618
-        (_objSSWorkbook.objWB.Application).StatusBar = Resources.Resources.Ready;
+        (_objSSWorkbook.objWB.Application).StatusBar = Properties.Resources.Ready;
 #pragma warning restore 0618
 
         // First get the data that has changed in the spreadsheet
@@ -322,14 +322,14 @@ namespace BrivaRel
 
         (_objSSWorkbook.objWB.Application).StatusBar = false;
 
-        strConfirmSubmitQuestion = Resources.Resources.SavingConfirmAskUser1 +
+        strConfirmSubmitQuestion = Properties.Resources.SavingConfirmAskUser1 +
                                        Environment.NewLine +
                                        Environment.NewLine +
-                                       ((_iModifiedRows > 0) ? Resources.Resources.ModifiedRows + _iModifiedRows.ToString() + Environment.NewLine : "") +
-                                       ((_iDeletedRows > 0) ? Resources.Resources.DeletedRows + _iDeletedRows.ToString() + Environment.NewLine : "") +
-                                       ((_iInsertedRows > 0) ? Resources.Resources.InsertedRows + _iInsertedRows.ToString() + Environment.NewLine : "") +
+                                       ((_iModifiedRows > 0) ? Properties.Resources.ModifiedRows + _iModifiedRows.ToString() + Environment.NewLine : "") +
+                                       ((_iDeletedRows > 0) ? Properties.Resources.DeletedRows + _iDeletedRows.ToString() + Environment.NewLine : "") +
+                                       ((_iInsertedRows > 0) ? Properties.Resources.InsertedRows + _iInsertedRows.ToString() + Environment.NewLine : "") +
                                        Environment.NewLine +
-                                       Resources.Resources.SavingConfirmAskUser2;
+                                       Properties.Resources.SavingConfirmAskUser2;
 
         // Invalid cell data does not stop here on purpose. The worker skips the export, and the
         // completed handler selects the offending cell. When SubmitDataWhenSavingDocument is set,
@@ -341,7 +341,7 @@ namespace BrivaRel
         {
           // If the user only used the save function to save the spreadsheet, but not necessarily any data, and no data was changed and
           // the worksheet did not have any invalid cell data, we inform the user that there is no data to save
-          AddinUtilities.ShowInfoMsg(Resources.Resources.SubmitToDBNoDataChanged);
+          AddinUtilities.ShowInfoMsg(Properties.Resources.SubmitToDBNoDataChanged);
           OnCancel?.Invoke();
           return;
         }
@@ -360,7 +360,7 @@ namespace BrivaRel
           // If the user decided that he wants to be asked if he really wants to save
           if (_objDocSettings.ConfirmSubmitDataToDB)
           {
-            var bResult = MessageBox.Show(strConfirmSubmitQuestion, Resources.Resources.SavingConfirmAskUserCaption, MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+            var bResult = MessageBox.Show(strConfirmSubmitQuestion, Properties.Resources.SavingConfirmAskUserCaption, MessageBoxButtons.YesNo, MessageBoxIcon.Question);
             if (bResult != DialogResult.Yes)
             {
               OnCancel?.Invoke();
@@ -666,7 +666,7 @@ namespace BrivaRel
         LogHandler.LogInfoLevelDebug("WS_SubmitData OK.", System.Reflection.MethodBase.GetCurrentMethod().Name);
 
         // Excel state is restored before the sheets are written to.
-        Globals.SSAddIn.Application.StatusBar = Resources.Resources.Ready;
+        Globals.SSAddIn.Application.StatusBar = Properties.Resources.Ready;
         Globals.SSAddIn.Application.ScreenUpdating = true;
         Globals.SSAddIn.Application.EnableEvents = true;
 
@@ -1040,11 +1040,11 @@ namespace BrivaRel
       // Timeouts get their own message. Every other exception gets the general save error.
       if (ex is System.TimeoutException)
       {
-        strErrorText = Resources.Resources.BrivaRelTimoutReached;
+        strErrorText = Properties.Resources.BrivaRelTimoutReached;
       }
       else
       {
-        strErrorText = Resources.Resources.UnknownSaveError;
+        strErrorText = Properties.Resources.UnknownSaveError;
       }
 
       OnFail?.Invoke(strErrorText);

@@ -87,7 +87,7 @@ namespace BrivaRel
         /// <summary>
         /// this alsways contains the latest list of sql columns identified from the data
         /// </summary>
-        public List<BrivaRel.GarvaNor.Data.SSColumnMapping> lstTableColumns { get; set; }
+        public List<BrivaRel.GarvaNor.SSColumnMapping> lstTableColumns { get; set; }
         /// <summary>
         /// a List of header names as gleamned from the excel list object
         /// </summary>
@@ -285,11 +285,11 @@ namespace BrivaRel
             // earlier run.
             if (_objListObject == null || lstDataRows.Count == 0 || lstHeaderNames.Count == 0)
             {
-                lstTableColumns = new List<BrivaRel.GarvaNor.Data.SSColumnMapping>();
+                lstTableColumns = new List<BrivaRel.GarvaNor.SSColumnMapping>();
                 OnProcessingFinished();
                 return;
             }
-            List<BrivaRel.GarvaNor.Data.SSColumnMapping> lstSQLColumns = new List<BrivaRel.GarvaNor.Data.SSColumnMapping>();
+            List<BrivaRel.GarvaNor.SSColumnMapping> lstSQLColumns = new List<BrivaRel.GarvaNor.SSColumnMapping>();
             int iNumColumns = lstHeaderNames.Count();
             for (int iColumn = 0; iColumn < iNumColumns; iColumn++)
             {
@@ -304,7 +304,7 @@ namespace BrivaRel
                     OnUpdateProgress(iPercent);
                     iLastProgressUpdateRow = iPercent;
                 }
-                BrivaRel.GarvaNor.Data.SSColumnMapping objColumn = new BrivaRel.GarvaNor.Data.SSColumnMapping();
+                BrivaRel.GarvaNor.SSColumnMapping objColumn = new BrivaRel.GarvaNor.SSColumnMapping();
                 objColumn.MappingType = BrivaRel.GarvaNor.MappingTypes.MapToSpreadsheet;
                 objColumn.DatabaseColumnName = lstHeaderNames[iColumn];
                 objColumn.AbsoluteSheetColumnIndex = iFirstDataColumn + iColumn;
@@ -602,7 +602,7 @@ namespace BrivaRel
                 iRowCount = lstDataRows.Count;
                 OnSetMaxProgress(iRowCount);
 
-                List<BrivaRel.GarvaNor.Data.SSColumnMapping> pkCols =
+                List<BrivaRel.GarvaNor.SSColumnMapping> pkCols =
                     lstTableColumns.FindAll(x => x.IsKeyColumn).OrderBy(x => x.AbsoluteSheetColumnIndex).ToList();
 
                 string keyHeaders = String.Join(",",pkCols.Select(x => x.SpreadsheetColumnName).ToArray());
@@ -617,8 +617,8 @@ namespace BrivaRel
                     
                     // The identity column is left out of the INSERT because the server generates
                     // its values.
-                    List<BrivaRel.GarvaNor.Data.SSColumnMapping> lstDataTypeCols = lstTableColumns.FindAll(x => x.DatabaseColumnName != IdentityColumn);
-                    foreach (BrivaRel.GarvaNor.Data.SSColumnMapping objColumn in lstDataTypeCols)
+                    List<BrivaRel.GarvaNor.SSColumnMapping> lstDataTypeCols = lstTableColumns.FindAll(x => x.DatabaseColumnName != IdentityColumn);
+                    foreach (BrivaRel.GarvaNor.SSColumnMapping objColumn in lstDataTypeCols)
                     {
                         switch (objColumn.MappingType)
                         {
@@ -728,8 +728,8 @@ namespace BrivaRel
 
                     foreach (BrivaRel.GarvaNor.DCR dcrRow in lstDataRows)
                     {
-                        List<BrivaRel.GarvaNor.Data.SSColumnMapping> lstCols = lstTableColumns.FindAll(x => x.DatabaseColumnName != IdentityColumn && x.MappingType == MappingTypes.MapToSpreadsheet);
-                        foreach (BrivaRel.GarvaNor.Data.SSColumnMapping objColumn in lstCols)
+                        List<BrivaRel.GarvaNor.SSColumnMapping> lstCols = lstTableColumns.FindAll(x => x.DatabaseColumnName != IdentityColumn && x.MappingType == MappingTypes.MapToSpreadsheet);
+                        foreach (BrivaRel.GarvaNor.SSColumnMapping objColumn in lstCols)
                         {
 
                             string sParamName = @"@" + objColumn.AbsoluteSheetColumnIndex.ToString();
@@ -829,7 +829,7 @@ namespace BrivaRel
             string strSchemaName,
             string strTableName,
             SSDbCommand objDBCommand,
-            List<BrivaRel.GarvaNor.Data.SSColumnMapping> lstSQLColumns,
+            List<BrivaRel.GarvaNor.SSColumnMapping> lstSQLColumns,
             string strIdentityColumn)
         {
             string strCreate = "";
@@ -842,7 +842,7 @@ namespace BrivaRel
                     System.Environment.NewLine
                     : "");
 
-                foreach (BrivaRel.GarvaNor.Data.SSColumnMapping objColumn in lstSQLColumns)
+                foreach (BrivaRel.GarvaNor.SSColumnMapping objColumn in lstSQLColumns)
                 {
                     // Numeric and money columns get "(precision,scale)". Text and binary types get
                     // their length, or MAX when the length is 0.

@@ -58,13 +58,13 @@ namespace BrivaRel
             {
                 string installerType;
                 if (Globals.SSAddIn.InstallerType == InstallerType.PerMachine)
-                    installerType = QlmLicenseLib.Resources.Resources.InnoSetup;
+                    installerType = Resources.InnoSetup;
                 else
-                    installerType = QlmLicenseLib.Resources.Resources.MSI;
+                    installerType = Resources.MSI;
                 // The installer type is appended to the version label.
                 var debugInfo = installerType;
 
-                lblVersion.Text = QlmLicenseLib.Resources.Resources.BrivaRelVersion + AddinUtilities.GetSSAddInVersion() + " " + debugInfo;
+                lblVersion.Text = Resources.BrivaRelVersion + AddinUtilities.GetSSAddInVersion() + " " + debugInfo;
                 SwitchedToNewTrialPlan = false;
                 var licenseIsValid=Globals.SSAddIn.BrivaRelLicense.CheckLicenseStatus();
                 // Must be read after CheckLicenseStatus so the snapshot reflects the freshly
@@ -90,7 +90,7 @@ namespace BrivaRel
                     // Set after UpdateControls so it replaces LicenseMessage while the server
                     // check runs. The UpdateControls call at the end of
                     // ValidateAndReactivateLicenseAsync puts the real message back.
-                    txtLicense.Text = QlmLicenseLib.Resources.Resources.ValidatingLicense;
+                    txtLicense.Text = Resources.ValidatingLicense;
                     // Not awaited, so Load returns while the server calls run on the thread pool.
                     // Only exceptions raised before its first await reach the catch below.
                     ValidateAndReactivateLicenseAsync();
@@ -201,7 +201,7 @@ namespace BrivaRel
         {
             try
             {
-                if (MessageBox.Show(QlmLicenseLib.Resources.Resources.ConfirmDeactivateLicense,QlmLicenseLib.Resources.Resources.DeactivateLicense, MessageBoxButtons.OKCancel, 
+                if (MessageBox.Show(Resources.ConfirmDeactivateLicense,Resources.DeactivateLicense, MessageBoxButtons.OKCancel, 
                         MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1) == DialogResult.OK)
                 {
                     // Local settings are cleared only when the server release succeeds. On false
@@ -209,7 +209,7 @@ namespace BrivaRel
                     if (Globals.SSAddIn.BrivaRelLicense.ReleaseLicenseOnServer())
                     {
                         Globals.SSAddIn.BrivaRelLicense.ClearLicenseSettingsOnLocalMachine(true);
-                        MessageBox.Show(this, QlmLicenseLib.Resources.Resources.ShortSuccessfullyDeactivated);
+                        MessageBox.Show(this, Resources.ShortSuccessfullyDeactivated);
                         // Read empty local settings and call Check license
                         Globals.SSAddIn.BrivaRelLicense.CheckLicenseStatus();
                         UpdateControls();
@@ -265,9 +265,9 @@ namespace BrivaRel
                             Globals.SSAddIn.CurrentLicensePlan.AreUnsupportedFeaturesUsedInDocument(ssWb.objPersistedDocSettings, ref unsupportedFeaturesInPlan, dlgSwitchPlan.SelectedPlan);
                             if (unsupportedFeaturesInPlan.Count > 0)
                             {
-                                string msg = QlmLicenseLib.Resources.Resources.FeaturesNotSupported + Environment.NewLine +
+                                string msg = Resources.FeaturesNotSupported + Environment.NewLine +
                                              Environment.NewLine +
-                                             QlmLicenseLib.Resources.Resources.FeaturesNotSupportedInPlans + Environment.NewLine +
+                                             Resources.FeaturesNotSupportedInPlans + Environment.NewLine +
                                              string.Join(Environment.NewLine,unsupportedFeaturesInPlan.Select(x=>"• "+x.FeatureDescription+"• "));
 
                                 var res = MessageBox.Show(msg);

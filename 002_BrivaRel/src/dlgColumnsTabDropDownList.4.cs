@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using System.Windows.Forms;
 using BrivaRel.Database;
 using BrivaRel.GarvaNor;
-using BrivaRel.GarvaNor.Resources;
 
 namespace BrivaRel
 {
@@ -34,7 +33,7 @@ namespace BrivaRel
             List<List<string>> lstNonUniqueRows = new List<List<string>>();
             string strErrorMessage = "";
 
-            string strContact = "Please contact " + StringResources.ContactEmail + ".";
+            string strContact = "Please contact " + Properties.Resources.ContactEmail + ".";
             // The lambda writes to captured locals, so lstNonUniqueRows and strErrorMessage hold
             // the background result once the await resumes on the UI thread.
             var task1 = Task.Run(() => lstNonUniqueRows = Metadata.AreTableRowsUnique(strDatabase, strSchema, strTable, new List<string> { strKeyColumn }, objDBConnection, strPassword, ref strErrorMessage, 100, strWHEREClause));

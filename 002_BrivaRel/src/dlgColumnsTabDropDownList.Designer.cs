@@ -146,7 +146,7 @@ namespace BrivaRel
                 AddinUtilities.HandleError(ex.ToString(), MethodBase.GetCurrentMethod().Name);
                 if (ex is TimeoutException)
                 {
-                    AddinUtilities.ShowWarningMsg(Resource.Error_QueryTimeout);
+                    AddinUtilities.ShowWarningMsg(Properties.Resources.Error_QueryTimeout);
                 }
                 else
                 {
@@ -172,7 +172,7 @@ namespace BrivaRel
                 AddinUtilities.HandleError(ex.ToString(), MethodBase.GetCurrentMethod().Name);
                 if (ex is TimeoutException)
                 {
-                    AddinUtilities.ShowWarningMsg(Resource.Error_QueryTimeout);
+                    AddinUtilities.ShowWarningMsg(Properties.Resources.Error_QueryTimeout);
                 }
                 else
                 {
@@ -227,7 +227,7 @@ namespace BrivaRel
                 AddinUtilities.HandleError(ex.ToString(), MethodBase.GetCurrentMethod().Name);
                 if (ex is TimeoutException)
                 {
-                    AddinUtilities.ShowWarningMsg(Resource.Error_QueryTimeout);
+                    AddinUtilities.ShowWarningMsg(Properties.Resources.Error_QueryTimeout);
                 }
                 else
                 {
@@ -254,7 +254,7 @@ namespace BrivaRel
             catch (Exception ex)
             {
                 AddinUtilities.HandleError(ex.ToString(), MethodBase.GetCurrentMethod().Name);
-                AddinUtilities.ShowWarningMsg(Resource.Error_OpenProLocalTables);
+                AddinUtilities.ShowWarningMsg(Properties.Resources.Error_OpenProLocalTables);
             }
         }
 

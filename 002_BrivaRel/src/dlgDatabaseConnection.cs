@@ -515,13 +515,13 @@ namespace BrivaRel
 
 
                 //license
-                if (Globals.SSAddIn.CurrentLicensePlan.IsFeatureSupportedByCurrentPlan(FeatureNames.AzureAD) == false)
+                if (Globals.SSAddIn.CurrentLicensePlan.IsFeatureSupportedByCurrentPlan(FeatureNames.SQL_AUTH_UID_PWD) == false)
                 {
                     // The flag stops the programmatic uncheck from re-entering this handler. It is
                     // cleared again before falling back to SQL Server authentication, whose
                     // handler enables the credential fields.
                     _AzureADChangedFromCode = true;
-                    LicenseUtilities.ShowUnsupportedFeatureDialog(FeatureNames.AzureAD);
+                    LicenseUtilities.ShowUnsupportedFeatureDialog(FeatureNames.SQL_AUTH_UID_PWD);
                     this.rbAzureADAuthentication.Checked = false;
                     _AzureADChangedFromCode = false;
                     this.rbSQLServerAuthentication.Checked = true; 

@@ -206,9 +206,9 @@ namespace BrivaRel
         {
             // The licence plan is checked before the editor is created, so an unsupported plan
             // only sees the feature dialog and nothing changes.
-            if (!Globals.SSAddIn.CurrentLicensePlan.IsFeatureSupportedByCurrentPlan(FeatureNames.AutomatedSQL))
+            if (!Globals.SSAddIn.CurrentLicensePlan.IsFeatureSupportedByCurrentPlan(FeatureNames.POSTSAVE_SQL_FOR_WORKSHEET))
             {
-                LicenseUtilities.ShowUnsupportedFeatureDialog(FeatureNames.AutomatedSQL);
+                LicenseUtilities.ShowUnsupportedFeatureDialog(FeatureNames.POSTSAVE_SQL_FOR_WORKSHEET);
                 return;
             }
 

@@ -28,10 +28,10 @@ namespace BrivaRel
             {
                 #region Validation
 
-                if (lblDatabaseAndTable.Tag == null || lblDatabaseAndTable.Text == Strings.DefaultDatabaseAndTableName)
+                if (lblDatabaseAndTable.Tag == null || lblDatabaseAndTable.Text == Properties.Resources.DefaultDatabaseAndTableName)
                 {
                     const string strMsg = "Please select an existing table to edit.";
-                    MessageBox.Show(this, strMsg, Strings.MsgBoxCaptionCreateTable,
+                    MessageBox.Show(this, strMsg, Properties.Resources.MsgBoxCaptionCreateTable,
                         MessageBoxButtons.OK, MessageBoxIcon.Information);
                     return;
                 }
@@ -145,7 +145,7 @@ namespace BrivaRel
                         }
 
                         var strMsg = "Table Renamed";
-                        DialogResult dlgResult = MessageBox.Show(this, strMsg, Strings.MsgBoxCaptionProvisionTable,
+                        DialogResult dlgResult = MessageBox.Show(this, strMsg, Properties.Resources.MsgBoxCaptionProvisionTable,
                             MessageBoxButtons.OK, MessageBoxIcon.Information);
                     }
                     #endregion Rename table
@@ -214,10 +214,10 @@ namespace BrivaRel
                 lstTableColumnRecords.Add(new KeyValuePair<DatabaseColumnInfo, DatabaseColumnInfo>(origCol, newCol));
             }
 
-            if (lblDatabaseAndTable.Tag == null || lblDatabaseAndTable.Text == Strings.DefaultDatabaseAndTableName)
+            if (lblDatabaseAndTable.Tag == null || lblDatabaseAndTable.Text == Properties.Resources.DefaultDatabaseAndTableName)
             {
                 const string strMsg = "Please select an existing table to edit.";
-                MessageBox.Show(this, strMsg, Strings.MsgBoxCaptionCreateTable,
+                MessageBox.Show(this, strMsg, Properties.Resources.MsgBoxCaptionCreateTable,
                     MessageBoxButtons.OK, MessageBoxIcon.Information);
                 return true;
             }
@@ -256,7 +256,7 @@ namespace BrivaRel
             if (alterCommands.Count == 0 && showNoChangesNotification)
             {
                 var strMsg = "No changes were made.";
-                MessageBox.Show(this, strMsg, Strings.MsgBoxCaptionCreateTable,
+                MessageBox.Show(this, strMsg, Properties.Resources.MsgBoxCaptionCreateTable,
                     MessageBoxButtons.OK, MessageBoxIcon.Information);
                 return true;
             }

@@ -51,24 +51,24 @@ namespace BrivaRel
                         // recognised as unlicensed while it carries the marker.
                         var strValueWOUnlicensed = strValue.Replace("*App Specific*", "");
 
-                        if (strValueWOUnlicensed == MappingComboBoxTexts.CreatedBy
-                                || strValueWOUnlicensed == MappingComboBoxTexts.CreatedDate
-                            || strValueWOUnlicensed == MappingComboBoxTexts.ModifedBy
-                                || strValueWOUnlicensed == MappingComboBoxTexts.ModifedDate)
+                        if (strValueWOUnlicensed == Properties.Resources.CreatedBy
+                                || strValueWOUnlicensed == Properties.Resources.CreatedDate
+                            || strValueWOUnlicensed == Properties.Resources.ModifedBy
+                                || strValueWOUnlicensed == Properties.Resources.ModifedDate)
                         {
                             LicenseUtilities.ShowUnsupportedFeatureDialog(FeatureNames.ConflictDetection);
                             return;
                         }
                     }
 
-                    if (strValue == MappingComboBoxTexts.Unmapped)
+                    if (strValue == Properties.Resources.Unmapped)
                     {
                         AddinUtilities.ShowWarningMsg("Column '" + objRow.Cells["Column"].Value.ToString()
                                                     + "' is not mapped to a spreadsheet column.  Please choose a mapping option for the column.");
                         return;
                     }
 
-                    if (strValue == MappingComboBoxTexts.SeparatorAppCols || strValue == MappingComboBoxTexts.SeparatorSpreadsheet)
+                    if (strValue == Properties.Resources.SeparatorAppCols || strValue == Properties.Resources.SeparatorSpreadsheet)
                     {
                         AddinUtilities.ShowWarningMsg("Column '" + objRow.Cells["Column"].Value.ToString()
                                                     + "' is mapped to a separator.  To select a specific mapping for the column,"
@@ -77,7 +77,7 @@ namespace BrivaRel
                     }
 
                     // The exact text is compared here, not the value with the marker stripped.
-                    if (strValue == MappingComboBoxTexts.ModifedDate)
+                    if (strValue == Properties.Resources.ModifedDate)
                     {
                         IsLastModifiedDateMappingSpecified = true;
                     }
@@ -235,7 +235,7 @@ namespace BrivaRel
 
                     string strCellValue = objRow.Cells["Mapping"].Value == null ? "" : objRow.Cells["Mapping"].Value.ToString();
 
-                    if (strCellValue == MappingComboBoxTexts.DoNotUse)
+                    if (strCellValue == Properties.Resources.DoNotUse)
                     {
                         // Audit and do-not-use mappings take no value from the sheet. They carry
                         // no sheet column, index -1, and are never keys.
@@ -252,7 +252,7 @@ namespace BrivaRel
                                                                                 UpdateForAllRows = false
                                                                             });
                     }
-                    else if (strCellValue == MappingComboBoxTexts.CreatedBy)
+                    else if (strCellValue == Properties.Resources.CreatedBy)
                     {
                         objModifiedSSExportSetting.lstColumnMapping.Add(new SSColumnMapping
                                                                             {
@@ -267,7 +267,7 @@ namespace BrivaRel
                                                                                 UpdateForAllRows = false
                                                                             });
                     }
-                    else if (strCellValue == MappingComboBoxTexts.CreatedDate)
+                    else if (strCellValue == Properties.Resources.CreatedDate)
                     {
                         objModifiedSSExportSetting.lstColumnMapping.Add(new SSColumnMapping
                                                                             {
@@ -282,7 +282,7 @@ namespace BrivaRel
                                                                                 UpdateForAllRows = false
                                                                             });
                     }
-                    else if (strCellValue == MappingComboBoxTexts.ModifedBy)
+                    else if (strCellValue == Properties.Resources.ModifedBy)
                     {
                         objModifiedSSExportSetting.lstColumnMapping.Add(new SSColumnMapping
                                                                             {
@@ -297,7 +297,7 @@ namespace BrivaRel
                                                                                 UpdateForAllRows = false
                                                                             });
                     }
-                    else if (strCellValue == MappingComboBoxTexts.ModifedDate)
+                    else if (strCellValue == Properties.Resources.ModifedDate)
                     {
                         // With conflict detection off, the modified-time mapping has no sheet
                         // column, so -1 and an empty name are stored.
@@ -329,7 +329,7 @@ namespace BrivaRel
                                                                                 UpdateForAllRows = false
                                                                             });
                     }
-                    else if (strCellValue == MappingComboBoxTexts.SQLUserName)
+                    else if (strCellValue == Properties.Resources.SQLUserName)
                     {
                         objModifiedSSExportSetting.lstColumnMapping.Add(new SSColumnMapping
                                                                             {

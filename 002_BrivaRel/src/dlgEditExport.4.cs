@@ -60,7 +60,7 @@ namespace BrivaRel
                         row.Cells["DatabaseColumn"].Value = objDatabaseColumnInfo.DatabaseColumnName;
                         row.Cells["DatabaseColumnType"].Value = objDatabaseColumnInfo.ColumnType;
                         row.Cells["Length"].Value = objDatabaseColumnInfo.GetColumnLengthAsString();
-                        row.Cells["MappingCombo"].Value = MappingComboBoxTexts.Unmapped;
+                        row.Cells["MappingCombo"].Value = Properties.Resources.Unmapped;
                         row.Cells["NullAllowed"].Value = false;
                         row.Cells["MappingSpreadsheetColumn"].Value = false;
                         row.Cells["Action"].Value = "";
@@ -88,11 +88,11 @@ namespace BrivaRel
                 // Timeouts get their own warning; every other exception gets the generic one.
                 if (ex is TimeoutException)
                 {
-                    AddinUtilities.ShowWarningMsg(ExceptionMessages.UpdateExportTimeout);
+                    AddinUtilities.ShowWarningMsg(Properties.Resources.UpdateExportTimeout);
                 }
                 else
                 {
-                    AddinUtilities.ShowWarningMsg(ExceptionMessages.UpdateExportOther);
+                    AddinUtilities.ShowWarningMsg(Properties.Resources.UpdateExportOther);
                 }
             }
         }

@@ -205,9 +205,9 @@ namespace BrivaRel
     {
       try
       {
-        if (!Globals.SSAddIn.CurrentLicensePlan.IsFeatureSupportedByCurrentPlan(FeatureNames.UpgradeExportConflictDetection))
+        if (!Globals.SSAddIn.CurrentLicensePlan.IsFeatureSupportedByCurrentPlan(FeatureNames.CONFLICT_DETECTION_ALLOWED))
         {
-          LicenseUtilities.ShowUnsupportedFeatureDialog(FeatureNames.UpgradeExportConflictDetection);
+          LicenseUtilities.ShowUnsupportedFeatureDialog(FeatureNames.CONFLICT_DETECTION_ALLOWED);
         }
         else
         {

@@ -118,7 +118,7 @@ namespace BrivaRel
 
                 // The checkbox and its panel are enabled only when the current licence plan
                 // supports conflict detection, so every other plan gets a read-only section.
-                if(Globals.SSAddIn.CurrentLicensePlan.IsFeatureSupportedByCurrentPlan(FeatureNames.ConflictDetection))
+                if(Globals.SSAddIn.CurrentLicensePlan.IsFeatureSupportedByCurrentPlan(FeatureNames.CONFLICT_DETECTION_ALLOWED))
                 {
                     this.chkEnableConflictDetection.Enabled = true;
                     this.tblpConflictDetection.Enabled = true;

@@ -2,6 +2,7 @@ using Microsoft.Office.Interop.Excel;
 using BrivaRel;
 using BrivaRel.Database;
 using BrivaRel.GarvaNor;
+using BrivaRel.Properties;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -104,7 +105,7 @@ namespace BrivaRel
                 {
                     // Stored text may use any newline style. A multiline TextBox shows line breaks
                     // only for CRLF, so newlines are normalised first.
-                    String strFixedSQLText = Regex.Replace(objPreviousSSImportSetting.SQLQueryText, CommonTextStrings.strAnyNewLine, Environment.NewLine);
+                    String strFixedSQLText = Regex.Replace(objPreviousSSImportSetting.SQLQueryText, Resources.strAnyNewLine, Environment.NewLine);
 
                     String strSQLQueryName = objSSWB.objPersistedDocSettings.lstSSManagedSheetNames.GetWorksheetName(objSSWB.objWB, objPreviousSSImportSetting.ManagedSheetName);
 
@@ -168,7 +169,7 @@ namespace BrivaRel
             {
                 if (txtInsertIntoCell.Text.Length == 0)
                 {
-                    AddinUtilities.ShowWarningMsg(CommonTextStrings.strPopulateQueryFirst);
+                    AddinUtilities.ShowWarningMsg(Resources.strPopulateQueryFirst);
                     return;
                 }
 
@@ -180,14 +181,14 @@ namespace BrivaRel
                 // keep its own name. The prefix checks compare the first three characters
                 // case-insensitively, so "nAmEdX" is treated like a name that starts with the
                 // reserved prefix "nam".
-                if ((objSSImportSetting != null && objSSImportSetting != objPreviousSSImportSetting) || (strName.Length < 3) || (!Regex.IsMatch(strName, CommonTextStrings.strSQLQueryNamesAllowedAlphaNumericCharacters))
-                    || (strName.Substring(0, 3).ToLower() == CommonTextStrings.strSQLSkinnySpreadsWorksheetPrefix.Substring(0, 3).ToLower())
-                    || (strName.Substring(0, 3).ToLower() == CommonTextStrings.strNamedRangePrefix.Substring(0, 3).ToLower())
-                    || (strName.Substring(0, 3).ToLower() == CommonTextStrings.strSQLSkinnySpreadsWorksheetPrefix.Substring(0, 3).ToLower())
-                    || (strName.Substring(0, 3).ToLower() == CommonTextStrings.strNamedRangePrefix.Substring(0, 3).ToLower())
+                if ((objSSImportSetting != null && objSSImportSetting != objPreviousSSImportSetting) || (strName.Length < 3) || (!Regex.IsMatch(strName, Resources.strSQLQueryNamesAllowedAlphaNumericCharacters))
+                    || (strName.Substring(0, 3).ToLower() == Resources.strSQLSkinnySpreadsWorksheetPrefix.Substring(0, 3).ToLower())
+                    || (strName.Substring(0, 3).ToLower() == Resources.strNamedRangePrefix.Substring(0, 3).ToLower())
+                    || (strName.Substring(0, 3).ToLower() == Resources.strSQLSkinnySpreadsWorksheetPrefix.Substring(0, 3).ToLower())
+                    || (strName.Substring(0, 3).ToLower() == Resources.strNamedRangePrefix.Substring(0, 3).ToLower())
                     || strName.Length == 0)
                 {
-                    AddinUtilities.ShowWarningMsg(CommonTextStrings.strEnterUniqueValidSQLQueryName);
+                    AddinUtilities.ShowWarningMsg(Resources.strEnterUniqueValidSQLQueryName);
                     return;
                 }
 
@@ -385,7 +386,7 @@ namespace BrivaRel
             catch (Exception exp)
             {
                 AddinUtilities.HandleError(exp.ToString(), MethodBase.GetCurrentMethod().Name);
-                AddinUtilities.ShowWarningMsg(CommonTextStrings.strFailedToInsertDateFilterParameter);
+                AddinUtilities.ShowWarningMsg(Resources.strFailedToInsertDateFilterParameter);
             }
 
         }
@@ -482,7 +483,7 @@ namespace BrivaRel
             catch (Exception exp)
             {
                 AddinUtilities.HandleError(exp.ToString(), MethodBase.GetCurrentMethod().Name);
-                AddinUtilities.ShowWarningMsg(CommonTextStrings.strFailedToCancelSQLQueryExecution);
+                AddinUtilities.ShowWarningMsg(Resources.strFailedToCancelSQLQueryExecution);
             }
         }
 
@@ -497,16 +498,16 @@ namespace BrivaRel
                 String strQuery = DBUtilities.AddParameterValuesToSQLQuery(objUpdatedSSImportSetting.SQLQueryText,
                     _lstParameterValues);
 
-                if (strQuery.Contains(CommonTextStrings.strWindowsLoginToken))
+                if (strQuery.Contains(Resources.strWindowsLoginToken))
                 {
                     // The login becomes a quoted SQL literal with single quotes doubled, e.g.
                     // O'Brien becomes 'O''Brien'. A null login becomes ''.
-                    strQuery = strQuery.Replace(CommonTextStrings.strWindowsLoginToken, '\'' + (AddinUtilities.GetAddInSettings().objCurrentUser.WindowsLogin ?? "").Replace("'", "''") + '\'');
+                    strQuery = strQuery.Replace(Resources.strWindowsLoginToken, '\'' + (AddinUtilities.GetAddInSettings().objCurrentUser.WindowsLogin ?? "").Replace("'", "''") + '\'');
                 }
 
-                if (strQuery.Contains(CommonTextStrings.strWindowsLoginToken))
+                if (strQuery.Contains(Resources.strWindowsLoginToken))
                 {
-                    strQuery = strQuery.Replace(CommonTextStrings.strWindowsLoginToken, '\'' + (AddinUtilities.GetAddInSettings().objCurrentUser.WindowsLogin ?? "").Replace("'", "''") + '\'');
+                    strQuery = strQuery.Replace(Resources.strWindowsLoginToken, '\'' + (AddinUtilities.GetAddInSettings().objCurrentUser.WindowsLogin ?? "").Replace("'", "''") + '\'');
                 }
 
                 String strErrorMsg = "";
@@ -632,7 +633,7 @@ namespace BrivaRel
             catch (Exception exp)
             {
                 AddinUtilities.HandleError(exp.ToString(), MethodBase.GetCurrentMethod().Name);
-                AddinUtilities.ShowWarningMsg(CommonTextStrings.strSQLQueryPreviewFailed);
+                AddinUtilities.ShowWarningMsg(Resources.strSQLQueryPreviewFailed);
             }
         }
     }

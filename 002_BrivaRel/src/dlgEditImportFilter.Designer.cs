@@ -61,19 +61,19 @@ using Properties;
             // 
             this.imglstNodes.ImageStream = ((System.Windows.Forms.ImageListStreamer)(resources.GetObject("imglstNodes.ImageStream")));
             this.imglstNodes.TransparentColor = System.Drawing.Color.Transparent;
-            this.imglstNodes.Images.SetKeyName(0, Strings.FormEditImportFilter_FormatSQLowercase);
-            this.imglstNodes.Images.SetKeyName(1, Strings.FormEditImportFilter_ImageCsvCapitalized);
-            this.imglstNodes.Images.SetKeyName(2, Strings.FormEditImportFilter_ImageRepCapitalized);
+            this.imglstNodes.Images.SetKeyName(0, Resources.FormEditImportFilter_FormatSQLowercase);
+            this.imglstNodes.Images.SetKeyName(1, Resources.FormEditImportFilter_ImageCsvCapitalized);
+            this.imglstNodes.Images.SetKeyName(2, Resources.FormEditImportFilter_ImageRepCapitalized);
             // 
             // btnOk
             // 
             this.btnOk.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
-            this.btnOk.Font = new System.Drawing.Font(Strings.FontNameLibreFranklin, 9.75F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
+            this.btnOk.Font = new System.Drawing.Font(Resources.FontNameLibreFranklin, 9.75F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
             this.btnOk.Location = new System.Drawing.Point(806, 646);
-            this.btnOk.Name = Strings.ButtonOk;
+            this.btnOk.Name = Resources.ButtonOk;
             this.btnOk.Size = new System.Drawing.Size(74, 24);
             this.btnOk.TabIndex = 0;
-            this.btnOk.Text = Strings.ButtonOk;
+            this.btnOk.Text = Resources.ButtonOk;
             this.btnOk.UseVisualStyleBackColor = true;
             this.btnOk.Click += new System.EventHandler(this.btnOk_Click);
             // 
@@ -81,26 +81,26 @@ using Properties;
             // 
             this.btnCancel.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
             this.btnCancel.DialogResult = System.Windows.Forms.DialogResult.Cancel;
-            this.btnCancel.Font = new System.Drawing.Font(Strings.FontNameLibreFranklin, 9.75F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
+            this.btnCancel.Font = new System.Drawing.Font(Resources.FontNameLibreFranklin, 9.75F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
             this.btnCancel.Location = new System.Drawing.Point(723, 646);
-            this.btnCancel.Name = Strings.ButtonCancel;
+            this.btnCancel.Name = Resources.ButtonCancel;
             this.btnCancel.Size = new System.Drawing.Size(74, 24);
             this.btnCancel.TabIndex = 1;
-            this.btnCancel.Text = Strings.ButtonCancel;
+            this.btnCancel.Text = Resources.ButtonCancel;
             this.btnCancel.UseVisualStyleBackColor = true;
             this.btnCancel.Click += new System.EventHandler(this.btnCancel_Click);
             // 
             // btnStop
             // 
-            this.btnStop.Font = new System.Drawing.Font(Strings.FontNameLibreFranklin, 9.75F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
+            this.btnStop.Font = new System.Drawing.Font(Resources.FontNameLibreFranklin, 9.75F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
             this.btnStop.ImageAlign = System.Drawing.ContentAlignment.MiddleLeft;
-            this.btnStop.ImageKey = Strings.ButtonStopLowercase;
+            this.btnStop.ImageKey = Resources.ButtonStopLowercase;
             this.btnStop.ImageList = this.imagelstButtons;
             this.btnStop.Location = new System.Drawing.Point(184, 646);
-            this.btnStop.Name = Strings.ButtonStop;
+            this.btnStop.Name = Resources.ButtonStop;
             this.btnStop.Size = new System.Drawing.Size(92, 24);
             this.btnStop.TabIndex = 2;
-            this.btnStop.Text = Strings.ButtonStop;
+            this.btnStop.Text = Resources.ButtonStop;
             this.btnStop.TextAlign = System.Drawing.ContentAlignment.MiddleRight;
             this.btnStop.UseVisualStyleBackColor = true;
             this.btnStop.Click += new System.EventHandler(this.btnStop_Click);
@@ -109,20 +109,20 @@ using Properties;
             // 
             this.imagelstButtons.ImageStream = ((System.Windows.Forms.ImageListStreamer)(resources.GetObject("imagelstButtons.ImageStream")));
             this.imagelstButtons.TransparentColor = System.Drawing.Color.Transparent;
-            this.imagelstButtons.Images.SetKeyName(0, Strings.ButtonPlayLowercase);
-            this.imagelstButtons.Images.SetKeyName(1, Strings.ButtonStopLowercase);
+            this.imagelstButtons.Images.SetKeyName(0, Resources.ButtonPlayLowercase);
+            this.imagelstButtons.Images.SetKeyName(1, Resources.ButtonStopLowercase);
             // 
             // btnExecute
             // 
-            this.btnExecute.Font = new System.Drawing.Font(Strings.FontNameLibreFranklin, 9.75F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
+            this.btnExecute.Font = new System.Drawing.Font(Resources.FontNameLibreFranklin, 9.75F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
             this.btnExecute.ImageAlign = System.Drawing.ContentAlignment.MiddleLeft;
-            this.btnExecute.ImageKey = Strings.ButtonPlayLowercase;
+            this.btnExecute.ImageKey = Resources.ButtonPlayLowercase;
             this.btnExecute.ImageList = this.imagelstButtons;
             this.btnExecute.Location = new System.Drawing.Point(86, 646);
-            this.btnExecute.Name = Strings.ButtonExecute;
+            this.btnExecute.Name = Resources.ButtonExecute;
             this.btnExecute.Size = new System.Drawing.Size(92, 24);
             this.btnExecute.TabIndex = 3;
-            this.btnExecute.Text = Strings.ButtonExecute;
+            this.btnExecute.Text = Resources.ButtonExecute;
             this.btnExecute.TextAlign = System.Drawing.ContentAlignment.MiddleRight;
             this.btnExecute.UseVisualStyleBackColor = true;
             this.btnExecute.Click += new System.EventHandler(this.btnExecute_Click);
@@ -133,7 +133,7 @@ using Properties;
             | System.Windows.Forms.AnchorStyles.Left) 
             | System.Windows.Forms.AnchorStyles.Right)));
             this.splitContainer.Location = new System.Drawing.Point(13, 75);
-            this.splitContainer.Name = Strings.SQSplitContainer;
+            this.splitContainer.Name = Resources.SQSplitContainer;
             this.splitContainer.Orientation = System.Windows.Forms.Orientation.Horizontal;
             // 
             // splitContainer.Panel1
@@ -155,10 +155,10 @@ using Properties;
             this.txtSQLQuery.Anchor = ((System.Windows.Forms.AnchorStyles)((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) 
             | System.Windows.Forms.AnchorStyles.Left) 
             | System.Windows.Forms.AnchorStyles.Right)));
-            this.txtSQLQuery.Font = new System.Drawing.Font(Strings.FontNameLibreFranklin, 9F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
+            this.txtSQLQuery.Font = new System.Drawing.Font(Resources.FontNameLibreFranklin, 9F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
             this.txtSQLQuery.Location = new System.Drawing.Point(0, 0);
             this.txtSQLQuery.Multiline = true;
-            this.txtSQLQuery.Name = Strings.FieldTxtsql;
+            this.txtSQLQuery.Name = Resources.FieldTxtsql;
             this.txtSQLQuery.ScrollBars = System.Windows.Forms.ScrollBars.Both;
             this.txtSQLQuery.Size = new System.Drawing.Size(866, 200);
             this.txtSQLQuery.TabIndex = 1;
@@ -176,7 +176,7 @@ using Properties;
             this.gridResults.BackgroundColor = System.Drawing.Color.WhiteSmoke;
             dataGridViewCellStyle1.Alignment = System.Windows.Forms.DataGridViewContentAlignment.MiddleLeft;
             dataGridViewCellStyle1.BackColor = System.Drawing.SystemColors.Control;
-            dataGridViewCellStyle1.Font = new System.Drawing.Font(Strings.FontNameLibreFranklin, 9.75F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
+            dataGridViewCellStyle1.Font = new System.Drawing.Font(Resources.FontNameLibreFranklin, 9.75F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
             dataGridViewCellStyle1.ForeColor = System.Drawing.SystemColors.WindowText;
             dataGridViewCellStyle1.SelectionBackColor = System.Drawing.SystemColors.Highlight;
             dataGridViewCellStyle1.SelectionForeColor = System.Drawing.SystemColors.HighlightText;
@@ -185,7 +185,7 @@ using Properties;
             this.gridResults.ColumnHeadersHeightSizeMode = System.Windows.Forms.DataGridViewColumnHeadersHeightSizeMode.AutoSize;
             dataGridViewCellStyle2.Alignment = System.Windows.Forms.DataGridViewContentAlignment.MiddleLeft;
             dataGridViewCellStyle2.BackColor = System.Drawing.SystemColors.Window;
-            dataGridViewCellStyle2.Font = new System.Drawing.Font(Strings.FontNameLibreFranklin, 9.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
+            dataGridViewCellStyle2.Font = new System.Drawing.Font(Resources.FontNameLibreFranklin, 9.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
             dataGridViewCellStyle2.ForeColor = System.Drawing.SystemColors.ControlText;
             dataGridViewCellStyle2.SelectionBackColor = System.Drawing.SystemColors.Highlight;
             dataGridViewCellStyle2.SelectionForeColor = System.Drawing.SystemColors.HighlightText;
@@ -193,10 +193,10 @@ using Properties;
             this.gridResults.DefaultCellStyle = dataGridViewCellStyle2;
             this.gridResults.EditMode = System.Windows.Forms.DataGridViewEditMode.EditProgrammatically;
             this.gridResults.Location = new System.Drawing.Point(-3, 3);
-            this.gridResults.Name = Strings.FieldGridresults;
+            this.gridResults.Name = Resources.FieldGridresults;
             this.gridResults.ReadOnly = true;
             this.gridResults.RowHeadersVisible = false;
-            this.gridResults.RowTemplate.DefaultCellStyle.Font = new System.Drawing.Font(Strings.FontNameLibreFranklin, 9.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
+            this.gridResults.RowTemplate.DefaultCellStyle.Font = new System.Drawing.Font(Resources.FontNameLibreFranklin, 9.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
             this.gridResults.Size = new System.Drawing.Size(869, 359);
             this.gridResults.TabIndex = 5;
             this.gridResults.VirtualMode = true;
@@ -207,31 +207,31 @@ using Properties;
             this.chkExpandTopNode.AutoSize = true;
             this.chkExpandTopNode.Checked = true;
             this.chkExpandTopNode.CheckState = System.Windows.Forms.CheckState.Checked;
-            this.chkExpandTopNode.Font = new System.Drawing.Font(Strings.FontNameLibreFranklin, 9.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
+            this.chkExpandTopNode.Font = new System.Drawing.Font(Resources.FontNameLibreFranklin, 9.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
             this.chkExpandTopNode.Location = new System.Drawing.Point(7, 19);
-            this.chkExpandTopNode.Name = Strings.CheckBoxExpandTopNodeLowercase;
+            this.chkExpandTopNode.Name = Resources.CheckBoxExpandTopNodeLowercase;
             this.chkExpandTopNode.Size = new System.Drawing.Size(167, 20);
             this.chkExpandTopNode.TabIndex = 6;
-            this.chkExpandTopNode.Text = Strings.CheckBoxExpandTopNode;
+            this.chkExpandTopNode.Text = Resources.CheckBoxExpandTopNode;
             this.chkExpandTopNode.UseVisualStyleBackColor = true;
             // 
             // txtName
             // 
-            this.txtName.Font = new System.Drawing.Font(Strings.FontNameLibreFranklin, 9.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
+            this.txtName.Font = new System.Drawing.Font(Resources.FontNameLibreFranklin, 9.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
             this.txtName.Location = new System.Drawing.Point(86, 12);
-            this.txtName.Name = Strings.FieldTxtName;
+            this.txtName.Name = Resources.FieldTxtName;
             this.txtName.Size = new System.Drawing.Size(794, 25);
             this.txtName.TabIndex = 7;
             // 
             // lblName
             // 
             this.lblName.AutoSize = true;
-            this.lblName.Font = new System.Drawing.Font(Strings.FontNameLibreFranklin, 9.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
+            this.lblName.Font = new System.Drawing.Font(Resources.FontNameLibreFranklin, 9.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
             this.lblName.Location = new System.Drawing.Point(13, 16);
-            this.lblName.Name = Strings.LabelLblname;
+            this.lblName.Name = Resources.LabelLblname;
             this.lblName.Size = new System.Drawing.Size(43, 16);
             this.lblName.TabIndex = 8;
-            this.lblName.Text = Strings.LabelName;
+            this.lblName.Text = Resources.LabelName;
             // 
             // grSettings
             // 
@@ -240,11 +240,11 @@ using Properties;
             this.grSettings.Controls.Add(this.chkFirstItemAsDefault);
             this.grSettings.Controls.Add(this.chkExpandTopNode);
             this.grSettings.Location = new System.Drawing.Point(13, 634);
-            this.grSettings.Name = Strings.GrGroup1;
+            this.grSettings.Name = Resources.GrGroup1;
             this.grSettings.Size = new System.Drawing.Size(179, 85);
             this.grSettings.TabIndex = 13;
             this.grSettings.TabStop = false;
-            this.grSettings.Text = Strings.GrText1;
+            this.grSettings.Text = Resources.GrText1;
             // 
             // chkFirstItemAsDefault
             // 
@@ -252,12 +252,12 @@ using Properties;
             this.chkFirstItemAsDefault.AutoSize = true;
             this.chkFirstItemAsDefault.Checked = true;
             this.chkFirstItemAsDefault.CheckState = System.Windows.Forms.CheckState.Checked;
-            this.chkFirstItemAsDefault.Font = new System.Drawing.Font(Strings.FontNameLibreFranklin, 9.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
+            this.chkFirstItemAsDefault.Font = new System.Drawing.Font(Resources.FontNameLibreFranklin, 9.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
             this.chkFirstItemAsDefault.Location = new System.Drawing.Point(7, 45);
-            this.chkFirstItemAsDefault.Name = Strings.CheckBoxFirstItemAsDefaultLowercase;
+            this.chkFirstItemAsDefault.Name = Resources.CheckBoxFirstItemAsDefaultLowercase;
             this.chkFirstItemAsDefault.Size = new System.Drawing.Size(127, 20);
             this.chkFirstItemAsDefault.TabIndex = 9;
-            this.chkFirstItemAsDefault.Text = Strings.CheckBoxFirstItemAsDefault;
+            this.chkFirstItemAsDefault.Text = Resources.CheckBoxFirstItemAsDefault;
             this.chkFirstItemAsDefault.UseVisualStyleBackColor = true;
             // 
             // progressBar
@@ -279,14 +279,14 @@ using Properties;
             this.lnkInsertParameter.AutoSize = true;
             this.lnkInsertParameter.BackColor = System.Drawing.Color.Transparent;
             this.lnkInsertParameter.DisabledLinkColor = System.Drawing.Color.SteelBlue;
-            this.lnkInsertParameter.Font = new System.Drawing.Font(Strings.FontNameLibreFranklin, 9.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
+            this.lnkInsertParameter.Font = new System.Drawing.Font(Resources.FontNameLibreFranklin, 9.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
             this.lnkInsertParameter.LinkColor = System.Drawing.Color.SteelBlue;
             this.lnkInsertParameter.Location = new System.Drawing.Point(683, 16);
-            this.lnkInsertParameter.Name = Strings.LinkLinkinsertparameter;
+            this.lnkInsertParameter.Name = Resources.LinkLinkinsertparameter;
             this.lnkInsertParameter.Size = new System.Drawing.Size(196, 16);
             this.lnkInsertParameter.TabIndex = 11;
             this.lnkInsertParameter.TabStop = true;
-            this.lnkInsertParameter.Text = Strings.LinkInsertParameter;
+            this.lnkInsertParameter.Text = Resources.LinkInsertParameter;
             this.lnkInsertParameter.VisitedLinkColor = System.Drawing.Color.SteelBlue;
             this.lnkInsertParameter.LinkClicked += new System.Windows.Forms.LinkLabelLinkClickedEventHandler(this.lnkInsertParameter_LinkClicked);
             // 
@@ -297,7 +297,7 @@ using Properties;
             this.picProFeatureTreeFilters.Image = ((System.Drawing.Image)(resources.GetObject("picProFeatureTreeFilters.Image")));
             this.picProFeatureTreeFilters.Location = new System.Drawing.Point(884, 17);
             this.picProFeatureTreeFilters.Margin = new System.Windows.Forms.Padding(4, 4, 4, 4);
-            this.picProFeatureTreeFilters.Name = Strings.PictureBoxPicturebox11;
+            this.picProFeatureTreeFilters.Name = Resources.PictureBoxPicturebox11;
             this.picProFeatureTreeFilters.Size = new System.Drawing.Size(15, 15);
             this.picProFeatureTreeFilters.SizeMode = System.Windows.Forms.PictureBoxSizeMode.Zoom;
             this.picProFeatureTreeFilters.TabIndex = 12;
@@ -308,12 +308,12 @@ using Properties;
             // 
             this.chkExpandedSelectedNodes.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)));
             this.chkExpandedSelectedNodes.AutoSize = true;
-            this.chkExpandedSelectedNodes.Font = new System.Drawing.Font(Strings.FontNameLibreFranklin, 9.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
+            this.chkExpandedSelectedNodes.Font = new System.Drawing.Font(Resources.FontNameLibreFranklin, 9.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
             this.chkExpandedSelectedNodes.Location = new System.Drawing.Point(7, 63);
-            this.chkExpandedSelectedNodes.Name = Strings.CheckExpandedSelectedNodesLowercase;
+            this.chkExpandedSelectedNodes.Name = Resources.CheckExpandedSelectedNodesLowercase;
             this.chkExpandedSelectedNodes.Size = new System.Drawing.Size(173, 20);
             this.chkExpandedSelectedNodes.TabIndex = 12;
-            this.chkExpandedSelectedNodes.Text = Strings.CheckExpandedSelectedNodes;
+            this.chkExpandedSelectedNodes.Text = Resources.CheckExpandedSelectedNodes;
             this.chkExpandedSelectedNodes.UseVisualStyleBackColor = true;
             // 
             // dlgEditImportFilter
@@ -334,11 +334,11 @@ using Properties;
             this.Controls.Add(this.lblName);
             this.Controls.Add(this.btnCancel);
             this.Controls.Add(this.btnOk);
-            this.Name = Strings.FormDlgEditImportFilter;
+            this.Name = Resources.FormDlgEditImportFilter;
             this.ShowIcon = false;
             this.ShowInTaskbar = false;
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
-            this.Text = Strings.FormEditImportFilterTitle;
+            this.Text = Resources.FormEditImportFilterTitle;
             this.FormClosed += new System.Windows.Forms.FormClosedEventHandler(this.dlgEditImportFilter_FormClosed);
             this.Load += new System.EventHandler(this.dlgEditImport_Load);
             this.splitContainer.Panel1.ResumeLayout(false);

@@ -314,7 +314,7 @@ using Process = System.Diagnostics.Process;
             catch (Exception ex)
             {
                 AddinUtilities.HandleError(ex.ToString(), MethodBase.GetCurrentMethod().Name);
-                AddinUtilities.ShowWarningMsg(Resources.errorOccurredExecutingSQL);
+                AddinUtilities.ShowWarningMsg(Resources.ErrorOccurredExecutingSQL);
             }
         }
 
@@ -472,7 +472,7 @@ using Process = System.Diagnostics.Process;
 
                 DataSet objDataSet = new DataSet();
 
-                DataTable dtbl = objDataSet.Tables.Add(Strings.QuerytResults);
+                DataTable dtbl = objDataSet.Tables.Add(Resources.QuerytResults);
 
                 foreach (SSColumnInfo objSSColumnInfo in objResponse.lstColumns)
                 {

@@ -67,7 +67,7 @@ namespace BrivaRel
                 txtMapToSQL.Text = _objDesignerColumn.MappedToSQLQuery;
                 txtDefault.Text = _objDesignerColumn.UserDefinedDefaultValue;
 
-                if(Globals.SSAddIn.CurrentLicensePlan.IsFeatureSupportedByCurrentPlan(FeatureNames.DefaultValue) )
+                if(Globals.SSAddIn.CurrentLicensePlan.IsFeatureSupportedByCurrentPlan(FeatureNames.USER_DEFINED_DEFAULTS) )
                 {
                     lblDefaultValue.Enabled = true;
                     txtDefault.Enabled = true;
@@ -322,8 +322,8 @@ namespace BrivaRel
             {
                 // With the badge visible, the else branch is reached only on a trial, because the
                 // badge is hidden for supported non-trial plans.
-                if(!Globals.SSAddIn.CurrentLicensePlan.IsFeatureSupportedByCurrentPlan(FeatureNames.DefaultValue))
-                    LicenseUtilities.ShowUnsupportedFeatureDialog(FeatureNames.DefaultValue);
+                if(!Globals.SSAddIn.CurrentLicensePlan.IsFeatureSupportedByCurrentPlan(FeatureNames.USER_DEFINED_DEFAULTS))
+                    LicenseUtilities.ShowUnsupportedFeatureDialog(FeatureNames.USER_DEFINED_DEFAULTS);
                 else//Trial
                     System.Diagnostics.Process.Start(ThisAddIn.UpdateURL + AddinUtilities.GetSSAddInVersion());
             }

@@ -71,7 +71,7 @@ namespace BrivaRel.Database
                                     break;
                                 case MappingTypes.InsertFilterValue:
                                     string strParameterName = "@SSFilter_" + objKeyColumn.FilterName.Replace(" ", "_");
-                                    string strParameterValue = objDocSettings.lstLastSelectedFilterValues.Find(objFilterValue => objFilterValue.FilterName_ID == objKeyColumn.FilterName).FilterValues;
+                                    string strParameterValue = objDocSettings.lstLastSelectedFilterValues.Find(objFilterValue => objFilterValue.FilterName == objKeyColumn.FilterName).FilterValues;
                                     //If we have multiple parts, we need to handle where their value comes from and create consistent names
                                     if (objKeyColumn.InsertFilterValue_Part > 0)
                                     {

@@ -8,7 +8,6 @@ using System.Text.RegularExpressions;
 using Microsoft.Data.SqlClient;
 using BrivaRel.GarvaNor;
 using BrivaRel.GarvaNor.Data;
-using BrivaRel.GarvaNor.Interfaces;
 using Excel_ = Microsoft.Office.Interop.Excel;
 
 namespace BrivaRel.Database
@@ -62,7 +61,7 @@ namespace BrivaRel.Database
 
                 SqlDataAdapter da = new SqlDataAdapter();
                 da.UpdateBatchSize = 2;
-                da.RowUpdated += new SqlRowUpdatedEventHandler(OnRowUpdated);
+                da.RowUpdated += new SqlRowUpdatedEventHandler((sender, e) => OnRowUpdated(sender, e, SetCurrentProgress));
                 da.UpdateCommand = UpdateCommand;
                 da.InsertCommand = InsertCommand;
                 da.DeleteCommand = DeleteCommand;
@@ -181,7 +180,7 @@ namespace BrivaRel.Database
 
                             foreach (SSColumnMapping objPKColumn in lstIncludeInPrimaryKeyColumns)
                             {
-                                C objValue = objRowData.K.PrimaryKeyValue.Find(x => x.Ar == objPKColumn.AbsoluteSheetColumnIndex);
+                                C objValue = objRowData.K.PrimaryKeyValue.Find(x => x.I == objPKColumn.AbsoluteSheetColumnIndex);
 
                                 dr[objPKColumn.DatabaseColumnName] = DBUtilities.ConvertExcelValueToDataTableValue(objValue.V, objPKColumn, objDocSettings);
                             }
@@ -458,7 +457,7 @@ namespace BrivaRel.Database
 
                                 foreach (SSColumnMapping objPKColumn in lstIncludeInPrimaryKeyColumns)
                                 {
-                                    C valuePK = objRowData.K.PrimaryKeyValue.Find(x => x.Ar == objPKColumn.AbsoluteSheetColumnIndex);
+                                    C valuePK = objRowData.K.PrimaryKeyValue.Find(x => x.I == objPKColumn.AbsoluteSheetColumnIndex);
                                     dr[objPKColumn.DatabaseColumnName] = DBUtilities.ConvertExcelValueToDataTableValue(valuePK.V, objPKColumn, objDocSettings);
                                 }
 
@@ -470,9 +469,9 @@ namespace BrivaRel.Database
                                     ColumnType = objUpdatedColumn.ColumnType.ToString();
                                     columnLength = objUpdatedColumn.ColumnLength;
 
-                                    strColumnValueForErrorMessage = objRowData.C.Find(x => x.Ar == objUpdatedColumn.AbsoluteSheetColumnIndex).V;
+                                    strColumnValueForErrorMessage = objRowData.C.Find(x => x.I == objUpdatedColumn.AbsoluteSheetColumnIndex).V;
 
-                                    C value = objRowData.C.Find(x => x.Ar == objUpdatedColumn.AbsoluteSheetColumnIndex);
+                                    C value = objRowData.C.Find(x => x.I == objUpdatedColumn.AbsoluteSheetColumnIndex);
                                     dr[objUpdatedColumn.DatabaseColumnName] = DBUtilities.ConvertExcelValueToDataTableValue(value.V, objUpdatedColumn, objDocSettings);
 
                                     //required for error feedback
@@ -667,7 +666,7 @@ namespace BrivaRel.Database
 
                                                 foreach (SSColumnMapping objPKColumn in lstIncludeInPrimaryKeyColumns)
                                                 {
-                                                    C valuePK = objRowData.K.PrimaryKeyValue.Find(x => x.Ar == objPKColumn.AbsoluteSheetColumnIndex);
+                                                    C valuePK = objRowData.K.PrimaryKeyValue.Find(x => x.I == objPKColumn.AbsoluteSheetColumnIndex);
                                                     dr[objPKColumn.DatabaseColumnName] = DBUtilities.ConvertExcelValueToDataTableValue(valuePK.V, objPKColumn, objDocSettings);
                                                 }
 
@@ -706,9 +705,9 @@ namespace BrivaRel.Database
                                                     ColumnType = objUpdatedColumn.ColumnType.ToString();
                                                     columnLength = objUpdatedColumn.ColumnLength;
 
-                                                    strColumnValueForErrorMessage = objRowData.C.Find(x => x.Ar == objUpdatedColumn.AbsoluteSheetColumnIndex).V;
+                                                    strColumnValueForErrorMessage = objRowData.C.Find(x => x.I == objUpdatedColumn.AbsoluteSheetColumnIndex).V;
 
-                                                    C value = objRowData.C.Find(x => x.Ar == objUpdatedColumn.AbsoluteSheetColumnIndex);
+                                                    C value = objRowData.C.Find(x => x.I == objUpdatedColumn.AbsoluteSheetColumnIndex);
                                                     dr[objUpdatedColumn.DatabaseColumnName] = DBUtilities.ConvertExcelValueToDataTableValue(value.V, objUpdatedColumn, objDocSettings);
 
                                                     //required for error feedback
@@ -734,7 +733,7 @@ namespace BrivaRel.Database
 
                                                             foreach (SSColumnMapping objPKColumn in lstIncludeInPrimaryKeyColumns)
                                                             {
-                                                                C valuePK = objRowData.K.PrimaryKeyValue.Find(x => x.Ar == objPKColumn.AbsoluteSheetColumnIndex);
+                                                                C valuePK = objRowData.K.PrimaryKeyValue.Find(x => x.I == objPKColumn.AbsoluteSheetColumnIndex);
                                                                 Row_[objPKColumn.DatabaseColumnName] = DBUtilities.ConvertExcelValueToDataTableValue(valuePK.V, objPKColumn, objDocSettings);
                                                             }
 
@@ -981,7 +980,7 @@ namespace BrivaRel.Database
 
                                     if (objColumn.MappingType == MappingTypes.MapToSpreadsheet)
                                     {
-                                        strColumnValueForErrorMessage = objRowData.C.Find(x => x.Ar == objColumn.AbsoluteSheetColumnIndex).V;
+                                        strColumnValueForErrorMessage = objRowData.C.Find(x => x.I == objColumn.AbsoluteSheetColumnIndex).V;
                                         dr[objColumn.DatabaseColumnName] = DBUtilities.ConvertExcelValueToDataTableValue(strColumnValueForErrorMessage, objColumn, objDocSettings);
                                     }
                                     else if (objColumn.MappingType == MappingTypes.InsertFilterValue)
@@ -1109,11 +1108,11 @@ namespace BrivaRel.Database
                                             {
                                                 if (objColumn.IsKeyColumn)
                                                 {
-                                                    dr[objColumn.DatabaseColumnName] = objRowData.K.PrimaryKeyValue.Find(x => x.Ar == objColumn.AbsoluteSheetColumnIndex).V;
+                                                    dr[objColumn.DatabaseColumnName] = objRowData.K.PrimaryKeyValue.Find(x => x.I == objColumn.AbsoluteSheetColumnIndex).V;
                                                 }
                                                 else
                                                 {
-                                                    C value = objRowData.C.Find(x => x.Ar == objColumn.AbsoluteSheetColumnIndex);
+                                                    C value = objRowData.C.Find(x => x.I == objColumn.AbsoluteSheetColumnIndex);
                                                     dr[objColumn.DatabaseColumnName] = DBUtilities.ConvertExcelValueToDataTableValue(value.V, objColumn, objDocSettings);
                                                 }
                                             }
@@ -1152,13 +1151,13 @@ namespace BrivaRel.Database
                                 {
                                     DCR Row_ = lstInsertedRows[iCounter];
 
-                                    Row_.K.PrimaryKeyValue.Find(x => x.Ar == iIdentityColIndex).V = InsertDataTable.Rows[iCounter][strIdentityColumnName].ToString();
+                                    Row_.K.PrimaryKeyValue.Find(x => x.I == iIdentityColIndex).V = InsertDataTable.Rows[iCounter][strIdentityColumnName].ToString();
                                     Row_.K.PrimaryKeyHash = "";
 
                                     List<SSColumnMapping> lstPrimaryKeyColumns = lstKeyColumns.FindAll(x => x.MappingType == MappingTypes.MapToSpreadsheet);
                                     foreach (SSColumnMapping objColMap in lstPrimaryKeyColumns)
                                     {
-                                        Row_.K.AddKeyToHash(Row_.K.PrimaryKeyValue.Find(x => x.Ar == objColMap.AbsoluteSheetColumnIndex).V);
+                                        Row_.K.AddKeyToHash(Row_.K.PrimaryKeyValue.Find(x => x.I == objColMap.AbsoluteSheetColumnIndex).V);
                                     }
 
                                     Row_.IP = true;
@@ -1179,24 +1178,24 @@ namespace BrivaRel.Database
 
                 string activeStaticSheetName = objDocSettings.lstSSManagedSheetNames.GetStaticSheetName((Excel_.Worksheet)Globals.SSAddIn.Application.ActiveSheet);
 
-                if (objDocSettings.DataProcessingScripts.Where(x => x.State == DataProcessingState.Before).Any(x => x.Prio > 0))
+                if (objDocSettings.DataProcessingScripts.Where(x => x.ScriptType == DataProcessingScriptType.PreSaveScript).Any(x => x.IsEnabled))
                 {
                     string strScriptName = "";
 
                     try
                     {
-                        objDocSettings.DataProcessingScripts.Where(x => x.State == DataProcessingState.Before && x.Prio > 0).ToList().ForEach(processingScript =>
+                        objDocSettings.DataProcessingScripts.Where(x => x.ScriptType == DataProcessingScriptType.PreSaveScript && x.IsEnabled).ToList().ForEach(processingScript =>
                         {
                             GetScript(processingScript, objDocSettings, ref strScriptName);
 
-                            string scriptContent = processingScript.ScriptContent;
+                            string scriptContent = processingScript.SQLQueryText;
                             scriptContent =
                                 Regex.Replace(
                                     DBUtilities.InsertSQLParameterValues(scriptContent, objDocSettings.lstSSImportFilters,
                                         objDocSettings.lstLastSelectedFilterValues,
                                         objDocUser.WindowsLogin, objDocSettings.EnableMultiSelectImportFilter), @"\r\n?|\n", Environment.NewLine);
 
-                            scriptContent = Regex.Replace(scriptContent, @"\-\-.*", StringExtension.CommentRegexReplace);
+                            scriptContent = Regex.Replace(scriptContent, @"\-\-.*", string.Empty);
                             scriptContent = Regex.Replace(scriptContent, @"\s+", " ");
                             scriptContent = scriptContent.Replace(Environment.NewLine, " ");
 

@@ -24,5 +24,13 @@ namespace BrivaRel.Database
             // throws.
             SetCurrentProgress.DynamicInvoke(e.RecordsAffected);
         }
+
+        /// <summary>
+        /// Names the script about to run, so an error can say which script failed.
+        /// </summary>
+        private static void GetScript(BrivaRel.GarvaNor.SSDataProcessingScript processingScript, BrivaRel.GarvaNor.SSPersistedDocSettings objDocSettings, ref string strScriptName)
+        {
+            strScriptName = processingScript.Name;
+        }
     }
 }

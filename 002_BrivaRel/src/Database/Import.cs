@@ -293,7 +293,7 @@ namespace BrivaRel.Database
                                 {
                                     bIsValueCulumnFound = true;
 
-                                    if (lstColumnNames.FindAll(x => x.Length >= 2 && String.Equals(x.Substring(1, 1), PreFixes.GroupColumnName, StringComparison.OrdinalIgnoreCase)).Count > 0)
+                                    if (lstColumnNames.FindAll(x => x.Length >= 2 && String.Equals(x.Substring(0, 2), PreFixes.GroupColumnName, StringComparison.OrdinalIgnoreCase)).Count > 0)
                                     {
                                         HasMultiLevelFilters = true;
                                     }
@@ -468,7 +468,7 @@ namespace BrivaRel.Database
             {
                 SSUsedServers objUsedServer = Globals.SSAddIn.objPersistedApplicationSettings.LastUsedSQLServerInstances.Find(x => x.SQLServerName == objDocSettings.DatabaseConnection.SQLServerName && x.SQLUserName == objDocSettings.DatabaseConnection.SQLUserName);
 
-                if (objDBConnection.AuthenticationType == SQLAuthentication.Windows && objUsedServer != null)
+                if (objDBConnection.AuthenticationType == SSDBConnection.AuthenticationTypes.SQLServer && objUsedServer != null)
                 {
                     if (!objDocSettings.DatabaseConnection.SQLSavePassword)
                     {
@@ -492,7 +492,7 @@ namespace BrivaRel.Database
                     }
                 }
 
-                if (AddinUtilities.GetAddInSettings().objApplicationMode == SSApplicationMode.Designer && objDBConnection.AuthenticationType == SQLAuthentication.Windows && objUsedServer != null)
+                if (AddinUtilities.GetAddInSettings().objApplicationMode == SSApplicationMode.Designer && objDBConnection.AuthenticationType == SSDBConnection.AuthenticationTypes.SQLServer && objUsedServer != null)
                 {
                     if (!objUsedServer.SavePasswordOnMachine)
                     {
@@ -527,7 +527,7 @@ namespace BrivaRel.Database
             {
                 int currentGroupNumber = 0;
 
-                if (strcolumnName.Length >= 2 && String.Equals(strcolumnName.Substring(1, 1), PreFixes.GroupColumnName, StringComparison.OrdinalIgnoreCase))
+                if (strcolumnName.Length >= 2 && String.Equals(strcolumnName.Substring(0, 2), PreFixes.GroupColumnName, StringComparison.OrdinalIgnoreCase))
                 {
                     currentGroupNumber = 1;
 

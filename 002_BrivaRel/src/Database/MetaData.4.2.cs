@@ -25,7 +25,7 @@ namespace BrivaRel.Database
                 SSDbCommand dbCommand = new SSDbCommand(objDBConnection, strSQLPassword);
                 string strColumns = "[" + string.Join("],[", lstColumnsToBeUnique.Select(EscapeIdentifier)) + "]";
                 string useDB;
-                if (SSDBConnection.ServerEdition.SQLServer != objDBConnection.ServerEdition)
+                if (SQLServerEditions.SQL_Azure != objDBConnection.ServerEdition)
                 {
                     useDB = "USE [" + EscapeIdentifier(strDatabaseName) + "]";
                 } else {
@@ -130,7 +130,7 @@ namespace BrivaRel.Database
                 SSDbCommand dbCommand = new SSDbCommand(objDBConnection, strSQLPassword);
                 bool bolIsValid = false;
                 string useDB;
-                if (SSDBConnection.ServerEdition.SQLServer!=objDBConnection.ServerEdition)
+                if (SQLServerEditions.SQL_Azure!=objDBConnection.ServerEdition)
                 {
                     useDB = "USE [" + EscapeIdentifier(strDatabaseName) + "]";
                 } else {

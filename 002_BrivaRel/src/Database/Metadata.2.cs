@@ -6,7 +6,7 @@ using BrivaRel.GarvaNor;
 
 namespace BrivaRel.Database
 {
-    public class Metadata
+    public partial class Metadata
     {
         /// <summary>
         /// Returns one entry per table column whose SQL type name matches a DatabaseColumnTypes
@@ -23,7 +23,7 @@ namespace BrivaRel.Database
                 List<global::GarvaNor.Data.Database.DatabaseColumnInfoExtendedDetail> objDatabaseColumnInfoExtendedList = new List<global::GarvaNor.Data.Database.DatabaseColumnInfoExtendedDetail>();
 
                 //Identify the Database Name
-                string strDatabaseNameScript = objDBConnection.ServerEdition == BrivaRel.GarvaNor.SQLServerEdition.AzureSqlDatabase ? "" : @"USE [" + strDatabaseName?.Replace("]", "]]") + "];";
+                string strDatabaseNameScript = objDBConnection.ServerEdition == SQLServerEditions.SQL_Azure ? "" : @"USE [" + strDatabaseName?.Replace("]", "]]") + "];";
 
                 //Escape quotes in names placed inside string literals
                 strSchemaName = strSchemaName?.Replace("'", "''");

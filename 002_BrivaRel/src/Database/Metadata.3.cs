@@ -10,7 +10,7 @@ namespace BrivaRel.Database
     /// <summary>
     /// Defines the <see cref="Metadata" />.
     /// </summary>
-    public class Metadata
+    public partial class Metadata
     {
         /// <summary>Gets table columns.</summary>
         /// <param name="strDatabaseName">Name of the database.</param>

@@ -1,5 +1,3 @@
-using Microsoft.Data.Schema.ScriptDom;
-using Microsoft.Data.Schema.ScriptDom.Sql;
 using System;
 using System.Collections.Generic;
 using System.Linq;

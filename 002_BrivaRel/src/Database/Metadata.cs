@@ -10,7 +10,7 @@ namespace BrivaRel.Database
     /// Static helpers that read server metadata. Failures are reported by setting strErrorMessage
     /// rather than by throwing.
     /// </summary>
-    public class Metadata
+    public partial class Metadata
     {
         public Metadata()
         {
@@ -81,7 +81,7 @@ namespace BrivaRel.Database
                 {
                     tableNames.Add(new TableInfo { Schema = "", Name = "Only Tables Allowed" });
                 }
-                var dbprefix = objDBConnection.ServerEdition == ESqlServerEdition.SqlServer ? "" : "[" + strDatabaseName + "].";
+                var dbprefix = objDBConnection.ServerEdition != SQLServerEditions.SQL_Azure ? "" : "[" + strDatabaseName + "].";
                 // Tables in dbo show as the bare name, and others as "schema.name". For example,
                 // dbo.Orders becomes "Orders" and sales.Orders stays "sales.Orders".
                 dbCommand.CommandText = dbprefix + Environment.NewLine + @"SELECT 

@@ -30,28 +30,28 @@ namespace BrivaRel.License
             var objBasicPlan = new SSLicensePlan(BrivaRel.GarvaNor.PlanNames.Basic);
 			                                     
 			objBasicPlan.Features.Add(new SSLicensePlanFeature(BrivaRel.GarvaNor.FeatureNames.TABLES_ALLOWED, 
-				AddinResources.BasicLicensed_TablesAllowed, BrivaRel.GarvaNor.FeatureCategories.TABLE_MANIPULATION));
+				Properties.Resources.BasicLicensed_TablesAllowed, BrivaRel.GarvaNor.FeatureCategories.TABLE_MANIPULATION));
 
             objBasicPlan.Features.Add(new SSLicensePlanFeature(BrivaRel.GarvaNor.FeatureNames.COLUMNS_IN_SINGLE_TABLE, 
-				AddinResources.BasicLicensed_ColumnsPerTable, BrivaRel.GarvaNor.FeatureCategories.TABLE_MANIPULATION));
+				Properties.Resources.BasicLicensed_ColumnsPerTable, BrivaRel.GarvaNor.FeatureCategories.TABLE_MANIPULATION));
             
             objBasicPlan.Features.Add(new SSLicensePlanFeature(BrivaRel.GarvaNor.FeatureNames.IMPORT_NORECORD_REFRESH, 
-				AddinResources.BasicLicensed_ImportRefreshNotAllowed, BrivaRel.GarvaNor.FeatureCategories.IMPORT_REFRESH));
+				Properties.Resources.BasicLicensed_ImportRefreshNotAllowed, BrivaRel.GarvaNor.FeatureCategories.IMPORT_REFRESH));
 
             objBasicPlan.Features.Add(new SSLicensePlanFeature(BrivaRel.GarvaNor.FeatureNames.POSTSAVE_SQL_NOTALLOWED, 
-				AddinResources.BasicLicensed_PostsaveSqlNotAllowed, BrivaRel.GarvaNor.FeatureCategories.POST_SAVE_SQL));
+				Properties.Resources.BasicLicensed_PostsaveSqlNotAllowed, BrivaRel.GarvaNor.FeatureCategories.POST_SAVE_SQL));
 			
 			objBasicPlan.Features.Add(new SSLicensePlanFeature(BrivaRel.GarvaNor.FeatureNames.DROPDOWN_LOOKUPS_NO_INTEGRITY_CHECK,
-				AddinResources.BasicLicensed_DropdownLookupsNoIntegrityChecks, BrivaRel.GarvaNor.FeatureCategories.DATA_INTEGRITY));
+				Properties.Resources.BasicLicensed_DropdownLookupsNoIntegrityChecks, BrivaRel.GarvaNor.FeatureCategories.DATA_INTEGRITY));
 
 			objBasicPlan.Features.Add(new SSLicensePlanFeature(BrivaRel.GarvaNor.FeatureNames.USER_DEFINED_DEFAULTS, 
-				AddinResources.BasicLicensed_UserDefinedDefaults, BrivaRel.GarvaNor.FeatureCategories.DATA_MANIPULATION));
+				Properties.Resources.BasicLicensed_UserDefinedDefaults, BrivaRel.GarvaNor.FeatureCategories.DATA_MANIPULATION));
 
 			objBasicPlan.Features.Add(new SSLicensePlanFeature(BrivaRel.GarvaNor.FeatureNames.SQL_AUTH_UID_PWD, 
-			    AddinResources.QuestLicensed_SqlAuthUidPwd, BrivaRel.GarvaNor.FeatureCategories.SECURITY));
+			    Properties.Resources.QuestLicensed_SqlAuthUidPwd, BrivaRel.GarvaNor.FeatureCategories.SECURITY));
 
             objBasicPlan.Features.Add(new SSLicensePlanFeature(BrivaRel.GarvaNor.FeatureNames.COLUMN_MAPPING_NOT_ALLOWED, 
-			    AddinResources.BasicLicensed_ColumnMappingNotAllowed, BrivaRel.GarvaNor.FeatureCategories.COLUMN_MAPPING));
+			    Properties.Resources.BasicLicensed_ColumnMappingNotAllowed, BrivaRel.GarvaNor.FeatureCategories.COLUMN_MAPPING));
 
 			// Each plan is added to the list only after its features are filled in.
 			this._BrivaRelPlans.Add(objBasicPlan);
@@ -59,16 +59,16 @@ namespace BrivaRel.License
             var objProPlan = new SSLicensePlan(BrivaRel.GarvaNor.PlanNames.Pro);
 			                                                
 			objProPlan.Features.Add(new SSLicensePlanFeature(BrivaRel.GarvaNor.FeatureNames.POSTSAVE_SQL_FOR_WORKSHEET,
-			    AddinResources.ProLicensed_PostsaveSqlForWorksheet, BrivaRel.GarvaNor.FeatureCategories.POST_SAVE_SQL));
+			    Properties.Resources.ProLicensed_PostsaveSqlForWorksheet, BrivaRel.GarvaNor.FeatureCategories.POST_SAVE_SQL));
 			                                                
 			objProPlan.Features.Add(new SSLicensePlanFeature(BrivaRel.GarvaNor.FeatureNames.IMPORT_FILTER_ONLY_SQLTS, 
-			    AddinResources.ProLicensed_ImportFilterOnlySqlTs, BrivaRel.GarvaNor.FeatureCategories.IMPORT_FILTER));
+			    Properties.Resources.ProLicensed_ImportFilterOnlySqlTs, BrivaRel.GarvaNor.FeatureCategories.IMPORT_FILTER));
 
 			objProPlan.Features.Add(new SSLicensePlanFeature(BrivaRel.GarvaNor.FeatureNames.CREATED_BY_MODIFIED_BY_COLUMNS, 
-				AddinResources.ProLicensed_CreatedByModifiedByColumns, BrivaRel.GarvaNor.FeatureCategories.TABLE_MANIPULATION));
+				Properties.Resources.ProLicensed_CreatedByModifiedByColumns, BrivaRel.GarvaNor.FeatureCategories.TABLE_MANIPULATION));
 
 			objProPlan.Features.Add(new SSLicensePlanFeature(BrivaRel.GarvaNor.FeatureNames.CONFLICT_DETECTION_ALLOWED, 
-			    AddinResources.ProLicensed_ConflictDetectionAllowed, BrivaRel.GarvaNor.FeatureCategories.CONFLICT_DETECTION));
+			    Properties.Resources.ProLicensed_ConflictDetectionAllowed, BrivaRel.GarvaNor.FeatureCategories.CONFLICT_DETECTION));
 
             this._BrivaRelPlans.Add(objProPlan);
 
@@ -221,7 +221,7 @@ namespace BrivaRel.License
             catch (Exception ex)
             {
             	AddinUtilities.HandleError(ex.ToString(), MethodBase.GetCurrentMethod().Name);
-				AddinUtilities.ShowWarningMsg(AddinResources.LicensePlanHandleFailed);
+				AddinUtilities.ShowWarningMsg(Properties.Resources.LicensePlanHandleFailed);
                 return PlanNames.Basic;
             }
         }
@@ -238,22 +238,22 @@ namespace BrivaRel.License
 		{
 			if (Plan == PlanNames.Basic)
 			{
-				return AddinResources.PlanBasic;
+				return Properties.Resources.PlanBasic;
 			}
 
 			if (Plan == PlanNames.Pro)
 			{
-				return AddinResources.PlanPro;
+				return Properties.Resources.PlanPro;
 			}  
 			
 			if (Plan == PlanNames.Premium)
 			{
-				return AddinResources.PlanPremium;
+				return Properties.Resources.PlanPremium;
 			}  
 			
 			if (Plan == PlanNames.Enterprise)
 			{
-				return AddinResources.PlanEnterprise;
+				return Properties.Resources.PlanEnterprise;
 			}
 			
 			// The Classic scheme has a fixed English label rather than a resource string.
@@ -344,7 +344,7 @@ namespace BrivaRel.License
 
                 case FeatureNames.HEADER_MODE:
                     {
-                        if (objDocumentSettings.lstSSDesignerSettings.Count(x => x.TableType == TableTypes.HEADER) > 0)
+                        if (objDocumentSettings.lstSSDesignerSettings.Count(x => x.TableType == TableType.HEADER) > 0)
                         {
                             return true;
                         }

@@ -1,8 +1,6 @@
 using Microsoft.Win32;
 using QlmLicenseLib;
 using BrivaRel.GUI;
-using BrivaRel.License.Data.v3;
-using BrivaRel.License.Data.v4;
 using BrivaRel.GarvaNor;
 using BrivaRel.GarvaNor.Data;
 using System;

@@ -51,6 +51,15 @@ namespace BrivaRel.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Add/Edit.
+        /// </summary>
+        internal static string Add_Edit {
+            get {
+                return ResourceManager.GetString("Add/Edit", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized resource of type System.Drawing.Bitmap.
         /// </summary>
         internal static System.Drawing.Bitmap ajaxloader {
@@ -61,12 +70,264 @@ namespace BrivaRel.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to An error occurred while loading the columns. Please see the error log or contact support..
+        /// </summary>
+        internal static string AnErrorOccuredLoadingColumnPleaseSeeErrorLogOrContactSupport {
+            get {
+                return ResourceManager.GetString("AnErrorOccuredLoadingColumnPleaseSeeErrorLogOrContactSupport", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to An error occurred while loading the table. Please see the error log or contact support..
+        /// </summary>
+        internal static string AnErrorOccuredLoadingTableSeeErrorLogOrContactSupport {
+            get {
+                return ResourceManager.GetString("AnErrorOccuredLoadingTableSeeErrorLogOrContactSupport", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to An error occurred while closing. Please see the error log or contact support..
+        /// </summary>
+        internal static string AnErrorOccuredOnClosePleaseSeeErrorLogOrContactSupport {
+            get {
+                return ResourceManager.GetString("AnErrorOccuredOnClosePleaseSeeErrorLogOrContactSupport", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to An error occurred. Please see the error log or contact support..
+        /// </summary>
+        internal static string AnErrorOccuredPleaseSeeErrorLogOrContactSupport {
+            get {
+                return ResourceManager.GetString("AnErrorOccuredPleaseSeeErrorLogOrContactSupport", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Column mapping.
+        /// </summary>
+        internal static string BasicLicensed_ColumnMappingNotAllowed {
+            get {
+                return ResourceManager.GetString("BasicLicensed_ColumnMappingNotAllowed", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Number of columns in a table.
+        /// </summary>
+        internal static string BasicLicensed_ColumnsPerTable {
+            get {
+                return ResourceManager.GetString("BasicLicensed_ColumnsPerTable", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Drop-down lookups without integrity checks.
+        /// </summary>
+        internal static string BasicLicensed_DropdownLookupsNoIntegrityChecks {
+            get {
+                return ResourceManager.GetString("BasicLicensed_DropdownLookupsNoIntegrityChecks", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Refresh of imports.
+        /// </summary>
+        internal static string BasicLicensed_ImportRefreshNotAllowed {
+            get {
+                return ResourceManager.GetString("BasicLicensed_ImportRefreshNotAllowed", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to SQL queries run after saving.
+        /// </summary>
+        internal static string BasicLicensed_PostsaveSqlNotAllowed {
+            get {
+                return ResourceManager.GetString("BasicLicensed_PostsaveSqlNotAllowed", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Number of tables.
+        /// </summary>
+        internal static string BasicLicensed_TablesAllowed {
+            get {
+                return ResourceManager.GetString("BasicLicensed_TablesAllowed", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to User-defined default values.
+        /// </summary>
+        internal static string BasicLicensed_UserDefinedDefaults {
+            get {
+                return ResourceManager.GetString("BasicLicensed_UserDefinedDefaults", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized resource of type System.Drawing.Bitmap.
         /// </summary>
         internal static System.Drawing.Bitmap blank_trash {
             get {
                 object obj = ResourceManager.GetObject("blank_trash", resourceCulture);
                 return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The database did not respond in time. Your changes were not saved..
+        /// </summary>
+        internal static string BrivaRelTimoutReached {
+            get {
+                return ResourceManager.GetString("BrivaRelTimoutReached", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to BrivaRel version .
+        /// </summary>
+        internal static string BrivaRelVersion {
+            get {
+                return ResourceManager.GetString("BrivaRelVersion", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Cancel.
+        /// </summary>
+        internal static string ButtonCancel {
+            get {
+                return ResourceManager.GetString("ButtonCancel", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Execute.
+        /// </summary>
+        internal static string ButtonExecute {
+            get {
+                return ResourceManager.GetString("ButtonExecute", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to OK.
+        /// </summary>
+        internal static string ButtonOk {
+            get {
+                return ResourceManager.GetString("ButtonOk", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to play-arrow.png.
+        /// </summary>
+        internal static string ButtonPlayLowercase {
+            get {
+                return ResourceManager.GetString("ButtonPlayLowercase", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Stop.
+        /// </summary>
+        internal static string ButtonStop {
+            get {
+                return ResourceManager.GetString("ButtonStop", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to stop-button.png.
+        /// </summary>
+        internal static string ButtonStopLowercase {
+            get {
+                return ResourceManager.GetString("ButtonStopLowercase", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to An error occurred while canceling the selection of the SQL query's destination. Please see the error log or contact support..
+        /// </summary>
+        internal static string CancelempickSQLquerydestinationFailed {
+            get {
+                return ResourceManager.GetString("CancelempickSQLquerydestinationFailed", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to BrivaRel.
+        /// </summary>
+        internal static string CaptionSecurityDialog {
+            get {
+                return ResourceManager.GetString("CaptionSecurityDialog", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Warning.
+        /// </summary>
+        internal static string CaptionWarning {
+            get {
+                return ResourceManager.GetString("CaptionWarning", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Expand top node.
+        /// </summary>
+        internal static string CheckBoxExpandTopNode {
+            get {
+                return ResourceManager.GetString("CheckBoxExpandTopNode", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to chkExpandTopNode.
+        /// </summary>
+        internal static string CheckBoxExpandTopNodeLowercase {
+            get {
+                return ResourceManager.GetString("CheckBoxExpandTopNodeLowercase", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Select the first item by default.
+        /// </summary>
+        internal static string CheckBoxFirstItemAsDefault {
+            get {
+                return ResourceManager.GetString("CheckBoxFirstItemAsDefault", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to chkFirstItemAsDefault.
+        /// </summary>
+        internal static string CheckBoxFirstItemAsDefaultLowercase {
+            get {
+                return ResourceManager.GetString("CheckBoxFirstItemAsDefaultLowercase", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Expand selected nodes.
+        /// </summary>
+        internal static string CheckExpandedSelectedNodes {
+            get {
+                return ResourceManager.GetString("CheckExpandedSelectedNodes", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to chkExpandedSelectedNodes.
+        /// </summary>
+        internal static string CheckExpandedSelectedNodesLowercase {
+            get {
+                return ResourceManager.GetString("CheckExpandedSelectedNodesLowercase", resourceCulture);
             }
         }
         
@@ -93,6 +354,25 @@ namespace BrivaRel.Properties {
         /// <summary>
         ///   Looks up a localized resource of type System.Drawing.Bitmap.
         /// </summary>
+        internal static System.Drawing.Bitmap close {
+            get {
+                object obj = ResourceManager.GetObject("close", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to An error occurred while closing the About dialog. Please see the error log or contact support..
+        /// </summary>
+        internal static string ClosingAboutDialog {
+            get {
+                return ResourceManager.GetString("ClosingAboutDialog", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
         internal static System.Drawing.Bitmap Cog {
             get {
                 object obj = ResourceManager.GetObject("Cog", resourceCulture);
@@ -107,6 +387,159 @@ namespace BrivaRel.Properties {
             get {
                 object obj = ResourceManager.GetObject("Cog_YellowPen", resourceCulture);
                 return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to This drop-down list depends on the value of another column.
+        /// </summary>
+        internal static string ColumnDropDownToolTipCascadingDropDown {
+            get {
+                return ResourceManager.GetString("ColumnDropDownToolTipCascadingDropDown", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Are you sure you want to deactivate the license on this computer?.
+        /// </summary>
+        internal static string ConfirmDeactivateLicense {
+            get {
+                return ResourceManager.GetString("ConfirmDeactivateLicense", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to support@product-support.example.
+        /// </summary>
+        internal static string ContactEmail {
+            get {
+                return ResourceManager.GetString("ContactEmail", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The license could not be checked. Please see the error log or contact support..
+        /// </summary>
+        internal static string CouldNotCheckLicense {
+            get {
+                return ResourceManager.GetString("CouldNotCheckLicense", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The version of the document could not be compared with the version of BrivaRel. Please see the error log or contact support..
+        /// </summary>
+        internal static string CouldNotCompareClientVersion {
+            get {
+                return ResourceManager.GetString("CouldNotCompareClientVersion", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to  The sheet could not be made writable..
+        /// </summary>
+        internal static string CouldNotMakeSheetWritable {
+            get {
+                return ResourceManager.GetString("CouldNotMakeSheetWritable", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Created By.
+        /// </summary>
+        internal static string CreatedBy {
+            get {
+                return ResourceManager.GetString("CreatedBy", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Created Date.
+        /// </summary>
+        internal static string CreatedDate {
+            get {
+                return ResourceManager.GetString("CreatedDate", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to An error occurred while loading the SQL query. Please see the error log or contact support..
+        /// </summary>
+        internal static string CreateNewSQLExportException {
+            get {
+                return ResourceManager.GetString("CreateNewSQLExportException", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to DatabaseColumnName.
+        /// </summary>
+        internal static string DatabaseColumnName {
+            get {
+                return ResourceManager.GetString("DatabaseColumnName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The database is not responding. Please try again later..
+        /// </summary>
+        internal static string DatabaseNotResponding {
+            get {
+                return ResourceManager.GetString("DatabaseNotResponding", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to DataGrid error: .
+        /// </summary>
+        internal static string DataError {
+            get {
+                return ResourceManager.GetString("DataError", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Deactivate License.
+        /// </summary>
+        internal static string DeactivateLicense {
+            get {
+                return ResourceManager.GetString("DeactivateLicense", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to label1.
+        /// </summary>
+        internal static string DefaultDatabaseAndTableName {
+            get {
+                return ResourceManager.GetString("DefaultDatabaseAndTableName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Deleted rows: .
+        /// </summary>
+        internal static string DeletedRows {
+            get {
+                return ResourceManager.GetString("DeletedRows", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Please select the range to export..
+        /// </summary>
+        internal static string dlgEditExport_RefersToTextBoxIsNull {
+            get {
+                return ResourceManager.GetString("dlgEditExport_RefersToTextBoxIsNull", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to &lt;Do not use&gt;.
+        /// </summary>
+        internal static string DoNotUse {
+            get {
+                return ResourceManager.GetString("DoNotUse", resourceCulture);
             }
         }
         
@@ -171,6 +604,240 @@ namespace BrivaRel.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Choose the columns whose cells are read-only depending on the data.
+        /// </summary>
+        internal static string DynamicReadOnlyTooltipColumns {
+            get {
+                return ResourceManager.GetString("DynamicReadOnlyTooltipColumns", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Edit drop-down list.
+        /// </summary>
+        internal static string EditDropDownList {
+            get {
+                return ResourceManager.GetString("EditDropDownList", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to An error occurred while entering the license key. Please see the error log or contact support..
+        /// </summary>
+        internal static string EnteringLicenseKey {
+            get {
+                return ResourceManager.GetString("EnteringLicenseKey", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Enter Key.
+        /// </summary>
+        internal static string EnterKey {
+            get {
+                return ResourceManager.GetString("EnterKey", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Enter Key Again.
+        /// </summary>
+        internal static string EnterKeyAgain {
+            get {
+                return ResourceManager.GetString("EnterKeyAgain", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to A BrivaRel dialog is open, so the workbook cannot be saved now..
+        /// </summary>
+        internal static string ERRDialogIsOpenCantSave {
+            get {
+                return ResourceManager.GetString("ERRDialogIsOpenCantSave", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to An error occurred while canceling the changes to the colors. Please see the error log or contact support..
+        /// </summary>
+        internal static string ERROR_CANCELING_CHANGES_TO_COLORS {
+            get {
+                return ResourceManager.GetString("ERROR_CANCELING_CHANGES_TO_COLORS", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to An error occurred while formatting the form. Please see the error log or contact support..
+        /// </summary>
+        internal static string ERROR_FORMATTING_FORM {
+            get {
+                return ResourceManager.GetString("ERROR_FORMATTING_FORM", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to An error occurred while opening the help page. Please see the error log or contact support..
+        /// </summary>
+        internal static string Error_OpenProLocalTables {
+            get {
+                return ResourceManager.GetString("Error_OpenProLocalTables", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The database did not respond in time. Please try again later..
+        /// </summary>
+        internal static string Error_QueryTimeout {
+            get {
+                return ResourceManager.GetString("Error_QueryTimeout", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to An error occurred while removing the transparency from the color. Please see the error log or contact support..
+        /// </summary>
+        internal static string ERROR_REMOVING_TRANSPARENCY_FROM_COLOR {
+            get {
+                return ResourceManager.GetString("ERROR_REMOVING_TRANSPARENCY_FROM_COLOR", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to An error occurred while saving the color settings. Please see the error log or contact support..
+        /// </summary>
+        internal static string ERROR_SAVING_COLOR_SETTINGS {
+            get {
+                return ResourceManager.GetString("ERROR_SAVING_COLOR_SETTINGS", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to An error occurred while setting the color of unlocked cells. Please see the error log or contact support..
+        /// </summary>
+        internal static string ERROR_SET_UNLOCKED_COLOR {
+            get {
+                return ResourceManager.GetString("ERROR_SET_UNLOCKED_COLOR", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to An error occurred while setting the color to transparent. Please see the error log or contact support..
+        /// </summary>
+        internal static string ERROR_SETTING_COLOR_TO_TRANSPARENT {
+            get {
+                return ResourceManager.GetString("ERROR_SETTING_COLOR_TO_TRANSPARENT", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to An error occurred. Please see the error log or contact support..
+        /// </summary>
+        internal static string ErrorGeneral {
+            get {
+                return ResourceManager.GetString("ErrorGeneral", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to An error occurred while inserting the parameter. Please see the error log or contact support..
+        /// </summary>
+        internal static string errorLinkInsertParameters {
+            get {
+                return ResourceManager.GetString("errorLinkInsertParameters", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to An error occurred. Please see the error log or contact support..
+        /// </summary>
+        internal static string ErrorMsgContactSupport {
+            get {
+                return ResourceManager.GetString("ErrorMsgContactSupport", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to An error occurred. Please see the error log or contact support..
+        /// </summary>
+        internal static string ErrorNotifyingUsersOfNewVersion {
+            get {
+                return ResourceManager.GetString("ErrorNotifyingUsersOfNewVersion", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to An error occurred while canceling. Please see the error log or contact support..
+        /// </summary>
+        internal static string errorOccurredCanceling {
+            get {
+                return ResourceManager.GetString("errorOccurredCanceling", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to An error occurred while executing the SQL query. Please see the error log or contact support..
+        /// </summary>
+        internal static string ErrorOccurredExecutingSQL {
+            get {
+                return ResourceManager.GetString("ErrorOccurredExecutingSQL", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to An error occurred while opening the import filter. Please see the error log or contact support..
+        /// </summary>
+        internal static string errorOpeningImportFilterDataSource {
+            get {
+                return ResourceManager.GetString("errorOpeningImportFilterDataSource", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to An error occurred while saving the tree filter. Please see the error log or contact support..
+        /// </summary>
+        internal static string ErrorSavingTreeFilter {
+            get {
+                return ResourceManager.GetString("ErrorSavingTreeFilter", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to An error occurred while showing the query results. Please see the error log or contact support..
+        /// </summary>
+        internal static string ErrorShowingDataGrid {
+            get {
+                return ResourceManager.GetString("ErrorShowingDataGrid", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to An error occurred while showing the number of rows. Please see the error log or contact support..
+        /// </summary>
+        internal static string ErrorStatus {
+            get {
+                return ResourceManager.GetString("ErrorStatus", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to An error occurred while stopping the SQL query. Please see the error log or contact support..
+        /// </summary>
+        internal static string errorStopSQLExecution {
+            get {
+                return ResourceManager.GetString("errorStopSQLExecution", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to ExportIntegrityDropDown.
+        /// </summary>
+        internal static string ExportIntegrityDropDown {
+            get {
+                return ResourceManager.GetString("ExportIntegrityDropDown", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized resource of type System.Drawing.Bitmap.
         /// </summary>
         internal static System.Drawing.Bitmap External_Link_Blue {
@@ -181,12 +848,147 @@ namespace BrivaRel.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to The plan cannot be switched..
+        /// </summary>
+        internal static string FeaturesNotSupported {
+            get {
+                return ResourceManager.GetString("FeaturesNotSupported", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to These features are used in an open workbook but are not supported in the selected plan:.
+        /// </summary>
+        internal static string FeaturesNotSupportedInPlans {
+            get {
+                return ResourceManager.GetString("FeaturesNotSupportedInPlans", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to gridResults.
+        /// </summary>
+        internal static string FieldGridresults {
+            get {
+                return ResourceManager.GetString("FieldGridresults", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to txtName.
+        /// </summary>
+        internal static string FieldTxtName {
+            get {
+                return ResourceManager.GetString("FieldTxtName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to txtSQLQuery.
+        /// </summary>
+        internal static string FieldTxtsql {
+            get {
+                return ResourceManager.GetString("FieldTxtsql", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized resource of type System.Drawing.Bitmap.
         /// </summary>
         internal static System.Drawing.Bitmap Filter {
             get {
                 object obj = ResourceManager.GetObject("Filter", resourceCulture);
                 return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The filter name is already in use. Please enter another name..
+        /// </summary>
+        internal static string FilterNameAlreadyInUse {
+            get {
+                return ResourceManager.GetString("FilterNameAlreadyInUse", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Libre Franklin.
+        /// </summary>
+        internal static string FontNameLibreFranklin {
+            get {
+                return ResourceManager.GetString("FontNameLibreFranklin", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to dlgEditImportFilter.
+        /// </summary>
+        internal static string FormDlgEditImportFilter {
+            get {
+                return ResourceManager.GetString("FormDlgEditImportFilter", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to sql.
+        /// </summary>
+        internal static string FormEditImportFilter_FormatSQLowercase {
+            get {
+                return ResourceManager.GetString("FormEditImportFilter_FormatSQLowercase", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Csv.
+        /// </summary>
+        internal static string FormEditImportFilter_ImageCsvCapitalized {
+            get {
+                return ResourceManager.GetString("FormEditImportFilter_ImageCsvCapitalized", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Rep.
+        /// </summary>
+        internal static string FormEditImportFilter_ImageRepCapitalized {
+            get {
+                return ResourceManager.GetString("FormEditImportFilter_ImageRepCapitalized", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Edit Import Filter.
+        /// </summary>
+        internal static string FormEditImportFilterTitle {
+            get {
+                return ResourceManager.GetString("FormEditImportFilterTitle", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to An error occurred while generating the machine key. Please see the error log or contact support..
+        /// </summary>
+        internal static string GeneratingMachineKey {
+            get {
+                return ResourceManager.GetString("GeneratingMachineKey", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to grSettings.
+        /// </summary>
+        internal static string GrGroup1 {
+            get {
+                return ResourceManager.GetString("GrGroup1", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Settings.
+        /// </summary>
+        internal static string GrText1 {
+            get {
+                return ResourceManager.GetString("GrText1", resourceCulture);
             }
         }
         
@@ -207,6 +1009,24 @@ namespace BrivaRel.Properties {
             get {
                 object obj = ResourceManager.GetObject("Help_reddot", resourceCulture);
                 return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to (Inno Setup).
+        /// </summary>
+        internal static string InnoSetup {
+            get {
+                return ResourceManager.GetString("InnoSetup", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Inserted rows: .
+        /// </summary>
+        internal static string InsertedRows {
+            get {
+                return ResourceManager.GetString("InsertedRows", resourceCulture);
             }
         }
         
@@ -511,6 +1331,331 @@ namespace BrivaRel.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to lblName.
+        /// </summary>
+        internal static string LabelLblname {
+            get {
+                return ResourceManager.GetString("LabelLblname", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Name:.
+        /// </summary>
+        internal static string LabelName {
+            get {
+                return ResourceManager.GetString("LabelName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to  rows of .
+        /// </summary>
+        internal static string Last {
+            get {
+                return ResourceManager.GetString("Last", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to An error occurred while reading the license plan. Please see the error log or contact support..
+        /// </summary>
+        internal static string LicensePlanHandleFailed {
+            get {
+                return ResourceManager.GetString("LicensePlanHandleFailed", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Insert parameter.
+        /// </summary>
+        internal static string LinkInsertParameter {
+            get {
+                return ResourceManager.GetString("LinkInsertParameter", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to lnkInsertParameter.
+        /// </summary>
+        internal static string LinkLinkinsertparameter {
+            get {
+                return ResourceManager.GetString("LinkLinkinsertparameter", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to https://product-home.example/docs/conflict-detection?version=.
+        /// </summary>
+        internal static string ManagedSheetName_BrivaRelHelp {
+            get {
+                return ResourceManager.GetString("ManagedSheetName_BrivaRelHelp", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to An error occurred while switching the plan. Please see the error log or contact support..
+        /// </summary>
+        internal static string MessageSwitchingPlan {
+            get {
+                return ResourceManager.GetString("MessageSwitchingPlan", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Last Modified By.
+        /// </summary>
+        internal static string ModifedBy {
+            get {
+                return ResourceManager.GetString("ModifedBy", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Last Modified Date.
+        /// </summary>
+        internal static string ModifedDate {
+            get {
+                return ResourceManager.GetString("ModifedDate", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Modified rows: .
+        /// </summary>
+        internal static string ModifiedRows {
+            get {
+                return ResourceManager.GetString("ModifiedRows", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Create Table.
+        /// </summary>
+        internal static string MsgBoxCaptionCreateTable {
+            get {
+                return ResourceManager.GetString("MsgBoxCaptionCreateTable", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Provision Table.
+        /// </summary>
+        internal static string MsgBoxCaptionProvisionTable {
+            get {
+                return ResourceManager.GetString("MsgBoxCaptionProvisionTable", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The cells were not pasted because they would give several rows the same key..
+        /// </summary>
+        internal static string MsgCellsNotPastedDuplicateKeys {
+            get {
+                return ResourceManager.GetString("MsgCellsNotPastedDuplicateKeys", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Some cells were not pasted because they are in an identity column, whose values the database sets..
+        /// </summary>
+        internal static string MsgCellsNotPastedIdentity {
+            get {
+                return ResourceManager.GetString("MsgCellsNotPastedIdentity", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Some cells were not pasted because they are in a read-only column..
+        /// </summary>
+        internal static string MsgCellsNotPastedReadOnlyColumn {
+            get {
+                return ResourceManager.GetString("MsgCellsNotPastedReadOnlyColumn", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The conflicting temporary keys are: .
+        /// </summary>
+        internal static string MsgConflictingTemporaryKeysAre {
+            get {
+                return ResourceManager.GetString("MsgConflictingTemporaryKeysAre", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Reading data from the cells....
+        /// </summary>
+        internal static string MsgReadingDataFromCells {
+            get {
+                return ResourceManager.GetString("MsgReadingDataFromCells", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The value entered in column '.
+        /// </summary>
+        internal static string MsgRelationshipErrorCannotAcceptChange {
+            get {
+                return ResourceManager.GetString("MsgRelationshipErrorCannotAcceptChange", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to ' is not in its drop-down list, so the change cannot be accepted. Please choose a value from the list of column '.
+        /// </summary>
+        internal static string MsgRelationshipErrorCannotAcceptChange2 {
+            get {
+                return ResourceManager.GetString("MsgRelationshipErrorCannotAcceptChange2", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to '..
+        /// </summary>
+        internal static string MsgRelationshipErrorCannotAcceptChange3 {
+            get {
+                return ResourceManager.GetString("MsgRelationshipErrorCannotAcceptChange3", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to (MSI).
+        /// </summary>
+        internal static string MSI {
+            get {
+                return ResourceManager.GetString("MSI", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to No rows fetched.
+        /// </summary>
+        internal static string NoPreviewResults {
+            get {
+                return ResourceManager.GetString("NoPreviewResults", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to NOTE: This is a license from the development server..
+        /// </summary>
+        internal static string NOTE_ThisIsALicenseFromDevelopmentServer {
+            get {
+                return ResourceManager.GetString("NOTE_ThisIsALicenseFromDevelopmentServer", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Preview of the first .
+        /// </summary>
+        internal static string NumberRowsIgnored {
+            get {
+                return ResourceManager.GetString("NumberRowsIgnored", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to An error occurred while loading the About dialog. Please see the error log or contact support..
+        /// </summary>
+        internal static string OccurredWhenActivatedClose {
+            get {
+                return ResourceManager.GetString("OccurredWhenActivatedClose", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to An error occurred while closing BrivaRel. Please see the error log or contact support..
+        /// </summary>
+        internal static string OccurredWhenClosingBrivaRel {
+            get {
+                return ResourceManager.GetString("OccurredWhenClosingBrivaRel", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to An error occurred while updating the license settings. Please see the error log or contact support..
+        /// </summary>
+        internal static string OccurredWhileUpdatingAdvLicSettings {
+            get {
+                return ResourceManager.GetString("OccurredWhileUpdatingAdvLicSettings", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The version number could not be read..
+        /// </summary>
+        internal static string ParseVersionNumberFailed {
+            get {
+                return ResourceManager.GetString("ParseVersionNumberFailed", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to picProFeatureTreeFilters.
+        /// </summary>
+        internal static string PictureBoxPicturebox11 {
+            get {
+                return ResourceManager.GetString("PictureBoxPicturebox11", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Basic.
+        /// </summary>
+        internal static string PlanBasic {
+            get {
+                return ResourceManager.GetString("PlanBasic", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Enterprise.
+        /// </summary>
+        internal static string PlanEnterprise {
+            get {
+                return ResourceManager.GetString("PlanEnterprise", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Premium.
+        /// </summary>
+        internal static string PlanPremium {
+            get {
+                return ResourceManager.GetString("PlanPremium", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Pro.
+        /// </summary>
+        internal static string PlanPro {
+            get {
+                return ResourceManager.GetString("PlanPro", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Please save again when no dialogs are open..
+        /// </summary>
+        internal static string PleaseSaveAgainWhenNoDialogsAreOpened {
+            get {
+                return ResourceManager.GetString("PleaseSaveAgainWhenNoDialogsAreOpened", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap pro_feature_24_v2 {
+            get {
+                object obj = ResourceManager.GetObject("pro_feature_24_v2", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized resource of type System.Drawing.Bitmap.
         /// </summary>
         internal static System.Drawing.Bitmap progress_bar {
@@ -531,12 +1676,84 @@ namespace BrivaRel.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Conflict detection.
+        /// </summary>
+        internal static string ProLicensed_ConflictDetectionAllowed {
+            get {
+                return ResourceManager.GetString("ProLicensed_ConflictDetectionAllowed", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Created by and modified by columns.
+        /// </summary>
+        internal static string ProLicensed_CreatedByModifiedByColumns {
+            get {
+                return ResourceManager.GetString("ProLicensed_CreatedByModifiedByColumns", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Import filters.
+        /// </summary>
+        internal static string ProLicensed_ImportFilterOnlySqlTs {
+            get {
+                return ResourceManager.GetString("ProLicensed_ImportFilterOnlySqlTs", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to SQL queries run after saving a worksheet.
+        /// </summary>
+        internal static string ProLicensed_PostsaveSqlForWorksheet {
+            get {
+                return ResourceManager.GetString("ProLicensed_PostsaveSqlForWorksheet", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized resource of type System.Drawing.Bitmap.
         /// </summary>
         internal static System.Drawing.Bitmap Purchase {
             get {
                 object obj = ResourceManager.GetObject("Purchase", resourceCulture);
                 return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to QueryResults.
+        /// </summary>
+        internal static string QuerytResults {
+            get {
+                return ResourceManager.GetString("QuerytResults", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to SQL Server authentication with user name and password.
+        /// </summary>
+        internal static string QuestLicensed_SqlAuthUidPwd {
+            get {
+                return ResourceManager.GetString("QuestLicensed_SqlAuthUidPwd", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Ready.
+        /// </summary>
+        internal static string Ready {
+            get {
+                return ResourceManager.GetString("Ready", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to An error occurred while releasing your license. Please see the error log or contact support..
+        /// </summary>
+        internal static string ReleasingYourLicense {
+            get {
+                return ResourceManager.GetString("ReleasingYourLicense", resourceCulture);
             }
         }
         
@@ -681,6 +1898,447 @@ namespace BrivaRel.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to  rows fetched.
+        /// </summary>
+        internal static string RowsFetched {
+            get {
+                return ResourceManager.GetString("RowsFetched", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to An error occurred while saving the SQL query. Please see the error log or contact support..
+        /// </summary>
+        internal static string SaveNewSQLQueryFailed {
+            get {
+                return ResourceManager.GetString("SaveNewSQLQueryFailed", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The following changes will be saved to the database:.
+        /// </summary>
+        internal static string SavingConfirmAskUser1 {
+            get {
+                return ResourceManager.GetString("SavingConfirmAskUser1", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Do you want to save these changes?.
+        /// </summary>
+        internal static string SavingConfirmAskUser2 {
+            get {
+                return ResourceManager.GetString("SavingConfirmAskUser2", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Save to database.
+        /// </summary>
+        internal static string SavingConfirmAskUserCaption {
+            get {
+                return ResourceManager.GetString("SavingConfirmAskUserCaption", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Select color.
+        /// </summary>
+        internal static string SELECT_COLOR {
+            get {
+                return ResourceManager.GetString("SELECT_COLOR", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to ------ App Columns ------.
+        /// </summary>
+        internal static string SeparatorAppCols {
+            get {
+                return ResourceManager.GetString("SeparatorAppCols", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to ------ Spreadsheet Columns ------.
+        /// </summary>
+        internal static string SeparatorSpreadsheet {
+            get {
+                return ResourceManager.GetString("SeparatorSpreadsheet", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The license was successfully deactivated..
+        /// </summary>
+        internal static string ShortSuccessfullyDeactivated {
+            get {
+                return ResourceManager.GetString("ShortSuccessfullyDeactivated", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The SQL query failed. Please see the error log or contact support..
+        /// </summary>
+        internal static string SQLQueryExecutionFailedGeneric {
+            get {
+                return ResourceManager.GetString("SQLQueryExecutionFailedGeneric", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The SQL query did not finish in time. Please try again later..
+        /// </summary>
+        internal static string SQLQueryExecutionFailedTimeout {
+            get {
+                return ResourceManager.GetString("SQLQueryExecutionFailedTimeout", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to SQL User Name.
+        /// </summary>
+        internal static string SQLUserName {
+            get {
+                return ResourceManager.GetString("SQLUserName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to splitContainer.
+        /// </summary>
+        internal static string SQSplitContainer {
+            get {
+                return ResourceManager.GetString("SQSplitContainer", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Your subscription is active. {0} of {1} days left..
+        /// </summary>
+        internal static string SSLicense_License_Msg_SubscriptionActive {
+            get {
+                return ResourceManager.GetString("SSLicense_License_Msg_SubscriptionActive", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Your subscription has expired..
+        /// </summary>
+        internal static string SSLicense_License_Msg_SubscriptionExpired {
+            get {
+                return ResourceManager.GetString("SSLicense_License_Msg_SubscriptionExpired", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to SSUniqueKey.
+        /// </summary>
+        internal static string SSUniqueKey {
+            get {
+                return ResourceManager.GetString("SSUniqueKey", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to SS_UniqueKey.
+        /// </summary>
+        internal static string SSUniqueKey2 {
+            get {
+                return ResourceManager.GetString("SSUniqueKey2", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The designer panel could not be found. Please see the error log or contact support..
+        /// </summary>
+        internal static string SSWorkbook_GetDesignerConfigurationControl_COuldNotGetDesignerCOnfigurationControl {
+            get {
+                return ResourceManager.GetString("SSWorkbook_GetDesignerConfigurationControl_COuldNotGetDesignerCOnfigurationControl", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The import filter panel could not be found. Please see the error log or contact support..
+        /// </summary>
+        internal static string SSWorkbook_GetImportFilterControl_CouldNotGetImportFilterControl {
+            get {
+                return ResourceManager.GetString("SSWorkbook_GetImportFilterControl_CouldNotGetImportFilterControl", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Whether the panel is visible could not be read. Please see the error log or contact support..
+        /// </summary>
+        internal static string SSWorkbook_IsUSerPanelVisible_CouldNotReadVisabilityPanel {
+            get {
+                return ResourceManager.GetString("SSWorkbook_IsUSerPanelVisible_CouldNotReadVisabilityPanel", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The designer panel could not be removed. Please see the error log or contact support..
+        /// </summary>
+        internal static string SSWorkbook_RemoveDesignerTaskPane_CouldNotRemoveDesignerPanel {
+            get {
+                return ResourceManager.GetString("SSWorkbook_RemoveDesignerTaskPane_CouldNotRemoveDesignerPanel", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The import filter panel could not be removed. Please see the error log or contact support..
+        /// </summary>
+        internal static string SSWorkbook_RemoveImportFilterTaskPane_CouldNotRemoveImportPanel {
+            get {
+                return ResourceManager.GetString("SSWorkbook_RemoveImportFilterTaskPane_CouldNotRemoveImportPanel", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The panel could not be shown or hidden. Please see the error log or contact support..
+        /// </summary>
+        internal static string SSWorkbook_SetUSerPanelVisability_CouldNotSetPanelVisibility {
+            get {
+                return ResourceManager.GetString("SSWorkbook_SetUSerPanelVisability_CouldNotSetPanelVisibility", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The cell to import into could not be set. Please see the error log or contact support..
+        /// </summary>
+        internal static string SSWorkbook_UpdateIsImportIntoCellBeingSelected_CouldNotSetImportIntoCell {
+            get {
+                return ResourceManager.GetString("SSWorkbook_UpdateIsImportIntoCellBeingSelected_CouldNotSetImportIntoCell", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to \r\n|\r|\n.
+        /// </summary>
+        internal static string strAnyNewLine {
+            get {
+                return ResourceManager.GetString("strAnyNewLine", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The BrivaRel panel could not be created. Please see the error log or contact support..
+        /// </summary>
+        internal static string strBrivaRelTaskPaneCouldNotBeCreated {
+            get {
+                return ResourceManager.GetString("strBrivaRelTaskPaneCouldNotBeCreated", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to BrivaRel Designer.
+        /// </summary>
+        internal static string strDesignerPanel {
+            get {
+                return ResourceManager.GetString("strDesignerPanel", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Please enter a unique name of at least 3 characters, made of letters, digits or underscores, that does not start with 'ss_' or 'SSN'..
+        /// </summary>
+        internal static string strEnterUniqueValidSQLQueryName {
+            get {
+                return ResourceManager.GetString("strEnterUniqueValidSQLQueryName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to An error occurred. Please see the error log or contact support..
+        /// </summary>
+        internal static string strErrorOccured {
+            get {
+                return ResourceManager.GetString("strErrorOccured", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to An error occurred while canceling the SQL query. Please see the error log or contact support..
+        /// </summary>
+        internal static string strFailedToCancelSQLQueryExecution {
+            get {
+                return ResourceManager.GetString("strFailedToCancelSQLQueryExecution", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to An error occurred while inserting the parameter. Please see the error log or contact support..
+        /// </summary>
+        internal static string strFailedToInsertDateFilterParameter {
+            get {
+                return ResourceManager.GetString("strFailedToInsertDateFilterParameter", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to BrivaRel.
+        /// </summary>
+        internal static string strImportedData {
+            get {
+                return ResourceManager.GetString("strImportedData", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Initialising the workbook started..
+        /// </summary>
+        internal static string strInitSSWorkbookStarted {
+            get {
+                return ResourceManager.GetString("strInitSSWorkbookStarted", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to SSNamedRange_.
+        /// </summary>
+        internal static string strNamedRangePrefix {
+            get {
+                return ResourceManager.GetString("strNamedRangePrefix", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The document is closed..
+        /// </summary>
+        internal static string strOpeningDocument {
+            get {
+                return ResourceManager.GetString("strOpeningDocument", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Please enter a SQL query first..
+        /// </summary>
+        internal static string strPopulateQueryFirst {
+            get {
+                return ResourceManager.GetString("strPopulateQueryFirst", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to ^[a-zA-Z0-9_]+$.
+        /// </summary>
+        internal static string strSQLQueryNamesAllowedAlphaNumericCharacters {
+            get {
+                return ResourceManager.GetString("strSQLQueryNamesAllowedAlphaNumericCharacters", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to An error occurred while previewing the SQL query. Please see the error log or contact support..
+        /// </summary>
+        internal static string strSQLQueryPreviewFailed {
+            get {
+                return ResourceManager.GetString("strSQLQueryPreviewFailed", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to ss_.
+        /// </summary>
+        internal static string strSQLSkinnySpreadsWorksheetPrefix {
+            get {
+                return ResourceManager.GetString("strSQLSkinnySpreadsWorksheetPrefix", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to ; ActiveSheetName: .
+        /// </summary>
+        internal static string strUsageSSWorkbookActiveSheetName {
+            get {
+                return ResourceManager.GetString("strUsageSSWorkbookActiveSheetName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to DocGUID: .
+        /// </summary>
+        internal static string strUsageSSWorkbookDocGUID {
+            get {
+                return ResourceManager.GetString("strUsageSSWorkbookDocGUID", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to ;.
+        /// </summary>
+        internal static string strUsageSSWorkbookDocGUIDSeperator {
+            get {
+                return ResourceManager.GetString("strUsageSSWorkbookDocGUIDSeperator", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to ; DocName: .
+        /// </summary>
+        internal static string strUsageSSWorkbookDocName {
+            get {
+                return ResourceManager.GetString("strUsageSSWorkbookDocName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to SSWorkbook init.
+        /// </summary>
+        internal static string strUsageSSWorkbookInit {
+            get {
+                return ResourceManager.GetString("strUsageSSWorkbookInit", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The user canceled because no password was found. .
+        /// </summary>
+        internal static string strUserCanceledBecauseNoPasswordWasFound {
+            get {
+                return ResourceManager.GetString("strUserCanceledBecauseNoPasswordWasFound", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to $ActiveWindowsUserName$.
+        /// </summary>
+        internal static string strWindowsLoginToken {
+            get {
+                return ResourceManager.GetString("strWindowsLoginToken", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Workbook {0} is removed. Workbooks left: {1}, task panes left: {2}..
+        /// </summary>
+        internal static string strWorkbookIsRemovedFromPanel {
+            get {
+                return ResourceManager.GetString("strWorkbookIsRemovedFromPanel", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to No data has changed. There is nothing to save to the database..
+        /// </summary>
+        internal static string SubmitToDBNoDataChanged {
+            get {
+                return ResourceManager.GetString("SubmitToDBNoDataChanged", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The system could not locate the SSUniqueKey column in the result set generated from the query. The query must return exactly one column named SSUniqueKey..
+        /// </summary>
+        internal static string TheSystemCouldNotLocateTheSSUniqueKeyInTheResultSetGeneratedFromTheQueryDetails {
+            get {
+                return ResourceManager.GetString("TheSystemCouldNotLocateTheSSUniqueKeyInTheResultSetGeneratedFromTheQueryDetails", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized resource of type System.Drawing.Bitmap.
         /// </summary>
         internal static System.Drawing.Bitmap trash {
@@ -781,12 +2439,462 @@ namespace BrivaRel.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to New filter.
+        /// </summary>
+        internal static string txtName_Text {
+            get {
+                return ResourceManager.GetString("txtName_Text", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Confirmation.
+        /// </summary>
+        internal static string uBoxMessageConfirmation {
+            get {
+                return ResourceManager.GetString("uBoxMessageConfirmation", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Refresh.
+        /// </summary>
+        internal static string uButtonTextPullData {
+            get {
+                return ResourceManager.GetString("uButtonTextPullData", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Save to database.
+        /// </summary>
+        internal static string uButtonTextPushChanges {
+            get {
+                return ResourceManager.GetString("uButtonTextPushChanges", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Save.
+        /// </summary>
+        internal static string uButtonTextPushChangesShort {
+            get {
+                return ResourceManager.GetString("uButtonTextPushChangesShort", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Are you sure you want to continue?.
+        /// </summary>
+        internal static string uMsgAreYouSureYouWant2ContinueDataChangeWarning {
+            get {
+                return ResourceManager.GetString("uMsgAreYouSureYouWant2ContinueDataChangeWarning", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Confirmation.
+        /// </summary>
+        internal static string uMsgConfirmation {
+            get {
+                return ResourceManager.GetString("uMsgConfirmation", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Unsaved changes.
+        /// </summary>
+        internal static string uMsgConfirmationDataChanges {
+            get {
+                return ResourceManager.GetString("uMsgConfirmationDataChanges", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to You have changes that are not saved to the database yet. Changing the filter refreshes the data, and your changes will be lost..
+        /// </summary>
+        internal static string uMsgDataChangesWarning {
+            get {
+                return ResourceManager.GetString("uMsgDataChangesWarning", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to You have changes that are not saved to the database yet. Changing the filter refreshes the data, and your changes will be lost. Do you want to continue?.
+        /// </summary>
+        internal static string uMsgDataChangesWarningMultiFilter {
+            get {
+                return ResourceManager.GetString("uMsgDataChangesWarningMultiFilter", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Either an error occurred when importing the filters, or the filter query returned no data. Please see the error log or contact support..
+        /// </summary>
+        internal static string uMsgEitherErrorOccurredWhenImportingFilters {
+            get {
+                return ResourceManager.GetString("uMsgEitherErrorOccurredWhenImportingFilters", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to An error occurred while expanding the node. Please see the error log or contact support..
+        /// </summary>
+        internal static string uMsgErrorExpandingNode {
+            get {
+                return ResourceManager.GetString("uMsgErrorExpandingNode", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The database did not respond in time while the filters were populated. Please try again later..
+        /// </summary>
+        internal static string uMsgErrorOccuredWhenPopulatingFilters {
+            get {
+                return ResourceManager.GetString("uMsgErrorOccuredWhenPopulatingFilters", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to An error occurred. Please see the error log or contact support..
+        /// </summary>
+        internal static string uMsgErrorOccurred {
+            get {
+                return ResourceManager.GetString("uMsgErrorOccurred", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to An error occurred while reading the selected filter values. Please see the error log or contact support..
+        /// </summary>
+        internal static string uMsgErrorOccurredGettingSelectedFilterValues {
+            get {
+                return ResourceManager.GetString("uMsgErrorOccurredGettingSelectedFilterValues", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to An error occurred while loading the data processing scripts. Please see the error log or contact support..
+        /// </summary>
+        internal static string uMsgErrorOccurredPopulatingDataProcessingScripts {
+            get {
+                return ResourceManager.GetString("uMsgErrorOccurredPopulatingDataProcessingScripts", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to An error occurred while showing the tree filters. Please see the error log or contact support..
+        /// </summary>
+        internal static string uMsgErrorOccurredShowingTreeFilters {
+            get {
+                return ResourceManager.GetString("uMsgErrorOccurredShowingTreeFilters", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to An error occurred while editing the tree filters. Please see the error log or contact support..
+        /// </summary>
+        internal static string uMsgErrorOccurredWhileEditingTreeFilters {
+            get {
+                return ResourceManager.GetString("uMsgErrorOccurredWhileEditingTreeFilters", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to BrivaRelCellOverrideValue:.
+        /// </summary>
+        internal static string uMsgExecuteSQLCellOveride {
+            get {
+                return ResourceManager.GetString("uMsgExecuteSQLCellOveride", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The script '.
+        /// </summary>
+        internal static string uMsgExecuteSQLCellOverideLog1 {
+            get {
+                return ResourceManager.GetString("uMsgExecuteSQLCellOverideLog1", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to ' overrode the cell value with '.
+        /// </summary>
+        internal static string uMsgExecuteSQLCellOverideLog2 {
+            get {
+                return ResourceManager.GetString("uMsgExecuteSQLCellOverideLog2", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to '..
+        /// </summary>
+        internal static string uMsgExecuteSQLCellOverideLog3 {
+            get {
+                return ResourceManager.GetString("uMsgExecuteSQLCellOverideLog3", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to An error occurred while executing the script '.
+        /// </summary>
+        internal static string uMsgExecuteSQLError {
+            get {
+                return ResourceManager.GetString("uMsgExecuteSQLError", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Details: .
+        /// </summary>
+        internal static string uMsgExecuteSQLErrorDetails {
+            get {
+                return ResourceManager.GetString("uMsgExecuteSQLErrorDetails", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to '. The script may contain an error, or you may not have the permissions it needs..
+        /// </summary>
+        internal static string uMsgExecuteSQLErrorPossibleCause {
+            get {
+                return ResourceManager.GetString("uMsgExecuteSQLErrorPossibleCause", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Please contact the designer of this workbook. Thank you..
+        /// </summary>
+        internal static string uMsgExecuteSQLErrorThanks {
+            get {
+                return ResourceManager.GetString("uMsgExecuteSQLErrorThanks", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The filter '.
+        /// </summary>
+        internal static string uMsgFiltersUsingSameTextAndDifferentCodeFoundBegin {
+            get {
+                return ResourceManager.GetString("uMsgFiltersUsingSameTextAndDifferentCodeFoundBegin", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to ' has more than one value with the text '.
+        /// </summary>
+        internal static string uMsgFiltersUsingSameTextAndDifferentCodeFoundEnd {
+            get {
+                return ResourceManager.GetString("uMsgFiltersUsingSameTextAndDifferentCodeFoundEnd", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to ' but with different codes. Please make the texts of the filter values unique..
+        /// </summary>
+        internal static string uMsgFiltersUsingSameTextAndDifferentCodeFoundEnd1 {
+            get {
+                return ResourceManager.GetString("uMsgFiltersUsingSameTextAndDifferentCodeFoundEnd1", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The script could not be started. You may not have access to execute it on the database. Please see the error log or contact support..
+        /// </summary>
+        internal static string uMsgNoAccessToTheExecuteSQLProcedure {
+            get {
+                return ResourceManager.GetString("uMsgNoAccessToTheExecuteSQLProcedure", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The script could not be executed. Do you have access to execute it on the database? Please see the error log or contact support..
+        /// </summary>
+        internal static string uMsgNoAccessToTheExecuteSQLProcedureQuestion {
+            get {
+                return ResourceManager.GetString("uMsgNoAccessToTheExecuteSQLProcedureQuestion", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to No data was received for the filter..
+        /// </summary>
+        internal static string uMsgNoDataReceivedForFilter {
+            get {
+                return ResourceManager.GetString("uMsgNoDataReceivedForFilter", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to An error occurred while loading the filter data. Please see the error log or contact support..
+        /// </summary>
+        internal static string uMsgOccuredLoadingFilterData {
+            get {
+                return ResourceManager.GetString("uMsgOccuredLoadingFilterData", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to An error occurred while populating the data on the worksheet. Please see the error log or contact support..
+        /// </summary>
+        internal static string uMsgOccurredPopulatingDataOnWorksheet {
+            get {
+                return ResourceManager.GetString("uMsgOccurredPopulatingDataOnWorksheet", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The script is empty. There is nothing to execute..
+        /// </summary>
+        internal static string uMsgScriptIsEmpty {
+            get {
+                return ResourceManager.GetString("uMsgScriptIsEmpty", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to An unexpected error occurred while executing the script. Please see the error log or contact support..
+        /// </summary>
+        internal static string uMsgUnexpectedErrorOccuredExecutingScript {
+            get {
+                return ResourceManager.GetString("uMsgUnexpectedErrorOccuredExecutingScript", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to An unexpected error occurred. Please see the error log or contact support..
+        /// </summary>
+        internal static string UnexpectedError {
+            get {
+                return ResourceManager.GetString("UnexpectedError", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to An unknown error occurred. Please see the error log or contact support..
+        /// </summary>
+        internal static string UnknownErrorExceptionOccured {
+            get {
+                return ResourceManager.GetString("UnknownErrorExceptionOccured", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to An unknown error occurred. The data will not be saved to the database. Please see the error log or contact support..
+        /// </summary>
+        internal static string UnknownErrorExceptionOccuredAndDataWillNotBeSubmittedToDB {
+            get {
+                return ResourceManager.GetString("UnknownErrorExceptionOccuredAndDataWillNotBeSubmittedToDB", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to An unknown error occurred while exporting the data..
+        /// </summary>
+        internal static string UnknownErrorExceptionOccuredWhileExportingData {
+            get {
+                return ResourceManager.GetString("UnknownErrorExceptionOccuredWhileExportingData", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to An unknown error occurred while saving. Your changes were not saved. Please see the error log or contact support..
+        /// </summary>
+        internal static string UnknownSaveError {
+            get {
+                return ResourceManager.GetString("UnknownSaveError", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to &lt;Unmapped&gt;.
+        /// </summary>
+        internal static string Unmapped {
+            get {
+                return ResourceManager.GetString("Unmapped", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to An error occurred while loading the columns. Please see the error log or contact support..
+        /// </summary>
+        internal static string UpdateExportOther {
+            get {
+                return ResourceManager.GetString("UpdateExportOther", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The database did not respond in time while loading the columns. Please try again later..
+        /// </summary>
+        internal static string UpdateExportTimeout {
+            get {
+                return ResourceManager.GetString("UpdateExportTimeout", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Refresh the data from the database.
+        /// </summary>
+        internal static string uTooltipRefreshButton {
+            get {
+                return ResourceManager.GetString("uTooltipRefreshButton", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Save your changes to the database.
+        /// </summary>
+        internal static string uTooltipSaveButton {
+            get {
+                return ResourceManager.GetString("uTooltipSaveButton", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to https://product-home.example/docs/import-filters.
+        /// </summary>
+        internal static string uURLFilterReadMore {
+            get {
+                return ResourceManager.GetString("uURLFilterReadMore", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Validating license....
+        /// </summary>
+        internal static string ValidatingLicense {
+            get {
+                return ResourceManager.GetString("ValidatingLicense", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The version check failed..
+        /// </summary>
+        internal static string VersionCheckFailed {
+            get {
+                return ResourceManager.GetString("VersionCheckFailed", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized resource of type System.Drawing.Bitmap.
         /// </summary>
         internal static System.Drawing.Bitmap VideoLibraryPlayButon {
             get {
                 object obj = ResourceManager.GetObject("VideoLibraryPlayButon", resourceCulture);
                 return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to An error has occurred while configuring the tool. Please see the error log or contact support..
+        /// </summary>
+        internal static string Warning_AnErrorHasOccurredConfiguringTheTool {
+            get {
+                return ResourceManager.GetString("Warning_AnErrorHasOccurredConfiguringTheTool", resourceCulture);
             }
         }
     }

@@ -228,6 +228,22 @@ namespace BrivaRel.Properties
             }
         }
 
+        // The address of the version file the version check reads.
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("https://brivarel.com/resources/checkupdate/version.xml")]
+        public string CheckForUpdateURL
+        {
+            get
+            {
+                return ((string)(this["CheckForUpdateURL"]));
+            }
+            set
+            {
+                this["CheckForUpdateURL"] = value;
+            }
+        }
+
         private void SettingChangingEventHandler(object sender, global::System.Configuration.SettingChangingEventArgs e) {
         }
 

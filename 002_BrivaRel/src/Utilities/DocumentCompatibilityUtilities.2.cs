@@ -5,10 +5,8 @@ using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.Windows.Forms;
 using Microsoft.VisualStudio.Tools.Applications.Runtime;
-using BrivaRel.Dialogues;
 using BrivaRel.GarvaNor;
 using BrivaRel.GarvaNor.Data;
-using BrivaRel.SSMain.WorksheetFunctions;
 using Office = Microsoft.Office.Core;
 
 

@@ -53,5 +53,21 @@ namespace BrivaRel.Utilities
             // Half the width-minus-client difference is taken as one side's border.
             return containerControl.Width - ( containerControl.Width - containerControl.ClientSize.Width) / 2 - control.Location.X - control.Width;
         }
+
+        //Largest scale factor up to scaleFactor at which the form still fits on the screen it is on.
+        public static float GetMaxScaleFactor(Form form, float scaleFactor)
+        {
+            var workingArea = Screen.FromControl(form).WorkingArea;
+            var maxFactor = System.Math.Min((float)workingArea.Width / form.Width, (float)workingArea.Height / form.Height);
+            return System.Math.Min(scaleFactor, maxFactor);
+        }
+
+        //Moves the form up (not above the screen's top) so that its bottom edge is on the screen.
+        public static void AdjustTopToFit(Form form)
+        {
+            var workingArea = Screen.FromControl(form).WorkingArea;
+            if (form.Bottom > workingArea.Bottom)
+                form.Top = System.Math.Max(workingArea.Top, workingArea.Bottom - form.Height);
+        }
     }
 }

@@ -17,6 +17,29 @@ namespace BrivaRel.GarvaNor
             IsNullable = true;
             HasDefaultValue = false;
             DefaultValue = "";
+            ValidationRegex = "";
+            ValidationError = "";
+            SchemaName = "";
+            TableName = "";
+        }
+
+        /// <summary>
+        /// From a row of INFORMATION_SCHEMA.COLUMNS: the type name (e.g. "nvarchar") is read
+        /// case-insensitively; a type with no member of that name stays Undefined.
+        /// </summary>
+        public DatabaseColumnInfo(string strColumnName, bool bIsNullable, string strDataType, string strDefaultValue, string strValidationRegex, string strValidationError, int iLength, int iPrecision, int iScale) : this()
+        {
+            DatabaseColumnName = strColumnName;
+            IsNullable = bIsNullable;
+            DatabaseColumnTypes objColumnType;
+            ColumnType = Enum.TryParse(strDataType, true, out objColumnType) ? objColumnType : DatabaseColumnTypes.Undefined;
+            DefaultValue = strDefaultValue ?? "";
+            HasDefaultValue = DefaultValue.Length > 0;
+            ValidationRegex = strValidationRegex ?? "";
+            ValidationError = strValidationError ?? "";
+            Length = iLength;
+            Precision = iPrecision;
+            Scale = iScale;
         }
 
         public string DatabaseColumnName { get; set; }
@@ -41,5 +64,16 @@ namespace BrivaRel.GarvaNor
         public bool HasDefaultValue { get; set; }
 
         public string DefaultValue { get; set; }
+
+        public string ValidationRegex { get; set; }
+
+        public string ValidationError { get; set; }
+
+        /// <summary>
+        /// The schema and table the column belongs to, where the reader sets them ("" otherwise).
+        /// </summary>
+        public string SchemaName { get; set; }
+
+        public string TableName { get; set; }
     }
 }

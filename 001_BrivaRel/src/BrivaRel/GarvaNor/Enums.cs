@@ -180,7 +180,8 @@ namespace BrivaRel.GarvaNor
     {
         Table,
         View,
-        IsTemporalTable
+        IsTemporalTable,
+        HEADER
     }
 
     public enum PlanNames: int

@@ -146,6 +146,42 @@ namespace BrivaRel.GarvaNor
 		{
 			get { return "^"; }
 		}
+		public static string strSQLParameterStart
+		{
+			get { return "@Param"; }
+		}
+		public static string strSQLColCurrentValueParameter
+		{
+			get { return "@ColCurrentValue"; }
+		}
+		public static string strSQLCommandStart
+		{
+			get { return "@"; }
+		}
+		public static string strSQLOutputIndentityParameter
+		{
+			get { return "@OutputIdentity"; }
+		}
+		public static string strSQLRangePositionAndTableForLoop
+		{
+			get { return "@BrivaRelRangePositionAndTable"; }
+		}
+		public static string strSQLRangeTablesAndTableForLoop
+		{
+			get { return "@BrivaRelRangeTables"; }
+		}
+		public static string strForExternalKeyFormating
+		{
+			get { return "\""; }
+		}
+		public static string strErrorInnerMsgSeperator
+		{
+			get { return "Column Value: \""; }
+		}
+		public static string strWarningPopulateIdentityColumn
+		{
+			get { return "The identity values of the inserted rows could not be read back from the database."; }
+		}
 		public static string GetWidnowsUserNameWithDomain()
 		{
 			return Environment.UserDomainName + "\\" + Environment.UserName;

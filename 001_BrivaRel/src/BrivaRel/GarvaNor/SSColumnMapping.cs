@@ -22,6 +22,12 @@ namespace BrivaRel.GarvaNor
             MappingType = 0;
             IsReadOnly = false;
             UpdateForAllRows = false;
+            ColumnLengthScale = 0;
+            MappedToSQLQuery = "";
+            HasDefaultValue = false;
+            UserDefinedDefaultValue = "";
+            IsFormulaColumn = false;
+            IsVisible = true;
         }
 
         public string DatabaseColumnName { get; set; }
@@ -41,5 +47,33 @@ namespace BrivaRel.GarvaNor
 
         public string FilterName { get; set; }
         public bool UpdateForAllRows { get; set; }
+
+        public int ColumnLengthScale { get; set; }
+        public string MappedToSQLQuery { get; set; }
+        public bool HasDefaultValue { get; set; }
+        public string UserDefinedDefaultValue { get; set; }
+        public bool IsFormulaColumn { get; set; }
+        public bool IsVisible { get; set; }
+
+        /// <summary>
+        /// Every column the UPDATE sets or matches on: the created-by/-date columns keep their
+        /// first values, the pivot key is matched apart and unused columns are not touched.
+        /// </summary>
+        public bool IncludeInSQLUpdate
+        {
+            get
+            {
+                return MappingType != MappingTypes.UnusedDBColumn && MappingType != MappingTypes.CreatedBy
+                    && MappingType != MappingTypes.CreatedDateTime && MappingType != MappingTypes.PivotKeyColumn;
+            }
+        }
+
+        /// <summary>
+        /// Every mapped column, and an unused column only when it has a fixed value to insert.
+        /// </summary>
+        public bool IncludeInSQLInsert
+        {
+            get { return MappingType != MappingTypes.UnusedDBColumn || (UserDefinedDefaultValue ?? "").Length > 0; }
+        }
     }
 }

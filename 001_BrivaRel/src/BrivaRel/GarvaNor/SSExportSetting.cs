@@ -93,5 +93,20 @@ namespace BrivaRel.GarvaNor
         public int iNumberOfRowsInTable { get; set; }
 
         public bool ExportHasUnsavedDBChanges { get; set; }
+
+        public bool HasIdentityColumn()
+        {
+            return (IdentityColumn ?? "").Length > 0;
+        }
+
+        public bool HasPivotedColumns()
+        {
+            return (lstPivotedColumns.Count > 0) ? true : false;
+        }
+
+        public bool IsCreatedBySSDesigner()
+        {
+            return CreatedBySSDesignerSettingID != Guid.Empty;
+        }
     }
 }

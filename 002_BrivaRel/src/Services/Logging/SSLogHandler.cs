@@ -27,14 +27,14 @@ namespace BrivaRel.Services.Logging
         {
 #pragma warning disable CA1416 // Validate platform compatibility
             // High messages also pass at Debug, so Debug is the most verbose level.
-            if (Globals.SSAddIn.objPersistedApplicationSettings.LogLevel == ApplicationLogLevel.High || Globals.SSAddIn.objPersistedApplicationSettings.LogLevel == ApplicationLogLevel.Debug)
+            if (Globals.SSAddIn.objPersistedApplicationSettings.LogLevel == GarvaNor.LogLevel.High || Globals.SSAddIn.objPersistedApplicationSettings.LogLevel == GarvaNor.LogLevel.Debug)
                 WriteToApplicationLog(strMessage, strMethod, "INFO");
 #pragma warning restore CA1416 // Validate platform compatibility
         }
         public void LogInfoLevelDebug(string strMessage, string strMethod)
         {
 #pragma warning disable CA1416 // Validate platform compatibility
-            if (Globals.SSAddIn.objPersistedApplicationSettings.LogLevel == ApplicationLogLevel.Debug)
+            if (Globals.SSAddIn.objPersistedApplicationSettings.LogLevel == GarvaNor.LogLevel.Debug)
                 WriteToApplicationLog(strMessage, strMethod, "DEBUG_INFO");
 #pragma warning restore CA1416 // Validate platform compatibility
         }

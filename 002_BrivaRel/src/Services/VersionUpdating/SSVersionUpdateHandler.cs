@@ -185,7 +185,7 @@ namespace BrivaRel.Services.VersionUpdating
 
             using (HttpClient httpClient = new HttpClient())
             {
-                var response = httpClient.GetAsync("https://brivarel.com/resources/checkupdate/version.xml").Result;
+                var response = httpClient.GetAsync(Properties.Settings.Default.CheckForUpdateURL).Result;
 
                 XmlSerializer serializer = new XmlSerializer(typeof(CheckForUpdate));
                 objCheckForUpdate = (CheckForUpdate)serializer.Deserialize(new MemoryStream(response.Content.ReadAsByteArrayAsync().Result));

@@ -4,6 +4,7 @@ namespace BrivaRel.GarvaNor.Data
     {
         Database,
         FixedList,
-        DROPDOWN
+        DROPDOWN,
+        NotSet
     }
 }

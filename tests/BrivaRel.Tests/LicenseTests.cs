@@ -1,0 +1,170 @@
+// These tests run the licence code through Globals.SSAddIn, which the add-in class (SSAddIn, not yet
+// written) provides: they compile once SSAddIn/Globals are in the build and the add-in assembly lets
+// the tests see its internals (InternalsVisibleTo("BrivaRel.Tests"), Globals is internal). Until then
+// the symbol below is not defined and the file is empty; remove this #if and the #endif at the end then.
+#if BRIVAREL_SSADDIN
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Forms;
+using BrivaRel.GarvaNor;
+using BrivaRel.GarvaNor.Data;
+using BrivaRel.License;
+using Xunit;
+
+namespace BrivaRel.Tests
+{
+    // The licence and trial machinery (JOBS.md §4, J21) on the licence-library stand-in, whose
+    // licence server refuses every call and which accepts no key.
+    [Collection("Globals.SSAddIn")]
+    public class LicenseTests
+    {
+        // Globals.SSAddIn can be set only once per process; every test gives it fresh settings.
+        private static void FreshMachine()
+        {
+            if (Globals.SSAddIn == null)
+                Globals.SSAddIn = new SSAddIn(null, null);
+            Globals.SSAddIn.objPersistedApplicationSettings = new PersistedApplicationSettings();
+            Globals.SSAddIn.objAddInSettings = new SSAddInSettings();
+        }
+
+        // As the start-up joins them: the licence from the stored settings, its status, then the plan.
+        private static BrivaRelLicense StartLicense(out ActiveLicensePlan plan)
+        {
+            var license = new BrivaRelLicense();
+            license.ReadLicenseSettingsFromFile();
+            license.CheckLicenseStatus();
+            plan = new ActiveLicensePlan();
+            plan.SetCurrentPlan(license.GetLicensePlanFromLicenseKey());
+            return license;
+        }
+
+        // Runs action while closing the first form of type T that it opens; returns that form's text.
+        private static string CloseDialogOpenedBy<T>(Action action) where T : Form
+        {
+            string shownText = null;
+            using (var timer = new Timer { Interval = 100 })
+            {
+                timer.Tick += (s, e) =>
+                {
+                    var dlg = Application.OpenForms.OfType<T>().FirstOrDefault();
+                    if (dlg == null || !dlg.Visible) return;
+                    shownText = string.Join(Environment.NewLine, dlg.Controls.Cast<Control>().Select(c => c.Text));
+                    dlg.Close();
+                };
+                timer.Start();
+                action();
+            }
+            return shownText;
+        }
+
+        [Fact]
+        public void FreshMachineStartsWithoutLicenseOrTrial()
+        {
+            // The code runs a trial only for an evaluation key the licence library validates; it
+            // starts none by itself, and the stand-in validates no key.
+            FreshMachine();
+            var license = StartLicense(out var plan);
+
+            Assert.Equal(BrivaRelLicense.enumLicenseStatus.NoLicense, license.LicenseStatus);
+            Assert.False(license.IsTrial());
+            Assert.False(license.IsLicenseValid());
+            Assert.Equal(0, license.DaysLeft);
+            Assert.StartsWith("Sorry, but you dont have a valid license", license.LicenseMessage);
+            Assert.Equal(PlanNames.Lite, plan.CurrentPlanName);
+        }
+
+        [Fact]
+        public void RefreshAndSubmitAreBlockedWithoutLicense()
+        {
+            FreshMachine();
+            var license = StartLicense(out _);
+            bool allowed = true;
+
+            string shown = CloseDialogOpenedBy<dlgLicenseInfo>(() => allowed = license.CheckLicenseDuringRefreshAndSumbit());
+
+            Assert.False(allowed);
+            Assert.NotNull(shown);
+            Assert.Contains("Sorry, but you dont have a valid license", shown);
+        }
+
+        [Fact]
+        public void StatusSetFromOutsideDoesNotPassTheCheck()
+        {
+            // A status claimed by a setting or another class is recomputed before refresh/submit.
+            FreshMachine();
+            var license = StartLicense(out _);
+            license.LicenseStatus = BrivaRelLicense.enumLicenseStatus.SubscriptionActivated;
+            bool allowed = true;
+
+            CloseDialogOpenedBy<dlgLicenseInfo>(() => allowed = license.CheckLicenseDuringRefreshAndSumbit());
+
+            Assert.False(allowed);
+            Assert.Equal(BrivaRelLicense.enumLicenseStatus.NoLicense, license.LicenseStatus);
+        }
+
+        [Fact]
+        public void EnteredKeyIsRefusedWithTheServersAnswer()
+        {
+            // As dlgEnterLicenseKey checks a new key.
+            FreshMachine();
+            var newLicense = new BrivaRelLicense();
+            newLicense.UpdateLicenseKey("ABCDE-FGHIJ-KLMNO-PQRST-UVWXY");
+            newLicense.CheckLicenseStatus();
+
+            Assert.Equal(BrivaRelLicense.enumLicenseStatus.NoLicense, newLicense.LicenseStatus);
+            Assert.False(newLicense.NeedsActivation());
+            Assert.DoesNotContain(newLicense.LicenseStatus, new[] { LicenseStatus.Active, LicenseStatus.TrialActive,
+                                                                    LicenseStatus.TrialNotStarted, LicenseStatus.TrialInactive });
+
+            // Asked about the key, the licence server refuses.
+            Assert.False(newLicense.CheckIfLicenseChangedOnServer());
+            Assert.Equal("License validation on the license server failed.", newLicense.LicenseMessage);
+            newLicense.ReactivateSubscriptionOnServer();
+            Assert.Contains("refused the request", newLicense.LicenseMessageDetails);
+            Assert.False(newLicense.IsLicenseValid());
+        }
+
+        [Theory]
+        [InlineData(PlanNames.Basic, FeatureNames.USER_DEFINED_DEFAULTS, FeatureNames.CONFLICT_DETECTION_ALLOWED)]
+        [InlineData(PlanNames.Pro, FeatureNames.CONFLICT_DETECTION_ALLOWED, FeatureNames.USER_DEFINED_DEFAULTS)]
+        public void PlanSupportsOnlyItsOwnFeatures(PlanNames planName, FeatureNames supported, FeatureNames unsupported)
+        {
+            var plan = new ActiveLicensePlan();
+            plan.SetCurrentPlan(planName);
+
+            Assert.True(plan.IsFeatureSupportedByCurrentPlan(supported));
+            Assert.False(plan.IsFeatureSupportedByCurrentPlan(unsupported));
+        }
+
+        [Theory]
+        [InlineData(PlanNames.Premium)]
+        [InlineData(PlanNames.Lite)]
+        public void PlanWithoutFeatureListSupportsNone(PlanNames planName)
+        {
+            var plan = new ActiveLicensePlan();
+            plan.SetCurrentPlan(planName);
+
+            Assert.False(plan.IsFeatureSupportedByCurrentPlan(FeatureNames.CONFLICT_DETECTION_ALLOWED));
+            Assert.False(plan.IsFeatureSupportedByCurrentPlan(FeatureNames.USER_DEFINED_DEFAULTS));
+        }
+
+        [Fact]
+        public void SwitchingDownIsRefusedForWorkbookUsingHigherPlanFeature()
+        {
+            // As dlgAbout/dlgEnterLicenseKey check the open workbooks before a plan change.
+            var docSettings = new SSPersistedDocSettings();
+            docSettings.lstSSDesignerSettings.Add(new SSDesignerSetting { IsConflictDetectionEnabled = true });
+            var plan = new ActiveLicensePlan();
+
+            var toBasic = new List<SSLicensePlanFeature>();
+            plan.AreUnsupportedFeaturesUsedInDocument(docSettings, ref toBasic, PlanNames.Basic);
+            var toPro = new List<SSLicensePlanFeature>();
+            plan.AreUnsupportedFeaturesUsedInDocument(docSettings, ref toPro, PlanNames.Pro);
+
+            Assert.Equal(FeatureNames.CONFLICT_DETECTION_ALLOWED, Assert.Single(toBasic).FeatureName);
+            Assert.Empty(toPro);
+        }
+    }
+}
+#endif

@@ -45,9 +45,9 @@ namespace BrivaRel
             }
 
             // With no callback registered, the error is only logged and the user sees nothing.
-            if (wl != null)
+            if (OnFail != null)
             {
-                wl.Invoke(strErrorMessage);
+                OnFail.Invoke(strErrorMessage);
             }
         }
 

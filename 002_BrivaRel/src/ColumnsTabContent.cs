@@ -461,7 +461,7 @@ namespace BrivaRel
                             // the column at table index 2, gives 3 + 2 - 1 = 4.
                             int ExcelTableIndex = _objDesignerSettings.GetExcelTableIndexForColumn(objColumn);
                             int UpperLeftColumnIndex = ExcelWorksheetUtilities.GetExcelColumnNumberFromName(_objDesignerSettings.UpperLeftCell);
-                            excelTableChanges.ColumnChange = SSExcelTableChanges.ColumnChangeType.Deleted;
+                            excelTableChanges.ColumnChange = SSExcelTableChanges.ColumnChangeType.ColumnRemoved;
                             excelTableChanges.CurrentExcelColumnIndex = UpperLeftColumnIndex + ExcelTableIndex - 1;
 
                         }
@@ -536,7 +536,7 @@ namespace BrivaRel
                             // This is the only change here that asks for a sheet-column update.
                             // ColumnOrder is passed as the index, without the table's first sheet
                             // column added.
-                            excelTableColumnChange.ColumnChange = SSExcelTableChanges.ColumnChangeType.ColumnChanged;
+                            excelTableColumnChange.ColumnChange = SSExcelTableChanges.ColumnChangeType.ColumnContentCleared;
                             excelTableColumnChange.CurrentExcelColumnIndex = objColumnOnDesigner.ColumnOrder;
                             columnPropertyChanged = true;
                         }
@@ -664,14 +664,14 @@ namespace BrivaRel
                                 ExcelTableIndex = ExcelTableIndex + _objDesignerSettings.lstPivotedColumns.Count - 1;
                             }
                         }
-                        excelTableColumnChange.ColumnChange = SSExcelTableChanges.ColumnChangeType.Added;
+                        excelTableColumnChange.ColumnChange = SSExcelTableChanges.ColumnChangeType.ColumnAdded;
                         excelTableColumnChange.CurrentExcelColumnIndex = tableFirstCol + ExcelTableIndex - 1;
                     }
                     else
                     {
                         // A hidden column is removed at the sheet position it held while shown.
                         int ExcelTableIndex = _objDesignerSettings.GetExcelTableIndexForColumn(designerColumnChangedColumn);
-                        excelTableColumnChange.ColumnChange = SSExcelTableChanges.ColumnChangeType.Deleted;
+                        excelTableColumnChange.ColumnChange = SSExcelTableChanges.ColumnChangeType.ColumnRemoved;
                         excelTableColumnChange.CurrentExcelColumnIndex = tableFirstCol + ExcelTableIndex - 1;
                     }
 
@@ -798,7 +798,7 @@ namespace BrivaRel
                                     // cell set to true and all other rows false. One ReadOnly
                                     // change with no column index covers the whole table.
                                     SetBaseTableColumnsToEditable(_selectedBaseTable);
-                                    excelTableColumnChange.ColumnChange = SSExcelTableChanges.ColumnChangeType.ReadOnly;
+                                    excelTableColumnChange.ColumnChange = SSExcelTableChanges.ColumnChangeType.ColumnSetReadOnly;
                                 }
                             }
                         }
@@ -806,7 +806,7 @@ namespace BrivaRel
                     
                     // The per-column change is used for tables, for views with no chosen base
                     // table, and for views whose false cells share one base table.
-                    if (excelTableColumnChange.ColumnChange != SSExcelTableChanges.ColumnChangeType.ReadOnly)
+                    if (excelTableColumnChange.ColumnChange != SSExcelTableChanges.ColumnChangeType.ColumnSetReadOnly)
                     {
                         SSDesignerColumn designerColumnChangedColumn = _objDesignerSettings.lstColumnSettings.Find(x => x.DatabaseColumnInfo.DatabaseColumnName == gvColumns.Rows[e.RowIndex].Tag.ToString());
                         int ExcelTableIndex = _objDesignerSettings.GetExcelTableIndexForColumn(designerColumnChangedColumn);
@@ -814,12 +814,12 @@ namespace BrivaRel
                         // column's sheet position.
                         if (bool.Parse(gvColumns.Rows[e.RowIndex].Cells["ReadOnly"].Value.ToString()))
                         {
-                            excelTableColumnChange.ColumnChange = SSExcelTableChanges.ColumnChangeType.ReadOnly;
+                            excelTableColumnChange.ColumnChange = SSExcelTableChanges.ColumnChangeType.ColumnSetReadOnly;
                             excelTableColumnChange.CurrentExcelColumnIndex = tableFirstCol + ExcelTableIndex - 1;
                         }
                         else
                         {
-                            excelTableColumnChange.ColumnChange = SSExcelTableChanges.ColumnChangeType.Editable;
+                            excelTableColumnChange.ColumnChange = SSExcelTableChanges.ColumnChangeType.ColumnSetEditable;
                             excelTableColumnChange.CurrentExcelColumnIndex = tableFirstCol + ExcelTableIndex - 1;
                         }
                     }
@@ -1074,7 +1074,7 @@ namespace BrivaRel
                 {
                     // Showing all skips key columns, the pivot value column, audit columns and,
                     // when pivoting is on, identity columns.
-                    excelTableColumnChange.ColumnChange = SSExcelTableChanges.ColumnChangeType.Added;
+                    excelTableColumnChange.ColumnChange = SSExcelTableChanges.ColumnChangeType.ColumnAdded;
                     foreach (DataGridViewRow objRow in gvColumns.Rows)
                     {
                         SSDesignerColumn objColumn = _objDesignerSettings.lstColumnSettings.Find(x => x.DatabaseColumnInfo.DatabaseColumnName == objRow.Tag.ToString());
@@ -1103,7 +1103,7 @@ namespace BrivaRel
                 {
                     // Hiding all skips key, pivot value and audit columns, but not identity
                     // columns.
-                    excelTableColumnChange.ColumnChange = SSExcelTableChanges.ColumnChangeType.Deleted;
+                    excelTableColumnChange.ColumnChange = SSExcelTableChanges.ColumnChangeType.ColumnRemoved;
                     foreach (DataGridViewRow objRow in gvColumns.Rows)
                     {
                         SSDesignerColumn objColumn = _objDesignerSettings.lstColumnSettings.Find(x => x.DatabaseColumnInfo.DatabaseColumnName == objRow.Tag.ToString());
@@ -1152,7 +1152,7 @@ namespace BrivaRel
 
                 // Every path that gets past the cancel check sends a single Editable change with
                 // no column index, whatever the box's new state.
-                excelTableColumnChange.ColumnChange = SSExcelTableChanges.ColumnChangeType.Editable;
+                excelTableColumnChange.ColumnChange = SSExcelTableChanges.ColumnChangeType.ColumnSetEditable;
 
                 //make all editable
                 if (((CheckBox)gvColumns.Controls["chkReadOnlyAll"]).Checked == true)
@@ -1955,7 +1955,7 @@ namespace BrivaRel
                 // An unchanged position means no sheet change, though the grid still reorders.
                 if (newExcelTableIndex != ExcelTableIndex)
                 {
-                    excelTableColumnChange.ColumnChange = SSExcelTableChanges.ColumnChangeType.Moved;
+                    excelTableColumnChange.ColumnChange = SSExcelTableChanges.ColumnChangeType.ColumnMoved;
                     // Example: a table starting at sheet column 2, moving from table index 2 to 5,
                     // gives sheet columns 3 → 6.
                     excelTableColumnChange.CurrentExcelColumnIndex = tableFirstCol + ExcelTableIndex - 1;

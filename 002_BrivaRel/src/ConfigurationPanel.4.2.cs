@@ -1,10 +1,5 @@
-using DatabaseTabContent;
 using Microsoft.Office.Interop.Excel;
 using Microsoft.Office.Tools.Excel;
-using BrivaRel.BusinessLayer;
-using BrivaRel.GUI.Designer;
-using BrivaRel.GUI.UserControls;
-using BrivaRel.GUI.UserControls.MainSheetButtons;
 using BrivaRel.GarvaNor;
 using BrivaRel.GarvaNor.Data;
 using System;

@@ -6,9 +6,7 @@ namespace BrivaRel
     using System.Reflection;
     using System.Windows.Forms;
 
-    using SQLitWin;
     using GarvaNor;
-    using GarvaNor.Extensions;
 
     using Excel = Microsoft.Office.Interop.Excel;
     using Microsoft.Data.SqlClient;
@@ -23,8 +21,8 @@ namespace BrivaRel
             {
                 // The setting is found by matching the active sheet's name, ignoring case. A sheet
                 // with no setting leaves the change unapplied and untracked.
-                var objDesignerSettingFound = _objDocSettings.lstSSDesignerSettings.Find(x => x.tblOutput.XLWorkSheetName.Equals(
-                   Globals.SSAddIn.Application.ActiveSheet.Name, StringComparison.CurrentCultureIgnoreCase));
+                var objDesignerSettingFound = _objDocSettings.lstSSDesignerSettings.Find(x => x.ManagedSheetName.Equals(
+                   ExcelWorksheetUtilities.GetNameForSheet(Globals.SSAddIn.Application.ActiveSheet), StringComparison.CurrentCultureIgnoreCase));
 
                 if (objDesignerSettingFound != null)
                 {
@@ -43,8 +41,8 @@ namespace BrivaRel
 
                     //Generate again the import and export statements
                     Designer.GenerateImportAndExportFromDesignSetting(objDesignerSettingFound, Globals.SSAddIn.Application.ActiveWorkbook,
-                        _SQLPasswordNotStoredInDoc, new GarvaNor.SSExcelTableChanges() { ColumnChange = GarvaNor.SSExcelTableChanges.ColumnChangeType.NoColumnChange },
-                        bUseSheetNameWhenExporting: true, bOverrideSheetProtection: true);
+                        _SQLPasswordNotStoredInDoc, new GarvaNor.SSExcelTableChanges() { ColumnChange = GarvaNor.SSExcelTableChanges.ColumnChangeType.None },
+                        ForceExcelTableRecreate: true);
                 }
             }
             catch (Exception ex)

@@ -1,13 +1,11 @@
 using BrivaRel.Database;
 using BrivaRel.GarvaNor;
-using BrivaRel.GarvaNor.DataModels;
 using BrivaRel.Utilities;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using System.Runtime.InteropServices;
-using System.Windows.Automation;
 
 namespace BrivaRel
 {
@@ -87,7 +85,7 @@ namespace BrivaRel
       try
       {
         SSExcelTableChanges objTableChanges = new SSExcelTableChanges();
-        objTableChanges.ColumnChange = SSExcelTableChanges.ColumnChangeType.ChangeTrackingColumnNameChange;
+        objTableChanges.ColumnChange = SSExcelTableChanges.ColumnChangeType.ConflictDetectionColumnChanged;
 
         SSDesignerColumn objOldColumn = designerSettings.lstColumnSettings.Find(delegate (SSDesignerColumn designer)
         { return designer.ColumnName == strOldColumnName; });

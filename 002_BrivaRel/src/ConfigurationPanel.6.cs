@@ -420,7 +420,7 @@ namespace BrivaRel
           }
           else if (e.lstPivotKeys.Count > objSSDesignerSetting.lstPivotedColumns.Count)
           {
-            objExcelTableChanges.ColumnChange = SSExcelTableChanges.ColumnChangeType.INSERTED;
+            objExcelTableChanges.ColumnChange = SSExcelTableChanges.ColumnChangeType.PivotColumnsAdded;
             objExcelTableChanges.PivotColumnsChangeCount = e.lstPivotKeys.Count -
                                                            objSSDesignerSetting.lstPivotedColumns.Count;
             // This is the sheet column just after the last pivoted column. With the value column
@@ -432,7 +432,7 @@ namespace BrivaRel
           }
           else if (e.lstPivotKeys.Count < objSSDesignerSetting.lstPivotedColumns.Count)
           {
-            objExcelTableChanges.ColumnChange = SSExcelTableChanges.ColumnChangeType.DELETED;
+            objExcelTableChanges.ColumnChange = SSExcelTableChanges.ColumnChangeType.PivotColumnsRemoved;
             objExcelTableChanges.PivotColumnsChangeCount = objSSDesignerSetting.lstPivotedColumns.Count -
                                                            e.lstPivotKeys.Count;
             objExcelTableChanges.CurrentExcelColumnIndex =

@@ -37,7 +37,7 @@ namespace BrivaRel
         /// <param name="excelTableChange">Use to determine if an Excel table structure also changed. 
         /// We will need to update the structure of the Excel table along with the export or import.</param>
         /// <param name="ForceExcelTableRecreate">Force the application to delete the Excel table.</param>
-        public static void GenerateImportAndExportFromDesignSetting(SSDesignerSetting objDesignerSetting, Workbook objActiveWorkbook, string SQLPasswordNotStoredInDoc, SSExcelTableChanges excelTableChange, bool ForceExcelTableRecreate = false)
+        public static void GenerateImportAndExportFromDesignSetting(SSDesignerSetting objDesignerSetting, Workbook objActiveWorkbook, string SQLPasswordNotStoredInDoc, SSExcelTableChanges excelTableChange, bool ForceExcelTableRecreate = false, bool treeFilterSettingsChanged = false)
         {
             bool blnProtect = false;
             string pwd = "";

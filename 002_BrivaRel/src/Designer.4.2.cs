@@ -6,7 +6,7 @@ using System.Windows.Forms;
 
 namespace BrivaRel
 {
-    public class Designer
+    public partial class Designer
     {
         public static string GenerateWHEREFromDesignerFilters(List<GarvaNor.SSDesignerColumn> lstDesignerColumns, List<GarvaNor.SSDesignerFilter> lstFilterSettings, string FilterOperator, string strTableAlias, bool OnlyAllowInserts)
         {

@@ -23,7 +23,7 @@ namespace BrivaRel
                 {
                     // the user canceled the method
                     CleanUp();
-                    if (wm != null) wm();
+                    if (OnSuccess != null) OnSuccess();
                     return;
                 }
 
@@ -31,17 +31,17 @@ namespace BrivaRel
                 {
                     // there was an error during the operation
                     CleanUp();
-                    // An error from the background work is reported through wl with an empty
+                    // An error from the background work is reported through OnFail with an empty
                     // message.
-                    if (wl != null) wl("");
+                    if (OnFail != null) OnFail("");
                     return;
                 }
 
                 if (_strErrorMsg.Length > 0)
                 {
                     CleanUp();
-                    // Messages collected during the fetch are passed to wl as they are.
-                    wl(_strErrorMsg);
+                    // Messages collected during the fetch are passed to OnFail as they are.
+                    OnFail(_strErrorMsg);
                     return;
                 }
 
@@ -253,7 +253,7 @@ namespace BrivaRel
                             AddinUtilities.FinalReleaseComObject(objRange);
                             AddinUtilities.FinalReleaseComObject(objWSImport);
                             CleanUp();
-                            if (wm != null) wm();
+                            if (OnSuccess != null) OnSuccess();
                             return;
                         }
                         AddinUtilities.FinalReleaseComObject(item);
@@ -867,10 +867,10 @@ namespace BrivaRel
             };
                 UsageTracking.TrackAction(_measureActionCategory, string.Concat(_measureActionAttributes));
 
-                // CleanUp runs before the wm callback and before the modal intro dialog.
+                // CleanUp runs before the OnSuccess callback and before the modal intro dialog.
                 CleanUp();
 
-                if (wm != null) wm();
+                if (OnSuccess != null) OnSuccess();
 
                 // The intro dialog appears only once, only after a preview shape was added in this
                 // mode, and only after the saved-to-database intro was shown. It is owned by the

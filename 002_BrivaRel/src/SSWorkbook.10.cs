@@ -1,14 +1,12 @@
 using System;
 using System.CodeDom.Compiler;
 using System.Data.SqlClient;
-using System.Deployment.Application;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 
 using BrivaRel.Properties;
 using Excel = Microsoft.Office.Interop.Excel;
 
-using Ext;
 using BrivaRel.GarvaNor;
 
 namespace BrivaRel

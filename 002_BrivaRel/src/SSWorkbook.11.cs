@@ -108,9 +108,41 @@ namespace BrivaRel
 
         public event ImportIntoCellAddressChanged OnImportIntoCellAddressChanged;
 
+        private CustomTaskPane tpUserPanel { get; set; }
+
+        private CustomTaskPane tpDesignerPanel { get; set; }
+
         public void Dispose()
         {
             GC.SuppressFinalize(this);
+        }
+
+        /// <summary>
+        /// Attaches the workbook's events to this SSWorkbook's handlers. The handlers are removed
+        /// first, so calling it again never attaches them twice.
+        /// </summary>
+        void SubscribeToEvents()
+        {
+            ReleaseEvents();
+
+            objWB.BeforeSave += Workbook_BeforeSave;
+            objWB.AfterSave += Workbook_AfterSave;
+            objWB.SheetChange += Workbook_SheetChange;
+            objWB.SheetSelectionChange += Workbook_SheetSelectionChange;
+            objWB.SheetActivate += Workbook_SheetActivate;
+            objWB.SheetDeactivate += Workbook_SheetDeactivate;
+            objWB.BeforeSheetDelete += Workbook_BeforeSheetDelete;
+        }
+
+        void ReleaseEvents()
+        {
+            objWB.BeforeSave -= Workbook_BeforeSave;
+            objWB.AfterSave -= Workbook_AfterSave;
+            objWB.SheetChange -= Workbook_SheetChange;
+            objWB.SheetSelectionChange -= Workbook_SheetSelectionChange;
+            objWB.SheetActivate -= Workbook_SheetActivate;
+            objWB.SheetDeactivate -= Workbook_SheetDeactivate;
+            objWB.BeforeSheetDelete -= Workbook_BeforeSheetDelete;
         }
         void SSWorkbookConsctructor(Excel.Workbook objWB, SSPersistedDocSettings objExistingDocSettings, ref bool UserCanceled)
         {

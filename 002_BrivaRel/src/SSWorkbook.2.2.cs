@@ -1,9 +1,5 @@
 using Microsoft.Office.Interop.Excel;
 using Microsoft.Office.Tools.Excel;
-using BrivaRel.Addin.QueryServices;
-using BrivaRel.ConfigForms.Security;
-using BrivaRel.Extensions;
-using BrivaRel.Providers.DatabaseProviders;
 using BrivaRel.GarvaNor;
 using BrivaRel.Utilities;
 using System;
@@ -12,7 +8,6 @@ using System.ComponentModel;
 using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
-using BrivaRel.Constants;
 using Application = Microsoft.Office.Interop.Excel.Application;
 using Workbook = Microsoft.Office.Interop.Excel.Workbook;
 using Worksheet = Microsoft.Office.Interop.Excel.Worksheet;

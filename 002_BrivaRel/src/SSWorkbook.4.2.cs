@@ -1,6 +1,4 @@
 using Microsoft.Data.SqlClient;
-using Microsoft.Data.Schema.ScriptDom;
-using Microsoft.Data.Schema.ScriptDom.Sql;
 using Microsoft.Office.Interop.Excel;
 using System;
 using System.Collections.Generic;
@@ -150,7 +148,7 @@ public partial class SSWorkbook : IDisposable
 			{
 				if (this.IsRangeBeingSelected == false)
 				{
-					this.rf(((dynamic)Target.Application.ActiveSheet).Name + "!" + Target.Application.ActiveCell.get_Address(External: false));
+					this.OnImportIntoCellAddressChanged?.Invoke(((dynamic)Target.Application.ActiveSheet).Name + "!" + Target.Application.ActiveCell.get_Address(External: false));
 				}
 			}
 			// If an export range is being selected by the export form, notify

@@ -381,7 +381,7 @@ namespace BrivaRel
                             }
                         }
 
-                        isChangeReverted = HandleExportRangeChange(area, exportSetting, false, isPastedOverTableBorder, pasteOverTableBorderFirstEventFired, isColumnAddedToTable,
+                        isChangeReverted = GetDataFromCellsInRange(area, exportSetting, false, isPastedOverTableBorder, pasteOverTableBorderFirstEventFired, isColumnAddedToTable,
                             dynamicColumnsName?.RefersToRange.Value2?.ToString(), objPersistedDocSettings.NullValueIdentifier);
                         AddinUtilities.FinalReleaseComObject(dynamicColumnsName);
 

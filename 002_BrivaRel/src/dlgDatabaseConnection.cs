@@ -850,7 +850,7 @@ namespace BrivaRel
                                 sSDBConnection.DefaultDatabase = "";
 
                                 string strMsg = "";
-                                List<string> lstDatabases = Database.Metadata.GetDatabases(out strMsg, sSDBConnection, this.strSQLPasswordNotSavedInDocument, false);
+                                List<string> lstDatabases = Database.Metadata.GetDatabases(ref strMsg, sSDBConnection, this.strSQLPasswordNotSavedInDocument, false);
                                 // A non-empty message means the database listing failed. If a
                                 // default database is already set, the code goes on to close with
                                 // it; otherwise the warning is shown and the dialog stays open.

@@ -33,7 +33,7 @@ namespace BrivaRel
 
                 // Without the ConflictDetection feature, no row may use the created and modified
                 // audit mappings below.
-                bool blnEnableConflictDetection = Globals.SSAddIn.CurrentLicensePlan.IsFeatureSupportedByCurrentPlan(FeatureNames.ConflictDetection);
+                bool blnEnableConflictDetection = Globals.SSAddIn.CurrentLicensePlan.IsFeatureSupportedByCurrentPlan(FeatureNames.CONFLICT_DETECTION_ALLOWED);
                 // This is set only when some row maps to the modified-date option, and it is
                 // checked after the loop.
                 bool IsLastModifiedDateMappingSpecified = false; //if the user chooses Concurrency Detection then the spreadsheet must have this column.
@@ -56,7 +56,7 @@ namespace BrivaRel
                             || strValueWOUnlicensed == Properties.Resources.ModifedBy
                                 || strValueWOUnlicensed == Properties.Resources.ModifedDate)
                         {
-                            LicenseUtilities.ShowUnsupportedFeatureDialog(FeatureNames.ConflictDetection);
+                            LicenseUtilities.ShowUnsupportedFeatureDialog(FeatureNames.CONFLICT_DETECTION_ALLOWED);
                             return;
                         }
                     }
@@ -348,17 +348,17 @@ namespace BrivaRel
                     {
                         //if the key is in the import filters, then it is an insert filter value.
                         SSFilter objCreatedFilter = _objParentSSWB.objPersistedDocSettings.lstSSImportFilters.Find(
-                                delegate(SSFilter x){ return x.Guid_ID == (Guid.Parse(objRow.Cells["FilterAndFilterPartId"].Value.ToString())); });
+                                delegate(SSFilter x){ return Guid.Parse(x.UniqueID) == (Guid.Parse(objRow.Cells["FilterAndFilterPartId"].Value.ToString())); });
                         SSFilter objModifiedFilter = _objParentSSWB.objPersistedDocSettings.lstSSImportFilters.Find(
-                                delegate(SSFilter x) { return x.Guid_ID == (Guid.Parse(objRow.Cells["FilterAndFilterPartId"].Value.ToString())); });
+                                delegate(SSFilter x) { return Guid.Parse(x.UniqueID) == (Guid.Parse(objRow.Cells["FilterAndFilterPartId"].Value.ToString())); });
                         SSFilter objDeletedFilter = _objParentSSWB.objPersistedDocSettings.lstSSImportFilters.Find(
-                                delegate(SSFilter x) { return x.Guid_ID == (Guid.Parse(objRow.Cells["FilterAndFilterPartId"].Value.ToString())); });
+                                delegate(SSFilter x) { return Guid.Parse(x.UniqueID) == (Guid.Parse(objRow.Cells["FilterAndFilterPartId"].Value.ToString())); });
                         SSFilter objOptionalFilter = _objParentSSWB.objPersistedDocSettings.lstSSImportFilters.Find(
-                                delegate(SSFilter x) { return x.Guid_ID == (Guid.Parse(objRow.Cells["FilterAndFilterPartId"].Value.ToString())); });
+                                delegate(SSFilter x) { return Guid.Parse(x.UniqueID) == (Guid.Parse(objRow.Cells["FilterAndFilterPartId"].Value.ToString())); });
                         SSFilter objIsTrueFilter = _objParentSSWB.objPersistedDocSettings.lstSSImportFilters.Find(
-                                delegate(SSFilter x) { return x.Guid_ID == (Guid.Parse(objRow.Cells["FilterAndFilterPartId"].Value.ToString())); });
+                                delegate(SSFilter x) { return Guid.Parse(x.UniqueID) == (Guid.Parse(objRow.Cells["FilterAndFilterPartId"].Value.ToString())); });
                         SSFilter objIsFalseFilter = _objParentSSWB.objPersistedDocSettings.lstSSImportFilters.Find(
-                                delegate(SSFilter x) { return x.Guid_ID == (Guid.Parse(objRow.Cells["FilterAndFilterPartId"].Value.ToString())); });
+                                delegate(SSFilter x) { return Guid.Parse(x.UniqueID) == (Guid.Parse(objRow.Cells["FilterAndFilterPartId"].Value.ToString())); });
 
                         // Any match means the grid value names an import filter rather than a
                         // spreadsheet column, and the mapping is stored as a filter part.

@@ -24,7 +24,7 @@ namespace BrivaRel
 			{
 				string strCurrentWorksheetManagedName = _objParentSSWB.objPersistedDocSettings.lstSSManagedSheetNames.GetStaticSheetName((Worksheet)Globals.SSAddIn.Application.ActiveSheet);
 				//Check if already deleted
-                SSDesignerSetting objSSDesignerSetting = _objParentSSWB.objPersistedDocSettings.lstSSDesignerSettings.Find(x => x.strSheetNameManagedORG == strCurrentWorksheetManagedName);
+                SSDesignerSetting objSSDesignerSetting = _objParentSSWB.objPersistedDocSettings.lstSSDesignerSettings.Find(x => x.ManagedSheetName == strCurrentWorksheetManagedName);
                 if (objSSDesignerSetting != null)
                 {
                     if (_objParentSSWB.lstSSDesignerSettingsToBeDeleted.Contains(objSSDesignerSetting.SSDesignerSettingID))

@@ -141,7 +141,7 @@ namespace BrivaRel
               catch (Exception)
               {
               }
-              SSImportSetting lookupImportName = _objParentSSWB.objPersistedDocSettings.lstSSImportSettings.Find(x => x.strName == objIC.GetLookupImportName());
+              SSImportSetting lookupImportName = _objParentSSWB.objPersistedDocSettings.lstSSImportSettings.Find(x => x.ImportName == objIC.GetLookupImportName());
               if (lookupImportName != null)
                 _objParentSSWB.objPersistedDocSettings.lstSSImportSettings.Remove(lookupImportName);
               SSForeignKey icToRemove = objModifiedSSExportSetting.lstIntegrityCheck.Find(x => x == objIC);
@@ -237,7 +237,7 @@ namespace BrivaRel
         this._objParentSSWB.GetDesignerConfigurationControl().UpdateConfigurationPanel(SSStaticSheetNamesExtensions.GetStaticSheetName(this._objParentSSWB.objPersistedDocSettings.lstSSManagedSheetNames, (Microsoft.Office.Interop.Excel.Worksheet)Globals.SSAddIn.Application.ActiveSheet));
 
       // Redraw filter tasks in Add-in's Filter TaskPanes
-        ImportFilter exportFilter = this._objParentSSWB.GetImportFilterControl(true);
+        SelectImportDataFilter exportFilter = this._objParentSSWB.GetImportFilterControl(true);
 
         if (exportFilter != null)
           exportFilter.ShowTreeFiltersInUseByWorksheet(this._objParentSSWB);

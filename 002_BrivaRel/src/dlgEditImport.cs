@@ -107,7 +107,7 @@ namespace BrivaRel
                     // only for CRLF, so newlines are normalised first.
                     String strFixedSQLText = Regex.Replace(objPreviousSSImportSetting.SQLQueryText, Resources.strAnyNewLine, Environment.NewLine);
 
-                    String strSQLQueryName = objSSWB.objPersistedDocSettings.lstSSManagedSheetNames.GetWorksheetName(objSSWB.objWB, objPreviousSSImportSetting.ManagedSheetName);
+                    String strSQLQueryName = SSStaticSheetNamesExtensions.GetWorksheetName(objSSWB.objPersistedDocSettings.lstSSManagedSheetNames, objSSWB.objWB, objPreviousSSImportSetting.ManagedSheetName);
 
                     txtName.Text = objPreviousSSImportSetting.ImportName;
                     txtInsertIntoCell.Text = strSQLQueryName + "!" + objPreviousSSImportSetting.InsertIntoCell;
@@ -198,14 +198,14 @@ namespace BrivaRel
 
                 // The text before '!' names the worksheet and the text after it is the cell.
                 // GetOrAdd gives the sheet a managed name if it has none yet.
-                String strManagedSheetName = objSSWB.objPersistedDocSettings.lstSSManagedSheetNames.GetOrAddStaticSheetName(objSSWB.objWB.Worksheets[txtInsertIntoCell.Text.Split('!')[0]]);
+                String strManagedSheetName = objSSWB.objPersistedDocSettings.lstSSManagedSheetNames.GetOrAddStaticSheetName((Worksheet)objSSWB.objWB.Worksheets[txtInsertIntoCell.Text.Split('!')[0]]);
 
                 objUpdatedSSImportSetting.ImportName = txtName.Text;
                 objUpdatedSSImportSetting.IsEnabled = chkIsEnabled.Checked;
                 objUpdatedSSImportSetting.ManagedSheetName = strManagedSheetName;
                 objUpdatedSSImportSetting.InsertIntoCell = txtInsertIntoCell.Text.Split('!')[1];
 
-                if (AddinUtilities.GetAddInSettings().objApplicationMode == ApplicationModes.Consumer || objSSWB.objDocumentUserMode == ApplicationModes.Consumer)
+                if (AddinUtilities.GetAddInSettings().objApplicationMode == SSApplicationMode.DataUser || objSSWB.objDocumentUserMode == SSDocumentMode.UserMode)
                 {
                     this.Hide();
                     Close();

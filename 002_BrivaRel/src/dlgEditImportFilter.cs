@@ -110,7 +110,7 @@ using Process = System.Diagnostics.Process;
             try
             {
               
-                SSAddinSettings objSettings = AddinUtilities.GetAddInSettings();
+                SSAddInSettings objSettings = AddinUtilities.GetAddInSettings();
 
                 //set visibility of the link to the pricing page to upgrade to a Pro plan
                 if (!Globals.SSAddIn.BrivaRelLicense.IsTrial())
@@ -147,7 +147,7 @@ using Process = System.Diagnostics.Process;
                     txtName.Text = Resources.txtName_Text;
                     string strSQLSample = @"/*new widgets by body style*/" + Environment.NewLine +
                                              "SELECT [body_style],[widget_name],[name],[price],[msrp]" + Environment.NewLine +
-                                      "FROM [sales].[fnGetNewWidgetsByDate]('" + GarvaNor.AddinSettings.userNameMagicVariable + "','20120401','') " + Environment.NewLine +
+                                      "FROM [sales].[fnGetNewWidgetsByDate]('" + Resources.strWindowsLoginToken + "','20120401','') " + Environment.NewLine +
                                          "ORDER BY [body_style]" + Environment.NewLine +
                                                 ",[widget_name]";
                     txtSQLQuery.Text = strSQLSample;
@@ -185,8 +185,8 @@ using Process = System.Diagnostics.Process;
                 }
 
                 //if were just previewing formatting, we close
-                if (AddinUtilities.GetAddInSettings().objApplicationMode == ApplicationModes.Release
-                   || _objSSWB.objDocumentUserMode == DocumentUserMode.EnforceApplicationUserPasswordRelease)
+                if (AddinUtilities.GetAddInSettings().objApplicationMode == SSApplicationMode.Production
+                   || _objSSWB.objDocumentUserMode == SSDocumentMode.UserMode)
                 {
                     DialogResult = DialogResult.OK;
                     this.Hide();
@@ -253,7 +253,7 @@ using Process = System.Diagnostics.Process;
                 //get the import filters and the visible sheets as a list
                 List<String> lstVisibleSheetsInWorkbook = ExcelWorkbookUtilities.GetVisibleSheetsInActiveWorkbook();
 
-                dlgInsertParameter frmInsertCellparm = new dlgInsertParameter(dctCustomQueryParameterInfo, objCurrentWB.objPersistedDocSettings.lstSSImportFilters, lstVisibleSheetsInWorkbook, dlgInsertParameter.InsertFromDialog.TreeFilters);
+                dlgInsertParameter frmInsertCellparm = new dlgInsertParameter(dctCustomQueryParameterInfo, objCurrentWB.objPersistedDocSettings.lstSSImportFilters, lstVisibleSheetsInWorkbook, objCurrentWB.GetImportFilterControl(true)._TreeFilterGroupParameters, dlgInsertParameter.InsertFromDialog.TreeFilters);
 
                 DialogResult dlgResult = frmInsertCellparm.ShowDialog();
                 if (frmInsertCellparm.DialogResult == System.Windows.Forms.DialogResult.OK)
@@ -373,12 +373,12 @@ using Process = System.Diagnostics.Process;
                 string strErrorMessage = "";
 
                 // replace [USER] with the Windows Login
-                if  (objUpdatedImportFilter.SQLQuery.Contains(GarvaNor.AddinSettings.WindowsLoginPlaceHolder))
+                if  (objUpdatedImportFilter.SQLQuery.Contains(Resources.strWindowsLoginToken))
                 {
                     // The placeholder is replaced only in the working copy. btnExecute_Click and
                     // btnOk_Click both reload SQLQuery from the text box, so the saved query keeps
                     // the placeholder.
-                    objUpdatedImportFilter.SQLQuery = objUpdatedImportFilter.SQLQuery.Replace(GarvaNor.AddinSettings.WindowsLoginPlaceHolder,
+                    objUpdatedImportFilter.SQLQuery = objUpdatedImportFilter.SQLQuery.Replace(Resources.strWindowsLoginToken,
                     '[' + AddinUtilities.GetAddInSettings().objCurrentUser.WindowsLogin + ']');
                 }
 

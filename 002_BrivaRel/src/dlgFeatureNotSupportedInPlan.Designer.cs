@@ -1,6 +1,7 @@
 using System;
 using System.Reflection;
 using System.Windows.Forms;
+using BrivaRel.GarvaNor;
 
 namespace BrivaRel
 {

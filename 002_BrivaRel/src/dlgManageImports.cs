@@ -153,7 +153,7 @@ namespace BrivaRel
                         // lstColumnLookups blocks nothing.
                         foreach (SSDesignerColumnLookup lup in createdBySSDesignerSetting.lstColumnLookups)
                         {
-                            if ((lup.LookupInDatabase == createdBySSDesignerSetting.MappedToDatabase) && (lup.LookupType != SSDesignerColumnLookupType.SQLStatement))
+                            if ((lup.LookupInDatabase == createdBySSDesignerSetting.MappedToDatabase) && (lup.LookupType != LookupTypes.SQLStatement))
                             {
                                 if ((lup.SortSQL.Length > 0) || (lup.FilterSQL.Length > 0))
                                 {
@@ -332,9 +332,9 @@ namespace BrivaRel
                     item.Remove();
                 }
 
-                // Integrity-check and read-only imports are never listed, so they cannot be edited
-                // or deleted here, but they stay in lstUpdatedSSImportSettings.
-                List<SSImportSetting> lstNonIntegrityChecksOnly = lstUpdatedSSImportSettings.FindAll(x => x.IsIntegrityCheckImport == false && x.IsReadOnlyInWorkbook == false);
+                // Integrity-check imports are never listed, so they cannot be edited or deleted
+                // here, but they stay in lstUpdatedSSImportSettings.
+                List<SSImportSetting> lstNonIntegrityChecksOnly = lstUpdatedSSImportSettings.FindAll(x => x.IsIntegrityCheckImport == false);
 
                 foreach (SSImportSetting imp in lstNonIntegrityChecksOnly)
                 {

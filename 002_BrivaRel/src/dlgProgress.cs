@@ -8,8 +8,6 @@ using System.Windows.Forms;
 using BrivaRel.GarvaNor.Data;
 using BrivaRel;
 using System.Data.SqlClient;
-using BrivaRel.GarvaNor.Utilities;
-using BrivaRel.GarvaNor.License;
 using BrivaRel.License;
 
 namespace BrivaRel

@@ -6,7 +6,6 @@ using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using BrivaRel.Database;
-using BrivaRel.Extensions;
 using BrivaRel.GarvaNor;
 using BrivaRel.Utilities;
 

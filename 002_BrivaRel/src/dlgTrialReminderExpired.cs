@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using System.Windows.Forms.VisualStyles;
 using BrivaRel.Properties;
 using BrivaRel.Utilities;
+using BrivaRel.GarvaNor;
 
 namespace BrivaRel
 

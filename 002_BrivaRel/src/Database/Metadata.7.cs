@@ -5,7 +5,7 @@ using Microsoft.Data.SqlClient;
 using BrivaRel.GarvaNor;
 
 namespace BrivaRel.Database {
-    public class Metadata {
+    public partial class Metadata {
         public Metadata() { }
 
         /// <summary>
@@ -76,7 +76,7 @@ namespace BrivaRel.Database {
                 // For this edition no USE is sent, so the query reads the database the connection
                 // already targets. Doubling "]" keeps the name one bracketed identifier, and null
                 // becomes "[]".
-                string strUseCommand = (objDBConnection.ServerEdition == SS_SQL_EDITION.SS_EDITION_SQL_DATABASE) ? "" : "USE [" + (strDatabaseName ?? "").Replace("]", "]]") + "]";
+                string strUseCommand = (objDBConnection.ServerEdition == SQLServerEditions.SQL_Azure) ? "" : "USE [" + (strDatabaseName ?? "").Replace("]", "]]") + "]";
 
                 // "VIEW" sorts after "TABLE", so "type desc" lists views before tables within each
                 // schema.
@@ -84,10 +84,10 @@ namespace BrivaRel.Database {
                     strUseCommand + Environment.NewLine +
                     " SELECT " + Environment.NewLine +
                     "    t.name as [name], " + Environment.NewLine +
-                    "    '" + TableType.TABLE.ToString() + "' as [type], " + Environment.NewLine +
+                    "    '" + TableType.Table.ToString() + "' as [type], " + Environment.NewLine +
                     "    DB_NAME() as [database], " + Environment.NewLine +
                     "    par.name as [schema], " + Environment.NewLine +
-                    "    '" + TableType.TABLE.GetDescription() + "' as [type_description] " + Environment.NewLine +
+                    "    '" + TableType.Table.GetDescription() + "' as [type_description] " + Environment.NewLine +
                     "FROM sys.tables t " + Environment.NewLine +
                     "JOIN sys.schemas par " + Environment.NewLine +
                     "    ON (SCHEMA_NAME(t.schema_id) = par.name) " + Environment.NewLine +
@@ -95,10 +95,10 @@ namespace BrivaRel.Database {
                     "UNION ALL " + Environment.NewLine +
                     " SELECT " + Environment.NewLine +
                     "    t.name as [name], " + Environment.NewLine +
-                    "    '" + TableType.VIEW.ToString() + "' as [type], " + Environment.NewLine +
+                    "    '" + TableType.View.ToString() + "' as [type], " + Environment.NewLine +
                     "    DB_NAME() as [database], " + Environment.NewLine +
                     "    par.name as [schema], " + Environment.NewLine +
-                    "    '" + TableType.VIEW.GetDescription() + "' as [type_description] " + Environment.NewLine +
+                    "    '" + TableType.View.GetDescription() + "' as [type_description] " + Environment.NewLine +
                     "FROM sys.views t " + Environment.NewLine +
                     "JOIN sys.schemas par " + Environment.NewLine +
                     "    ON (SCHEMA_NAME(t.schema_id) = par.name) " + Environment.NewLine +

@@ -5,6 +5,7 @@ namespace BrivaRel.GarvaNor.Data
         Database,
         FixedList,
         DROPDOWN,
-        NotSet
+        NotSet,
+        SQLStatement
     }
 }

@@ -1,0 +1,374 @@
+using System;
+using System.Reflection;
+using System.Windows.Forms;
+using BrivaRel.Database;
+using BrivaRel.GarvaNor;
+using BrivaRel.GUI;
+using BrivaRel.GUI.TableCreator;
+using BrivaRel.Services.VersionUpdating;
+using Microsoft.Office.Tools.Ribbon;
+using Excel = Microsoft.Office.Interop.Excel;
+
+namespace BrivaRel
+{
+    public partial class BrivaRelRibbon
+    {
+        #region Public Properties
+
+        public bool bUserCheckedForUpdateManually { get; set; }
+
+        public SSDataProcessingScript UserExecutedDataProcessingScript { get; set; }
+
+        #endregion
+
+        private void BrivaRelRibbon_Load(object sender, RibbonUIEventArgs e)
+        {
+            bUserCheckedForUpdateManually = false;
+            SetDbRelatedPanelEnabledState(false);
+        }
+
+        #region Called by the add-in
+
+        public void SetImportFilterButtonCheckState(bool bChecked)
+        {
+            tglImportFilter.Checked = bChecked;
+        }
+
+        /// <summary>
+        /// The designer controls show for a designer licence only; the trial info for a trial.
+        /// </summary>
+        public void SetupSSRibbonForDesignerOrEditorLicense()
+        {
+            try
+            {
+                bool bDesigner = Globals.SSAddIn.objAddInSettings.objApplicationMode == SSApplicationMode.Designer;
+                tglDesignMode.Visible = bDesigner;
+                grpDesign.Visible = bDesigner;
+                grpTables.Visible = bDesigner;
+                btnTrialInfo.Visible = Globals.SSAddIn.BrivaRelLicense.IsTrial();
+                SetupSSRibbonTurnDesignModeOnOrOff();
+            }
+            catch (Exception ex)
+            {
+                AddinUtilities.HandleError(ex.ToString(), MethodBase.GetCurrentMethod().Name);
+            }
+        }
+
+        public void SetupSSRibbonTurnDesignModeOnOrOff()
+        {
+            SSWorkbook objSSWorkbook = GetActiveSSWorkbook();
+            tglDesignMode.Checked = objSSWorkbook != null && objSSWorkbook.IsDesignerPanelVisible();
+            grpDesign.Enabled = tglDesignMode.Checked;
+        }
+
+        public void SetDbRelatedPanelEnabledState(bool bEnabled)
+        {
+            tglImportFilter.Enabled = bEnabled;
+            btnRefresh.Enabled = bEnabled;
+            btnSaveToDatabase.Enabled = bEnabled;
+        }
+
+        public void ActivateBrivaRelTab()
+        {
+            RibbonUI.ActivateTab(tabBrivaRel.Name);
+        }
+
+        public void RefreshFromDatabase()
+        {
+            try
+            {
+                SSWorkbook objSSWorkbook = GetActiveSSWorkbook();
+                if (objSSWorkbook != null && Globals.SSAddIn.BrivaRelLicense.CheckLicenseDuringRefreshAndSumbit())
+                {
+                    dlgProgress objRefresh = new dlgProgress(dlgProgress.enumProcessTasks.ImportFromDatabase, objSSWorkbook, false, false);
+
+                    NativeWindow xlWindow = ExcelWorkbookUtilities.GetExcelWindow();
+                    objRefresh.ShowDialog(xlWindow);
+                    xlWindow.ReleaseHandle();
+                }
+            }
+            catch (Exception ex)
+            {
+                AddinUtilities.HandleError(ex.ToString(), MethodBase.GetCurrentMethod().Name);
+                AddinUtilities.ShowWarningMsg(Properties.Resources.UnknownErrorExceptionOccured);
+            }
+        }
+
+        public void SubmitToDatabase()
+        {
+            SSWorkbook objSSWorkbook = GetActiveSSWorkbook();
+            if (objSSWorkbook != null)
+            {
+                objSSWorkbook.ExportDataToSQLServer();
+            }
+        }
+
+        #endregion
+
+        private SSWorkbook GetActiveSSWorkbook()
+        {
+            Excel.Workbook objWB = Globals.SSAddIn.Application.ActiveWorkbook;
+            return objWB == null ? null : Globals.SSAddIn.GetSSWorkbook(objWB);
+        }
+
+        /// <summary>
+        /// Shows a dialog over the host's window; true when the user pressed OK.
+        /// </summary>
+        private static bool ShowOverExcel(Form dlg)
+        {
+            NativeWindow xlWindow = ExcelWorkbookUtilities.GetExcelWindow();
+            DialogResult result = dlg.ShowDialog(xlWindow);
+            xlWindow.ReleaseHandle();
+            return result == DialogResult.OK;
+        }
+
+        #region Data
+
+        private void tglDesignMode_Click(object sender, RibbonControlEventArgs e)
+        {
+            try
+            {
+                Excel.Workbook objWB = Globals.SSAddIn.Application.ActiveWorkbook;
+                SSWorkbook objSSWorkbook = GetActiveSSWorkbook();
+                if (tglDesignMode.Checked)
+                {
+                    if (Globals.SSAddIn.PreventTrialUsersToOpenTheDesigner && Globals.SSAddIn.BrivaRelLicense.IsTrial())
+                    {
+                        tglDesignMode.Checked = false;
+                        return;
+                    }
+                    if (objSSWorkbook == null)
+                    {
+                        objSSWorkbook = new SSWorkbook(objWB);
+                    }
+                    objSSWorkbook.EnableDesignerMode();
+                }
+                else if (objSSWorkbook != null)
+                {
+                    objSSWorkbook.DisableDesignerMode();
+                }
+                SetDbRelatedPanelEnabledState(GetActiveSSWorkbook() != null);
+                SetupSSRibbonTurnDesignModeOnOrOff();
+            }
+            catch (Exception ex)
+            {
+                AddinUtilities.HandleError(ex.ToString(), MethodBase.GetCurrentMethod().Name);
+                AddinUtilities.ShowWarningMsg(Properties.Resources.UnknownErrorExceptionOccured);
+            }
+        }
+
+        private void tglImportFilter_Click(object sender, RibbonControlEventArgs e)
+        {
+            SSWorkbook objSSWorkbook = GetActiveSSWorkbook();
+            if (objSSWorkbook != null)
+            {
+                objSSWorkbook.SetImportFilterPanelVisability(tglImportFilter.Checked);
+            }
+        }
+
+        private void btnRefresh_Click(object sender, RibbonControlEventArgs e)
+        {
+            RefreshFromDatabase();
+        }
+
+        private void btnSaveToDatabase_Click(object sender, RibbonControlEventArgs e)
+        {
+            SubmitToDatabase();
+        }
+
+        #endregion
+
+        #region Design
+
+        private void btnDatabaseConnection_Click(object sender, RibbonControlEventArgs e)
+        {
+            SSWorkbook objSSWorkbook = GetActiveSSWorkbook();
+            if (objSSWorkbook == null) return;
+            dlgDatabaseConnection dlg = new dlgDatabaseConnection(objSSWorkbook.objPersistedDocSettings.DatabaseConnection, objSSWorkbook.SQLPasswordNotSavedInDocument,
+                Globals.SSAddIn.objAddInSettings.objApplicationMode, objSSWorkbook.objDocumentUserMode, false, true);
+            if (ShowOverExcel(dlg))
+            {
+                objSSWorkbook.objPersistedDocSettings.DatabaseConnection = dlg.objUpdatedDBConnection;
+                objSSWorkbook.SQLPasswordNotSavedInDocument = dlg.strSQLPasswordNotSavedInDocument;
+                objSSWorkbook.SaveSSDocSetting();
+            }
+        }
+
+        private void btnManageImports_Click(object sender, RibbonControlEventArgs e)
+        {
+            SSWorkbook objSSWorkbook = GetActiveSSWorkbook();
+            if (objSSWorkbook == null) return;
+            ShowOverExcel(new dlgManageImports(objSSWorkbook, objSSWorkbook.objPersistedDocSettings.lstSSImportSettings));
+        }
+
+        private void btnEditImportFilter_Click(object sender, RibbonControlEventArgs e)
+        {
+            SSWorkbook objSSWorkbook = GetActiveSSWorkbook();
+            if (objSSWorkbook == null) return;
+            ShowOverExcel(new dlgEditImportFilter(objSSWorkbook, objSSWorkbook.objPersistedDocSettings.lstSSImportFilters));
+        }
+
+        private void btnManageExports_Click(object sender, RibbonControlEventArgs e)
+        {
+            SSWorkbook objSSWorkbook = GetActiveSSWorkbook();
+            if (objSSWorkbook == null) return;
+            objSSWorkbook.objDlgManageExports = new dlgManageExports(objSSWorkbook);
+            ShowOverExcel(objSSWorkbook.objDlgManageExports);
+        }
+
+        private void btnDocSettings_Click(object sender, RibbonControlEventArgs e)
+        {
+            SSWorkbook objSSWorkbook = GetActiveSSWorkbook();
+            if (objSSWorkbook == null) return;
+            ShowOverExcel(new dlgDocSettings(objSSWorkbook.objPersistedDocSettings, objSSWorkbook.SQLPasswordNotSavedInDocument, objSSWorkbook.objWB, false));
+        }
+
+        private void btnDataProcessingScripts_Click(object sender, RibbonControlEventArgs e)
+        {
+            SSWorkbook objSSWorkbook = GetActiveSSWorkbook();
+            if (objSSWorkbook == null) return;
+            ShowOverExcel(new dlgEditDataProcessingScripts(objSSWorkbook));
+        }
+
+        private void btnDataDrivenFormatting_Click(object sender, RibbonControlEventArgs e)
+        {
+            SSWorkbook objSSWorkbook = GetActiveSSWorkbook();
+            if (objSSWorkbook == null) return;
+            var lstProtections = objSSWorkbook.objPersistedDocSettings.lstDataDrivenColumnProtections;
+            SSDataDrivenColumnProtection objExisting = lstProtections.Count > 0 ? lstProtections[0] : null;
+            dlgEditDataDrivenFormatting dlg = new dlgEditDataDrivenFormatting(objExisting);
+            if (ShowOverExcel(dlg))
+            {
+                lstProtections.Remove(objExisting);
+                lstProtections.Insert(0, dlg.updatedDataDrivenProtection);
+                objSSWorkbook.SaveSSDocSetting();
+            }
+        }
+
+        #endregion
+
+        #region Tables
+
+        private void btnEditExistingTable_Click(object sender, RibbonControlEventArgs e)
+        {
+            SSWorkbook objSSWorkbook = GetActiveSSWorkbook();
+            ShowOverExcel(new dlgEditExistingTableConfirmation(objSSWorkbook == null ? "" : objSSWorkbook.SQLPasswordNotSavedInDocument));
+        }
+
+        private void btnCreateDatabase_Click(object sender, RibbonControlEventArgs e)
+        {
+            SSWorkbook objSSWorkbook = GetActiveSSWorkbook();
+            SSDBConnection objConnection = objSSWorkbook == null ? Globals.SSAddIn.objPersistedApplicationSettings.DefaultDBConnection : objSSWorkbook.objPersistedDocSettings.DatabaseConnection;
+            ShowOverExcel(new dlgCreateDatabaseConfirmation(objConnection, objSSWorkbook == null ? "" : objSSWorkbook.SQLPasswordNotSavedInDocument));
+        }
+
+        /// <summary>
+        /// Creates a SQL table from the list object the active cell is in, and uploads its rows.
+        /// </summary>
+        private void btnCreateTableFromRange_Click(object sender, RibbonControlEventArgs e)
+        {
+            try
+            {
+                Excel.ListObject objListObject = Globals.SSAddIn.Application.ActiveCell.ListObject;
+                SSWorkbook objSSWorkbook = GetActiveSSWorkbook();
+                if (objListObject == null || objSSWorkbook == null)
+                {
+                    AddinUtilities.ShowWarningMsg("Select a cell of the Excel table to create the SQL table from, in a BrivaRel workbook.");
+                    return;
+                }
+                TableCreatorManager objTableCreator = new TableCreatorManager(objListObject);
+                objTableCreator.DatabaseConnection = objSSWorkbook.objPersistedDocSettings.DatabaseConnection;
+                objTableCreator.SQLPasswordNotSavedInDocument = objSSWorkbook.SQLPasswordNotSavedInDocument;
+                objTableCreator.DatabaseName = objSSWorkbook.objPersistedDocSettings.DatabaseConnection.DefaultDatabase;
+                objTableCreator.SchemaName = "dbo";
+                objTableCreator.TableName = Microsoft.VisualBasic.Interaction.InputBox(btnCreateTableFromRange.Label, tabBrivaRel.Label, objListObject.Name);
+                if (objTableCreator.TableName.Length == 0) return;
+                objTableCreator.GetHeaderNames();
+                objTableCreator.GetTableData();
+                objTableCreator.GetSQLColumnTypesFromData();
+                objTableCreator.CreateTableAndInsertData();
+                if (objTableCreator.ErrorMessage.Length > 0)
+                {
+                    AddinUtilities.ShowWarningMsg(objTableCreator.ErrorMessage);
+                }
+            }
+            catch (Exception ex)
+            {
+                AddinUtilities.HandleError(ex.ToString(), MethodBase.GetCurrentMethod().Name);
+                AddinUtilities.ShowWarningMsg(Properties.Resources.UnknownErrorExceptionOccured);
+            }
+        }
+
+        /// <summary>
+        /// Copies a table of the document's database under a new name, with or without its rows.
+        /// </summary>
+        private void btnCopyTable_Click(object sender, RibbonControlEventArgs e)
+        {
+            try
+            {
+                SSWorkbook objSSWorkbook = GetActiveSSWorkbook();
+                if (objSSWorkbook == null) return;
+                TableCopyManager objTableCopy = new TableCopyManager();
+                objTableCopy.DatabaseConnection = objSSWorkbook.objPersistedDocSettings.DatabaseConnection;
+                objTableCopy.SQLPasswordNotSavedInDocument = objSSWorkbook.SQLPasswordNotSavedInDocument;
+                objTableCopy.DatabaseNameFrom = objTableCopy.DatabaseConnection.DefaultDatabase;
+                objTableCopy.DatabaseNameTo = objTableCopy.DatabaseNameFrom;
+                objTableCopy.SchemaNameFrom = "dbo";
+                objTableCopy.SchemaNameTo = "dbo";
+                objTableCopy.TableNameFrom = Microsoft.VisualBasic.Interaction.InputBox(btnCopyTable.Label, tabBrivaRel.Label, "");
+                if (objTableCopy.TableNameFrom.Length == 0) return;
+                objTableCopy.TableNameTo = Microsoft.VisualBasic.Interaction.InputBox(btnCopyTable.Label, tabBrivaRel.Label, objTableCopy.TableNameFrom + "_Copy");
+                if (objTableCopy.TableNameTo.Length == 0) return;
+                objTableCopy.CopyData = MessageBox.Show("Copy the rows of the table too?", btnCopyTable.Label, MessageBoxButtons.YesNo) == DialogResult.Yes;
+                objTableCopy.CopyTable();
+                if (objTableCopy.ErrorMessage.Length > 0)
+                {
+                    AddinUtilities.ShowWarningMsg(objTableCopy.ErrorMessage);
+                }
+            }
+            catch (Exception ex)
+            {
+                AddinUtilities.HandleError(ex.ToString(), MethodBase.GetCurrentMethod().Name);
+                AddinUtilities.ShowWarningMsg(Properties.Resources.UnknownErrorExceptionOccured);
+            }
+        }
+
+        #endregion
+
+        #region Help
+
+        private void btnCheckForUpdates_Click(object sender, RibbonControlEventArgs e)
+        {
+            bUserCheckedForUpdateManually = true;
+            VersionUpdateHandler.CheckForUpdate(false);
+        }
+
+        private void btnTrialInfo_Click(object sender, RibbonControlEventArgs e)
+        {
+            ShowOverExcel(new dlgTrialInfo());
+        }
+
+        private void btnAbout_Click(object sender, RibbonControlEventArgs e)
+        {
+            ShowOverExcel(new dlgAbout());
+        }
+
+        private void btnIntro_Click(object sender, RibbonControlEventArgs e)
+        {
+            Intro.ResetIntroToShowAgain();
+            Intro.ShowIntro();
+        }
+
+        private void btnSystemInfo_Click(object sender, RibbonControlEventArgs e)
+        {
+            ShowOverExcel(new dlgShowInfo(AddinUtilities.GetSystemInfo()));
+        }
+
+        private void btnEnterLicenseKey_Click(object sender, RibbonControlEventArgs e)
+        {
+            ShowOverExcel(new dlgEnterLicenseKey());
+        }
+
+        #endregion
+    }
+}

@@ -220,7 +220,31 @@ namespace BrivaRel
         {
             SSWorkbook objSSWorkbook = GetActiveSSWorkbook();
             if (objSSWorkbook == null) return;
-            ShowOverExcel(new dlgDocSettings(objSSWorkbook.objPersistedDocSettings, objSSWorkbook.SQLPasswordNotSavedInDocument, objSSWorkbook.objWB, false));
+            SSPersistedDocSettings objDocSettings = objSSWorkbook.objPersistedDocSettings;
+            dlgDocSettings dlg = new dlgDocSettings(objDocSettings, objSSWorkbook.SQLPasswordNotSavedInDocument, objSSWorkbook.objWB, false);
+            if (ShowOverExcel(dlg))
+            {
+                objDocSettings.RefreshImportDataWhenWorkbookIsOpened = dlg.RefreshImportDataWhenWorkbookIsOpened;
+                objDocSettings.RefreshImportdataAfterSave = dlg.RefreshImportDataWhenSaveToDatabase;
+                objDocSettings.CallExcelsRefreshAllAfterSaveToDatabase = dlg.CallExcelsRefreshAllAfterSaveToDatabase;
+                objDocSettings.ScrollToTopAfterRefresh = dlg.ScrollToTop;
+                objDocSettings.SubmitDataWhenSavingDocument = dlg.SubmitDataWhenSavingDocument;
+                objDocSettings.SaveFileAfterSubmitToDatabase = dlg.SaveFileAfterSubmitToDatabase;
+                objDocSettings.ConfirmSubmitDataToDB = dlg.ConfirmSubmit;
+                objDocSettings.DesignModePassword = dlg.DesignModePassword;
+                objDocSettings.ShowAdvancedSetup = dlg.ShowAdvancedSetup;
+                objDocSettings.ProtectionPassword = dlg.ProtectionPassword;
+                objDocSettings.NullValueIdentifier = dlg.strNullIdentifier;
+                objDocSettings.UseAESEncryption = !dlg.UseLegacyEncryption;
+                objDocSettings.AllowEditorsSaveToSharePoint = dlg.AllowEditorsSaveToSharePoint;
+                objDocSettings.ReplaceNullWithEmptyDefaultValue = dlg.ReplaceNullWithEmptyDefaultValue;
+            }
+            //The after-save SQL editor ends the settings dialog as cancelled
+            if (dlg.objUpdatedPostSaveSQLSetting != null)
+            {
+                objDocSettings.PostSaveSQLSetting = dlg.objUpdatedPostSaveSQLSetting;
+            }
+            objSSWorkbook.SaveSSDocSetting();
         }
 
         private void btnDataProcessingScripts_Click(object sender, RibbonControlEventArgs e)

@@ -472,7 +472,7 @@ namespace BrivaRel
                         //also update imexport data - when dropdown lookup changes it will refresh the grid, but the panel was not updated - here
                         //or perhaps somewhere else
                         SSWorkbook ssWorkbook = SSWorkbookUtilities.GetActiveSSWorkbook(Globals.SSAddIn.Application.ActiveWorkbook);
-                        IImportFilter importFilterControl = ssWorkbook.GetImportFilterControl(false);
+                        SelectImportDataFilter importFilterControl = ssWorkbook.GetImportFilterControl(false);
                         // The import filter control may be null, and then the refresh is skipped.
                         importFilterControl?.ShowTreeFiltersInUseByWorksheet(ssWorkbook);
                     }
@@ -561,7 +561,7 @@ namespace BrivaRel
                             UpdateSpreadsheetWithColumnChanges(excelTableColumnChange, objColumn, lstNewKeyColumns, Prev_FirstDisplayedScrollingRowIndex);
 
                             SSWorkbook ssWorkbook = SSWorkbookUtilities.GetActiveSSWorkbook(Globals.SSAddIn.Application.ActiveWorkbook);
-                            IImportFilter importFilterControl = ssWorkbook.GetImportFilterControl(false);
+                            SelectImportDataFilter importFilterControl = ssWorkbook.GetImportFilterControl(false);
                             importFilterControl?.ShowTreeFiltersInUseByWorksheet(ssWorkbook);
                         }
                     }

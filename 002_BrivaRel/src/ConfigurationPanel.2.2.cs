@@ -24,7 +24,7 @@ namespace BrivaRel
 
                 // Get the document settings for the current worksheet
                 //
-                SSDesignerSetting objDesignerSettings = _objDocSettings.lstSSDesignerSettings.Find(retSSDesignerSetting => retSSDesignerSetting.ManagedSheetNameStaticValue == strCurrentWorksheetStaticSheetName);
+                SSDesignerSetting objDesignerSettings = _objDocSettings.lstSSDesignerSettings.Find(retSSDesignerSetting => retSSDesignerSetting.ManagedSheetName == strCurrentWorksheetStaticSheetName);
 
                 // If the designer settings for the current worksheet were not found. Reset the configuration panel
                 //
@@ -35,8 +35,8 @@ namespace BrivaRel
                     string strStaticSheetNameWithManualImportOrExport = _objDocSettings.lstSSManagedSheetNames.GetStaticSheetName((Microsoft.Office.Interop.Excel.Worksheet)Globals.SSAddIn.Application.ActiveSheet);
                     // Data cannot be retrievede for this worksheet since we do not have designer configurations for this worksheet
                     //
-                    if (_objDocSettings.lstSSImportSettings.Exists(retSSImportSetting => retSSImportSetting.ManagedSheetNameStaticValue == strStaticSheetNameWithManualImportOrExport) ||
-                        _objDocSettings.lstSSExportSettings.Exists(retSSExportSetting => retSSExportSetting.ManagedSheetNameStaticValue == strStaticSheetNameWithManualImportOrExport))
+                    if (_objDocSettings.lstSSImportSettings.Exists(retSSImportSetting => retSSImportSetting.ManagedSheetName == strStaticSheetNameWithManualImportOrExport) ||
+                        _objDocSettings.lstSSExportSettings.Exists(retSSExportSetting => retSSExportSetting.ManagedSheetName == strStaticSheetNameWithManualImportOrExport))
                     {
                         ucSelectDatabase.DisableTableSelection();
                     }
@@ -47,18 +47,18 @@ namespace BrivaRel
 
                     // Not a SQL Spreads sheet - Disable panels
                     //
-                    EnableTab(tcDesignerPanel.TabPages["tpSelectDatabase"], false);
+                    EnableTab(tcDesignerPanel.TabPages["tpDatabase"], true);
                     EnableTab(tcDesignerPanel.TabPages["tpColumns"], false);
                     EnableTab(tcDesignerPanel.TabPages["tpFilters"], false);
-                    EnableTab(tcDesignerPanel.TabPages["tpSortPanel"], false);
-                    EnableTab(tcDesignerPanel.TabPages["tpDesignerSettingsPanel"], false);
+                    EnableTab(tcDesignerPanel.TabPages["tpSort"], false);
+                    EnableTab(tcDesignerPanel.TabPages["tpSettings"], false);
 
                     ucSelectDatabase.UpdatePreviewText("SQL Spreads is disabled", @"Click on the DB Table button to setup a SQL Spreads sheet.");
                     ucFiltersTab.UpdatePreviewText("SQL Spreads filters are disabled", @"Click on the DB Table button to setup a SQL Spreads sheet.");
 
                     // Not a SQL Spreads sheet - Disable buttons and preview
                     //
-                    tcDesignerPanel.SelectedTab = tcDesignerPanel.TabPages["tpSelectDatabase"];
+                    tcDesignerPanel.SelectedTab = tcDesignerPanel.TabPages["tpDatabase"];
 
                     // Clear the DB controls
                     //
@@ -66,7 +66,7 @@ namespace BrivaRel
 
                     // Reset columns tab
                     //
-                    ucTableColumns.UpdateColumnsTab(new SSDesignerSetting(), _objDocSettings.DatabaseConnection, _SQLPasswordNotStoredInDoc, false);
+                    ucTableColumns.UpdateColumnsTab(new SSDesignerSetting(), _objDocSettings.DatabaseConnection, _SQLPasswordNotStoredInDoc, 0);
                     ucTableColumns.UpdateSelectedTableUC("");
 
                     // Reset filters tab
@@ -99,11 +99,11 @@ namespace BrivaRel
 
                 // Enable the tabs
                 //
-                EnableTab(tcDesignerPanel.TabPages["tpSelectDatabase"], true);
+                EnableTab(tcDesignerPanel.TabPages["tpDatabase"], true);
                 EnableTab(tcDesignerPanel.TabPages["tpColumns"], true);
                 EnableTab(tcDesignerPanel.TabPages["tpFilters"], true);
-                EnableTab(tcDesignerPanel.TabPages["tpSortPanel"], true);
-                EnableTab(tcDesignerPanel.TabPages["tpDesignerSettingsPanel"], true);
+                EnableTab(tcDesignerPanel.TabPages["tpSort"], true);
+                EnableTab(tcDesignerPanel.TabPages["tpSettings"], true);
 
                 // Start the timer for the timer process
                 //
@@ -117,7 +117,8 @@ namespace BrivaRel
 
                 // Check first if the saved database exists
                 //
-                bool bDatabasExists = Database.Metadata.DoesDatabaseExists(objDesignerSettings.MappedToDatabase, out string strMessage, _objDocSettings.DatabaseConnection, _SQLPasswordNotStoredInDoc);
+                string strMessage = "";
+                bool bDatabasExists = Database.Metadata.DoesDatabaseExists(objDesignerSettings.MappedToDatabase, ref strMessage, _objDocSettings.DatabaseConnection, _SQLPasswordNotStoredInDoc);
 
                 // The database could be checked
                 //
@@ -129,7 +130,7 @@ namespace BrivaRel
                     if (bDatabasExists == false)
                     {
 
-                        dlgChangeDatabaseAndTable objSelectListItem = new dlgChangeDatabaseAndTable(_objDocSettings.DatabaseConnection.SQLServerName, objDesignerSettings.MappedToDatabase, objDesignerSettings.MappedToSchema, objDesignerSettings.MappedToTable, dlgChangeDatabaseAndTable.ChangeType.Database, _objDocSettings.DatabaseConnection, _SQLPasswordNotStoredInDoc);
+                        dlgChangeDatabaseAndTable objSelectListItem = new dlgChangeDatabaseAndTable(_objDocSettings.DatabaseConnection.SQLServerName, objDesignerSettings.MappedToDatabase, objDesignerSettings.MappedToSchema, objDesignerSettings.MappedToTable, dlgChangeDatabaseAndTable.ChangeType.AllDatabases, _objDocSettings.DatabaseConnection, _SQLPasswordNotStoredInDoc);
                         System.Windows.Forms.DialogResult dlgResult;
 
                         dlgResult = objSelectListItem.ShowDialog();
@@ -160,12 +161,12 @@ namespace BrivaRel
                     }
                     else
                     {
-                        if (Database.Metadata.DoesTableExists(objDesignerSettings.MappedToDatabase, objDesignerSettings.MappedToSchema, objDesignerSettings.MappedToTable, out strMessage, _objDocSettings.DatabaseConnection, _SQLPasswordNotStoredInDoc) == false)
+                        if (Database.Metadata.DoesTableExists(objDesignerSettings.MappedToDatabase, objDesignerSettings.MappedToSchema, objDesignerSettings.MappedToTable, ref strMessage, _objDocSettings.DatabaseConnection, _SQLPasswordNotStoredInDoc) == false)
                         {
 
                             // Table does not exists, ask for another table
                             //
-                            dlgChangeDatabaseAndTable objSelectListItem = new dlgChangeDatabaseAndTable(_objDocSettings.DatabaseConnection.SQLServerName, objDesignerSettings.MappedToDatabase, objDesignerSettings.MappedToSchema, objDesignerSettings.MappedToTable, dlgChangeDatabaseAndTable.ChangeType.Table, _objDocSettings.DatabaseConnection, _SQLPasswordNotStoredInDoc);
+                            dlgChangeDatabaseAndTable objSelectListItem = new dlgChangeDatabaseAndTable(_objDocSettings.DatabaseConnection.SQLServerName, objDesignerSettings.MappedToDatabase, objDesignerSettings.MappedToSchema, objDesignerSettings.MappedToTable, dlgChangeDatabaseAndTable.ChangeType.AllTables, _objDocSettings.DatabaseConnection, _SQLPasswordNotStoredInDoc);
                             System.Windows.Forms.DialogResult dlgResult;
 
                             dlgResult = objSelectListItem.ShowDialog();
@@ -216,16 +217,16 @@ namespace BrivaRel
 
                         // Update the table name if it still points to the previous table
                         //
-                        if (objWorksheet.get_Range("TableName").Value2 != null && objWorksheet.get_Range("TableName").Value2.ToString() == strCurrentTable)
+                        if (objWorksheet.get_Range("A2").Value2 != null && objWorksheet.get_Range("A2").Value2.ToString() == strCurrentTable)
                         {
-                            objWorksheet.get_Range("TableName").Value2 = objDesignerSettings.MappedToTable;
+                            objWorksheet.get_Range("A2").Value2 = objDesignerSettings.MappedToTable;
                         }
 
                         // Update the full table name if it still points to the previous table
                         //
-                        if (objWorksheet.get_Range(BuiltIn.StaticSheetName_TableName).Value2 != null && objWorksheet.get_Range(BuiltIn.StaticSheetName_TableName).Value2.ToString().StartsWith(strCurrentDatabase + "." + strCurrentSchema + "." + strCurrentTable))
+                        if (objWorksheet.get_Range("A3").Value2 != null && objWorksheet.get_Range("A3").Value2.ToString().StartsWith(strCurrentDatabase + "." + strCurrentSchema + "." + strCurrentTable))
                         {
-                            objWorksheet.get_Range(BuiltIn.StaticSheetName_TableName).Value2 = objDesignerSettings.MappedToDatabase + "." + objDesignerSettings.MappedToSchema + "." + objDesignerSettings.MappedToTable + ":DBSQLServer:" + _objDocSettings.DatabaseConnection.SQLServerName;
+                            objWorksheet.get_Range("A3").Value2 = objDesignerSettings.MappedToDatabase + "." + objDesignerSettings.MappedToSchema + "." + objDesignerSettings.MappedToTable + ":DBSQLServer:" + _objDocSettings.DatabaseConnection.SQLServerName;
                         }
 
                         // Protect the worksheet again
@@ -265,7 +266,7 @@ namespace BrivaRel
                 tmr.Stop();
 
                 Stopwatch tmrImportExport2 = Stopwatch.StartNew();
-                ucTableColumns.UpdateColumnsTab(objDesignerSettings, _objDocSettings.DatabaseConnection, _SQLPasswordNotStoredInDoc);
+                ucTableColumns.UpdateColumnsTab(objDesignerSettings, _objDocSettings.DatabaseConnection, _SQLPasswordNotStoredInDoc, 0);
                 ucTableColumns.UpdateSelectedTableUC(strCurrentTable2);
 
                 tmrImportExport2.Stop();

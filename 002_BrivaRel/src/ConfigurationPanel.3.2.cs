@@ -33,7 +33,7 @@ namespace BrivaRel
                 SSDesignerSetting objDesignerSetting = _objDocSettings.lstSSDesignerSettings.Find(m => m.ManagedSheetName == ExcelWorksheetUtilities.GetNameForSheet(Globals.SSAddIn.Application.ActiveSheet));
 
                 //Enterprise restriction
-                if (e.TableType == SSTableType.ViewUpdateable)
+                if (e.TableType == TableType.View)
                 {
                     if (!Globals.SSAddIn.CurrentLicensePlan.IsFeatureSupportedByCurrentPlan(FeatureNames.UpdateableViews))
                     {
@@ -227,11 +227,11 @@ namespace BrivaRel
 
                 string sManagedSheetName = _objDocSettings.lstSSManagedSheetNames.GetOrAddStaticSheetName((Worksheet)Globals.SSAddIn.Application.ActiveSheet);
 
-                EnableTab(tcDesignerPanel.TabPages["tpage_table"], true);
-                EnableTab(tcDesignerPanel.TabPages["tpage_columns"], false);
-                EnableTab(tcDesignerPanel.TabPages["tpage_relationships"], false);
-                EnableTab(tcDesignerPanel.TabPages["tpage_pivot"], false);
-                EnableTab(tcDesignerPanel.TabPages["tpage_available_packages"], false);
+                EnableTab(tcDesignerPanel.TabPages["tpDatabase"], true);
+                EnableTab(tcDesignerPanel.TabPages["tpColumns"], false);
+                EnableTab(tcDesignerPanel.TabPages["tpFilters"], false);
+                EnableTab(tcDesignerPanel.TabPages["tpPivot"], false);
+                EnableTab(tcDesignerPanel.TabPages["tpSettings"], false);
 
                 foreach (var itm in lstDatabaseColumns)
                 {
@@ -275,7 +275,7 @@ namespace BrivaRel
                 objDesignerSetting.UpperLeftCell = "A3";
 
                 //For update-able views
-                if (e.TableType == SSTableType.ViewUpdateable)
+                if (e.TableType == TableType.View)
                 {
                     TableInfo objTableInfoTemp = new TableInfo();
                     string viewDefinition = Metadata.GetViewDefinition(objDesignerSetting.MappedToDatabase, objDesignerSetting.MappedToSchema, objDesignerSetting.MappedToTable, ref sErrorMessage, _objDocSettings.DatabaseConnection, _SQLPasswordNotStoredInDoc);
@@ -315,7 +315,7 @@ namespace BrivaRel
                 Globals.SSAddIn.Application.ActiveSheet.Name = sTempTableName;
                 Designer.GenerateImportAndExportFromDesignSetting(objDesignerSetting, Globals.SSAddIn.Application.ActiveWorkbook, _SQLPasswordNotStoredInDoc, new SSExcelTableChanges());
 
-                int iNumberOfRows = Metadata.GetNumberOfDataRows(objDesignerSetting.MappedToDatabase, objDesignerSetting.MappedToSchema, objDesignerSetting.MappedToTable, "", ref sErrorMessage, _objDocSettings.DatabaseConnection, _SQLPasswordNotStoredInDoc);
+                int iNumberOfRows = Metadata.GetNumberOfDataRows(objDesignerSetting.MappedToDatabase, objDesignerSetting.MappedToSchema, objDesignerSetting.MappedToTable, "", out sErrorMessage, _objDocSettings.DatabaseConnection, _SQLPasswordNotStoredInDoc);
                 ucSelectDatabase.UpdatePreviewText(iNumberOfRows, objDesignerSetting.PreviewLimit);
 
                 //Update all tabs with the selected table

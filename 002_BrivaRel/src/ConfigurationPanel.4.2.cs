@@ -118,14 +118,14 @@ namespace BrivaRel
                         bool setToTrue = objSheet.ProtectContents;
                         if (setToTrue) ExcelWorksheetUtilities.UnProtectWorksheet(objSheet, _objDocSettings.ProtectionPassword);
 
-                        if (objSheet.Range["BrivaRelName"].Value2 != null && objSheet.Range["BrivaRelName"].Value2.ToString() == previouslyUsedTable)
+                        if (objSheet.Range["A2"].Value2 != null && objSheet.Range["A2"].Value2.ToString() == previouslyUsedTable)
                         {
-                            objSheet.Range["BrivaRelName"].Value2 = objDesignerSetting.MappedToTable;
+                            objSheet.Range["A2"].Value2 = objDesignerSetting.MappedToTable;
                         }
 
-                        if (objSheet.Range["BrivaRelPrimaryKey"].Value2 != null && objSheet.Range["BrivaRelPrimaryKey"].Value2.ToString().StartsWith(previouslyUsedDatabase + "'.'" + previouslyUsedSchema + "'.'" + previouslyUsedTable))
+                        if (objSheet.Range["A3"].Value2 != null && objSheet.Range["A3"].Value2.ToString().StartsWith(previouslyUsedDatabase + "'.'" + previouslyUsedSchema + "'.'" + previouslyUsedTable))
                         {
-                            Range rngPK = objSheet.Range["BrivaRelPrimaryKey"];
+                            Range rngPK = objSheet.Range["A3"];
                             rngPK.Value2 = objDesignerSetting.MappedToDatabase + "'.'" + objDesignerSetting.MappedToSchema + "'.'" + objDesignerSetting.MappedToTable + "'.ID" + _objDocSettings.DatabaseConnection.SQLServerName;
                         }
 

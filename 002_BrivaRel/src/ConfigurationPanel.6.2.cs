@@ -29,7 +29,7 @@ namespace BrivaRel
             return;
           }
 
-          UsageTracking.TrackAction(System.Reflection.MethodBase.GetCurrentMethod());
+          UsageTracking.TrackAction(System.Reflection.MethodBase.GetCurrentMethod().Name);
 
           objDesignerSetting.AllowRowInsert = e.bAllowInsertRows;
           objDesignerSetting.AllowRowDelete = e.bAllowDeleteRows;
@@ -66,7 +66,7 @@ namespace BrivaRel
             objDesignerSetting.UpdatedByUser = true;
           }
 
-          ucTableColumns.UpdateColumnsTab(objDesignerSetting, _objDocSettings.DatabaseConnection, _SQLPasswordNotStoredInDoc, e.bDeselectFormatStatement);
+          ucTableColumns.UpdateColumnsTab(objDesignerSetting, _objDocSettings.DatabaseConnection, _SQLPasswordNotStoredInDoc, 0);
           Designer.GenerateImportAndExportFromDesignSetting(objDesignerSetting, Globals.SSAddIn.Application.ActiveWorkbook, _SQLPasswordNotStoredInDoc, objExcelTableChanges, e.bDeleteColumns);
 
           //Save setting after every change in the designer
@@ -88,9 +88,9 @@ namespace BrivaRel
         objTableChanges.ColumnChange = SSExcelTableChanges.ColumnChangeType.ConflictDetectionColumnChanged;
 
         SSDesignerColumn objOldColumn = designerSettings.lstColumnSettings.Find(delegate (SSDesignerColumn designer)
-        { return designer.ColumnName == strOldColumnName; });
+        { return designer.DatabaseColumnInfo.DatabaseColumnName == strOldColumnName; });
         SSDesignerColumn objNewColumn = designerSettings.lstColumnSettings.Find(delegate (SSDesignerColumn designer)
-        { return designer.ColumnName == strNewColumnName; });
+        { return designer.DatabaseColumnInfo.DatabaseColumnName == strNewColumnName; });
 
         int upperLeftCellColumnNumber = ExcelWorksheetUtilities.GetExcelColumnNumberFromName(designerSettings.UpperLeftCell);
 
@@ -186,11 +186,11 @@ namespace BrivaRel
           strSQLStatement = DBUtilities.InsertSQLParameterValues(strSQLStatement, lstTreeFilters, selectedFilterValues, AddinUtilities.GetAddInSettings().objCurrentUser.WindowsLogin, bIsMultiSelect);
           string ErrorMessage = "";
           strSQLStatement = CellParameter.InsertCellParameterValues(strSQLStatement,
-            CellParameter.GetCellParametersInQuery(strSQLStatement, CellParameter.ParameterPrefix, out ErrorMessage));
+            CellParameter.GetCellParametersInQuery(strSQLStatement, "WHERE", ref ErrorMessage));
           if (objDesignerSetting.HasPivotedColumns())
           {
-            strSQLStatement = strSQLStatement.ReplaceCaseInsensative("WHERE", "");
-            strSQLStatement = strSQLStatement.ReplaceCaseInsensative("Where", "");
+            strSQLStatement = StringUtilities.ReplaceCaseInsensative(strSQLStatement, "WHERE", "");
+            strSQLStatement = StringUtilities.ReplaceCaseInsensative(strSQLStatement, "Where", "");
           }
           //Check if error message contains any cell paramter values, if so show as is
           if (ErrorMessage.Length > 0)
@@ -260,7 +260,7 @@ namespace BrivaRel
           objDesignerSetting.FilterOperator, "", objDesignerSetting.OnlyAllowInserts);
         strSQLStatement = DBUtilities.InsertSQLParameterValues(strSQLStatement, lstTreeFilters, selectedFilterValues, AddinUtilities.GetAddInSettings().objCurrentUser.WindowsLogin, bIsMultiSelect);
         strSQLStatement = CellParameter.InsertCellParameterValues(strSQLStatement,
-            CellParameter.GetCellParametersInQuery(strSQLStatement, CellParameter.ParameterPrefix, out ErrorMessage));
+            CellParameter.GetCellParametersInQuery(strSQLStatement, "WHERE", ref ErrorMessage));
 
         if (ErrorMessage.Length > 0)
         {
@@ -270,8 +270,8 @@ namespace BrivaRel
         {
           if (objDesignerSetting.HasPivotedColumns())
           {
-            strSQLStatement = strSQLStatement.ReplaceCaseInsensative("WHERE", "");
-            strSQLStatement = strSQLStatement.ReplaceCaseInsensative("Where", "");
+            strSQLStatement = StringUtilities.ReplaceCaseInsensative(strSQLStatement, "WHERE", "");
+            strSQLStatement = StringUtilities.ReplaceCaseInsensative(strSQLStatement, "Where", "");
           }
           int iNumberOfDataRows = Metadata.GetNumberOfDataRows(objDesignerSetting.MappedToDatabase, objDesignerSetting.MappedToSchema,
             objDesignerSetting.MappedToTable, strSQLStatement, out ErrorMessage, _objDocSettings.DatabaseConnection, _SQLPasswordNotStoredInDoc);

@@ -133,9 +133,9 @@ namespace BrivaRel
             // lookup edit came with this change.
             if (e.DesignerLookup.DatabaseColumnName.Length > 0) // not empty
             {
-              // Any lookup with the same friendly name is dropped first, so at most one lookup per
-              // friendly name stays after the add.
-              int intIndex = objSSDesignerSetting.lstColumnLookups.RemoveAll(x => x.ColumnFriendlyName == e.DesignerLookup.ColumnFriendlyName);
+              // Any lookup with the same column name is dropped first, so at most one lookup per
+              // column name stays after the add.
+              int intIndex = objSSDesignerSetting.lstColumnLookups.RemoveAll(x => x.DatabaseColumnName == e.DesignerLookup.DatabaseColumnName);
 
               // A deleted lookup is handled by the removal alone.
               if (!e.IsLookupDeleted) //if true then it gets not added.
@@ -329,7 +329,7 @@ namespace BrivaRel
           // Collect the currently selected key columns
           List<string> lstSelectedKeyColumns = (
                   from SSDesignerColumn column in objSSDesignerSetting.lstColumnSettings.FindAll(
-                          x => x.IsKeyColumn || x.IsEditedKeyColumn)
+                          x => x.IsKeyColumn)
                   select column.DatabaseColumnInfo.DatabaseColumnName
           ).ToList();
 

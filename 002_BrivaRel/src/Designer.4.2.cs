@@ -95,7 +95,7 @@ namespace BrivaRel
                                         case "LAST_YEARS":
                                             int intPeriods = 0;
                                             int.TryParse(objFilter.Value1.Replace(",", ""), out intPeriods);
-                                            if (lstDesignerColumns.Find(x => x.DatabaseColumn == objFilter.DatabaseColumn).DatabaseColumnInfo.ColumnType == SSTables.CustomColumnTypes.DateOnly)
+                                            if (lstDesignerColumns.Find(x => x.DatabaseColumnInfo.DatabaseColumnName == objFilter.DatabaseColumn).DatabaseColumnInfo.ColumnType == GarvaNor.DatabaseColumnTypes.Date)
                                             {
                                                 strWHERE += "(CAST(" + strTableAlias + ".[" + EscapeIdentifier(objFilter.DatabaseColumn) + "] AS DATE) <= CAST(GETDATE() AS DATE) AND CAST(" + strTableAlias + ".[" + EscapeIdentifier(objFilter.DatabaseColumn) + "] AS DATE) >= CAST(DATEADD(" + objFilter.ColumnFilterOperator.Operator + ", DATEDIFF(" + objFilter.ColumnFilterOperator.Operator + ", 0, DATEADD(" + objFilter.ColumnFilterOperator.Operator + "," + (-intPeriods).ToString() + ", GETDATE())), 0) AS DATE))";
                                                 break;

@@ -15,17 +15,18 @@ namespace BrivaRel
         /// Builds the ORDER BY clause from the sort settings, applied in SortColumnsOrdering order.
         /// An empty list returns an empty string, so callers can append the result unconditionally.
         /// </summary>
-        public static string GenerateORDERBYFromSorting(List<GarvaNor.SSDesignerSort> lstSortSettings, List<GarvaNor.Data.SSDesignerColumnLookup> lstDatabaseLookups, string strTableName)
+        public static string GenerateORDERBYFromSorting(List<GarvaNor.SSDesignerSort> lstSortSettings, List<GarvaNor.SSDesignerColumnLookup> lstDatabaseLookups, string strTableName)
         {
             string strORDERBYClause = "";
 
             if (lstSortSettings.Count > 0)
             {
-                foreach (GarvaNor.SSDesignerSort objSort in lstSortSettings.OrderBy(x => x.SortColumnsOrdering))
+                List<GarvaNor.SSDesignerSort> lstOrderedSortSettings = lstSortSettings.OrderBy(x => x.SortColumnsOrdering).ToList();
+                foreach (GarvaNor.SSDesignerSort objSort in lstOrderedSortSettings)
                 {
                     // A column that has a lookup is sorted by the lookup's text expression rather
                     // than by the raw stored value.
-                    GarvaNor.Data.SSDesignerColumnLookup lookup = lstDatabaseLookups.Find(x => x.DatabaseColumnName == objSort.SortColumn);
+                    GarvaNor.SSDesignerColumnLookup lookup = lstDatabaseLookups.Find(x => x.DatabaseColumnName == objSort.SortColumn);
 
                     if (lookup == null)
                     {
@@ -42,7 +43,7 @@ namespace BrivaRel
                             (objSort.SortOrder == GarvaNor.SSSortOrder.AtoZ.ToString() ? " ASC " : " DESC ");
                     }
 
-                    if (lstSortSettings.IndexOf(objSort) < lstSortSettings.Count - 1)
+                    if (lstOrderedSortSettings.IndexOf(objSort) < lstOrderedSortSettings.Count - 1)
                     {
                         strORDERBYClause = strORDERBYClause + ", " + Environment.NewLine;
                     }
@@ -88,10 +89,10 @@ namespace BrivaRel
         /// </summary>
         public static void SetupColumnNumberFormatting(GarvaNor.SSDesignerColumn objDesignerColumnSetting, Excel.Range objLeftUpperCell, int excelTableColumnIndex)
         {
-            if (objDesignerColumnSetting.DatabaseColumnInfo.ColumnType == GarvaNor.Data.SQLColumnType.SQL_DATETIMEOFFSET ||
-                objDesignerColumnSetting.DatabaseColumnInfo.ColumnType == GarvaNor.Data.SQLColumnType.SQL_TYPE_TIMESTAMP ||
-                objDesignerColumnSetting.DatabaseColumnInfo.ColumnType == GarvaNor.Data.SQLColumnType.SQL_TYPE_TIME ||
-                objDesignerColumnSetting.DatabaseColumnInfo.ColumnType == GarvaNor.Data.SQLColumnType.SQL_TYPE_DB2TIME)
+            if (objDesignerColumnSetting.DatabaseColumnInfo.ColumnType == GarvaNor.DatabaseColumnTypes.Datetimeoffset ||
+                objDesignerColumnSetting.DatabaseColumnInfo.ColumnType == GarvaNor.DatabaseColumnTypes.Datetime ||
+                objDesignerColumnSetting.DatabaseColumnInfo.ColumnType == GarvaNor.DatabaseColumnTypes.Time ||
+                objDesignerColumnSetting.DatabaseColumnInfo.ColumnType == GarvaNor.DatabaseColumnTypes.Datetime2)
             {
                 // Excel writes the .NET "tt" designator as "AM/PM", so "h:mm:ss tt" becomes
                 // "h:mm:ss AM/PM".
@@ -99,29 +100,29 @@ namespace BrivaRel
                         System.Globalization.CultureInfo.CurrentCulture.DateTimeFormat.ShortDatePattern + " " +
                         System.Globalization.CultureInfo.CurrentCulture.DateTimeFormat.LongTimePattern.Replace("tt", "AM/PM");
             }
-            else if (objDesignerColumnSetting.DatabaseColumnInfo.ColumnType == GarvaNor.Data.SQLColumnType.SQL_TYPE_DATE)
+            else if (objDesignerColumnSetting.DatabaseColumnInfo.ColumnType == GarvaNor.DatabaseColumnTypes.Date)
             {
                 objLeftUpperCell.ListObject.ListColumns[excelTableColumnIndex].DataBodyRange.NumberFormat =
                         System.Globalization.CultureInfo.CurrentCulture.DateTimeFormat.LongTimePattern.Replace("tt", "AM/PM");
             }
-            else if (objDesignerColumnSetting.DatabaseColumnInfo.ColumnType == GarvaNor.Data.SQLColumnType.SQL_TYPE_DB2DATE)
+            else if (objDesignerColumnSetting.DatabaseColumnInfo.ColumnType == GarvaNor.DatabaseColumnTypes.Smalldatetime)
             {
                 objLeftUpperCell.ListObject.ListColumns[excelTableColumnIndex].DataBodyRange.NumberFormat =
                         System.Globalization.CultureInfo.CurrentCulture.DateTimeFormat.ShortDatePattern;
             }
-            else if (objDesignerColumnSetting.DatabaseColumnInfo.ColumnType == GarvaNor.Data.SQLColumnType.SQL_VARBINARY ||
-                     objDesignerColumnSetting.DatabaseColumnInfo.ColumnType == GarvaNor.Data.SQLColumnType.SQL_WVARCHAR ||
-                     objDesignerColumnSetting.DatabaseColumnInfo.ColumnType == GarvaNor.Data.SQLColumnType.SQL_WLONGVARCHAR ||
-                     objDesignerColumnSetting.DatabaseColumnInfo.ColumnType == GarvaNor.Data.SQLColumnType.SQL_WCHAR ||
-                     objDesignerColumnSetting.DatabaseColumnInfo.ColumnType == GarvaNor.Data.SQLColumnType.SQL_VARCHAR ||
-                     objDesignerColumnSetting.DatabaseColumnInfo.ColumnType == GarvaNor.Data.SQLColumnType.SQL_CHAR ||
-                     objDesignerColumnSetting.DatabaseColumnInfo.ColumnType == GarvaNor.Data.SQLColumnType.SQL_LONGVARCHAR)
+            else if (objDesignerColumnSetting.DatabaseColumnInfo.ColumnType == GarvaNor.DatabaseColumnTypes.Varbinary ||
+                     objDesignerColumnSetting.DatabaseColumnInfo.ColumnType == GarvaNor.DatabaseColumnTypes.Nvarchar ||
+                     objDesignerColumnSetting.DatabaseColumnInfo.ColumnType == GarvaNor.DatabaseColumnTypes.Ntext ||
+                     objDesignerColumnSetting.DatabaseColumnInfo.ColumnType == GarvaNor.DatabaseColumnTypes.Nchar ||
+                     objDesignerColumnSetting.DatabaseColumnInfo.ColumnType == GarvaNor.DatabaseColumnTypes.Varchar ||
+                     objDesignerColumnSetting.DatabaseColumnInfo.ColumnType == GarvaNor.DatabaseColumnTypes.Char ||
+                     objDesignerColumnSetting.DatabaseColumnInfo.ColumnType == GarvaNor.DatabaseColumnTypes.Text)
             {
                 // The "@" text format stops Excel from converting strings, such as dropping
                 // leading zeros.
                 objLeftUpperCell.ListObject.ListColumns[excelTableColumnIndex].DataBodyRange.NumberFormat = "@";
             }
-            else if (objDesignerColumnSetting.DatabaseColumnInfo.ColumnType == GarvaNor.Data.SQLColumnType.SQL_GUID)
+            else if (objDesignerColumnSetting.DatabaseColumnInfo.ColumnType == GarvaNor.DatabaseColumnTypes.Uniqueidentifier)
             {
                 objLeftUpperCell.ListObject.ListColumns[excelTableColumnIndex].DataBodyRange.NumberFormat = "@";
             }

@@ -322,7 +322,7 @@ namespace BrivaRel
                         UpdateSpreadsheetWithFilterChanges();
                         // Update the filter tree to see which filters are in use
                         SSWorkbook wb = SSWorkbookUtilities.GetActiveSSWorkbook(Globals.SSAddIn.Application.ActiveWorkbook);
-                        ImportFilterControl ig = wb.GetImportFilterControl(false);
+                        SelectImportDataFilter ig = wb.GetImportFilterControl(false);
                         ig?.ShowTreeFiltersInUseByWorksheet(wb);
                     }
                 }

@@ -14,7 +14,7 @@ namespace BrivaRel
         {
             try
             {
-                if (strSelectedFilterType == DesignerFilterType.ColumnFilter.ToString())
+                if (strSelectedFilterType == DesignerFilterTypes.ColumnFilter.ToString())
                 {
                     grColumnFilter.Visible = true;
                     grCustomWHERE.Visible = false;
@@ -100,7 +100,7 @@ namespace BrivaRel
                             break;
                     }
                 }
-                else if (strSelectedFilterType == DesignerFilterType.CustomWhere.ToString())
+                else if (strSelectedFilterType == DesignerFilterTypes.CustomWHERE.ToString())
                 {
                     grColumnFilter.Visible = false;
                     grCustomWHERE.Visible = true;
@@ -213,8 +213,8 @@ namespace BrivaRel
                         // reports it and returns false. DateTimeOffset columns are checked as
                         // offsets and all others as plain dates.
                         if (_objDesignerSetting.lstColumnSettings.Find(x =>
-                                x.DatabaseColumnInfo.Name == filterDatabaseColumn).DatabaseColumnInfo.ColumnType
-                                                == SqlDbType.DateTimeOffset)
+                                x.DatabaseColumnInfo.DatabaseColumnName == filterDatabaseColumn).DatabaseColumnInfo.ColumnType
+                                                == DatabaseColumnTypes.Datetimeoffset)
                         {
                             DateTimeOffset dtDateTime;
                             if (DateTimeOffset.TryParse(objSelectedFilter.Value1, out dtDateTime) == true)
@@ -336,8 +336,8 @@ namespace BrivaRel
                     case "DateTimeValue":
                         var filterDatabaseColumn = objSelectedFilter.DatabaseColumn;
                         if (_objDesignerSetting.lstColumnSettings.Find(x =>
-                                x.DatabaseColumnInfo.Name == filterDatabaseColumn).DatabaseColumnInfo.ColumnType
-                                                == SqlDbType.DateTimeOffset)
+                                x.DatabaseColumnInfo.DatabaseColumnName == filterDatabaseColumn).DatabaseColumnInfo.ColumnType
+                                                == DatabaseColumnTypes.Datetimeoffset)
                         {
                             DateTimeOffset dtDateTime;
                             if (DateTimeOffset.TryParse(objSelectedFilter.Value1, out dtDateTime) == true)

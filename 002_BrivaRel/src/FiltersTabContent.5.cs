@@ -8,12 +8,6 @@ namespace BrivaRel
     public partial class FiltersTabContent : UserControl
     {
         #region DataGridView controls and events
-        private class ComboBoxFilterType
-        {
-            public string FilterTypeName { get; set; }
-            public string FilterTypeKey { get; set; }
-        }
-
         // Create a delegate that invokes methods for the event.
         public delegate void OnFilterSettingsChangedEventHandler(object sender, OnFilterSettingsChangedEventArgs e);
       

@@ -286,6 +286,11 @@ namespace BrivaRel
                 AddinUtilities.ShowWarningMsg("Error updating preview rows.");
             }
         }
+
+        public void UpdatePreviewText(string strHeader, string strText)
+        {
+            ucPreviewRows.UpdatePreviewText(strHeader, strText);
+        }
         #endregion
 
         #endregion Public methods
@@ -418,7 +423,7 @@ namespace BrivaRel
 
                 SSWorkbook objSSWorkbook = SSWorkbookUtilities.GetActiveSSWorkbook(Globals.SSAddIn.Application.ActiveWorkbook);
                 List<string> lstVisibleSheetsInActiveWorkbooks = ExcelWorkbookUtilities.GetVisibleSheetsInActiveWorkbook();
-                dlgInsertParameter objInsertParameter = new dlgInsertParameter(dictColumnsVarName, objSSWorkbook.objPersistedDocSettings.lstSSImportFilters, lstVisibleSheetsInActiveWorkbooks, dlgInsertParameter.InsertFromDialog.GeneralInsert);
+                dlgInsertParameter objInsertParameter = new dlgInsertParameter(dictColumnsVarName, objSSWorkbook.objPersistedDocSettings.lstSSImportFilters, lstVisibleSheetsInActiveWorkbooks, objSSWorkbook.GetImportFilterControl(true)._TreeFilterGroupParameters, dlgInsertParameter.InsertFromDialog.GeneralInsert);
                 var dialogResult = objInsertParameter.ShowDialog();
 
                 // Only OK inserts. The returned text replaces the current selection in

@@ -69,7 +69,7 @@ namespace BrivaRel
                 SSWorkbook ssWorkbook = SSWorkbookUtilities.GetActiveSSWorkbook(Globals.SSAddIn.Application.ActiveWorkbook);
 
                 // Whether Ctrl is held at the moment of the click is passed as the flag.
-                IImportFilterControl importFilterControl = ssWorkbook.GetImportFilterControl((System.Windows.Forms.Control.ModifierKeys == Keys.Control));
+                SelectImportDataFilter importFilterControl = ssWorkbook.GetImportFilterControl((System.Windows.Forms.Control.ModifierKeys == Keys.Control));
 
                 // No refresh happens when no import filter control is returned.
                 importFilterControl?.ShowTreeFiltersInUseByWorksheet(ssWorkbook);

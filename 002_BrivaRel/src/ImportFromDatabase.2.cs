@@ -165,7 +165,7 @@ namespace BrivaRel
                     // extent.
                     int _iFullRange = objWSImport.UsedRange.Row + objWSImport.UsedRange.Rows.Count - 1;
 
-                    objDesignerSetting = _objDocSettings.lstSSDesignerSettings.Find(x => x.UniqueID == objSSImport.CreatedBySSDesignerSettingID);
+                    objDesignerSetting = _objDocSettings.lstSSDesignerSettings.Find(x => x.SSDesignerSettingID == objSSImport.CreatedBySSDesignerSettingID);
 
                     bool _bolIsCreatedBySSDesigner = objDesignerSetting != null;
 
@@ -175,12 +175,12 @@ namespace BrivaRel
 
                     if (_bolIsCreatedBySSDesigner)
                     {
-                        SSExportSetting objSSExportSetting = _objDocSettings.lstSSExportSettings.Find(x => x.UniqueID == objDesignerSetting.CreatedBySSExportSettingID);
+                        SSExportSetting objSSExportSetting = _objDocSettings.lstSSExportSettings.Find(x => x.CreatedBySSDesignerSettingID == objDesignerSetting.SSDesignerSettingID);
 
                         // integrity group keys are replaced by their lookup values
-                        foreach (SSForeignKey objLookup in objSSExportSetting.lstIntegrityCheck.FindAll(y => y.LookupType == LookupTypes.Database).ToList())
+                        foreach (SSForeignKey objLookup in objSSExportSetting.lstIntegrityCheck.FindAll(y => y.LookupType == GarvaNor.Data.LookupTypes.Database).ToList())
                         {
-                            int _intColumnsLeftOfInsertTableColumn = objSSExportSetting.lstColumnMapping.Find(x => x.DatabaseColumn == objLookup.ParentDatabaseColumnName).AbsoluteSheetColumnIndex - objRange.Column;
+                            int _intColumnsLeftOfInsertTableColumn = objSSExportSetting.lstColumnMapping.Find(x => x.DatabaseColumnName == objLookup.ParentDatabaseColumnName).AbsoluteSheetColumnIndex - objRange.Column;
 
                             foreach (DCR drData in objSSImport.lstSSDataRows)
                             {
@@ -709,7 +709,7 @@ namespace BrivaRel
                     {
                         if (objLookup.DisableCreationExcelDataValidationList) continue;
 
-                        var objColumnMapping = objSSExportSetting.lstColumnMapping.Find(x => x.DatabaseColumn == objLookup.ParentDatabaseColumnName);
+                        var objColumnMapping = objSSExportSetting.lstColumnMapping.Find(x => x.DatabaseColumnName == objLookup.ParentDatabaseColumnName);
 
                         if (objColumnMapping == null) continue;
 

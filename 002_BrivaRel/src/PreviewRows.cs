@@ -124,6 +124,16 @@ namespace BrivaRel
             }
         }
 
+        /// <summary>
+        /// Shows a message in place of the row count, without the show-all checkbox
+        /// </summary>
+        public void UpdatePreviewText(string strHeader, string strText)
+        {
+            chkShowAll.Visible = false;
+            lblNmbrOfRows.Text = strHeader + Environment.NewLine + strText;
+            lblNmbrOfRows.Refresh();
+        }
+
         //If Chkbox is checked, raise an event to UI control. UI control takes care of updating the preview rows
         private void chkShowAll_CheckedChanged(object sender, EventArgs e)
         {

@@ -255,7 +255,7 @@ namespace BrivaRel
 
             try
             {
-                LogHandler.LogInfoLevelDebug(AddinMessageTypes.strInfo, Properties.Resources.strInitSSWorkbookStarted);
+                LogHandler.LogInfoLevelDebug(Properties.Resources.strInfo, Properties.Resources.strInitSSWorkbookStarted);
 
                 WorkbookNameWhenClosed = objWB.Name;
 
@@ -263,7 +263,7 @@ namespace BrivaRel
                                            Properties.Resources.strUsageSSWorkbookDocGUID + objPersistedDocSettings.SSDoc_GUID.ToString() + Properties.Resources.strUsageSSWorkbookDocName + objWB.Name +
                                            Properties.Resources.strUsageSSWorkbookActiveSheetName + Properties.Resources.strUsageSSWorkbookDocGUIDSeperator);
 
-                if (objPersistedDocSettings.DatabaseConnection.AuthenticationType == SQLServerAuthenticationType.SQLPassword)
+                if (objPersistedDocSettings.DatabaseConnection.AuthenticationType == SSDBConnection.AuthenticationTypes.SQLServer)
                 {
 
                     if (!objPersistedDocSettings.DatabaseConnection.SQLSavePassword)
@@ -272,7 +272,7 @@ namespace BrivaRel
 
                         //check system settings if password is saved on local machine.
                         //this can be done in global settings only if SQL Authentication with save password has been selected
-                        SSUsedServers objServer = Globals.SSAddIn.objPersistedApplicationSettings.LastUsedSQLServerInstances.Find(delegate (SSUsedServers x) { return x.SSDoc_SQLServerName == objPersistedDocSettings.DatabaseConnection.SQLServerName && x.SSDoc_SQLUsername == objPersistedDocSettings.DatabaseConnection.SQLUserName; });
+                        SSUsedServers objServer = Globals.SSAddIn.objPersistedApplicationSettings.LastUsedSQLServerInstances.Find(delegate (SSUsedServers x) { return x.SQLServerName == objPersistedDocSettings.DatabaseConnection.SQLServerName && x.SQLUserName == objPersistedDocSettings.DatabaseConnection.SQLUserName; });
 
                         if (objServer != null)
                         {
@@ -303,7 +303,7 @@ namespace BrivaRel
 
                             if (dlgDatabaseConnection.DialogResult == DialogResult.OK)
                             {
-                                if (dlgDatabaseConnection.objUpdatedDBConnection.AuthenticationType == SQLServerAuthenticationType.SQLPassword)
+                                if (dlgDatabaseConnection.objUpdatedDBConnection.AuthenticationType == SSDBConnection.AuthenticationTypes.SQLServer)
                                 {
                                     if (dlgDatabaseConnection.objUpdatedDBConnection.SQLSavePassword == false)
                                     {
@@ -319,7 +319,7 @@ namespace BrivaRel
                             }
                             else
                             {
-                                LogHandler.LogInfo(AddinMessageTypes.strWarning, Properties.Resources.strUserCanceledBecauseNoPasswordWasFound + Properties.Resources.strOpeningDocument);
+                                LogHandler.LogInfo(Properties.Resources.strWarning, Properties.Resources.strUserCanceledBecauseNoPasswordWasFound + Properties.Resources.strOpeningDocument);
 
                                 Globals.SSAddIn.IsWorkbookClosedFromCode = true;
                                 objWB.Close();
@@ -352,7 +352,7 @@ namespace BrivaRel
                     if (currentSheetManagedSheetName != "")
                     {
 
-                        SSDesignerSetting objSSDesignerSetting = objPersistedDocSettings.lstSSDesignerSettings.Find(x => x.SSImportSheetManagedName == currentSheetManagedSheetName);
+                        SSDesignerSetting objSSDesignerSetting = objPersistedDocSettings.lstSSDesignerSettings.Find(x => x.ManagedSheetName == currentSheetManagedSheetName);
                         GetImportFilterControl(true).RefreshFilterPane(objPersistedDocSettings.lstSSImportFilters,
                                                 objPersistedDocSettings.lstLastSelectedFilterValues,
                                                 AddinUtilities.GetAddInSettings().objCurrentUser,

@@ -47,7 +47,7 @@ namespace BrivaRel
                     if (Globals.SSAddIn.BrivaRelLicense.CheckLicenseDuringRefreshAndSumbit())
                     {
                         var dlgFilterColumn = new dlgProgress(dlgProgress.enumProcessTasks.ImportFromDatabase, this,
-                            e.bRefreshDataForAllSheets, true, e.filterName);
+                            e.bRefreshDataForAllSheets, true, e.filterName, null);
 
                         var xlWindowWrapperx = ExcelWorkbookUtilities.GetExcelWindow();
 
@@ -165,7 +165,7 @@ namespace BrivaRel
                                             //if we used a design, we need to insert it as "LastValues", so 
                                             var objWhereExists =
                                                 objPersistedDocSettings.lstSSDesignerSettings.Find(x =>
-                                                    x.ManagedStaticSheetName == currentSheetManagedSheetName);
+                                                    x.ManagedSheetName == currentSheetManagedSheetName);
 
                                             GetImportFilterControl().RefreshFilterPane(
                                                 objPersistedDocSettings.lstSSImportFilters,

@@ -28,7 +28,7 @@ public partial class SSWorkbook : IDisposable
 				// delete any export column integrity ckecks associated with the deleted worksheet
 				foreach (SSForeignKey objForeignTableReference in objPersistedDocSettings.lstSSExportSettings.FindAll(objExportSetting =>
 				{
-					return (objExportSetting.StaticSheetName == deletedWorksheetStaticSheetName);
+					return (objExportSetting.ManagedSheetName == deletedWorksheetStaticSheetName);
 				}).SelectMany(es => es.lstIntegrityCheck))
 				{
 					// delete any lookup named ranges
@@ -54,7 +54,7 @@ public partial class SSWorkbook : IDisposable
 							}
 						}
 						// delete the import setting that the lookup uses
-						SSImportSetting objSSImportSetting = objPersistedDocSettings.lstSSImportSettings.Find((objImportSetting) => { return (objImportSetting.GetDatabaseImportName() == LookupDatabaseImportName); });
+						SSImportSetting objSSImportSetting = objPersistedDocSettings.lstSSImportSettings.Find((objImportSetting) => { return (objImportSetting.GetDatabaseImportNameRangeName() == LookupDatabaseImportName); });
 						if (objSSImportSetting != null)
 						{
 							bool bImportRemoved = objPersistedDocSettings.lstSSImportSettings.Remove(objSSImportSetting);
@@ -62,7 +62,7 @@ public partial class SSWorkbook : IDisposable
 					}
 
 				}
-				foreach (string strDatebaseImportNameRange in objPersistedDocSettings.lstSSImportSettings.FindAll(objImportSetting => { return (objImportSetting.StaticSheetName == deletedWorksheetStaticSheetName); }).Select(is2 => is2.GetDatabaseImportNameRangeName()))
+				foreach (string strDatebaseImportNameRange in objPersistedDocSettings.lstSSImportSettings.FindAll(objImportSetting => { return (objImportSetting.ManagedSheetName == deletedWorksheetStaticSheetName); }).Select(is2 => is2.GetDatabaseImportNameRangeName()))
 				{
 					// delete any 'DatabaseImport_' named ranges
 					if (ExcelWorkbookUtilities.IsNameValid(objWB, strDatebaseImportNameRange))
@@ -73,15 +73,15 @@ public partial class SSWorkbook : IDisposable
 				// delete the import, export and designer settings associated with the deleted worksheet
 				int intCountDelImportSettings = objPersistedDocSettings.lstSSImportSettings.RemoveAll(objImportSetting =>
 				{
-					return (objImportSetting.StaticSheetName == deletedWorksheetStaticSheetName);
+					return (objImportSetting.ManagedSheetName == deletedWorksheetStaticSheetName);
 				});
 				int intCountDelExportSettings = objPersistedDocSettings.lstSSExportSettings.RemoveAll( objExportSetting =>
 				{
-					return (objExportSetting.StaticSheetName == deletedWorksheetStaticSheetName);
+					return (objExportSetting.ManagedSheetName == deletedWorksheetStaticSheetName);
 				});
 				SSDesignerSetting objSSDesignerSetting = objPersistedDocSettings.lstSSDesignerSettings.Find(objDesignerSetting =>
 				{
-					return (objDesignerSetting.StaticSheetName == deletedWorksheetStaticSheetName);
+					return (objDesignerSetting.ManagedSheetName == deletedWorksheetStaticSheetName);
 				});
 				if (objSSDesignerSetting != null)
 				{

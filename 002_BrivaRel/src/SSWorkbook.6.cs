@@ -159,7 +159,7 @@ namespace BrivaRel
                         {
                             string relativeAddress = ExcelWorkbookUtilities.GetRelativeCellAddress(objWB, dynamicColumnsName.Name);
                             // An invalid list ends the handler without an undo here.
-                            bool isValid = IsDynamicColumnListValid(dynamicColumnsName.RefersToRange.Value2.ToString(), relativeAddress, ((Excel.Worksheet)Globals.SSAddIn.Application.ActiveSheet).Name);
+                            bool isValid = ValidateDynamicReadOnyColumnsFormat(dynamicColumnsName.RefersToRange.Value2.ToString(), relativeAddress, ((Excel.Worksheet)Globals.SSAddIn.Application.ActiveSheet).Name);
                             if (!isValid)
                             {
                                 AddinUtilities.FinalReleaseComObject(dynamicColumnsName);
@@ -465,6 +465,25 @@ namespace BrivaRel
                 AddinUtilities.HandleError(ex.ToString(), MethodBase.GetCurrentMethod().Name);
                 AddinUtilities.ShowWarningMsg(EncryptedStrings.Get(102784));
             }
+        }
+
+        /// <summary>
+        /// True when the workbook name at nameIndex is the setting's dynamic read-only columns name.
+        /// </summary>
+        private bool IsDesignerSettingForNameIndex(SSDesignerSetting designerSetting, int nameIndex)
+        {
+            return designerSetting.DynamicReadOnlyColumnsNamedRange.Length > 0 &&
+                   objWB.Names.Item(nameIndex, Type.Missing, Type.Missing).Name == designerSetting.DynamicReadOnlyColumnsNamedRange;
+        }
+
+        private bool IsExportSettingForSheet(SSExportSetting exportSetting, string managedWorksheetName)
+        {
+            return exportSetting.ManagedSheetName == managedWorksheetName;
+        }
+
+        private bool IsDesignerSettingForExport(SSDesignerSetting designerSetting, SSExportSetting exportSetting)
+        {
+            return designerSetting.SSDesignerSettingID == exportSetting.CreatedBySSDesignerSettingID;
         }
     }
 }

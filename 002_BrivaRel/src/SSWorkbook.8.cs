@@ -633,9 +633,9 @@ namespace BrivaRel
                         // "...".
                         if (objColMap.MappingType == SSConstants.CmNormal)
                         {
-                            if (objSSExportSetting.lstIntegrityCheck.Find(x => x.ColumnName == objColMap.ColumnName) == null)
+                            if (objSSExportSetting.lstIntegrityCheck.Find(x => x.ParentDatabaseColumnName == objColMap.DatabaseColumnName) == null)
                             {
-                                if (!DataValidation.ValidateValueDatatype(objColMap, strValue, ref errorText, objPersistedDocSettings))
+                                if (!DataValidation.ValidateValueDatatype(objColMap, strValue, "", ref errorText, objPersistedDocSettings))
                                 {
                                     Globals.SSAddIn.Application.EnableEvents = false;
                                     string cellAddress = ExcelWorksheetUtilities.GetExcelColumnNameFromNumber(iChangedColumnAbsoluteSheetIndex) + sheetRow.ToString();
@@ -773,8 +773,8 @@ namespace BrivaRel
                             }
                             else
                             {
-                                SSForeignKey objFK = objSSExportSetting.lstIntegrityCheck.Find(x => x.ColumnName == objLookup.ColumnName);
-                                string siColumnName = objSSExportSetting.lstColumnMapping.Find(x => x.ColumnName == objFK.ColumnName).SpreadsheetColumnName;
+                                SSForeignKey objFK = objSSExportSetting.lstIntegrityCheck.Find(x => x.GetLookupImportName() == objLookup.LookupName);
+                                string siColumnName = objSSExportSetting.lstColumnMapping.Find(x => x.DatabaseColumnName == objFK.ParentDatabaseColumnName).SpreadsheetColumnName;
                                 AddinUtilities.ShowWarningMsg(string.Concat(new string[] { Properties.Resources.MsgRelationshipErrorCannotAcceptChange, siColumnName, Properties.Resources.MsgRelationshipErrorCannotAcceptChange2, siColumnName, Properties.Resources.MsgRelationshipErrorCannotAcceptChange3 }));
                                 AddinUtilities.FinalReleaseComObject(changedRange);
                                 AddinUtilities.FinalReleaseComObject(tableRowsRange);

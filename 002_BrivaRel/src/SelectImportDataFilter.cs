@@ -1505,7 +1505,7 @@ namespace BrivaRel
                 foreach (var objFilter in _lstTreeFilters)
                 {
                     string strParameterName = "";
-                    objCellParameters.AddRange(CellParameter.GetCellParametersInQuery(objFilter.SQLQuery, objFilter.FilterName, out strErrorMsg));
+                    objCellParameters.AddRange(CellParameter.GetCellParametersInQuery(objFilter.SQLQuery, objFilter.FilterName, ref strErrorMsg));
 
                     if (strParameterName.Length > 0)
                     {
@@ -1518,10 +1518,10 @@ namespace BrivaRel
                 e.Result = Database.Import.GetFilterValues(_lstTreeFilters, 
                                                                             _lstLastSelectedFilterValues, 
                                                                             objCellParameters,
-                                                                            out usesAdvancedGroupMode,
-                                                                            out _HasImprovedFilterGroups,
-                                                                            out _TreeFilterGroupParameters,
-                                                                            out strErrorMsg, 
+                                                                            ref usesAdvancedGroupMode,
+                                                                            ref _HasImprovedFilterGroups,
+                                                                            ref _TreeFilterGroupParameters,
+                                                                            ref strErrorMsg, 
                                                                             _objWindowsUser, _objDBConnection, 
                                                                             _objSSWorkbook.SQLPasswordNotSavedInDocument, _objSSWorkbook.objDocumentUserMode, _objSSWorkbook.objPersistedDocSettings);
 
@@ -1638,13 +1638,13 @@ namespace BrivaRel
 
                 string strQuery = _objSSWorkbook.objPersistedDocSettings.DataProcessingScripts.Single(dps => dps.Name == _dataProcessingScript.Name && dps.IsEnabled).SQLQueryText;
                 string strParameterName1 = "";
-                var objCellParameters1 = CellParameter.GetCellParametersInQuery(strQuery, Common.PostSaveSQLQueryName, out strParameterName1);
+                var objCellParameters1 = CellParameter.GetCellParametersInQuery(strQuery, Common.PostSaveSQLQueryName, ref strParameterName1);
 
 
                 if (!ExecuteSQL.ExecuteSQLNonQuery(CellParameter.InsertCellParameterValues(
                     DBUtilities.InsertSQLParameterValues(strQuery, _objSSWorkbook.objPersistedDocSettings.lstSSImportFilters, _objSSWorkbook.objPersistedDocSettings.lstLastSelectedFilterValues, AddinUtilities.GetAddInSettings().objCurrentUser.WindowsLogin, _objSSWorkbook.objPersistedDocSettings.EnableMultiSelectImportFilter),
                     objCellParameters1.FindAll(x => x.strSQLQyeryName == Common.PostSaveSQLQueryName)),
-                    out strErrorMsg, _objSSWorkbook.objPersistedDocSettings.DatabaseConnection, _objSSWorkbook.SQLPasswordNotSavedInDocument))
+                    ref strErrorMsg, _objSSWorkbook.objPersistedDocSettings.DatabaseConnection, _objSSWorkbook.SQLPasswordNotSavedInDocument))
                 {
                     var strFullErrorMsg = Resources.uMsgExecuteSQLError + _dataProcessingScript.Name + Resources.uMsgExecuteSQLErrorPossibleCause + System.Environment.NewLine + System.Environment.NewLine + Resources.uMsgExecuteSQLErrorDetails + strErrorMsg;
                     e.Result = strFullErrorMsg;

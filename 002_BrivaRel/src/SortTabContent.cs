@@ -566,7 +566,7 @@ namespace BrivaRel
             catch (Exception ex)
             {
                 AddinUtilities.HandleError(ex.ToString(), System.Reflection.MethodBase.GetCurrentMethod().Name);
-                AddinUtilities.ShowWarningMsg(RibbonError.DEFAULT);
+                AddinUtilities.ShowWarningMsg(Properties.Resources.ErrorGeneral);
             }
         }
         private void gvSort_CellMouseEnter(object sender, DataGridViewCellEventArgs e)

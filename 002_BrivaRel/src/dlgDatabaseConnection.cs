@@ -187,7 +187,7 @@ namespace BrivaRel
                         // Uses cbSQLServer.Text, so it must run after the server name is set
                         // above. The key is the combo text plus the user name, the same pair
                         // CloseAfterOK uses when saving the password.
-                        bPwdExists = Globals.SSAddIn.objPersistedApplicationSettings.LastUsedSQLServerInstances.DoesSavedPasswordExists(this.cbSQLServer.Text, this.txtUserName.Text, out strSavedPassword);
+                        bPwdExists = Globals.SSAddIn.objPersistedApplicationSettings.LastUsedSQLServerInstances.DoesSavedPasswordExists(this.cbSQLServer.Text, this.txtUserName.Text, ref strSavedPassword);
                         if (bPwdExists == true)
                         {
                             this.strSQLPasswordNotSavedInDocument = strSavedPassword;
@@ -284,7 +284,7 @@ namespace BrivaRel
 
                         //scenrio : user who created the document, and saved password on machine
                         string strSavedPassword = "";
-                        bool bPwdExists = Globals.SSAddIn.objPersistedApplicationSettings.LastUsedSQLServerInstances.DoesSavedPasswordExists(this.cbSQLServer.Text, this.txtUserName.Text, out strSavedPassword);
+                        bool bPwdExists = Globals.SSAddIn.objPersistedApplicationSettings.LastUsedSQLServerInstances.DoesSavedPasswordExists(this.cbSQLServer.Text, this.txtUserName.Text, ref strSavedPassword);
                         if (bPwdExists == true)
                         {
                             this.chkRemeberPasswordForLocalUser.Checked = true;

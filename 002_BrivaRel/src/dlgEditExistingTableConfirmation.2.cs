@@ -367,10 +367,10 @@ namespace BrivaRel
                 string strValidation = ValidateColumnsTable(true);
                 int newRowIndex = gvTableColumns.Rows.Add(new DataGridViewRow());
                 // AllowNulls is stored as the string "True", not as a bool.
-                gvTableColumns.Rows[newRowIndex].Cells["AllowNulls"].Value = true.ToString();
+                gvTableColumns.Rows[newRowIndex].Cells["AllowNull"].Value = true.ToString();
                 gvTableColumns.Rows[newRowIndex].Selected = true;
-                gvTableColumns.CurrentCell = gvTableColumns.Rows[newRowIndex].Cells["Name"];
-                gvTableColumns.Rows[newRowIndex].Cells["Name"].Selected = true;
+                gvTableColumns.CurrentCell = gvTableColumns.Rows[newRowIndex].Cells["ColumnName"];
+                gvTableColumns.Rows[newRowIndex].Cells["ColumnName"].Selected = true;
                 // BeginEdit(true) selects all text in the Name cell so typing replaces it.
                 bool ex = gvTableColumns.BeginEdit(true);
                 gvTableColumns.FirstDisplayedScrollingRowIndex = newRowIndex;
@@ -442,11 +442,11 @@ namespace BrivaRel
         {
             try
             {
-                if (gvTableColumns.Columns[e.ColumnIndex].Name == "DataType")
+                if (gvTableColumns.Columns[e.ColumnIndex].Name == "ColumnDataType")
                 {
                     // The cell value must be the exact name of a DatabaseColumnTypes member.
                     // Enum.Parse throws otherwise, and the catch below reports it.
-                    BrivaRel.GarvaNor.DatabaseColumnTypes lengthRequired = (BrivaRel.GarvaNor.DatabaseColumnTypes)System.Enum.Parse(typeof(BrivaRel.GarvaNor.DatabaseColumnTypes), gvTableColumns.Rows[e.RowIndex].Cells["DataType"].Value.ToString());
+                    BrivaRel.GarvaNor.DatabaseColumnTypes lengthRequired = (BrivaRel.GarvaNor.DatabaseColumnTypes)System.Enum.Parse(typeof(BrivaRel.GarvaNor.DatabaseColumnTypes), gvTableColumns.Rows[e.RowIndex].Cells["ColumnDataType"].Value.ToString());
                     UpdateLengthColumnValue(lengthRequired, e.RowIndex);
                 }
             }
@@ -464,7 +464,7 @@ namespace BrivaRel
                 // DataGridView reuses one editing control across cells. Removing the handler
                 // before adding it keeps exactly one subscription, so it doesn't fire once per
                 // earlier edit.
-                if (gvTableColumns.Columns[gvTableColumns.CurrentCell.ColumnIndex].Name == "DataType")
+                if (gvTableColumns.Columns[gvTableColumns.CurrentCell.ColumnIndex].Name == "ColumnDataType")
                 {
                     e.CellStyle.BackColor = gvTableColumns.DefaultCellStyle.BackColor;
                     if (e.Control is DataGridViewComboBoxEditingControl)

@@ -199,8 +199,8 @@ namespace BrivaRel
 					if (lstTablesForDB.Count > 0)
 					{
 						var dbNode = tvDatabaseAndTables.Nodes.Add(
-								objDatabaseInfo.DatabaseName
-								, objDatabaseInfo.DatabaseName
+								objDatabaseInfo.Name
+								, objDatabaseInfo.Name
 								, 2
 								, 3);
 

@@ -36,7 +36,7 @@ namespace BrivaRel
         {
             // The name is lower-cased before comparison, so the filter must already be lower case
             // for a case-insensitive match.
-            return _isDatabaseFilterActive ? x.DatabaseName.ToLower().Contains(_currentDatabaseFilter) : true;
+            return _isDatabaseFilterActive ? x.Name.ToLower().Contains(_currentDatabaseFilter) : true;
 
         }
         #endregion
@@ -62,7 +62,7 @@ namespace BrivaRel
             {
                 // If the database or table is not in the cached list, this throws. The catch then
                 // re-enables the tree and nothing else changes.
-                TableInfo X = (_lstDatabasesAndTablesOnServer.FirstOrDefault((DatabaseInfo x) => x.DatabaseName == databaseName).Tables
+                TableInfo X = (_lstDatabasesAndTablesOnServer.FirstOrDefault((DatabaseInfo x) => x.Name == databaseName).Tables
                 .First((TableInfo y) => y.Schema == tableSchema && y.Name == tableName));
                 string strErrorMsg = "";
 
@@ -121,12 +121,12 @@ namespace BrivaRel
                     var xyz = this.gvTableColumns.Rows.Add(new DataGridViewRow());
                     this.gvTableColumns.Rows[xyz].Tag = objColumn;
 
-                    this.gvTableColumns.Rows[xyz].Cells["colColumnName"].Value = objColumn.DatabaseColumnName;
-                    this.gvTableColumns.Rows[xyz].Cells["colColumnDataType"].Value = objColumn.ColumnType.ToString();
-                    this.gvTableColumns.Rows[xyz].Cells["colColumnAllowNulls"].Value = objColumn.IsNullable.ToString();
-                    this.gvTableColumns.Rows[xyz].Cells["colColumnIsPrimaryKey"].Value = objColumn.IsPrimaryKey.ToString();
-                    this.gvTableColumns.Rows[xyz].Cells["colColumnIsIdentity"].Value = objColumn.IsIdentity.ToString();
-                    this.gvTableColumns.Rows[xyz].Cells["colColumnHasDefault"].Value = objColumn.HasDefaultValue.ToString();
+                    this.gvTableColumns.Rows[xyz].Cells["ColumnName"].Value = objColumn.DatabaseColumnName;
+                    this.gvTableColumns.Rows[xyz].Cells["ColumnDataType"].Value = objColumn.ColumnType.ToString();
+                    this.gvTableColumns.Rows[xyz].Cells["AllowNull"].Value = objColumn.IsNullable.ToString();
+                    this.gvTableColumns.Rows[xyz].Cells["IsPrimaryKey"].Value = objColumn.IsPrimaryKey.ToString();
+                    this.gvTableColumns.Rows[xyz].Cells["IsIdentity"].Value = objColumn.IsIdentity.ToString();
+                    this.gvTableColumns.Rows[xyz].Cells["HasDefaultValue"].Value = objColumn.HasDefaultValue.ToString();
 
                     if (objColumn.HasDefaultValue)
                     {
@@ -141,7 +141,7 @@ namespace BrivaRel
                             strdefault = strdefault.Substring(1, strdefault.Length - 2);
                         }
 
-                        this.gvTableColumns.Rows[xyz].Cells["colColumnDefaultValue"].Value = strdefault;
+                        this.gvTableColumns.Rows[xyz].Cells["DefaultValue"].Value = strdefault;
                     }
 
 
@@ -214,8 +214,8 @@ namespace BrivaRel
             {
                 var XX = new DatabaseInfo()
                 {
-                    DatabaseName = xxdatabase,
-                    Tables = Database.Metadata.GetDatabaseTables(xxdatabase, true, ref strError3, this._objDBConnection, this._SQLPasswordNotSavedInDocument).Where(x => x.Type == DbObjectTypes.DbTable).ToList()
+                    Name = xxdatabase,
+                    Tables = Database.Metadata.GetDatabaseTables(xxdatabase, true, ref strError3, this._objDBConnection, this._SQLPasswordNotSavedInDocument).Where(x => x.Type == TableType.Table).ToList()
                 };
                 // Find returns null when no such table exists, and Remove(null) just returns
                 // false, so databases without it are unaffected.

@@ -494,7 +494,7 @@ namespace BrivaRel
             try
             {
                 //Apply changes without stting DialogResult until close.
-                if (ApplyChanges())
+                if (ApplyChanges(false))
                 {
                     // OK is set only after a successful apply, so the caller can rely on it
                     // meaning the changes reached the server.

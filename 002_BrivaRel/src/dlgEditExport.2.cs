@@ -43,7 +43,7 @@ namespace BrivaRel
                 {
                     // A null cell is read as an empty string, so an untouched combo cell does not
                     // throw here.
-                    var strValue = objRow.Cells["Mapping"].Value == null ? "" : objRow.Cells["Mapping"].Value.ToString();
+                    var strValue = objRow.Cells["MappedColumn"].Value == null ? "" : objRow.Cells["MappedColumn"].Value.ToString();
 
                     if (blnEnableConflictDetection == false)
                     {
@@ -63,14 +63,14 @@ namespace BrivaRel
 
                     if (strValue == Properties.Resources.Unmapped)
                     {
-                        AddinUtilities.ShowWarningMsg("Column '" + objRow.Cells["Column"].Value.ToString()
+                        AddinUtilities.ShowWarningMsg("Column '" + objRow.Cells["DatabaseField"].Value.ToString()
                                                     + "' is not mapped to a spreadsheet column.  Please choose a mapping option for the column.");
                         return;
                     }
 
                     if (strValue == Properties.Resources.SeparatorAppCols || strValue == Properties.Resources.SeparatorSpreadsheet)
                     {
-                        AddinUtilities.ShowWarningMsg("Column '" + objRow.Cells["Column"].Value.ToString()
+                        AddinUtilities.ShowWarningMsg("Column '" + objRow.Cells["DatabaseField"].Value.ToString()
                                                     + "' is mapped to a separator.  To select a specific mapping for the column,"
                                                     + " please choose a mapping option other than the separator.");
                         return;
@@ -125,16 +125,16 @@ namespace BrivaRel
                 {
                     // bool.Parse throws on a null or non-boolean cell text. That exception is
                     // caught below, so the dialog stays open.
-                    if (bool.Parse(objRow.Cells["lblIsKeyColumn"].Value.ToString()) == true)
+                    if (bool.Parse(objRow.Cells["IsKey"].Value.ToString()) == true)
                     {
                         blnContainsKeyColumns = true;
                         // Only rows flagged as key columns are recorded. The primary key check
                         // below therefore counts a primary key column as mapped only when its grid
                         // row is marked as a key.
-                        lstMappedDatabaseColumns.Add(objRow.Cells["Column"].Value.ToString());
+                        lstMappedDatabaseColumns.Add(objRow.Cells["DatabaseField"].Value.ToString());
 
                         //Key columns should never be updated
-                        if (bool.Parse(objRow.Cells["chkUseForUpdate"].Value.ToString()) == true)
+                        if (bool.Parse(objRow.Cells["UpdateForAllRows"].Value.ToString()) == true)
                         {
                             AddinUtilities.ShowWarningMsg("Key columns should not be updated if key columns are text.  "
                                                         + "Please uncheck the update option for any SQL Server's text columns.");
@@ -213,7 +213,7 @@ namespace BrivaRel
                     // name gives null here, and reading Length then throws into the catch.
                     DatabaseColumnInfo objColInfo = _lstTableColumns.Find(delegate(DatabaseColumnInfo x)
                                                                              {
-                                                                                 return x.DatabaseColumnName == objRow.Cells["Column"].Value.ToString();
+                                                                                 return x.DatabaseColumnName == objRow.Cells["DatabaseField"].Value.ToString();
                                                                              });
 
                     var intTableColumnLength = objColInfo.Length;
@@ -233,7 +233,7 @@ namespace BrivaRel
                         }
                     }
 
-                    string strCellValue = objRow.Cells["Mapping"].Value == null ? "" : objRow.Cells["Mapping"].Value.ToString();
+                    string strCellValue = objRow.Cells["MappedColumn"].Value == null ? "" : objRow.Cells["MappedColumn"].Value.ToString();
 
                     if (strCellValue == Properties.Resources.DoNotUse)
                     {
@@ -348,17 +348,17 @@ namespace BrivaRel
                     {
                         //if the key is in the import filters, then it is an insert filter value.
                         SSFilter objCreatedFilter = _objParentSSWB.objPersistedDocSettings.lstSSImportFilters.Find(
-                                delegate(SSFilter x){ return Guid.Parse(x.UniqueID) == (Guid.Parse(objRow.Cells["FilterAndFilterPartId"].Value.ToString())); });
+                                delegate(SSFilter x){ return x.UniqueID == strCellValue; });
                         SSFilter objModifiedFilter = _objParentSSWB.objPersistedDocSettings.lstSSImportFilters.Find(
-                                delegate(SSFilter x) { return Guid.Parse(x.UniqueID) == (Guid.Parse(objRow.Cells["FilterAndFilterPartId"].Value.ToString())); });
+                                delegate(SSFilter x) { return x.UniqueID == strCellValue; });
                         SSFilter objDeletedFilter = _objParentSSWB.objPersistedDocSettings.lstSSImportFilters.Find(
-                                delegate(SSFilter x) { return Guid.Parse(x.UniqueID) == (Guid.Parse(objRow.Cells["FilterAndFilterPartId"].Value.ToString())); });
+                                delegate(SSFilter x) { return x.UniqueID == strCellValue; });
                         SSFilter objOptionalFilter = _objParentSSWB.objPersistedDocSettings.lstSSImportFilters.Find(
-                                delegate(SSFilter x) { return Guid.Parse(x.UniqueID) == (Guid.Parse(objRow.Cells["FilterAndFilterPartId"].Value.ToString())); });
+                                delegate(SSFilter x) { return x.UniqueID == strCellValue; });
                         SSFilter objIsTrueFilter = _objParentSSWB.objPersistedDocSettings.lstSSImportFilters.Find(
-                                delegate(SSFilter x) { return Guid.Parse(x.UniqueID) == (Guid.Parse(objRow.Cells["FilterAndFilterPartId"].Value.ToString())); });
+                                delegate(SSFilter x) { return x.UniqueID == strCellValue; });
                         SSFilter objIsFalseFilter = _objParentSSWB.objPersistedDocSettings.lstSSImportFilters.Find(
-                                delegate(SSFilter x) { return Guid.Parse(x.UniqueID) == (Guid.Parse(objRow.Cells["FilterAndFilterPartId"].Value.ToString())); });
+                                delegate(SSFilter x) { return x.UniqueID == strCellValue; });
 
                         // Any match means the grid value names an import filter rather than a
                         // spreadsheet column, and the mapping is stored as a filter part.
@@ -421,7 +421,7 @@ namespace BrivaRel
                                     ColumnLength = intTableColumnLength,
                                     IsNullable = objColInfo.IsNullable,
                                     SpreadsheetColumnName = "",
-                                    IsKeyColumn = bool.Parse(objRow.Cells["lblIsKeyColumn"].Value.ToString()),
+                                    IsKeyColumn = bool.Parse(objRow.Cells["IsKey"].Value.ToString()),
                                     FilterName = strInsertFilterValue_FilterName,
                                     AbsoluteSheetColumnIndex = -1,
                                     UpdateForAllRows = false
@@ -447,9 +447,9 @@ namespace BrivaRel
                                                                                     ColumnLength = intTableColumnLength,
                                                                                     IsNullable = objColInfo.IsNullable,
                                                                                     SpreadsheetColumnName = objColumnInfo.ColumnName,
-                                                                                    IsKeyColumn = bool.Parse(objRow.Cells["lblIsKeyColumn"].Value.ToString()),
+                                                                                    IsKeyColumn = bool.Parse(objRow.Cells["IsKey"].Value.ToString()),
                                                                                     AbsoluteSheetColumnIndex = objColumnInfo.ColumnIndex,
-                                                                                    UpdateForAllRows = bool.Parse(objRow.Cells["chkUseForUpdate"].Value.ToString()),
+                                                                                    UpdateForAllRows = bool.Parse(objRow.Cells["UpdateForAllRows"].Value.ToString()),
                                                                                     HasDefaultValue = objColInfo.HasDefaultValue
                                                                                 });
                         }

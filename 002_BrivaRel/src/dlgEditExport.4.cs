@@ -57,13 +57,13 @@ namespace BrivaRel
                         int thisRow = gvMappings.RowCount - 1;
                         DataGridViewRow row = gvMappings.Rows[thisRow];
 
-                        row.Cells["DatabaseColumn"].Value = objDatabaseColumnInfo.DatabaseColumnName;
-                        row.Cells["DatabaseColumnType"].Value = objDatabaseColumnInfo.ColumnType;
+                        row.Cells["DatabaseField"].Value = objDatabaseColumnInfo.DatabaseColumnName;
+                        row.Cells["DBType"].Value = objDatabaseColumnInfo.ColumnType;
                         row.Cells["Length"].Value = objDatabaseColumnInfo.GetColumnLengthAsString();
-                        row.Cells["MappingCombo"].Value = Properties.Resources.Unmapped;
-                        row.Cells["NullAllowed"].Value = false;
-                        row.Cells["MappingSpreadsheetColumn"].Value = false;
-                        row.Cells["Action"].Value = "";
+                        row.Cells["MappedColumn"].Value = Properties.Resources.Unmapped;
+                        row.Cells["UpdateForAllRows"].Value = false;
+                        row.Cells["IsKey"].Value = false;
+                        row.Cells["IntegrityCheck"].Value = "";
                     }
 
                     if (objModifiedSSExportSetting.ConflictDetectionSpreadsheetColumn != null)

@@ -90,7 +90,7 @@ namespace BrivaRel
     private void gvMappings_CellClick(object sender , DataGridViewCellEventArgs e)
     {
       {
-        if (e.RowIndex < 0 || e.ColumnIndex != gvMappings.Columns[SSTranslationHelper.GetString("ExportIntegrityDropDown")].Index)
+        if (e.RowIndex < 0 || e.ColumnIndex != gvMappings.Columns["IntegrityCheck"].Index)
           return;
 
         if (!Globals.SSAddIn.CurrentLicensePlan.IsFeatureSupportedByCurrentPlan(FeatureNames.UpgradeExportDataIntegrityChecks))
@@ -99,14 +99,14 @@ namespace BrivaRel
         }
         else
         {
-          string strDBColumnName = this.gvMappings[SSTranslationHelper.GetString("DatabaseColumnName"), e.RowIndex].Value.ToString();
+          string strDBColumnName = this.gvMappings["DatabaseField", e.RowIndex].Value.ToString();
 
           SSForeignKey objIC = objModifiedSSExportSetting.lstIntegrityCheck.Find(x => x.ParentDatabaseColumnName == strDBColumnName);
 
           dlgEditDropDownList editDropDownList = new dlgEditDropDownList(_objParentSSWB);
           editDropDownList.objFK.ParentDatabaseColumnName = strDBColumnName;
           editDropDownList.objFK.Database = this._strSelectedDatabase;
-          editDropDownList.ColumnIsNullable = (this._lstTableColumns.Find(col => col.Equals(this.gvMappings[SSTranslationHelper.GetString("DatabaseColumnName"), e.RowIndex].Value.ToString()))).IsNullable;
+          editDropDownList.ColumnIsNullable = (this._lstTableColumns.Find(col => col.DatabaseColumnName.Equals(this.gvMappings["DatabaseField", e.RowIndex].Value.ToString()))).IsNullable;
 
           if (objIC != null)
           {

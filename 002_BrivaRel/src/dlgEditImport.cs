@@ -121,7 +121,7 @@ namespace BrivaRel
                 }
                 else
                 {
-                    String strCurrentWorksheetManagedName = objSSWB.objPersistedDocSettings.lstSSManagedSheetNames.GetStaticSheetName(Globals.SSAddIn.Application.ActiveSheet);
+                    String strCurrentWorksheetManagedName = objSSWB.objPersistedDocSettings.lstSSManagedSheetNames.GetStaticSheetName((Worksheet)Globals.SSAddIn.Application.ActiveSheet);
                     SSDesignerSetting objSSDesignerSetting = objSSWB.objPersistedDocSettings.lstSSDesignerSettings.Find(x => x.ManagedSheetName == strCurrentWorksheetManagedName);
 
                     // If the active sheet already has designer settings that are still live, the
@@ -296,7 +296,7 @@ namespace BrivaRel
 
         public void UpdateControl_ImportIntoCell(String strNewSheetAndCellAddress)
         {
-            String strCurrentWorksheetManagedName = objSSWB.objPersistedDocSettings.lstSSManagedSheetNames.GetStaticSheetName(Globals.SSAddIn.Application.ActiveSheet);
+            String strCurrentWorksheetManagedName = objSSWB.objPersistedDocSettings.lstSSManagedSheetNames.GetStaticSheetName((Worksheet)Globals.SSAddIn.Application.ActiveSheet);
             SSDesignerSetting objSSDesignerSetting = objSSWB.objPersistedDocSettings.lstSSDesignerSettings.Find(x => x.ManagedSheetName == strCurrentWorksheetManagedName);
 
             // Picking a sheet that already holds designer settings only queues those settings for

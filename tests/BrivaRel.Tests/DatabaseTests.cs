@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using BrivaRel.Database;
 using BrivaRel.GarvaNor;
 using Microsoft.Data.SqlClient;
@@ -82,6 +83,63 @@ namespace BrivaRel.Tests
         {
             var error = Assert.Throws<SqlException>(() => new SSDbCommand(TestDatabase.Connection(_database.Name, "wrong"), ""));
             Assert.Equal(18456, error.Number);
+        }
+    }
+
+    // Rules of the database helpers that the import and save jobs rest on (no database needed).
+    public class DatabaseRuleTests
+    {
+        [Fact]
+        public void SingleSelectFilterValuesAreQuotedAndMissingOnesBecomeEmptyOrNull()
+        {
+            var filters = new List<SSFilter> { new SSFilter { FilterName = "Sales Region" }, new SSFilter { FilterName = "Year" } };
+            var selected = new SSFilterSelectedValue { FilterName = "SalesRegion", FilterValues = "N'O", FilterTexts = "North" };
+            selected.FilterRowGroups.Add(new List<SSFilterRowGroup> { new SSFilterRowGroup { GroupNumber = 1, GroupValue = "EU", GroupText = "Europe" } });
+
+            string sql = DBUtilities.InsertSQLParameterValues(
+                "WHERE r = @Sales_Region_Code AND t = @Sales_Region_Text AND g = $Sales Region_Group1_ID$ AND h = $Sales Region_Group2_Text$ AND y = @Year_Code AND u = $ActiveWindowsUserName$",
+                filters, new List<SSFilterSelectedValue> { selected }, @"DOM\o'brien", false);
+
+            Assert.Equal("WHERE r = 'NO' AND t = 'North' AND g = 'EU' AND h = NULL AND y = '' AND u = 'DOM\\o''brien'", sql);
+        }
+
+        [Fact]
+        public void MultiSelectFilterValuesGoInAsListsWithDistinctGroupValues()
+        {
+            var filters = new List<SSFilter> { new SSFilter { FilterName = "Region" } };
+            var selected = new SSFilterSelectedValue { FilterName = "Region", FilterValues = "'a','b'", FilterTexts = "" };
+            selected.FilterRowGroups.Add(new List<SSFilterRowGroup> { new SSFilterRowGroup { GroupNumber = 1, GroupValue = "EU" } });
+            selected.FilterRowGroups.Add(new List<SSFilterRowGroup> { new SSFilterRowGroup { GroupNumber = 1, GroupValue = "US" } });
+            selected.FilterRowGroups.Add(new List<SSFilterRowGroup> { new SSFilterRowGroup { GroupNumber = 1, GroupValue = "EU" } });
+
+            string sql = DBUtilities.InsertSQLParameterValues(
+                "c IN (@Region_Code) AND t IN (@Region_Text) AND g IN ($Region_Group1_ID$)",
+                filters, new List<SSFilterSelectedValue> { selected }, "user", true);
+
+            Assert.Equal("c IN ('a','b') AND t IN (NULL) AND g IN ('EU','US')", sql);
+        }
+
+        [Fact]
+        public void CellTextsConvertToTheColumnsTableValues()
+        {
+            var settings = new SSPersistedDocSettings();
+            SSColumnMapping Column(DatabaseColumnTypes type, bool nullable = false, int length = 0)
+            {
+                return new SSColumnMapping { ColumnType = type, IsNullable = nullable, ColumnLength = length };
+            }
+
+            Assert.Equal(DBNull.Value, DBUtilities.ConvertExcelValueToDataTableValue("null", Column(DatabaseColumnTypes.Int, true), settings));
+            Assert.Null(DBUtilities.ConvertExcelValueToDataTableValue("", Column(DatabaseColumnTypes.Int, true), settings));
+            Assert.Equal(12, DBUtilities.ConvertExcelValueToDataTableValue("12", Column(DatabaseColumnTypes.Int), settings));
+            Assert.Equal(true, DBUtilities.ConvertExcelValueToDataTableValue("TRUE", Column(DatabaseColumnTypes.Bit), settings));
+            Assert.Equal(false, DBUtilities.ConvertExcelValueToDataTableValue("falsch", Column(DatabaseColumnTypes.Bit), settings));
+            Assert.Equal(true, DBUtilities.ConvertExcelValueToDataTableValue("1", Column(DatabaseColumnTypes.Bit), settings));
+            Assert.Equal(new DateTime(2023, 3, 15, 12, 0, 0), DBUtilities.ConvertExcelValueToDataTableValue("45000.5", Column(DatabaseColumnTypes.Datetime), settings));
+            Assert.Equal("abc", DBUtilities.ConvertExcelValueToDataTableValue("abc", Column(DatabaseColumnTypes.Nvarchar, length: 3), settings));
+            Assert.Throws<Exception>(() => DBUtilities.ConvertExcelValueToDataTableValue("abcd", Column(DatabaseColumnTypes.Nvarchar, length: 3), settings));
+
+            settings.ReplaceNullWithEmptyDefaultValue = true;
+            Assert.Equal(0, DBUtilities.ConvertExcelValueToDataTableValue("", Column(DatabaseColumnTypes.Int, true), settings));
         }
     }
 }

@@ -123,7 +123,7 @@ namespace BrivaRel.Database
                         }
                         else
                         {
-                            objExcelValue = bool.Parse(strValue.ToLower().Replace("true", "1").Replace("false", "0").Replace("wahr", "1").Replace("falsch", "0"));
+                            objExcelValue = Convert.ToBoolean(int.Parse(strValue.ToLower().Replace("true", "1").Replace("false", "0").Replace("wahr", "1").Replace("falsch", "0")));
                         }
                         break;
 
@@ -382,7 +382,7 @@ namespace BrivaRel.Database
                     }
                     else
                     {
-                        objSQLParam.Value = bool.Parse(strValue.ToLower().Replace("true", "1").Replace("false", "0").Replace("wahr", "1").Replace("falsch", "0"));
+                        objSQLParam.Value = Convert.ToBoolean(int.Parse(strValue.ToLower().Replace("true", "1").Replace("false", "0").Replace("wahr", "1").Replace("falsch", "0")));
                         break;
                     }
 

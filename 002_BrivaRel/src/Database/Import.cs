@@ -94,7 +94,7 @@ namespace BrivaRel.Database
                                 {
                                     for (int i = 0; i < dataReader.FieldCount; i++)
                                     {
-                                        lstSpreadsheetColumns.Add(new SSColumnInfo() { ColumnIndex = iColumnNo + i, ColumnName = dataReader.GetName(i), ColumnType = (DatabaseColumnTypes)Enum.Parse(typeof(DatabaseColumnTypes), dataReader.GetDataTypeName(i)) });
+                                        lstSpreadsheetColumns.Add(new SSColumnInfo() { ColumnIndex = iColumnNo + i, ColumnName = dataReader.GetName(i), ColumnType = (DatabaseColumnTypes)Enum.Parse(typeof(DatabaseColumnTypes), dataReader.GetDataTypeName(i), true) });
                                     }
 
                                     if (objIS.IsIntegrityCheckImport)
@@ -124,7 +124,7 @@ namespace BrivaRel.Database
                                             }
                                             else
                                             {
-                                                DatabaseColumnTypes eDbType = (DatabaseColumnTypes)Enum.Parse(typeof(DatabaseColumnTypes), dataReader.GetDataTypeName(i));
+                                                DatabaseColumnTypes eDbType = (DatabaseColumnTypes)Enum.Parse(typeof(DatabaseColumnTypes), dataReader.GetDataTypeName(i), true);
 
                                                 switch (eDbType)
                                                 {

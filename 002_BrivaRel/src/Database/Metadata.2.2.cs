@@ -6,7 +6,7 @@ using Microsoft.Data.SqlClient;
 
 namespace BrivaRel.Database
 {
-    public class Metadata
+    public partial class Metadata
     {
         /// <summary>
         /// Returns information about all columns for a specified table
@@ -26,7 +26,7 @@ namespace BrivaRel.Database
                 // Azure SQL Database does not allow three-part names, so there the catalog views
                 // are read from the database the connection is already using. Otherwise the name
                 // is bracketed with "]" doubled, so "a]b" becomes "[a]]b].".
-                var strDatabaseSpecifier = (objDBConnection.ServerEdition != BrivaRel.GarvaNor.SqlServerEditions.SQLAzure) ? "[" + (strDatabaseName ?? "").Replace("]", "]]") + "]." : "";
+                var strDatabaseSpecifier = (objDBConnection.ServerEdition != BrivaRel.GarvaNor.SQLServerEditions.SQL_Azure) ? "[" + (strDatabaseName ?? "").Replace("]", "]]") + "]." : "";
                 // Schema and table names are placed inside quoted string literals in the query, so
                 // single quotes are doubled: "O'Neil" becomes "O''Neil".
                 var strSafeSchemaName = (strSchemaName ?? "").Replace("'", "''");

@@ -22,8 +22,8 @@ namespace BrivaRel.Database
                 //--For indexes MSSS is like [MySchemaName].[MyTableName].[MyIndex], while CORE is one level less: [MySchemaName].[MyTableName], just 2 levels
                 string strSys = objDBConnection.ServerEdition == SQLServerEditions.SQL_Azure ? "" : "[" + EscapeSqlIdentifier(strDatabaseName) + "].";
                 objSQLCommand.CommandText = "select " + Environment.NewLine +
-                "name as columnName" + Environment.NewLine +
-                ", CASE WHEN index_id = 1 THEN 'True' \r\nELSE 'False' END as isUnique " + Environment.NewLine +
+                "co.name as columnName" + Environment.NewLine +
+                ", CASE WHEN i.index_id = 1 THEN 'True' \r\nELSE 'False' END as isUnique " + Environment.NewLine +
                 ", CASE WHEN fk.constraint_column_id is not null THEN 'True' ELSE 'False' END as isForeignKey" + Environment.NewLine +
                 "from " + strSys + "sys.indexes i " + Environment.NewLine +
                 "inner join " + strSys + "sys.index_columns ic " + Environment.NewLine +

@@ -2186,11 +2186,29 @@ namespace BrivaRel.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Info.
+        /// </summary>
+        internal static string strInfo {
+            get {
+                return ResourceManager.GetString("strInfo", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Initialising the workbook started..
         /// </summary>
         internal static string strInitSSWorkbookStarted {
             get {
                 return ResourceManager.GetString("strInitSSWorkbookStarted", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Warning.
+        /// </summary>
+        internal static string strWarning {
+            get {
+                return ResourceManager.GetString("strWarning", resourceCulture);
             }
         }
         

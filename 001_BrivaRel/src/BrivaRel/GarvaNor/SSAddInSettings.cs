@@ -8,12 +8,12 @@ namespace BrivaRel.GarvaNor
     {
         public SSAddInSettings()
         {
-            objCurrentUser = new SSDocUser();
+            objCurrentUser = new BrivaRel.SSDocUser();
             objApplicationMode = SSApplicationMode.Production;
             IsTrialLicense = false;
         }
 
-        public SSDocUser objCurrentUser { get; set; }
+        public BrivaRel.SSDocUser objCurrentUser { get; set; }
 
         public SSApplicationMode objApplicationMode { get; set; }
 

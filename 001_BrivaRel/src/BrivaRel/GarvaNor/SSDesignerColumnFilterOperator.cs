@@ -20,5 +20,10 @@ namespace BrivaRel.GarvaNor
         public string OperatorKey { get; set; }
 
         public string Operator { get; set; }
+
+        /// <summary>
+        /// The one column type (DatabaseColumnTypes name) the operator is offered for; null for every column of its filter type
+        /// </summary>
+        public string SupportsDatabaseColumnType { get; set; }
     }
 }

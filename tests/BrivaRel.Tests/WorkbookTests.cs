@@ -1,0 +1,199 @@
+// These tests run the workbook, import/export and designer code (SSWorkbook, DataValidation, Designer,
+// DocumentSettingsUtilities), which comes into the build with the whole UI cluster (SSAddIn, panes,
+// dialogs) and needs the add-in assembly to let the tests see its internals
+// (InternalsVisibleTo("BrivaRel.Tests"): Globals and DataValidation are internal). Until then the
+// symbol below is not defined and the file is empty; remove this #if and the #endif at the end then.
+#if BRIVAREL_UI
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using BrivaRel.GarvaNor;
+using BrivaRel.Utilities;
+using Microsoft.Office.Interop.Excel;
+using Xunit;
+
+namespace BrivaRel.Tests
+{
+    [Collection("Globals.SSAddIn")]
+    public class WorkbookTests
+    {
+        private const string ManagedName = "SSManagedSheet_1";
+
+        // A workbook with a 3-column table at A1:C4 (header + 3 rows, key in A) exported to dbo.Items,
+        // wrapped in an SSWorkbook as the add-in does for a workbook it manages.
+        private static SSWorkbook NewManagedWorkbook()
+        {
+            if (Globals.SSAddIn == null)
+                Globals.SSAddIn = new SSAddIn(null, null);
+            Globals.SSAddIn.objPersistedApplicationSettings = new PersistedApplicationSettings();
+            Globals.SSAddIn.objAddInSettings = new SSAddInSettings();
+
+            Workbook wb = Globals.SSAddIn.Application.Workbooks.Add();
+            Worksheet ws = (Worksheet)wb.Worksheets[1];
+            ws.Range["A1:C1"].Value2 = new object[,] { { "ID", "Name", "Qty" } };
+            ws.Range["A2:C4"].Value2 = new object[,] { { 1, "a", 10 }, { 2, "b", 20 }, { 3, "c", 30 } };
+            wb.Names.Add(ManagedName, "=" + ws.Name + "!$A$1");
+
+            SSPersistedDocSettings docSettings = new SSPersistedDocSettings(Guid.NewGuid());
+            docSettings.lstSSManagedSheetNames.Add(ManagedName);
+            SSExportSetting export = new SSExportSetting
+            {
+                SSExportSettingID = Guid.NewGuid(),
+                ManagedSheetName = ManagedName,
+                RefersToFullRange = "A1:C4",
+                HeadersInFirstRow = true,
+                MappedToDatabase = "Shop",
+                MappedToSchema = "dbo",
+                MappedToTable = "Items",
+                iNumberOfRowsInTable = 3,
+                AllowRowInsert = true,
+                AllowRowDelete = true
+            };
+            export.lstColumnMapping.Add(new SSColumnMapping { DatabaseColumnName = "ID", SpreadsheetColumnName = "ID", IsKeyColumn = true, AbsoluteSheetColumnIndex = 1, ColumnType = DatabaseColumnTypes.Int, MappingType = MappingTypes.MapToSpreadsheet });
+            export.lstColumnMapping.Add(new SSColumnMapping { DatabaseColumnName = "Name", SpreadsheetColumnName = "Name", AbsoluteSheetColumnIndex = 2, ColumnType = DatabaseColumnTypes.Nvarchar, MappingType = MappingTypes.MapToSpreadsheet, IsNullable = true });
+            export.lstColumnMapping.Add(new SSColumnMapping { DatabaseColumnName = "Qty", SpreadsheetColumnName = "Qty", AbsoluteSheetColumnIndex = 3, ColumnType = DatabaseColumnTypes.Int, MappingType = MappingTypes.MapToSpreadsheet });
+            docSettings.lstSSExportSettings.Add(export);
+            export.RefreshPrimaryKeysBeforeChange(ws, 2, 3, docSettings.NullValueIdentifier);
+
+            bool canceled = false;
+            SSWorkbook ssWorkbook = new SSWorkbook(wb, docSettings, ref canceled);
+            ssWorkbook.objDocumentUserMode = SSDocumentMode.UserMode;
+            ssWorkbook.IsImportDataRefreshedAfterExportModified = true;
+            return ssWorkbook;
+        }
+
+        [Fact]
+        public void DocumentSettings_RoundTripThroughTheWorkbookFile()
+        {
+            Application app = new Application();
+            Workbook wb = app.Workbooks.Add();
+            SSPersistedDocSettings settings = new SSPersistedDocSettings(Guid.NewGuid());
+            settings.SubmitDataWhenSavingDocument = true;
+            settings.lstSSManagedSheetNames.Add(ManagedName);
+
+            Assert.Null(DocumentSettingsUtilities.ReadDocumentSettings(wb));
+            Assert.True(DocumentSettingsUtilities.WriteDocumentSettings(settings, wb));
+            // The same settings again change nothing, so the workbook's Saved state can be kept.
+            Assert.False(DocumentSettingsUtilities.WriteDocumentSettings(settings, wb));
+
+            string file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), Guid.NewGuid() + ".xlsx");
+            wb.SaveAs(file);
+            Workbook reopened = app.Workbooks.Open(file);
+            SSPersistedDocSettings read = DocumentSettingsUtilities.ReadDocumentSettings(reopened);
+
+            Assert.Equal(settings.SSDoc_GUID, read.SSDoc_GUID);
+            Assert.True(read.SubmitDataWhenSavingDocument);
+            Assert.Contains(ManagedName, read.lstSSManagedSheetNames);
+
+            DocumentSettingsUtilities.ClearAllSSCustomXMLPartsFromDocument(reopened);
+            Assert.Null(DocumentSettingsUtilities.ReadDocumentSettings(reopened));
+        }
+
+        [Fact]
+        public void SheetEdit_InExportTable_MarksRowModified_AndBelowTable_MarksInserted()
+        {
+            SSWorkbook ssWorkbook = NewManagedWorkbook();
+            Worksheet ws = (Worksheet)ssWorkbook.objWB.Worksheets[1];
+            SSExportSetting export = ssWorkbook.objPersistedDocSettings.lstSSExportSettings[0];
+
+            ws.Range["C3"].Value2 = 25;
+            DCR modified = export.lstChangedRows.Single();
+            Assert.True(modified.M);
+            Assert.False(modified.I);
+            Assert.Equal("2", modified.K.PrimaryKeyValue[0].V);
+
+            ws.Range["A5:C5"].Value2 = new object[,] { { "", "d", 40 } };
+            Assert.Contains(export.lstChangedRows, r => r.I);
+            Assert.True(export.ExportHasUnsavedDBChanges || ssWorkbook.WorkbookHasUnsubmittedDataChanges());
+        }
+
+        [Fact]
+        public void SheetEdit_TypedValueOfWrongDatatype_IsUndone()
+        {
+            SSWorkbook ssWorkbook = NewManagedWorkbook();
+            Worksheet ws = (Worksheet)ssWorkbook.objWB.Worksheets[1];
+
+            ws.Range["C2"].Value2 = "ten";
+
+            Assert.Equal(10d, Convert.ToDouble(ws.Range["C2"].Value2));
+            Assert.Empty(ssWorkbook.objPersistedDocSettings.lstSSExportSettings[0].lstChangedRows);
+        }
+
+        [Fact]
+        public void DeletingWholeRowsThroughAnExportTable_OutsideDesignMode_IsCancelledAsRowDelete()
+        {
+            SSWorkbook ssWorkbook = NewManagedWorkbook();
+            Worksheet ws = (Worksheet)ssWorkbook.objWB.Worksheets[1];
+            ssWorkbook.lstExportChangeTracking.Clear();
+            ssWorkbook.lstExportChangeTracking.AddRange(DBSyncChangeTrackingUtility.GetExportChanges(ssWorkbook.objWB, ssWorkbook.objPersistedDocSettings));
+
+            Globals.SSAddIn.Application.EnableEvents = false;
+            ws.Range["A3"].EntireRow.Delete();
+            Globals.SSAddIn.Application.EnableEvents = true;
+            CheckForChangeResults results = DBSyncChangeTrackingUtility.CheckIfWorksheetChangeInfluenceDBSync(ssWorkbook, ws.Range["A3"].EntireRow, false);
+
+            Assert.True(results.IsRowOrColumnInsertedOrDeleted);
+            Assert.True(results.CancelPreviousOperation);
+            Assert.True(results.IsRowDeleted);
+
+            // In design mode the same change is let through.
+            Assert.False(DBSyncChangeTrackingUtility.CheckIfWorksheetChangeInfluenceDBSync(ssWorkbook, ws.Range["A3"].EntireRow, true).CancelPreviousOperation);
+        }
+
+        [Fact]
+        public void DataValidation_ChecksTypedValuesAgainstTheColumnType()
+        {
+            SSPersistedDocSettings settings = new SSPersistedDocSettings();
+            SSColumnMapping intColumn = new SSColumnMapping { DatabaseColumnName = "Qty", ColumnType = DatabaseColumnTypes.Int };
+            SSColumnMapping nullableBigint = new SSColumnMapping { DatabaseColumnName = "Big", ColumnType = DatabaseColumnTypes.Bigint, IsNullable = true };
+            string error = "";
+
+            Assert.True(DataValidation.ValidateValueDatatype(intColumn, "42", "", ref error, settings));
+            Assert.False(DataValidation.ValidateValueDatatype(intColumn, "forty", "", ref error, settings));
+            Assert.NotEqual("", error);
+            // The NULL identifier is accepted in a nullable column only.
+            Assert.True(DataValidation.ValidateValueDatatype(nullableBigint, settings.NullValueIdentifier, "", ref error, settings));
+            Assert.False(DataValidation.ValidateValueDatatype(intColumn, settings.NullValueIdentifier, "", ref error, settings));
+        }
+
+        [Fact]
+        public void Designer_WhereAndOrderBy_FromDesignerSetting()
+        {
+            SSDesignerColumn qty = new SSDesignerColumn { DatabaseColumnInfo = new DatabaseColumnInfo { DatabaseColumnName = "Qty", ColumnType = DatabaseColumnTypes.Int } };
+            SSDesignerColumn name = new SSDesignerColumn { DatabaseColumnInfo = new DatabaseColumnInfo { DatabaseColumnName = "Name", ColumnType = DatabaseColumnTypes.Nvarchar } };
+            List<SSDesignerFilter> filters = new List<SSDesignerFilter>
+            {
+                new SSDesignerFilter { Type = DesignerFilterTypes.ColumnFilter, DatabaseColumn = "Qty", Value1 = "1,000",
+                    ColumnFilterOperator = new SSDesignerColumnFilterOperator { ColumnFilterType = DesignerColumnFilterOperatorType.NumberFilter, OperatorKey = "GREATERTHAN", Operator = ">" } },
+                new SSDesignerFilter { Type = DesignerFilterTypes.ColumnFilter, DatabaseColumn = "Name", Value1 = "O'Brien",
+                    ColumnFilterOperator = new SSDesignerColumnFilterOperator { ColumnFilterType = DesignerColumnFilterOperatorType.TextFilter, OperatorKey = "EQUALS", Operator = "=" } },
+                // No value: left out of the WHERE.
+                new SSDesignerFilter { Type = DesignerFilterTypes.ColumnFilter, DatabaseColumn = "Name", Value1 = "",
+                    ColumnFilterOperator = new SSDesignerColumnFilterOperator { ColumnFilterType = DesignerColumnFilterOperatorType.TextFilter, OperatorKey = "CONTAINS", Operator = "LIKE" } }
+            };
+
+            string where = Designer.GenerateWHEREFromDesignerFilters(new List<SSDesignerColumn> { qty, name }, filters, "AND", "[Items]", false);
+
+            Assert.Contains("[Items].[Qty] > 1000", where);
+            Assert.Contains("[Items].[Name] = 'O''Brien'", where);
+            Assert.Contains(" AND" + Environment.NewLine, where);
+            Assert.DoesNotContain("LIKE", where);
+            Assert.Equal("", Designer.GenerateWHEREFromDesignerFilters(new List<SSDesignerColumn>(), new List<SSDesignerFilter>(), "AND", "[Items]", false));
+
+            List<SSDesignerSort> sorts = new List<SSDesignerSort>
+            {
+                new SSDesignerSort { SortColumn = "Qty", SortOrder = SSSortOrder.AtoZ.ToString(), SortColumnsOrdering = 2 },
+                new SSDesignerSort { SortColumn = "Name", SortOrder = "ZtoA", SortColumnsOrdering = 1 }
+            };
+            string orderBy = Designer.GenerateORDERBYFromSorting(sorts, new List<SSDesignerColumnLookup>(), "Items");
+
+            Assert.StartsWith(" ORDER BY ", orderBy);
+            Assert.True(orderBy.IndexOf("[Items].[Name] DESC", StringComparison.Ordinal) < orderBy.IndexOf("[Items].[Qty] ASC", StringComparison.Ordinal));
+            // The comma goes between the entries in sort order, not after the last one.
+            Assert.Matches(@"\[Items\]\.\[Name\] DESC , ", orderBy);
+            Assert.DoesNotMatch(@"ASC\s*,", orderBy);
+            Assert.Equal("", Designer.GenerateORDERBYFromSorting(new List<SSDesignerSort>(), new List<SSDesignerColumnLookup>(), "Items"));
+        }
+    }
+}
+#endif

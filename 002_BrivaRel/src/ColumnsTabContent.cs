@@ -795,10 +795,10 @@ namespace BrivaRel
                                 if (_selectedBaseTable.SchemaAndName.Length > 0)
                                 {
                                     // After a pick, every column of the chosen base table gets its
-                                    // cell set to true and all other rows false. One ReadOnly
-                                    // change with no column index covers the whole table.
+                                    // cell set to true and all other rows false. One change of the
+                                    // read-only columns with no column index covers the whole table.
                                     SetBaseTableColumnsToEditable(_selectedBaseTable);
-                                    excelTableColumnChange.ColumnChange = SSExcelTableChanges.ColumnChangeType.ColumnSetReadOnly;
+                                    excelTableColumnChange.ColumnChange = SSExcelTableChanges.ColumnChangeType.ReadOnlyColumnsChanged;
                                 }
                             }
                         }
@@ -806,7 +806,7 @@ namespace BrivaRel
                     
                     // The per-column change is used for tables, for views with no chosen base
                     // table, and for views whose false cells share one base table.
-                    if (excelTableColumnChange.ColumnChange != SSExcelTableChanges.ColumnChangeType.ColumnSetReadOnly)
+                    if (excelTableColumnChange.ColumnChange != SSExcelTableChanges.ColumnChangeType.ReadOnlyColumnsChanged)
                     {
                         SSDesignerColumn designerColumnChangedColumn = _objDesignerSettings.lstColumnSettings.Find(x => x.DatabaseColumnInfo.DatabaseColumnName == gvColumns.Rows[e.RowIndex].Tag.ToString());
                         int ExcelTableIndex = _objDesignerSettings.GetExcelTableIndexForColumn(designerColumnChangedColumn);
@@ -1150,9 +1150,9 @@ namespace BrivaRel
 
                 SSExcelTableChanges excelTableColumnChange = new SSExcelTableChanges();
 
-                // Every path that gets past the cancel check sends a single Editable change with
-                // no column index, whatever the box's new state.
-                excelTableColumnChange.ColumnChange = SSExcelTableChanges.ColumnChangeType.ColumnSetEditable;
+                // Every path that gets past the cancel check sends a single change of all the
+                // read-only columns, with no column index, whatever the box's new state.
+                excelTableColumnChange.ColumnChange = SSExcelTableChanges.ColumnChangeType.ReadOnlyColumnsChanged;
 
                 //make all editable
                 if (((CheckBox)gvColumns.Controls["chkReadOnlyAll"]).Checked == true)

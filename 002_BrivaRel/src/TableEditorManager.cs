@@ -373,7 +373,7 @@ namespace BrivaRel
                     _alterActionTexts.Add("- Default constraint " + column.DatabaseColumnName + " will be added");
                 }
 
-                // For binary types the length is always written. For nchar and nvarchar a length
+                // For binary types the length is always written. For (n)char and (n)varchar a length
                 // of zero or less means (max). For numeric and decimal the precision and scale are
                 // written. Every other type gets no suffix.
                 string strLength = string.Empty;
@@ -383,6 +383,8 @@ namespace BrivaRel
                     case DatabaseColumnTypes.Varbinary:
                         strLength = strLength + "(" + column.Length.ToString() + ")";
                         break;
+                    case DatabaseColumnTypes.Char:
+                    case DatabaseColumnTypes.Varchar:
                     case DatabaseColumnTypes.Nchar:
                     case DatabaseColumnTypes.Nvarchar:
                         if (column.Length > 0)
@@ -546,6 +548,8 @@ namespace BrivaRel
                     case DatabaseColumnTypes.Varbinary:
                         strLength = strLength + "(" + column.Length.ToString() + ")";
                         break;
+                    case DatabaseColumnTypes.Char:
+                    case DatabaseColumnTypes.Varchar:
                     case DatabaseColumnTypes.Nchar:
                     case DatabaseColumnTypes.Nvarchar:
                         if (column.Length > 0)
@@ -766,7 +770,7 @@ namespace BrivaRel
         }
 
         /// <summary>
-        /// Length is compared only for binary, varbinary, nchar and nvarchar, and precision and
+        /// Length is compared only for binary, varbinary, (n)char and (n)varchar, and precision and
         /// scale only for numeric and decimal. Other types ignore those fields. DefaultValue is
         /// compared as stored, without the parenthesis stripping done in ChangeColumnProperties.
         /// </summary>
@@ -786,6 +790,8 @@ namespace BrivaRel
             {
                 case DatabaseColumnTypes.Binary:
                 case DatabaseColumnTypes.Varbinary:
+                case DatabaseColumnTypes.Char:
+                case DatabaseColumnTypes.Varchar:
                 case DatabaseColumnTypes.Nchar:
                 case DatabaseColumnTypes.Nvarchar:
                     if (databaseColumnInfo1.Length != databaseColumnInfo2.Length)

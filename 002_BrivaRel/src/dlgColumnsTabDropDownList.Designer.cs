@@ -9,7 +9,6 @@ using System.Windows.Forms;
 using BrivaRel;
 using BrivaRel.GarvaNor;
 using BrivaRel.GarvaNor.Data;
-using BrivaRel.GarvaNor.Utilities;
 
 
 
@@ -52,7 +51,7 @@ namespace BrivaRel
                         }
                         else
                         {
-                            SSForeignKey objFK = _lstForeignKeys.Find(x => x.FKField == _objExistingLookupColumn.MappedToDatabaseColumn);
+                            SSForeignKey objFK = _lstForeignKeys.Find(x => x.FKField == _objExistingLookupColumn.DatabaseColumnName);
 
                             if (objFK != null)
                             {

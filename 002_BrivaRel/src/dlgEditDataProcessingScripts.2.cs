@@ -122,7 +122,7 @@ namespace BrivaRel
                     cmbExecuteForSheets.Items.Insert(0, "First sheet");
                     cmbExecuteForSheets.Items.Insert(1, "Sheets when testing connection");
                 }
-                cmbExecuteForSheets.SelectedIndex = selectedScript.ExecuteForAllSheets == false ? 1 : 0;
+                cmbExecuteForSheets.SelectedIndex = selectedScript.ExecuteForAllSheets == false ? 0 : 1;
                 // The type is stored after the dependent controls are updated.
                 selectedScript.ScriptType = (DataProcessingScriptType)cmbWhenScriptBeExecuted.SelectedIndex;
             }

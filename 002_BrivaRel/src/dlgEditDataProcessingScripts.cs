@@ -21,22 +21,18 @@ namespace BrivaRel
                 // Single throws unless exactly one script has the selected name.
                 var selectedScript = DataProcessingScripts.Single(sc => sc.Name == lstScripts.SelectedItem.ToString());
                 var checkedListBox = (CheckedListBox)sender;
-                // Items are anonymous objects, so members bind at run time; a missing member
-                // throws, and the catch logs it.
-                dynamic ci = checkedListBox.Items[e.Index];
+                // Items are the sheet names SetCheckedNecessarySheets lists.
+                string sheetName = checkedListBox.Items[e.Index].ToString();
 
                 // NewValue is the pending state; the Contains checks keep sheet names unique.
-                if (e.NewValue == CheckState.Unchecked && selectedScript.lstSheetsToExecute.Contains(ci.SheetName))
+                if (e.NewValue == CheckState.Unchecked && selectedScript.lstSheetsToExecute.Contains(sheetName))
                 {
-                    selectedScript.lstSheetsToExecute.Remove(ci.SheetName);
+                    selectedScript.lstSheetsToExecute.Remove(sheetName);
                 }
-                else if (e.NewValue == CheckState.Checked && !selectedScript.lstSheetsToExecute.Contains(ci.SheetName))
+                else if (e.NewValue == CheckState.Checked && !selectedScript.lstSheetsToExecute.Contains(sheetName))
                 {
-                    selectedScript.lstSheetsToExecute.Add(ci.SheetName);
-                    selectedScript.prevLstSheetsToExecute.Add(ci.SheetName);
-
-                    // Replacing the item refreshes its row, with Step copying Value.
-                    checkedListBox.Items[e.Index] = new { ci.Value, Step = ci.Value, ci.SheetName, ci.Description };
+                    selectedScript.lstSheetsToExecute.Add(sheetName);
+                    selectedScript.prevLstSheetsToExecute.Add(sheetName);
                 }
             }
             catch (Exception ex)

@@ -21,9 +21,9 @@ namespace BrivaRel
             {
                 if (e.Node.Level == 1)
                 {
-                    // The label holds "database > table" for the table now loaded. A match means
+                    // The label holds "database.schema.table" for the table now loaded. A match means
                     // the same table was reselected, which reloads nothing and needs no prompt.
-                    if (e.Node.Parent.Text + " > " + e.Node.Text != lblDatabaseAndTable.Text)
+                    if (e.Node.Parent.Text + "." + e.Node.Text != lblDatabaseAndTable.Text)
                     {
                         bool tableChanged = false;
 
@@ -98,7 +98,7 @@ namespace BrivaRel
                     // Reselecting the loaded table, for example after the filters rebuild the
                     // tree, must not reload it. A reload would clear any edits the user already
                     // confirmed keeping.
-                    if (e.Node.Parent.Text + " > " + e.Node.Text == lblDatabaseAndTable.Text)
+                    if (e.Node.Parent.Text + "." + e.Node.Text == lblDatabaseAndTable.Text)
                         return;    
                 }
 
@@ -107,7 +107,7 @@ namespace BrivaRel
                 tvDatabaseAndTables.Enabled = false;
                 // Tag keeps the database name alone, without the table part.
                 lblDatabaseAndTable.Tag = e.Node.Parent.Text;
-                lblDatabaseAndTable.Text = e.Node.Parent.Text + " > " + e.Node.Text;
+                lblDatabaseAndTable.Text = e.Node.Parent.Text + "." + e.Node.Text;
 
                 lboValidationErrors.Visible = false;
                 lboValidationErrors.Items.Clear();
@@ -126,7 +126,7 @@ namespace BrivaRel
                 
                 // The node Tag holds the schema, and the node text is "schema.table". For example,
                 // text "dbo.Orders" with Tag "dbo" gives table name "Orders".
-                GetColumnsAsync(e.Node.Parent.Text, e.Node.Tag.ToString(), e.Node.Text.Replace(e.Node.Tag.ToString() + ".", ""));
+                RetrieveTableColumns(e.Node.Parent.Text, e.Node.Tag.ToString(), e.Node.Text.Replace(e.Node.Tag.ToString() + ".", ""));
             }
             catch (Exception innerException)
             {

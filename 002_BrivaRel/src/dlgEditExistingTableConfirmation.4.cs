@@ -279,7 +279,7 @@ namespace BrivaRel
 				this.lblDatabaseAndTable.Tag = null;
 				this.lblDatabaseAndTable.Text = "";
 				this.gvTableColumns.Rows.Clear();
-				GetDatabasesAsync();
+				RetrieveDatabasesAndTables();
 			}
 		}
 

@@ -39,6 +39,11 @@ namespace BrivaRel
             {
                 column.Length = -1;
             }
+            else if (row.Tag != null)
+            {
+                // The grid shows no length for types that take none (and for binary types).
+                column.Length = ((DatabaseColumnInfo)row.Tag).Length;
+            }
 
             // Precision and scale are not editable in the grid; they come from the loaded column.
             if (row.Tag != null)

@@ -163,10 +163,10 @@ namespace BrivaRel
                 if (!_objDBConnection.AuthenticationTypeIsAzureAD)
                 {
                     //Get password saved on machine for Sql Server Authentication.
-                    if (_objDBConnection.AuthenticationType == GarvaNor.AuthenticationType.SQLServerAuthentication)
+                    if (_objDBConnection.AuthenticationType == GarvaNor.SSDBConnection.AuthenticationTypes.SQLServer)
                     {
                         GarvaNor.SSUsedServers objUsedServer = Globals.SSAddIn.objPersistedApplicationSettings.LastUsedSQLServerInstances.Find(s =>
-                        s.ServerName == _objDBConnection.SQLServerName && s.UserName == _objDBConnection.SQLUserName);
+                        s.SQLServerName == _objDBConnection.SQLServerName && s.SQLUserName == _objDBConnection.SQLUserName);
                         if (objUsedServer != null)
                         {
                             // A password saved on this machine replaces the one passed to the
@@ -182,7 +182,7 @@ namespace BrivaRel
 
                     // Only SQL Server authentication needs a password, so an empty one blocks the
                     // connection only in that mode.
-                    bool isPasswordNullOrEmpty = _objDBConnection.AuthenticationType == GarvaNor.AuthenticationType.SQLServerAuthentication && _SQLPasswordNotSavedInDocument.Length == 0;
+                    bool isPasswordNullOrEmpty = _objDBConnection.AuthenticationType == GarvaNor.SSDBConnection.AuthenticationTypes.SQLServer && _SQLPasswordNotSavedInDocument.Length == 0;
                     //Prompt User if password isn't found.
                     if (_objDBConnection.SQLServerName.Length == 0 || isPasswordNullOrEmpty)
                     {
@@ -304,7 +304,7 @@ namespace BrivaRel
 
                 //Grab list of databases and tables
                 setDatabasesAndTablesFocus = true;
-                GetDatabasesAsync();
+                RetrieveDatabasesAndTables();
             }
             catch (Exception ex)
             {
@@ -400,8 +400,8 @@ namespace BrivaRel
                     GarvaNor.DatabaseInfo objSelectedDatabase = _lstDatabasesAndTablesOnServer.FirstOrDefault(x => x.Name == selectedDatabaseName);
                     //displays SchemaName.TableName
                     string strSelectedDatabaseAndTable = lblDatabaseAndTable.Text.Replace(selectedDatabaseName + ".", string.Empty);
-                    GarvaNor.TableInfo objSelectedTable = objSelectedDatabase.Tables.FirstOrDefault(x => x.Name == strSelectedDatabaseAndTable);
-                    GetColumnsAsync(selectedDatabaseName, objSelectedTable.Schema, objSelectedTable.Name);
+                    GarvaNor.TableInfo objSelectedTable = objSelectedDatabase.Tables.FirstOrDefault(x => x.SchemaAndName == strSelectedDatabaseAndTable);
+                    RetrieveTableColumns(selectedDatabaseName, objSelectedTable.Schema, objSelectedTable.Name);
                 }
                 // Set on every path, so Apply never closes the dialog, even after a successful
                 // save.

@@ -43,6 +43,14 @@ namespace BrivaRel
             Close();
         }
 
+        /// <summary>
+        /// Closes the dialog from outside, e.g. when the intro is hidden.
+        /// </summary>
+        public void CloseDialog()
+        {
+            Close();
+        }
+
         protected override void Dispose(bool disposing)
         {
             if (disposing && components != null)

@@ -325,7 +325,7 @@ namespace BrivaRel
                 if(!Globals.SSAddIn.CurrentLicensePlan.IsFeatureSupportedByCurrentPlan(FeatureNames.USER_DEFINED_DEFAULTS))
                     LicenseUtilities.ShowUnsupportedFeatureDialog(FeatureNames.USER_DEFINED_DEFAULTS);
                 else//Trial
-                    System.Diagnostics.Process.Start(ThisAddIn.UpdateURL + AddinUtilities.GetSSAddInVersion());
+                    System.Diagnostics.Process.Start(SSAddIn.UpdateURL + AddinUtilities.GetSSAddInVersion());
             }
             catch (Exception ex)
             {

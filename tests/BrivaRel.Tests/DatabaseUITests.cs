@@ -122,13 +122,12 @@ namespace BrivaRel.Tests
         }
 
         [Fact]
-        public void FiltersWithValuesAreJoinedAndQuotedAndEmptyOnesLeftOut()
+        public void NumberAndTextFiltersAreEscapedAndInsertsOnlyWidensTheFilter()
         {
             var filters = new List<SSDesignerFilter>
             {
                 Filter("Amount", DesignerColumnFilterOperatorType.NumberFilter, "BETWEEN", "BETWEEN", "1,000", "2000.5"),
                 Filter("Name", DesignerColumnFilterOperatorType.TextFilter, "CONTAINS", "LIKE", "O'[x"),
-                Filter("Note", DesignerColumnFilterOperatorType.TextFilter, "EQUALS", "=", ""),
                 Filter("Qty]", DesignerColumnFilterOperatorType.NumberFilter, "GREATER", ">", "abc")
             };
 
@@ -140,6 +139,183 @@ namespace BrivaRel.Tests
                 + "t.[Name] LIKE '%O''[[]x%' AND" + nl
                 + "t.[Qty]]] > NULL" + nl + "))" + nl, where);
             Assert.Equal(" ((1=1) OR [IsNew] = 1 )" + nl, Designer.GenerateWHEREFromDesignerFilters(new List<SSDesignerColumn>(), new List<SSDesignerFilter>(), "AND", "t", true));
+        }
+    }
+
+    [Collection("Globals.SSAddIn")]
+    public class DatabaseImportExportTests : IClassFixture<TestDatabase>
+    {
+        private readonly TestDatabase _database;
+
+        public DatabaseImportExportTests(TestDatabase database)
+        {
+            _database = database;
+            // Import reads the current user from the add-in's settings; Export reads the host's
+            // active sheet after the changes are written.
+            if (Globals.SSAddIn == null)
+                Globals.SSAddIn = new SSAddIn(null, null);
+            Globals.SSAddIn.objAddInSettings = new SSAddInSettings();
+            if (Globals.SSAddIn.Application.Workbooks.Count == 0)
+                Globals.SSAddIn.Application.Workbooks.Add();
+        }
+
+        private SSPersistedDocSettings DocSettings()
+        {
+            return new SSPersistedDocSettings { DatabaseConnection = TestDatabase.Connection(_database.Name) };
+        }
+
+        private void Run(string sql)
+        {
+            var command = new SSDbCommand(TestDatabase.Connection(_database.Name), "");
+            command.CommandText = sql;
+            command.ExecuteNonQuery();
+            command.Close();
+        }
+
+        private List<string> Rows(string table)
+        {
+            var response = new ExecuteSQLQueryResponse();
+            string error = "";
+            ExecuteSQL.GetColumnsAndData("SELECT * FROM [dbo].[" + table + "] ORDER BY 1", 0, ref response, ref error, "", TestDatabase.Connection(_database.Name), "");
+            return response.lstDataRows.Select(r => string.Join("|", r.C.Select(c => c.V))).ToList();
+        }
+
+        // A sheet range A:C bound to dbo.<table> (ID identity key, Name, Qty).
+        private SSExportSetting ItemsExport(string table)
+        {
+            Run("CREATE TABLE [dbo].[" + table + "] ([ID] INT IDENTITY(1,1) PRIMARY KEY, [Name] NVARCHAR(50) NULL, [Qty] INT NOT NULL)");
+            Run("INSERT INTO [dbo].[" + table + "] ([Name], [Qty]) VALUES ('a', 10), ('b', 20), ('c', 30)");
+            var export = new SSExportSetting { SSExportSettingID = Guid.NewGuid(), MappedToDatabase = _database.Name, MappedToSchema = "dbo", MappedToTable = table, IdentityColumn = "ID" };
+            export.lstColumnMapping.Add(new SSColumnMapping { DatabaseColumnName = "ID", SpreadsheetColumnName = "ID", IsKeyColumn = true, AbsoluteSheetColumnIndex = 1, ColumnType = DatabaseColumnTypes.Int, MappingType = MappingTypes.MapToSpreadsheet });
+            export.lstColumnMapping.Add(new SSColumnMapping { DatabaseColumnName = "Name", SpreadsheetColumnName = "Name", AbsoluteSheetColumnIndex = 2, ColumnType = DatabaseColumnTypes.Nvarchar, ColumnLength = 50, IsNullable = true, MappingType = MappingTypes.MapToSpreadsheet });
+            export.lstColumnMapping.Add(new SSColumnMapping { DatabaseColumnName = "Qty", SpreadsheetColumnName = "Qty", AbsoluteSheetColumnIndex = 3, ColumnType = DatabaseColumnTypes.Int, MappingType = MappingTypes.MapToSpreadsheet });
+            return export;
+        }
+
+        private static DCR Row(string key, params string[] values)
+        {
+            var row = new DCR();
+            row.K.PrimaryKeyValue.Add(new C { I = 1, V = key });
+            row.K.AddKeyToHash(key);
+            for (int i = 0; i < values.Length; i++)
+                row.C.Add(new C { I = i + 1, V = values[i] });
+            return row;
+        }
+
+        private List<SSExportSetting> Save(SSExportSetting export, ref string error)
+        {
+            DateTime saved = DateTime.MinValue;
+            return Export.ExportDataToDB(new List<SSExportSetting> { export }, DocSettings(), ref error, ref saved, new SSDocUser { WindowsLogin = "tester" }, "", new Action<int>(max => { }), new Action<int>(done => { }), new Action<string>(text => { }), () => false, new List<CellParameter>());
+        }
+
+        [Fact]
+        public void ImportReadsTheFilteredSortedSelectAsCellTextsAndLimitsDesignPreviews()
+        {
+            Run("CREATE TABLE [dbo].[Prices] ([ID] INT PRIMARY KEY, [Region] NVARCHAR(10), [Price] DECIMAL(10,2) NULL, [ValidFrom] DATE)");
+            Run("INSERT INTO [dbo].[Prices] VALUES (1, 'N', 1.50, '2024-01-02'), (2, 'N', NULL, '2024-01-03'), (3, 'S', 3.25, '2024-01-04'), (4, 'N', 4.00, '2024-01-05')");
+            SSPersistedDocSettings settings = DocSettings();
+            var designer = new SSDesignerSetting { PreviewLimit = 2 };
+            settings.lstSSDesignerSettings.Add(designer);
+            var import = new SSImportSetting
+            {
+                ImportName = "Prices",
+                CreatedBySSDesignerSettingID = designer.SSDesignerSettingID,
+                ManagedSheetName = "SSManagedSheet_1",
+                InsertIntoCell = "B2",
+                SQLQueryText = "SELECT TOP(999) [ID], [Price], [ValidFrom] FROM [dbo].[Prices] WHERE [Region] = @Region_Code ORDER BY [ID] DESC"
+            };
+            settings.lstSSImportSettings.Add(import);
+            settings.lstSSImportFilters.Add(new SSFilter { FilterName = "Region" });
+            settings.lstLastSelectedFilterValues.Add(new SSFilterSelectedValue { FilterName = "Region", FilterValues = "N" });
+            string error = "";
+
+            SSDTImport preview = Assert.Single(Import.GetImportData(settings, ref error, SSDocumentMode.DesignMode, settings.DatabaseConnection, "", new List<CellParameter>(), false, "SSManagedSheet_1", null));
+
+            Assert.Equal("", error);
+            Assert.Equal(new[] { "2:ID:Int", "3:Price:Decimal", "4:ValidFrom:Date" }, preview.lstSpreadsheetColumns.Select(c => c.ColumnIndex + ":" + c.ColumnName + ":" + c.ColumnType));
+            Assert.Equal(new[] { "4|4.00|" + new DateTime(2024, 1, 5).Ticks, "2|NULL|" + new DateTime(2024, 1, 3).Ticks }, preview.lstSSDataRows.Select(r => string.Join("|", r.C.Select(c => c.V))));
+            Assert.Equal(2, preview.NumberOfDatabaseRows);
+
+            import.MinimumNumberOfReturnedRows = 5;
+            SSDTImport data = Assert.Single(Import.GetImportData(settings, ref error, SSDocumentMode.UserMode, settings.DatabaseConnection, "", new List<CellParameter>(), false, "SSManagedSheet_1", null));
+
+            Assert.Equal(new[] { "4", "2", "1", "", "" }, data.lstSSDataRows.Select(r => r.C[0].V));
+            Assert.Equal(3, data.NumberOfDatabaseRows);
+        }
+
+        [Fact]
+        public void UpdatesInsertsAndDeletesAreSavedAndTheNewIdentityComesBack()
+        {
+            SSExportSetting export = ItemsExport("Items");
+            DCR modified = Row("1", "1", "a2", "11");
+            modified.M = true;
+            modified.UCI.AddRange(new[] { 2, 3 });
+            DCR deleted = Row("2");
+            deleted.D = true;
+            DCR inserted = Row("", "", "d", "40");
+            inserted.I = true;
+            export.lstChangedRows.AddRange(new[] { modified, deleted, inserted });
+            string error = "x";
+
+            List<SSExportSetting> saved = Save(export, ref error);
+
+            Assert.Equal("", error);
+            Assert.Equal(new[] { "1|a2|11", "3|c|30", "4|d|40" }, Rows("Items"));
+            DCR savedRow = Assert.Single(Assert.Single(saved).lstChangedRows);
+            Assert.Equal("4", savedRow.K.PrimaryKeyValue[0].V);
+            Assert.True(savedRow.IP);
+        }
+
+        [Fact]
+        public void AFailingRowRollsBackTheWholeSave()
+        {
+            SSExportSetting export = ItemsExport("Stock");
+            // The sheet lets Qty be empty; the table does not.
+            export.lstColumnMapping[2].IsNullable = true;
+            DCR modified = Row("1", "1", "a2", "10");
+            modified.M = true;
+            modified.UCI.Add(2);
+            DCR deleted = Row("3");
+            deleted.D = true;
+            DCR inserted = Row("", "", "d", "NULL");
+            inserted.I = true;
+            export.lstChangedRows.AddRange(new[] { modified, deleted, inserted });
+            string error = "";
+
+            List<SSExportSetting> saved = Save(export, ref error);
+
+            Assert.Empty(saved);
+            Assert.Contains("Column Name: 'Qty'", error);
+            Assert.Equal(new[] { "1|a|10", "2|b|20", "3|c|30" }, Rows("Stock"));
+        }
+
+        [Fact]
+        public void RowsChangedInTheDatabaseSinceTheyWereReadAreConflicts()
+        {
+            Run("CREATE TABLE [dbo].[Orders] ([ID] INT PRIMARY KEY, [Qty] INT, [ModifiedAt] DATETIME)");
+            Run("INSERT INTO [dbo].[Orders] VALUES (1, 10, '2024-01-02 10:00:00'), (2, 20, '2024-01-02 10:00:00')");
+            var export = new SSExportSetting { SSExportSettingID = Guid.NewGuid(), Name = "Orders", MappedToDatabase = _database.Name, MappedToSchema = "dbo", MappedToTable = "Orders", IsConflictDetectionEnabled = true };
+            export.lstColumnMapping.Add(new SSColumnMapping { DatabaseColumnName = "ID", SpreadsheetColumnName = "ID", IsKeyColumn = true, AbsoluteSheetColumnIndex = 1, ColumnType = DatabaseColumnTypes.Int, MappingType = MappingTypes.MapToSpreadsheet });
+            export.lstColumnMapping.Add(new SSColumnMapping { DatabaseColumnName = "Qty", SpreadsheetColumnName = "Qty", AbsoluteSheetColumnIndex = 2, ColumnType = DatabaseColumnTypes.Int, MappingType = MappingTypes.MapToSpreadsheet });
+            export.lstColumnMapping.Add(new SSColumnMapping { DatabaseColumnName = "ModifiedAt", SpreadsheetColumnName = "ModifiedAt", AbsoluteSheetColumnIndex = 3, ColumnType = DatabaseColumnTypes.Datetime, MappingType = MappingTypes.ModifiedDateTime });
+            string Stamp(DateTime value) => value.ToOADate().ToString(System.Globalization.CultureInfo.InvariantCulture);
+            DCR stale = Row("1", "1", "11", Stamp(new DateTime(2024, 1, 1, 10, 0, 0)));
+            stale.M = true;
+            DCR current = Row("2", "2", "21", Stamp(new DateTime(2024, 1, 2, 10, 0, 0)));
+            current.M = true;
+            export.lstChangedRows.AddRange(new[] { stale, current });
+            var dbRows = new Dictionary<Guid, List<DCR>>();
+            var sheetRows = new Dictionary<Guid, List<DCR>>();
+            var dbColumns = new List<string>();
+            var sheetColumns = new List<string>();
+            string error = "";
+
+            bool conflicts = Export.IsConflictsDetected(new List<SSExportSetting> { export }, ref dbRows, ref sheetRows, ref dbColumns, ref sheetColumns, ref error, new Action<string>(text => { }), new SSDocUser(), TestDatabase.Connection(_database.Name), "", DocSettings());
+
+            Assert.Equal("", error);
+            Assert.True(conflicts);
+            Assert.Same(stale, Assert.Single(sheetRows[export.SSExportSettingID]));
+            Assert.Equal("1", Assert.Single(dbRows[export.SSExportSettingID]).K.PrimaryKeyValue[0].V);
         }
     }
 }

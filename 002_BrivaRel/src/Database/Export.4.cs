@@ -183,9 +183,9 @@ namespace BrivaRel.Database
                                         double dblDocLastSavedTimestampValue;
                                         if (double.TryParse(strDocLastSavedTimestampValue, System.Globalization.NumberStyles.Number, System.Globalization.CultureInfo.GetCultureInfo("en-us"), out dblDocLastSavedTimestampValue))
                                         {
-                                            if (dblDocLastSavedTimestampValue < 100000000)
+                                            if (dblDocLastSavedTimestampValue < 60)
                                             {
-                                                dblDocLastSavedTimestampValue = dblDocLastSavedTimestampValue + 10000000;
+                                                dblDocLastSavedTimestampValue = dblDocLastSavedTimestampValue + 1;
                                             }
 
                                             dtDocLastSavedTimestampValue = DateTime.FromOADate(dblDocLastSavedTimestampValue);
@@ -210,7 +210,7 @@ namespace BrivaRel.Database
                                         if ((ConflictDetectionDBTimestamp - dtDocLastSavedTimestampValue).TotalMilliseconds > 0)
                                         {
                                             //Retrieve the row, now that we know there's been a conflict and it's important
-                                            DCR dbRow = lstChangedSpreadsheetRows.GetRange(startIndex, stopIndex - startIndex + 1).Find(x => x.K == objPrimaryKey);
+                                            DCR dbRow = lstChangedSpreadsheetRows.GetRange(startIndex, stopIndex - startIndex + 1).Find(x => x.K.PrimaryKeyHash == objPrimaryKey.PrimaryKeyHash);
                                             
                                             //Create a new row
                                             DCR dcRow = new DCR();

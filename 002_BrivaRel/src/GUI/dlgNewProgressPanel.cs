@@ -8,15 +8,19 @@ namespace BrivaRel.GUI
     /// <summary>
     /// Modal progress window: once shown it raises OnStartExecute, which starts the work, and it
     /// closes when the work reports back through ProcessingFinished (OK) or
-    /// OnProcessingFinished(result) (OK on true, Cancel on false).
+    /// OnProcessingFinished(result) (OK on true, Cancel on false). Work that reports its steps
+    /// (SetMaxProgress/SetCurrentProgress) gets a step bar, and work that listens to
+    /// OnUserCanceled gets a Cancel button.
     /// </summary>
     public class dlgNewProgressPanel : Form
     {
         private System.ComponentModel.IContainer components = null;
         private Label lblProgressText;
         private ProgressBar pbProgress;
+        private Button btnCancel;
 
         public event Action OnStartExecute;
+        public event Action OnUserCanceled;
 
         public dlgNewProgressPanel(string title)
         {
@@ -35,6 +39,11 @@ namespace BrivaRel.GUI
         {
             try
             {
+                if (OnUserCanceled != null)
+                {
+                    btnCancel.Visible = true;
+                    this.ClientSize = new Size(384, 104);
+                }
                 if (OnStartExecute != null)
                     OnStartExecute();
             }
@@ -59,6 +68,43 @@ namespace BrivaRel.GUI
         public void OnProcessingFinished(bool result)
         {
             CloseDialog(result ? DialogResult.OK : DialogResult.Cancel);
+        }
+        /// <summary>
+        /// The number of steps the work has.
+        /// </summary>
+        public void SetMaxProgress(int max)
+        {
+            if (InvokeRequired)
+            {
+                BeginInvoke(new Action(() => SetMaxProgress(max)));
+                return;
+            }
+            pbProgress.Style = ProgressBarStyle.Continuous;
+            pbProgress.Maximum = Math.Max(max, 1);
+            pbProgress.Value = 0;
+        }
+
+        /// <summary>
+        /// The number of steps done so far.
+        /// </summary>
+        public void SetCurrentProgress(int current)
+        {
+            if (InvokeRequired)
+            {
+                BeginInvoke(new Action(() => SetCurrentProgress(current)));
+                return;
+            }
+            pbProgress.Value = Math.Min(Math.Max(current, 0), pbProgress.Maximum);
+            pbProgress.Update();
+        }
+
+        /// <summary>
+        /// Tells the work to stop; it closes the dialog when it has stopped.
+        /// </summary>
+        private void btnCancel_Click(object sender, EventArgs e)
+        {
+            btnCancel.Enabled = false;
+            OnUserCanceled?.Invoke();
         }
         #endregion
 
@@ -90,6 +136,7 @@ namespace BrivaRel.GUI
         {
             this.lblProgressText = new Label();
             this.pbProgress = new ProgressBar();
+            this.btnCancel = new Button();
             this.SuspendLayout();
             // 
             // lblProgressText
@@ -109,6 +156,17 @@ namespace BrivaRel.GUI
             this.pbProgress.Style = ProgressBarStyle.Marquee;
             this.pbProgress.TabIndex = 1;
             // 
+            // btnCancel
+            // 
+            this.btnCancel.Location = new Point(297, 70);
+            this.btnCancel.Name = "btnCancel";
+            this.btnCancel.Size = new Size(75, 23);
+            this.btnCancel.TabIndex = 2;
+            this.btnCancel.Text = "Cancel";
+            this.btnCancel.UseVisualStyleBackColor = true;
+            this.btnCancel.Visible = false;
+            this.btnCancel.Click += new EventHandler(this.btnCancel_Click);
+            // 
             // dlgNewProgressPanel
             // 
             this.AutoScaleDimensions = new SizeF(6F, 13F);
@@ -116,6 +174,7 @@ namespace BrivaRel.GUI
             this.BackColor = Color.White;
             this.ClientSize = new Size(384, 72);
             this.ControlBox = false;
+            this.Controls.Add(this.btnCancel);
             this.Controls.Add(this.pbProgress);
             this.Controls.Add(this.lblProgressText);
             this.FormBorderStyle = FormBorderStyle.FixedDialog;

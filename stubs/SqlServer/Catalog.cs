@@ -16,10 +16,11 @@ class Config
     public X509Certificate2 Certificate;
     List<string> _dbs = new();
     readonly Dictionary<string, (int Ver, HashSet<string> Exact, Dictionary<string, string> Folded)> _names = new();
-    readonly Dictionary<string, HashSet<(uint, short)>> _tiny = new();
+    readonly Dictionary<string, Dictionary<(uint, short), string>> _domains = new();
 
-    /// <summary>Columns of type tinyint (a smallint domain, which PostgreSQL reports as smallint in results).</summary>
-    public HashSet<(uint, short)> TinyColumns(string db) { lock (_names) return _tiny.TryGetValue(db, out var t) ? t : null; }
+    /// <summary>Columns of type tinyint, datetime and smalldatetime (domains, which PostgreSQL reports as their base types in
+    /// results), by table OID and column number, with the T-SQL type name.</summary>
+    public Dictionary<(uint, short), string> DomainColumns(string db) { lock (_names) return _domains.TryGetValue(db, out var t) ? t : null; }
 
     public Config(string pg)
     {
@@ -97,11 +98,12 @@ UNION SELECT nspname::text, true FROM pg_namespace WHERE nspname NOT LIKE 'pg\_%
                 var k = s.ToLowerInvariant();
                 folded[k] = folded.TryGetValue(k, out var o) && o != s ? null : s;
             }
-        var tiny = new HashSet<(uint, short)>();
-        using (var cmd = new NpgsqlCommand("SELECT a.attrelid::oid, a.attnum FROM pg_attribute a WHERE a.atttypid = 'tds.tinyint'::regtype AND NOT a.attisdropped", c))
+        var doms = new Dictionary<(uint, short), string>();
+        using (var cmd = new NpgsqlCommand(@"SELECT a.attrelid::oid, a.attnum, t.typname::text FROM pg_attribute a JOIN pg_type t ON t.oid = a.atttypid
+ WHERE t.typnamespace = 'tds'::regnamespace AND t.typname IN ('tinyint','datetime','smalldatetime') AND NOT a.attisdropped", c))
         using (var r = cmd.ExecuteReader())
-            while (r.Read()) tiny.Add((r.GetFieldValue<uint>(0), r.GetInt16(1)));
-        lock (_names) { _names[db] = (ver, exact, folded); _tiny[db] = tiny; }
+            while (r.Read()) doms[(r.GetFieldValue<uint>(0), r.GetInt16(1))] = r.GetString(2);
+        lock (_names) { _names[db] = (ver, exact, folded); _domains[db] = doms; }
         return (exact, folded);
     }
 }
@@ -109,7 +111,7 @@ UNION SELECT nspname::text, true FROM pg_namespace WHERE nspname NOT LIKE 'pg\_%
 static class Catalog
 {
     public static readonly HashSet<string> Legacy = new(StringComparer.OrdinalIgnoreCase) { "sysobjects", "sysdatabases", "syscolumns" };
-    const string Version = "tds-standin-8";
+    const string Version = "tds-standin-9";
 
     /// <summary>Installs the catalog into template1 (so new databases get it), "master", and every existing database.</summary>
     public static void InstallAll(Config cfg)
@@ -249,14 +251,47 @@ FROM b $$;
 
 CREATE FUNCTION sys.tsql_expr(e text) RETURNS text LANGUAGE sql IMMUTABLE AS $$
  SELECT regexp_replace(regexp_replace(regexp_replace(regexp_replace(regexp_replace(e,
-  '::[a-z_. ]+(\([0-9, ]+\))?(\[\])?', '', 'g'),
-  'LOCALTIMESTAMP|CURRENT_TIMESTAMP|now\(\)', 'getdate()', 'g'),
+  '::[a-z_.]+(\([0-9, ]+\))?( varying| precision| with(out)? time zone)?(\([0-9, ]+\))?(\[\])?', '', 'g'),
+  'LOCALTIMESTAMP(\(\d\))?|CURRENT_TIMESTAMP(\(\d\))?|now\(\)', 'getdate()', 'g'),
   'gen_random_uuid\(\)', 'newid()', 'g'),
   ' !~~ ', ' NOT LIKE ', 'g'), ' ~~ ', ' LIKE ', 'g') $$;
 
 CREATE FUNCTION sys.tsql_default(e text) RETURNS text LANGUAGE sql IMMUTABLE AS $$
  SELECT CASE WHEN x = 'true' THEN '((1))' WHEN x = 'false' THEN '((0))' WHEN x ~ '^\(?-?[0-9.]+\)?$' THEN '((' || btrim(x, '()') || '))' ELSE '(' || x || ')' END
  FROM (SELECT sys.tsql_expr(e) AS x) s $$;
+
+-- PostgreSQL's double-quoted identifiers as T-SQL [bracketed] ones, outside string literals.
+CREATE FUNCTION sys.tsql_idents(s text) RETURNS text LANGUAGE plpgsql IMMUTABLE AS $$
+DECLARE r text := ''; i int := 1; ch text; q text := NULL;
+BEGIN
+ WHILE i <= length(s) LOOP
+  ch := substr(s, i, 1);
+  IF q = '''' THEN r := r || ch; IF ch = '''' THEN q := NULL; END IF;
+  ELSIF q = '""' THEN
+   IF ch = '""' AND substr(s, i + 1, 1) = '""' THEN r := r || ch; i := i + 1;
+   ELSIF ch = '""' THEN r := r || ']'; q := NULL;
+   ELSIF ch = ']' THEN r := r || ']]';
+   ELSE r := r || ch; END IF;
+  ELSIF ch = '''' THEN r := r || ch; q := '''';
+  ELSIF ch = '""' THEN r := r || '['; q := '""';
+  ELSE r := r || ch; END IF;
+  i := i + 1;
+ END LOOP;
+ RETURN r;
+END $$;
+
+-- A CHECK constraint's expression as SQL Server shows it: columns in brackets, casts and the parentheses they leave dropped.
+CREATE FUNCTION sys.tsql_check(e text, relid oid) RETURNS text LANGUAGE plpgsql STABLE AS $$
+DECLARE a record;
+BEGIN
+ e := replace(replace(sys.tsql_expr(e), ' NOT LIKE ', ' not like '), ' LIKE ', ' like ');
+ e := regexp_replace(e, '(?<![\w""])\((""[^""]*""|[A-Za-z_][\w$]*)\)', '\1', 'g');
+ FOR a IN SELECT attname FROM pg_attribute WHERE attrelid = relid AND attnum > 0 AND NOT attisdropped ORDER BY length(attname) DESC LOOP
+  e := regexp_replace(e, '(?<![\w""''.\[])' || regexp_replace(quote_ident(a.attname), '([.^$*+?()\[\]{}|\\])', '\\\1', 'g') || '(?![\w""(])',
+   '[' || replace(replace(a.attname, '\', '\\'), ']', ']]') || ']', 'g');
+ END LOOP;
+ RETURN e;
+END $$;
 
 CREATE FUNCTION sys.row_count(obj int) RETURNS bigint LANGUAGE plpgsql STABLE AS $$
 DECLARE n bigint;
@@ -278,7 +313,8 @@ FROM (VALUES ('image',34,34,16,0,0),('text',35,35,16,0,0),('uniqueidentifier',36
 
 CREATE VIEW sys.databases AS
 SELECT d.datname::varchar AS name, d.oid::int AS database_id, NULL::bytea AS owner_sid, NULL::timestamp AS create_date,
- 150::smallint AS compatibility_level, 'SQL_Latin1_General_CP1_CI_AS'::varchar AS collation_name, 0::smallint AS user_access,
+ 150::smallint AS compatibility_level,
+ COALESCE(substring(shobj_description(d.oid, 'pg_database') FROM '^collation=(\w+)$'), 'SQL_Latin1_General_CP1_CI_AS')::varchar AS collation_name, 0::smallint AS user_access,
  'MULTI_USER'::varchar AS user_access_desc, false AS is_read_only, 0::smallint AS state, 'ONLINE'::varchar AS state_desc,
  'SIMPLE'::varchar AS recovery_model_desc, false AS is_in_standby
 FROM pg_database d WHERE NOT d.datistemplate AND d.datname <> 'postgres';
@@ -388,6 +424,22 @@ SELECT o.name, o.object_id, o.principal_id, o.schema_id, o.parent_object_id, o.t
  o.is_ms_shipped, o.is_published, o.is_schema_published, d.adnum::int AS parent_column_id,
  sys.tsql_default(pg_get_expr(d.adbin, d.adrelid))::varchar AS definition, false AS is_system_named
 FROM sys.objects o JOIN pg_attrdef d ON d.oid = o.object_id WHERE o.type = 'D';
+
+CREATE VIEW sys.check_constraints AS
+SELECT o.name, o.object_id, o.principal_id, o.schema_id, o.parent_object_id, o.type, o.type_desc, o.create_date, o.modify_date,
+ o.is_ms_shipped, o.is_published, o.is_schema_published, false AS is_disabled, false AS is_not_for_replication, NOT k.convalidated AS is_not_trusted,
+ (CASE WHEN cardinality(k.conkey) = 1 THEN k.conkey[1] ELSE 0 END)::int AS parent_column_id,
+ sys.tsql_check(pg_get_expr(k.conbin, k.conrelid), k.conrelid)::varchar AS definition, true AS uses_database_collation, false AS is_system_named
+FROM sys.objects o JOIN pg_constraint k ON k.oid = o.object_id WHERE o.type = 'C';
+
+-- Views only (the stand-in has no procedures, functions or triggers): CREATE VIEW over PostgreSQL's own text of the query.
+CREATE VIEW sys.sql_modules AS
+SELECT c.oid::int AS object_id,
+ ('CREATE VIEW [' || replace(n.nspname, ']', ']]') || '].[' || replace(c.relname, ']', ']]') || '] AS' || chr(10)
+  || sys.tsql_idents(sys.tsql_expr(regexp_replace(pg_get_viewdef(c.oid, true), ';\s*$', ''))))::varchar AS definition,
+ true AS uses_ansi_nulls, true AS uses_quoted_identifier, false AS is_schema_bound, false AS uses_database_collation, false AS is_recompiled,
+ false AS null_on_null_input, NULL::int AS execute_as_principal_id, false AS uses_native_compilation
+FROM pg_class c JOIN pg_namespace n ON n.oid = c.relnamespace WHERE c.relkind IN ('v','m') AND sys.user_schema(c.relnamespace);
 
 CREATE VIEW sys.partitions AS
 SELECT (i.object_id::bigint * 1000 + i.index_id) AS partition_id, i.object_id, i.index_id, 1 AS partition_number,
@@ -547,6 +599,18 @@ BEGIN RETURN lastval(); EXCEPTION WHEN OTHERS THEN RETURN NULL; END $$;
 CREATE FUNCTION sys.quotename(s text, q text DEFAULT '[') RETURNS varchar LANGUAGE sql IMMUTABLE AS $$
  SELECT CASE WHEN q IN ('[', ']') THEN '[' || replace(s, ']', ']]') || ']' WHEN q = '""' THEN '""' || replace(s, '""', '""""') || '""'
   ELSE q || replace(s, q, q || q) || q END $$;
+
+-- Collation names for CREATE DATABASE ... COLLATE: the server's own (SQL Server names) and PostgreSQL's, spelled as identifiers.
+CREATE FUNCTION sys.fn_helpcollations() RETURNS TABLE(name varchar, description varchar) LANGUAGE sql STABLE AS $$
+ SELECT v.n::varchar, v.d::varchar FROM (VALUES
+  ('SQL_Latin1_General_CP1_CI_AS', 'Server default collation (the stand-in compares text as its PostgreSQL database does)'),
+  ('Latin1_General_CI_AS', 'Latin1-General, case-insensitive, accent-sensitive (accepted by name; text compares as in PostgreSQL)'),
+  ('Latin1_General_CI_AI', 'Latin1-General, case-insensitive, accent-insensitive (accepted by name; text compares as in PostgreSQL)')) v(n, d)
+ UNION ALL
+ SELECT regexp_replace(c.collname, '\W', '_', 'g')::varchar, ('PostgreSQL collation ' || min(c.collname::text))::varchar
+ FROM pg_collation c WHERE c.collname <> 'default'
+  AND c.collencoding IN (-1, (SELECT encoding FROM pg_database WHERE datname = current_database()))
+ GROUP BY 1 $$;
 
 CREATE FUNCTION sys.version() RETURNS varchar LANGUAGE sql STABLE AS $$
  SELECT ('Microsoft SQL Server 2019 (stand-in: TDS front end over ' || pg_catalog.version() || ')')::varchar $$;

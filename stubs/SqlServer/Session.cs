@@ -30,6 +30,7 @@ class Session : Translator.IContext
     string _resolveDb;
     TokenWriter _w;
     bool _done;
+    int _line = 1; // line in the batch of the statement being run, for error and info messages
 
     public Session(TcpClient tcp, Config cfg) { _tcp = tcp; _cfg = cfg; }
 
@@ -63,6 +64,7 @@ class Session : Translator.IContext
                 var (type, status, data) = m.Value;
                 _w = new TokenWriter();
                 _done = false;
+                _line = 1;
                 if ((status & 0x18) != 0) Reset((status & 0x10) != 0);
                 try
                 {
@@ -376,6 +378,7 @@ class Session : Translator.IContext
     {
         var saveVars = _vars;
         var saveSpell = _spell;
+        int saveLine = _line;
         _vars = vars;
         try
         {
@@ -393,13 +396,14 @@ class Session : Translator.IContext
             foreach (var s in new Splitter(toks).All()) Exec(s);
         }
         catch (ReturnSignal) { }
-        finally { _vars = saveVars; _spell = saveSpell; }
+        finally { _vars = saveVars; _spell = saveSpell; _line = saveLine; }
     }
 
     void Exec(Stmt s)
     {
         if (s.Cond != null)
         {
+            if (s.Cond.Count > 0 && s.Cond[0].Line > 0) _line = s.Cond[0].Line;
             bool b;
             try { b = Convert.ToInt32(Eval(s.Cond, "CASE WHEN ({0}) THEN 1 ELSE 0 END")) == 1; }
             catch (TdsError e) { Error(e); throw new BatchAbort(); }
@@ -407,6 +411,7 @@ class Session : Translator.IContext
             return;
         }
         if (s.Body != null) { foreach (var x in s.Body) Exec(x); return; }
+        if (s.T.Count > 0 && s.T[0].Line > 0) _line = s.T[0].Line;
         try { Simple(s.T); }
         catch (TdsError e) { Error(e); throw new BatchAbort(); }
         catch (PostgresException e) { Error(Map(e)); throw new BatchAbort(); }
@@ -417,12 +422,12 @@ class Session : Translator.IContext
 
     void Error(TdsError e)
     {
-        _w.Message(true, e.Number == 0 ? 50000 : e.Number, 1, e.Class, e.Message, _cfg.ServerName, 1);
+        _w.Message(true, e.Number == 0 ? 50000 : e.Number, 1, e.Class, e.Message, _cfg.ServerName, _line);
         _w.Done(_rpc ? (byte)0xFF : (byte)0xFD, 0x03, 0, 0);
         _done = true;
     }
 
-    void Info(string msg, int number = 0, byte cls = 0) => _w.Message(false, number, 1, cls, msg, _cfg.ServerName, 1);
+    void Info(string msg, int number = 0, byte cls = 0) => _w.Message(false, number, 1, cls, msg, _cfg.ServerName, _line);
 
     void DoneStmt(int curCmd, long count, bool withCount)
     {
@@ -572,7 +577,7 @@ class Session : Translator.IContext
     long WriteResult(NpgsqlDataReader r, string db)
     {
         var schema = r.GetColumnSchema();
-        var tiny = _cfg.TinyColumns(db);
+        var doms = _cfg.DomainColumns(db);
         var cols = new List<TdsColumn>();
         for (int i = 0; i < r.FieldCount; i++)
         {
@@ -580,9 +585,12 @@ class Session : Translator.IContext
             var ft = r.GetFieldType(i);
             string dn = (sc.DataTypeName ?? "").ToLowerInvariant();
             var col = new TdsColumn { Name = r.GetName(i) == "?column?" ? "" : r.GetName(i) };
+            // tinyint, datetime and smalldatetime are domains, reported as their base types: a table or view column is looked up
+            // by its declared type; an expression of typmod 3 (CAST(x AS datetime)) is taken for datetime.
+            bool fromTable = sc.TableOID is uint to && to != 0 && sc.ColumnAttributeNumber is short;
+            string dom = fromTable && doms != null && doms.TryGetValue(((uint)sc.TableOID, (short)sc.ColumnAttributeNumber), out var dn0) ? dn0 : null;
             if (ft == typeof(bool)) col.Kind = ColKind.Bit;
-            else if (ft == typeof(short))
-                col.Kind = tiny != null && sc.TableOID is uint to && sc.ColumnAttributeNumber is short an && tiny.Contains((to, an)) ? ColKind.Int1 : ColKind.Int2;
+            else if (ft == typeof(short)) col.Kind = dom == "tinyint" ? ColKind.Int1 : ColKind.Int2;
             else if (ft == typeof(int)) col.Kind = ColKind.Int4;
             else if (ft == typeof(long) || ft == typeof(uint)) col.Kind = ColKind.Int8;
             else if (ft == typeof(float)) col.Kind = ColKind.Float4;
@@ -596,7 +604,8 @@ class Session : Translator.IContext
             else if (ft == typeof(byte[])) col.Kind = ColKind.VarBinary;
             else if (ft == typeof(Guid)) col.Kind = ColKind.Guid;
             else if (ft == typeof(DateTime) || ft == typeof(DateOnly) || ft == typeof(DateTimeOffset))
-                col.Kind = dn.StartsWith("date") ? ColKind.Date : dn.Contains("with time zone") ? ColKind.DateTimeOffset : ColKind.DateTime2;
+                col.Kind = dn.StartsWith("date") ? ColKind.Date : dn.Contains("with time zone") ? ColKind.DateTimeOffset
+                    : dom == "smalldatetime" ? ColKind.SmallDateTime : dom == "datetime" || (!fromTable && sc.NumericPrecision == 3) ? ColKind.DateTime : ColKind.DateTime2;
             else if ((ft == typeof(TimeSpan) || ft == typeof(TimeOnly)) && dn.StartsWith("time")) col.Kind = ColKind.Time;
             else
             {
@@ -762,7 +771,18 @@ class Session : Translator.IContext
         if (_inTran) throw new TdsError(226, "CREATE DATABASE statement not allowed within multi-statement transaction.");
         string name = t[2].V;
         if (_cfg.FindDatabase(name) != null) throw new TdsError(1801, "Database '" + name + "' already exists. Choose a different database name.");
+        // COLLATE takes a name from sys.fn_helpcollations(); it is recorded for sys.databases, text still compares as PostgreSQL's does.
+        string coll = null;
+        int ci = t.FindIndex(x => x.Is("COLLATE"));
+        if (ci > 0)
+        {
+            if (ci + 1 >= t.Count) throw new TdsError(102, "Incorrect syntax near 'COLLATE'.", 15);
+            using var q = new NpgsqlCommand("SELECT name FROM sys.fn_helpcollations() WHERE lower(name) = lower(@n) ORDER BY name = @n DESC LIMIT 1", Conn(_db));
+            q.Parameters.AddWithValue("n", t[ci + 1].V);
+            coll = q.ExecuteScalar() as string ?? throw new TdsError(448, "Invalid collation '" + t[ci + 1].V + "'.");
+        }
         using (var cmd = new NpgsqlCommand("CREATE DATABASE " + Translator.Quote(name), Conn(_db))) cmd.ExecuteNonQuery();
+        if (coll != null) Pg(Conn(_db), "COMMENT ON DATABASE " + Translator.Quote(name) + " IS " + Translator.Str("collation=" + coll));
         _cfg.Refresh();
         DoneStmt(0, 0, false);
     }
@@ -1011,6 +1031,7 @@ class Session : Translator.IContext
         }
         if (!_vars.TryGetValue(v.ToLowerInvariant(), out var x)) throw new TdsError(137, "Must declare the scalar variable \"" + v + "\".");
         if (x.V == null) return x.Type != null ? "CAST(NULL AS " + x.Type + ")" : "NULL";
+        if (x.Type == "tds.datetime" && x.V is DateTime) return "CAST(" + ToLiteral(x.V) + " AS tds.datetime)"; // reported as datetime
         return ToLiteral(x.V);
     }
 

@@ -14,6 +14,7 @@ class Tok
     public string[] Parts;   // K.Name: the parts of a (multi-part) name, unquoted
     public bool Star;        // K.Name followed by .*
     public bool Bracketed;   // K.Name with a [quoted] part
+    public int Line;         // line in the batch (1-based) where the token starts
     public Tok(K k, string v) { K = k; V = v; }
     public bool Is(string w) => K == K.Word && string.Equals(V, w, StringComparison.OrdinalIgnoreCase);
     public bool IsOp(string o) => K == K.Op && V == o;
@@ -33,9 +34,11 @@ static class Lexer
     public static List<Tok> Lex(string s)
     {
         var r = new List<Tok>();
-        int i = 0, n = s.Length;
+        int i = 0, n = s.Length, line = 1, counted = 0, start = 0;
         while (i < n)
         {
+            if (r.Count > 0 && r[^1].Line == 0) r[^1].Line = LineAt(s, start, ref counted, ref line);
+            start = i;
             char c = s[i];
             if (char.IsWhiteSpace(c)) { i++; continue; }
             if (c == '-' && i + 1 < n && s[i + 1] == '-') { while (i < n && s[i] != '\n') i++; continue; }
@@ -117,7 +120,14 @@ static class Lexer
             r.Add(new Tok(K.Op, c.ToString()));
             i++;
         }
+        if (r.Count > 0 && r[^1].Line == 0) r[^1].Line = LineAt(s, start, ref counted, ref line);
         return r;
+    }
+
+    static int LineAt(string s, int pos, ref int counted, ref int line)
+    {
+        for (; counted < pos; counted++) if (s[counted] == '\n') line++;
+        return line;
     }
 }
 
@@ -707,7 +717,7 @@ class Translator
                         continue;
                     }
                     break;
-                case "CURRENT_TIMESTAMP": W("LOCALTIMESTAMP"); continue;
+                case "CURRENT_TIMESTAMP": W("LOCALTIMESTAMP(3)"); continue;
                 case "SYSTEM_USER": case "SESSION_USER": case "USER": case "CURRENT_USER": W("session_user::varchar"); continue;
                 case "CAST": case "CONVERT": i = Func(sb, t, i, W); continue;
             }
@@ -768,7 +778,8 @@ class Translator
                     W("sys." + (u == "DATEDIFF_BIG" ? "datediff" : u.ToLowerInvariant()) + "(" + Str(part.ToLowerInvariant()) + ", " + rest + ")");
                     return c;
                 }
-            case "GETDATE": case "SYSDATETIME": W("LOCALTIMESTAMP"); return c;
+            case "GETDATE": W("LOCALTIMESTAMP(3)"); return c; // datetime: typmod 3 is reported as datetime
+            case "SYSDATETIME": W("LOCALTIMESTAMP"); return c;
             case "GETUTCDATE": case "SYSUTCDATETIME": W("(now() AT TIME ZONE 'UTC')"); return c;
             case "SYSDATETIMEOFFSET": W("now()"); return c;
             case "SUSER_SNAME": case "SUSER_NAME": case "USER_NAME": case "ORIGINAL_LOGIN": W("session_user::varchar"); return c;

@@ -121,7 +121,7 @@ class PreloginTlsStream : Stream
 }
 
 /// <summary>Column kinds the stand-in sends back.</summary>
-enum ColKind { Bit, Int1, Int2, Int4, Int8, Float4, Float8, Decimal, NVarChar, VarBinary, Guid, Date, Time, DateTime2, DateTimeOffset }
+enum ColKind { Bit, Int1, Int2, Int4, Int8, Float4, Float8, Decimal, NVarChar, VarBinary, Guid, Date, Time, DateTime2, DateTimeOffset, DateTime, SmallDateTime }
 
 class TdsColumn
 {
@@ -234,6 +234,8 @@ class TokenWriter
             case ColKind.Time: Byte(0x29); Byte(7); break;
             case ColKind.DateTime2: Byte(0x2A); Byte(7); break;
             case ColKind.DateTimeOffset: Byte(0x2B); Byte(7); break;
+            case ColKind.DateTime: Byte(0x6F); Byte(8); break;
+            case ColKind.SmallDateTime: Byte(0x6F); Byte(4); break;
         }
     }
 
@@ -315,6 +317,22 @@ class TokenWriter
                     var dto = v is DateTimeOffset o ? o : new DateTimeOffset(DateTime.SpecifyKind(ToDateTime(v), DateTimeKind.Utc));
                     var u = dto.UtcDateTime;
                     Byte(10); Time5(u.TimeOfDay.Ticks); Date3(u); _w.Write((short)dto.Offset.TotalMinutes); break;
+                }
+            case ColKind.DateTime:
+                {
+                    // days since 1900-01-01, then 1/300 seconds since midnight
+                    var dt = ToDateTime(v);
+                    long t300 = (long)Math.Round(dt.TimeOfDay.Ticks * 300m / TimeSpan.TicksPerSecond, MidpointRounding.AwayFromZero);
+                    var day = dt.Date;
+                    if (t300 >= 300L * 86400) { t300 = 0; day = day.AddDays(1); }
+                    Byte(8); _w.Write((int)(day - new DateTime(1900, 1, 1)).TotalDays); _w.Write((uint)t300); break;
+                }
+            case ColKind.SmallDateTime:
+                {
+                    // days since 1900-01-01, then minutes since midnight
+                    var dt = ToDateTime(v);
+                    var m = new DateTime(dt.Year, dt.Month, dt.Day, dt.Hour, dt.Minute, 0).AddMinutes(dt.Second >= 30 ? 1 : 0);
+                    Byte(4); _w.Write((ushort)(m.Date - new DateTime(1900, 1, 1)).TotalDays); _w.Write((ushort)m.TimeOfDay.TotalMinutes); break;
                 }
         }
     }
@@ -491,7 +509,8 @@ class TdsReader
             case 0x24: c.Kind = ColKind.Guid; break;
             case 0x28: c.Kind = ColKind.Date; break;
             case 0x29: c.Kind = ColKind.Time; break;
-            case 0x6F: case 0x2A: c.Kind = ColKind.DateTime2; break;
+            case 0x6F: c.Kind = t.Len == 4 ? ColKind.SmallDateTime : ColKind.DateTime; break;
+            case 0x2A: c.Kind = ColKind.DateTime2; break;
             case 0x2B: c.Kind = ColKind.DateTimeOffset; break;
             case 0xA5: case 0xAD: case 0x22: c.Kind = ColKind.VarBinary; c.Length = t.Len == 0xFFFF || t.Type == 0x22 ? -1 : t.Len; break;
             case 0xE7: case 0xEF: c.Kind = ColKind.NVarChar; c.Length = t.Len == 0xFFFF ? -1 : t.Len / 2; break;

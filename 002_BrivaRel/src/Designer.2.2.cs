@@ -100,7 +100,7 @@ namespace BrivaRel
                 DesignerSettingsErrors dsErrorType = objDesignerSetting.IsDesignerSettingsValid(objSSWorkbook.objPersistedDocSettings.DatabaseConnection,
                         objSSWorkbook.SQLPasswordNotSavedInDocument);
 
-                if (dsErrorType == DesignerSettingsErrors.NotAllRequiredColumnsMapped)
+                if (dsErrorType == DesignerSettingsErrors.NoKeyColumn)
                 {
                     //Turn ON worksheet and workbook events.
                     Globals.SSAddIn.Application.ScreenUpdating = true;
@@ -117,7 +117,7 @@ namespace BrivaRel
                     }
                     return;
                 }
-                else if (dsErrorType == DesignerSettingsErrors.NotAllKeyColumnsMapped)
+                else if (dsErrorType == DesignerSettingsErrors.KeysNotUnique)
                 {
                     //Turn ON worksheet and workbook events.
                     Globals.SSAddIn.Application.ScreenUpdating = true;
@@ -156,7 +156,7 @@ namespace BrivaRel
                 {
                     foreach (SSForeignKey lookup in export.lstIntegrityCheck)
                     {
-                        SSImportSetting lookupSetting = objSSWorkbook.objPersistedDocSettings.lstSSImportSettings.Find(x => x.CreatedBySSDesignerSettingID == lookup.LookupDesignerID);
+                        SSImportSetting lookupSetting = objSSWorkbook.objPersistedDocSettings.lstSSImportSettings.Find(x => x.ImportName == lookup.GetLookupImportName());
                         if (lookupSetting != null)
                         {
                             if (ExcelWorkbookUtilities.IsNameValid(objSSWorkbook.objWB, lookupSetting.GetDatabaseImportNameRangeName()))
@@ -219,7 +219,7 @@ namespace BrivaRel
                         var designerColumnLookup = objDesignerSetting.lstColumnLookups.Find(x => x.DatabaseColumnName == col.DatabaseColumnInfo.DatabaseColumnName);
                         if (designerColumnLookup == null)
                         {
-                            strImportSQL = strImportSQL + strImportTab + objDesignerSetting.MappedToTable + ".[" + col.DatabaseColumnInfo.DatabaseColumnName + "]";
+                            strImportSQL = strImportSQL + strImportTab + objDesignerSetting.MappedToTable + "].[" + col.DatabaseColumnInfo.DatabaseColumnName + "]";
                             if (col.IsFormulaColumn)
                             {
                                 strImportSQL = strImportSQL + strImportTabC + intFormulaStartCol.ToString() + "]";
@@ -242,23 +242,24 @@ namespace BrivaRel
                     }
 
                     //Add FROM AND JOIN CLAUSE
-                    strImportSQL = strImportSQL + strQueryFromTableJoinClause + Environment.NewLine + strImportTab + objDesignerSetting.MappedToDatabase + ".[" + objDesignerSetting.MappedToSchema + ".["
+                    strImportSQL = strImportSQL + strQueryFromTableJoinClause + Environment.NewLine + strImportTab + objDesignerSetting.MappedToDatabase + "].[" + objDesignerSetting.MappedToSchema + "].["
                         + objDesignerSetting.MappedToTable + strImport_tableAlias + objDesignerSetting.MappedToTable + "]" + Environment.NewLine;
-                    List<SSDesignerColumnLookup> lookupColumns = objDesignerSetting.lstColumnLookups.FindAll(x => x.LookupType == ColumnLookupType.SingleTable);
+                    List<SSDesignerColumnLookup> lookupColumns = objDesignerSetting.lstColumnLookups.FindAll(x => x.LookupType == LookupTypes.Database);
                     foreach (SSDesignerColumnLookup lookup in lookupColumns)
                     {
                         var lookupAlias = lookup.GetLookupAlias();
                         strImportSQL = strImportSQL
                             + strImportLeftJoin + Environment.NewLine
-                            + strImportJoinTable + lookup.LookupInDatabase + ".[" + lookup.LookupTable.Schema + ".[" + lookup.LookupTable.Name + "]"
+                            + strImportJoinTable + lookup.LookupInDatabase + "].[" + lookup.LookupTable.Schema + "].[" + lookup.LookupTable.Name + "]"
                             + (lookup.FilterSQL.Length > 0 ? strImportJoinFilter + lookup.FilterSQL : "")
-                            + strImportJoinAlias + lookupAlias + strImportJoinOn + objDesignerSetting.MappedToTable + ".[" + lookup.DatabaseColumnName
+                            + strImportJoinAlias + lookupAlias + strImportJoinOn + objDesignerSetting.MappedToTable + "].[" + lookup.DatabaseColumnName
                             + strImportJoinEquals + lookupAlias + strImport_tableAliasKeyField + lookup.LookupTableKeyField + strImportJoinEnd + Environment.NewLine;
                     }
 
                     //Build Where Clause
-                    strImportSQL = strImportSQL + GenerateWHEREFromDesignerFilters(objDesignerSetting.lstColumnSettings, objDesignerSetting.lstFilterSettings,
-                        objDesignerSetting.FilterOperator, strImport_where + objDesignerSetting.MappedToTable + ".", objDesignerSetting.OnlyAllowInserts);
+                    string strWhereClause = GenerateWHEREFromDesignerFilters(objDesignerSetting.lstColumnSettings, objDesignerSetting.lstFilterSettings,
+                        objDesignerSetting.FilterOperator, strImport_where + objDesignerSetting.MappedToTable + "]", objDesignerSetting.OnlyAllowInserts);
+                    strImportSQL = strImportSQL + (strWhereClause.Length > 0 ? " WHERE" : "") + strWhereClause;
 
                     //Build Order By Clause
                     strImportSQL = strImportSQL + GenerateORDERBYFromSorting(objDesignerSetting.lstSortSettings, lookupColumns, objDesignerSetting.MappedToTable);
@@ -361,13 +362,13 @@ namespace BrivaRel
                         }
                     }
 
-                    List<SSDesignerColumnLookup> lookupForKeyColumnsOnly = objDesignerSetting.lstColumnLookups.FindAll(x => x.LookupType == ColumnLookupType.SingleTable);
+                    List<SSDesignerColumnLookup> lookupForKeyColumnsOnly = objDesignerSetting.lstColumnLookups.FindAll(x => x.LookupType == LookupTypes.Database);
                     string strAJoinClause = "";
                     foreach (SSDesignerColumnLookup lookup in lookupForKeyColumnsOnly)
                     {
                         string lookupAlias = strImport_where + lookup.DatabaseColumnName + strImport_bi_tableAlias;
                         strAJoinClause = strAJoinClause + strImportLeftJoin + Environment.NewLine
-                            + strImportJoinTable + lookup.LookupInDatabase + ".[" + lookup.LookupTable.Schema + ".[" + lookup.LookupTable.Name + strImportPivotJoinTableEnd
+                            + strImportJoinTable + lookup.LookupInDatabase + "].[" + lookup.LookupTable.Schema + "].[" + lookup.LookupTable.Name + strImportPivotJoinTableEnd
                             + (lookup.FilterSQL.Length > 0 ? strImportPivotJoinFilter + lookup.FilterSQL : "")
                             + strImportJoinAlias + lookupAlias + strImportPivotJoinOn + lookup.DatabaseColumnName
                             + strImportJoinEquals + lookupAlias + strImport_tableAliasKeyField + lookup.LookupTableKeyField + strImportJoinEnd + Environment.NewLine;
@@ -395,11 +396,11 @@ namespace BrivaRel
                     }
 
                     string strWhereClause = GenerateWHEREFromDesignerFilters(objDesignerSetting.lstColumnSettings, objDesignerSetting.lstFilterSettings,
-                        objDesignerSetting.FilterOperator, "", objDesignerSetting.OnlyAllowInserts);
-                    string strOrderByClause = GenerateORDERBYFromSorting(objDesignerSetting.lstSortSettings, lookupForKeyColumnsOnly, "bi.");
+                        objDesignerSetting.FilterOperator, "bi", objDesignerSetting.OnlyAllowInserts);
+                    string strOrderByClause = GenerateORDERBYFromSorting(objDesignerSetting.lstSortSettings, lookupForKeyColumnsOnly, "bi");
 
                     strImportSQL = strImportSQL + strImportSQL_s + Environment.NewLine
-                        + strImportSQL_bi_s + objDesignerSetting.MappedToDatabase + ".[" + objDesignerSetting.MappedToSchema + ".[" + objDesignerSetting.MappedToTable + "]" + Environment.NewLine
+                        + strImportSQL_bi_s + objDesignerSetting.MappedToDatabase + "].[" + objDesignerSetting.MappedToSchema + "].[" + objDesignerSetting.MappedToTable + "]" + Environment.NewLine
                         + strImportPivotClause + Environment.NewLine
                         + pivotAggregate + strImportPivotValueOpen + objDesignerSetting.PivotValueColumn + strImportPivotFor + objDesignerSetting.PivotKeyColumn + strImportPivotIn + pivotSpecificCols + strImportPivotEnd + Environment.NewLine
                         + strImportPivotSelect + Environment.NewLine
@@ -407,7 +408,7 @@ namespace BrivaRel
                         + nonPivotCols + dynamicSQL + (trailingCols.Length > 0 ? strImportPivotColumnSeparator : "") + Environment.NewLine
                         + trailingCols + Environment.NewLine
                         + strImportPivotFrom + Environment.NewLine
-                        + strAJoinClause + strWhereClause + strImportGroupBy + Environment.NewLine
+                        + strAJoinClause + (strWhereClause.Length > 0 ? " WHERE" : "") + strWhereClause + strImportGroupBy + Environment.NewLine
                         + groupByCols + Environment.NewLine
                         + strOrderByClause;
                 }
@@ -498,7 +499,7 @@ namespace BrivaRel
                         }
                         else if (objDesignerSetting.ModifiedDateColumnName == col.DatabaseColumnInfo.DatabaseColumnName)
                         {
-                            objColMapping.MappingType = MappingTypes.ModifiedDate;
+                            objColMapping.MappingType = MappingTypes.ModifiedDateTime;
                         }
                         else if (objDesignerSetting.CreatedByColumnName == col.DatabaseColumnInfo.DatabaseColumnName)
                         {
@@ -506,24 +507,24 @@ namespace BrivaRel
                         }
                         else if (objDesignerSetting.CreatedDateColumnName == col.DatabaseColumnInfo.DatabaseColumnName)
                         {
-                            objColMapping.MappingType = MappingTypes.CreatedDate;
+                            objColMapping.MappingType = MappingTypes.CreatedDateTime;
                         }
                         else
                         {
                             if (col.IsReadOnly && (!col.IsKeyColumn && !col.IsFormulaColumn))
                             {
-                                objColMapping.MappingType = MappingTypes.ReadOnly;
+                                objColMapping.MappingType = MappingTypes.UnusedDBColumn;
                             }
                             else
                             {
                                 if (col.MappedToSQLQuery.Length > 0)
                                 {
-                                    objColMapping.MappingType = MappingTypes.SQLQuery;
+                                    objColMapping.MappingType = MappingTypes.MapToSQLQuery;
                                     objColMapping.MappedToSQLQuery = col.MappedToSQLQuery;
                                 }
                                 else
                                 {
-                                    objColMapping.MappingType = MappingTypes.DatabaseColumn;
+                                    objColMapping.MappingType = MappingTypes.MapToSpreadsheet;
                                 }
                             }
                         }
@@ -532,19 +533,19 @@ namespace BrivaRel
                     {
                         if (col.MappedToSQLQuery.Length > 0)
                         {
-                            objColMapping.MappingType = MappingTypes.SQLQuery;
+                            objColMapping.MappingType = MappingTypes.MapToSQLQuery;
                             objColMapping.MappedToSQLQuery = col.MappedToSQLQuery;
                         }
                         else if (objDesignerSetting.PivotKeyColumn == col.DatabaseColumnInfo.DatabaseColumnName)
                         {
-                            objColMapping.MappingType = MappingTypes.Pivot;
-                            objColMapping.AbsoluteSheetColumnIndex = 1;
+                            objColMapping.MappingType = MappingTypes.PivotKeyColumn;
+                            objColMapping.AbsoluteSheetColumnIndex = 0;
                             objColMapping.SpreadsheetColumnName = "";
                         }
                         else
                         {
-                            objColMapping.AbsoluteSheetColumnIndex = 1;
-                            objColMapping.MappingType = MappingTypes.ReadOnly;
+                            objColMapping.AbsoluteSheetColumnIndex = 0;
+                            objColMapping.MappingType = MappingTypes.UnusedDBColumn;
                             objColMapping.SpreadsheetColumnName = "";
                         }
                     }
@@ -650,8 +651,8 @@ namespace BrivaRel
                             continue;
                         }
                         SetupColumnNumberFormatting(col, objTableRange, intTableColumnIndex);
-                        if (col.IsKeyColumn || col.IsReadOnly || objColMapping.MappingType == MappingTypes.ModifiedBy || objColMapping.MappingType == MappingTypes.ModifiedDate
-                            || objColMapping.MappingType == MappingTypes.CreatedBy || objColMapping.MappingType == MappingTypes.CreatedDate)
+                        if (col.IsKeyColumn || col.IsReadOnly || objColMapping.MappingType == MappingTypes.ModifiedBy || objColMapping.MappingType == MappingTypes.ModifiedDateTime
+                            || objColMapping.MappingType == MappingTypes.CreatedBy || objColMapping.MappingType == MappingTypes.CreatedDateTime)
                         {
                             objTableRange.ListObject.ListColumns[intTableColumnIndex].DataBodyRange.Font.Color = ColorTranslator.ToOle(Color.DarkGray);
                         }
@@ -710,8 +711,8 @@ namespace BrivaRel
                                 SSColumnMapping objColMapping = lstColumnMapping.Find(x => x.AbsoluteSheetColumnIndex == excelTableChange.CurrentExcelColumnIndex);
                                 SSDesignerColumn designerColumn = lstColumnSettings.Find(x => x.DatabaseColumnInfo.DatabaseColumnName == objColMapping.DatabaseColumnName);
                                 SetupColumnNumberFormatting(designerColumn, objTableRange, intTableColumnIndex);
-                                if (designerColumn.IsKeyColumn || designerColumn.IsReadOnly || objColMapping.MappingType == MappingTypes.ModifiedBy || objColMapping.MappingType == MappingTypes.ModifiedDate
-                                    || objColMapping.MappingType == MappingTypes.CreatedBy || objColMapping.MappingType == MappingTypes.CreatedDate)
+                                if (designerColumn.IsKeyColumn || designerColumn.IsReadOnly || objColMapping.MappingType == MappingTypes.ModifiedBy || objColMapping.MappingType == MappingTypes.ModifiedDateTime
+                                    || objColMapping.MappingType == MappingTypes.CreatedBy || objColMapping.MappingType == MappingTypes.CreatedDateTime)
                                 {
                                     objTableRange.ListObject.ListColumns[intTableColumnIndex].DataBodyRange.Font.Color = ColorTranslator.ToOle(Color.DarkGray);
                                     break;
@@ -748,8 +749,8 @@ namespace BrivaRel
                                 {
                                     SSColumnMapping objColMapping = lstColumnMapping.Find(x => x.DatabaseColumnName == designerColumn.DatabaseColumnInfo.DatabaseColumnName);
                                     int intTableColumnIndex = objDesignerSetting.GetExcelTableIndexForColumn(designerColumn);
-                                    if (designerColumn.IsKeyColumn || designerColumn.IsReadOnly || objColMapping.MappingType == MappingTypes.ModifiedBy || objColMapping.MappingType == MappingTypes.ModifiedDate
-                                        || objColMapping.MappingType == MappingTypes.CreatedBy || objColMapping.MappingType == MappingTypes.CreatedDate)
+                                    if (designerColumn.IsKeyColumn || designerColumn.IsReadOnly || objColMapping.MappingType == MappingTypes.ModifiedBy || objColMapping.MappingType == MappingTypes.ModifiedDateTime
+                                        || objColMapping.MappingType == MappingTypes.CreatedBy || objColMapping.MappingType == MappingTypes.CreatedDateTime)
                                     {
                                         objTableRange.ListObject.ListColumns[intTableColumnIndex].DataBodyRange.Font.Color = ColorTranslator.ToOle(Color.DarkGray);
                                     }
@@ -776,15 +777,15 @@ namespace BrivaRel
                                         }
                                         continue;
                                     }
-                                    if (!objColMapping.IsKeyColumn && objColMapping.MappingType != MappingTypes.ModifiedBy && objColMapping.MappingType != MappingTypes.ModifiedDate
-                                        && objColMapping.MappingType != MappingTypes.CreatedBy && objColMapping.MappingType != MappingTypes.CreatedDate)
+                                    if (!objColMapping.IsKeyColumn && objColMapping.MappingType != MappingTypes.ModifiedBy && objColMapping.MappingType != MappingTypes.ModifiedDateTime
+                                        && objColMapping.MappingType != MappingTypes.CreatedBy && objColMapping.MappingType != MappingTypes.CreatedDateTime)
                                     {
                                         objTableRange.ListObject.ListColumns.Add();
                                     }
                                     object objFormatResult = objTableRange.ListObject.ListColumns[intTableColumnIndex].DataBodyRange.ClearFormats();
                                     SetupColumnNumberFormatting(col, objTableRange, intTableColumnIndex);
-                                    if (col.IsKeyColumn || col.IsReadOnly || objColMapping.MappingType == MappingTypes.ModifiedBy || objColMapping.MappingType == MappingTypes.ModifiedDate
-                                        || objColMapping.MappingType == MappingTypes.CreatedBy || objColMapping.MappingType == MappingTypes.CreatedDate)
+                                    if (col.IsKeyColumn || col.IsReadOnly || objColMapping.MappingType == MappingTypes.ModifiedBy || objColMapping.MappingType == MappingTypes.ModifiedDateTime
+                                        || objColMapping.MappingType == MappingTypes.CreatedBy || objColMapping.MappingType == MappingTypes.CreatedDateTime)
                                     {
                                         objTableRange.ListObject.ListColumns[intTableColumnIndex].DataBodyRange.Font.Color = ColorTranslator.ToOle(Color.DarkGray);
                                     }
@@ -966,16 +967,16 @@ namespace BrivaRel
 
                 bool blnIsConflictDetectionColChosen = false;
                 strConflictDetectionColumn = "";
-                if (lstColumnMapping.Find(x => x.MappingType == MappingTypes.DatabaseColumn) != null)
+                if (lstColumnMapping.Find(x => x.MappingType == MappingTypes.MapToSpreadsheet) != null)
                 {
-                    if (lstColumnMapping.Find(x => x.MappingType == MappingTypes.ModifiedDate) != null)
+                    if (lstColumnMapping.Find(x => x.MappingType == MappingTypes.ModifiedDateTime) != null)
                     {
                         if (objDesignerSetting.IsConflictDetectionEnabled)
                         {
                             if (!objDesignerSetting.HasPivotedColumns())
                             {
                                 blnIsConflictDetectionColChosen = true;
-                                strConflictDetectionColumn = lstColumnMapping.Find(x => x.MappingType == MappingTypes.ModifiedDate).DatabaseColumnName;
+                                strConflictDetectionColumn = lstColumnMapping.Find(x => x.MappingType == MappingTypes.ModifiedDateTime).DatabaseColumnName;
                             }
                         }
                     }
@@ -989,11 +990,11 @@ namespace BrivaRel
                     {
                         if (objDesignerSetting.lstColumnSettings.Find(y => y.DatabaseColumnInfo.DatabaseColumnName == lookup.DatabaseColumnName).ShowColumn)
                         {
-                            if (lookup.LookupType == ColumnLookupType.SingleTable)
+                            if (lookup.LookupType == LookupTypes.FixedList)
                             {
                                 SSForeignKey SSimportLookup = new SSForeignKey()
                                 {
-                                    LookupType = LookupTypes.SingleTableLookup,
+                                    LookupType = LookupTypes.FixedList,
                                     AllowNullForNullableColumns = lookup.AllowNullForNullableColumns,
                                     lstLookupFixedList = lookup.GetListWithFixedItems(),
                                     ParentDatabaseColumnName = lookup.DatabaseColumnName,
@@ -1005,7 +1006,7 @@ namespace BrivaRel
                             {
                                 SSForeignKey SSimportLookup = new SSForeignKey()
                                 {
-                                    LookupType = LookupTypes.Regularlookup,
+                                    LookupType = LookupTypes.Database,
                                     AllowNullForNullableColumns = lookup.AllowNullForNullableColumns,
                                     Database = lookup.LookupInDatabase,
                                     FKField = lookup.LookupTableKeyField,
@@ -1094,8 +1095,8 @@ namespace BrivaRel
                 AddinUtilities.FinalReleaseComObject(objActiveWorksheet);
 
                 // create the database objects and load the data into the sheet
-                dlgProgress dlgResults = new dlgProgress(dlgProgress.enumProcessTasks.CreateDBTypes_UpdateSpreadsheetWithDatabaseValues,
-                    objSSWorkbook, importSetting.ImportName, false, false);
+                dlgProgress dlgResults = new dlgProgress(dlgProgress.enumProcessTasks.ImportFromDatabase,
+                    objSSWorkbook, importSetting.ImportName, false, false, null);
                 NativeWindow excelWindow = ExcelWorkbookUtilities.GetExcelWindow();
                 System.Windows.Forms.DialogResult progressResult = dlgResults.ShowDialog(excelWindow);
                 excelWindow.ReleaseHandle();

@@ -17,7 +17,7 @@ namespace BrivaRel
         }
     }
 
-    public static class SSPersistedDocSettingsExtensions
+    public static partial class SSPersistedDocSettingsExtensions
     {
         /// <summary>
         /// Checks if SpreadDesigner have unsaved changes

@@ -77,7 +77,7 @@ namespace BrivaRel
                 // Outside production, or in design mode, this flag also enables preview updates,
                 // the duplicate warning and the intro dialog.
                 bool _bShowDatabaseExecutionTimesInPopup = (
-                    AddinUtilities.GetAddInSettings().objApplicationMode != SSApplicationMode.Production) || (_objSSWorkbook.objDocumentUserMode == DocumentUserModes.Design);
+                    AddinUtilities.GetAddInSettings().objApplicationMode != SSApplicationMode.Production) || (_objSSWorkbook.objDocumentUserMode == SSDocumentMode.DesignMode);
 
                 // A newly created hidden sheet stays hidden even when the debugging flag is set;
                 // only an existing one is made visible. Either way it is registered as a managed

@@ -127,7 +127,7 @@ namespace BrivaRel
 				_objBGWorker.RunWorkerCompleted +=
 					new RunWorkerCompletedEventHandler(Load_RunWorkerCompleted);
 
-				var sheetsPreLoadingScript = (from a in objSSWorkbook.objPersistedDocSettings.DataProcessingScripts where a.ExecutionTrigger == ExecutionTrigger.PRE_LOADING select a).ToList();
+				var sheetsPreLoadingScript = (from a in objSSWorkbook.objPersistedDocSettings.DataProcessingScripts where a.ScriptType == DataProcessingScriptType.PreDataPull select a).ToList();
 
 				// Pre-loading scripts run only when the document has PRE_LOADING scripts and the
 				// sheet list is null or non-empty. An empty list skips the scripts and goes

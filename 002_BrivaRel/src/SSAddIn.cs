@@ -51,6 +51,11 @@ namespace BrivaRel
 
         public Icon DragIconWithKey { get; set; }
 
+        /// <summary>
+        /// The vendor's page for the add-in's version, which the version is appended to.
+        /// </summary>
+        public static string UpdateURL = "https://brivarel.com/";
+
         #endregion
 
         #region Intro dialogs
@@ -69,7 +74,7 @@ namespace BrivaRel
 
         public dlgIntro05SaveAndRefresh objdlgDataUpdated { get; set; }
 
-        public dlgIntro05SaveAndRefresh objdlgUpdateFirstValue { get; set; }
+        public dlgIntroUpdateAValue objdlgUpdateFirstValue { get; set; }
 
         #endregion
 

@@ -8,5 +8,10 @@ namespace BrivaRel
         public const string c_strAppTitle = "BrivaRel";
         public const string c_strAppTitleWithError = "BrivaRel - Error";
         public const string c_strSwitchingOnAutoSaveNotSupported = "Switching on AutoSave is not supported in workbooks that are linked to a database by BrivaRel. AutoSave has been switched off again.";
+
+        /// <summary>
+        /// The sheet column name of a GUID column, which the change recording treats apart (SSWorkbook.GetDataFromCellsInRange).
+        /// </summary>
+        public const string CIGUID = "CIGUID";
     }
 }

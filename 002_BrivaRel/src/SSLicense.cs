@@ -273,7 +273,7 @@ namespace BrivaRel
                 strKeyString = strKeyString.Replace(" ", "");
             }
 
-            strMachineKey = Common.EncryptString(strKeyString);
+            strMachineKey = Common.EncryptString3Des(strKeyString);
             return strMachineKey;
         }
 

@@ -85,7 +85,7 @@ namespace BrivaRel
             if (objSSExportSetting.HasPivotedColumns())
             {
                 List<SSColumnMapping> lstPivotedMappings = objSSExportSetting.lstColumnMapping.FindAll(delegate (SSColumnMapping x) {
-                    if (x.MappingType == SSConstants.CmPivotedValue)
+                    if (x.DatabaseColumnName == objSSExportSetting.PivotValueColumn)
                     {
                         return x.IsVisible;
                     }
@@ -213,14 +213,14 @@ namespace BrivaRel
                     }
                 }
             }
-            // Holds the sheet columns of CmIdentity mappings. When the identity column is edited,
+            // Holds the sheet columns of identity column mappings. When the identity column is edited,
             // keyColumnChanged is also set, and the identity branch below handles it first.
-            List<int> keyColumns = (from x in objSSExportSetting.lstColumnMapping.FindAll(x => x.MappingType == SSConstants.CmIdentity) select x.AbsoluteSheetColumnIndex).ToList<int>();
+            List<int> keyColumns = (from x in objSSExportSetting.lstColumnMapping.FindAll(x => x.DatabaseColumnName == objSSExportSetting.IdentityColumn) select x.AbsoluteSheetColumnIndex).ToList<int>();
             bool identityColumnChanged = false;
             int identityColumnIndex = 0;
             if (objSSExportSetting.HasIdentityColumn())
             {
-                identityColumnIndex = objSSExportSetting.lstColumnMapping.Find(x => x.MappingType == SSConstants.CmIdentity).AbsoluteSheetColumnIndex;
+                identityColumnIndex = objSSExportSetting.lstColumnMapping.Find(x => x.DatabaseColumnName == objSSExportSetting.IdentityColumn).AbsoluteSheetColumnIndex;
                 if (identityColumnIndex >= firstColumn && identityColumnIndex <= lastColumn)
                 {
                     identityColumnChanged = true;
@@ -258,13 +258,7 @@ namespace BrivaRel
                                 // All pivoted columns share the mapping of the first pivoted
                                 // column. For example, if the first pivoted column is 6 and there
                                 // are 3 pivoted columns, columns 6..8 use column 6's mapping.
-                                int firstPivotedColumnAbsoluteSheetIndex = objSSExportSetting.lstColumnMapping.Find(delegate (SSColumnMapping x) {
-                                    if ((x.MappingType != SSConstants.CmPivotedHiddenHeader) && (x.MappingType != SSConstants.CmPivotedHiddenValue))
-                                    {
-                                        return (x.MappingType == SSConstants.CmPivotedValue);
-                                    }
-                                    return true;
-                                }).AbsoluteSheetColumnIndex;
+                                int firstPivotedColumnAbsoluteSheetIndex = objSSExportSetting.lstColumnMapping.Find(x => x.DatabaseColumnName == objSSExportSetting.PivotValueColumn).AbsoluteSheetColumnIndex;
                                 int lastPivotedColumnAbsoluteSheetIndex = (firstPivotedColumnAbsoluteSheetIndex + objSSExportSetting.lstPivotedColumns.Count) - 1;
                                 if ((iChangedColumnAbsoluteSheetIndex >= firstPivotedColumnAbsoluteSheetIndex) && (iChangedColumnAbsoluteSheetIndex <= lastPivotedColumnAbsoluteSheetIndex))
                                 {
@@ -277,7 +271,7 @@ namespace BrivaRel
                             }
                             if (objColMap != null)
                             {
-                                if ((objColMap.MappingType == SSConstants.CmReadOnly) || objColMap.IsReadOnly)
+                                if ((objColMap.MappingType == MappingTypes.UnusedDBColumn) || objColMap.IsReadOnly)
                                 {
                                     string strValue = "";
                                     if (tableValues != null)
@@ -608,13 +602,7 @@ namespace BrivaRel
                     }
                     else
                     {
-                        int firstPivotedColumnAbsoluteSheetIndex = objSSExportSetting.lstColumnMapping.Find(delegate (SSColumnMapping x) {
-                            if ((x.MappingType != SSConstants.CmPivotedHiddenHeader) && (x.MappingType != SSConstants.CmPivotedHiddenValue))
-                            {
-                                return (x.MappingType == SSConstants.CmPivotedValue);
-                            }
-                            return true;
-                        }).AbsoluteSheetColumnIndex;
+                        int firstPivotedColumnAbsoluteSheetIndex = objSSExportSetting.lstColumnMapping.Find(x => x.DatabaseColumnName == objSSExportSetting.PivotValueColumn).AbsoluteSheetColumnIndex;
                         int lastPivotedColumnAbsoluteSheetIndex = (firstPivotedColumnAbsoluteSheetIndex + objSSExportSetting.lstPivotedColumns.Count) - 1;
                         if (iChangedColumnAbsoluteSheetIndex >= firstPivotedColumnAbsoluteSheetIndex && iChangedColumnAbsoluteSheetIndex <= lastPivotedColumnAbsoluteSheetIndex)
                         {
@@ -627,11 +615,11 @@ namespace BrivaRel
                     }
                     if (objColMap != null)
                     {
-                        // Datatype checks apply only to CmNormal columns that are not in
+                        // Datatype checks apply only to MapToSpreadsheet columns that are not in
                         // lstIntegrityCheck. Drop-down columns are checked against lookup texts
                         // below. The value shown in the message is cut to 50 characters plus
                         // "...".
-                        if (objColMap.MappingType == SSConstants.CmNormal)
+                        if (objColMap.MappingType == MappingTypes.MapToSpreadsheet)
                         {
                             if (objSSExportSetting.lstIntegrityCheck.Find(x => x.ParentDatabaseColumnName == objColMap.DatabaseColumnName) == null)
                             {
@@ -694,8 +682,8 @@ namespace BrivaRel
                 }
             }
             int iModifiedTimeAbsColIndex = 0;
-            SSColumnMapping mapping = objSSExportSetting.lstColumnMapping.Find(x => x.MappingType == SSConstants.CmLastModifiedTime);
-            SSColumnMapping mapping2 = objSSExportSetting.lstColumnMapping.Find(x => x.MappingType == SSConstants.CmCIGuid);
+            SSColumnMapping mapping = objSSExportSetting.lstColumnMapping.Find(x => x.MappingType == MappingTypes.ModifiedDateTime);
+            SSColumnMapping mapping2 = objSSExportSetting.lstColumnMapping.Find(x => x.SpreadsheetColumnName.Equals(SSConstants.CIGUID));
             if (mapping != null)
             {
                 iModifiedTimeAbsColIndex = mapping.AbsoluteSheetColumnIndex;

@@ -1,4 +1,5 @@
 using Microsoft.Win32;
+using BrivaRel.GarvaNor;
 using BrivaRel.GarvaNor.Data;
 using BrivaRel.Utilities;
 using System;
@@ -281,7 +282,7 @@ namespace BrivaRel
         {
           // Exports with a DDL lookup need every import filter to have a selected value. The
           // counts must match, otherwise the save stops before anything is counted or sent.
-          if (objExport.lstColumnMapping.Find(x => (x.MappingType == GarvaNor.Data.MappingType.DDLLookUp)) != null)
+          if (objExport.lstColumnMapping.Find(x => objExport.lstIntegrityCheck.Exists(y => y.ParentDatabaseColumnName == x.DatabaseColumnName)) != null)
           {
             if (_objDocSettings.lstSSImportFilters.Count !=
                   _objDocSettings.lstLastSelectedFilterValues.Count)
@@ -755,8 +756,8 @@ namespace BrivaRel
           var lstRowsToUpdate = objChangedExcelData.lstChangedRows.FindAll(x => x.M || x.I);
           lstRowsToUpdate = lstRowsToUpdate.OrderBy(x => x.K.TemporaryRowIndex).ToList();
 
-          var objLastChangedByColMapping = objChangedExcelData.lstColumnMapping.Find(x => x.MappingType == MappingType.LastChangedBy);
-          var objLastChangedDateTimeColMapping = objChangedExcelData.lstColumnMapping.Find(x => x.MappingType == MappingType.LastChangedDateTime);
+          var objLastChangedByColMapping = objChangedExcelData.lstColumnMapping.Find(x => x.MappingType == GarvaNor.MappingTypes.ModifiedBy);
+          var objLastChangedDateTimeColMapping = objChangedExcelData.lstColumnMapping.Find(x => x.MappingType == GarvaNor.MappingTypes.ModifiedDateTime);
 
           for (int i = 0; i <= lstRowsToUpdate.Count - 1; i = i + 1)
           {
@@ -801,8 +802,8 @@ namespace BrivaRel
 
           iStartIdx = 0;
 
-          var objInsertedDateTimeColMapping = objChangedExcelData.lstColumnMapping.Find(x => x.MappingType == MappingType.InsertedDateTime);
-          var objInsertedByColMapping = objChangedExcelData.lstColumnMapping.Find(x => x.MappingType == MappingType.InsertedBy);
+          var objInsertedDateTimeColMapping = objChangedExcelData.lstColumnMapping.Find(x => x.MappingType == GarvaNor.MappingTypes.CreatedDateTime);
+          var objInsertedByColMapping = objChangedExcelData.lstColumnMapping.Find(x => x.MappingType == GarvaNor.MappingTypes.CreatedBy);
 
           for (int i = 0; i <= lstNewRows.Count - 1; i = i + 1)
           {
@@ -901,7 +902,7 @@ namespace BrivaRel
         {
           _swMeasureTimeToExportData.Stop();
 
-          UsageTracking.TrackAction(UsageTracking.TrackedActionsEnum.DataStoredIntoTargetDBSuccessfully.GetEnumDescription(),
+          UsageTracking.TrackAction(UsageTracking.TrackedActionsEnum.DataStoredIntoTargetDBSuccessfully.GetDescription(),
                                                                                   "ModifiedRows: " + _iModifiedRows.ToString() +
                                                                                   ", DeletedRows: " + _iDeletedRows.ToString() +
                                                                                   ", InsertedRows: " + _iInsertedRows.ToString() +

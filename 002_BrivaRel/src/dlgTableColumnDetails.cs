@@ -229,7 +229,7 @@ namespace BrivaRel
                 Dictionary<string, string> dictCurrentParameter = new Dictionary<string, string>();
                 SSWorkbook curSSWorkbook = SSWorkbookUtilities.GetActiveSSWorkbook(Globals.SSAddIn.Application.ActiveWorkbook);
                 List<string> lstSheets = ExcelWorkbookUtilities.GetVisibleSheetsInActiveWorkbook();
-                Dictionary<string, HashSet<string>> dictPath = curSSWorkbook.GetImportFilterControl().GetTreeFilterGroupParameters();
+                Dictionary<string, HashSet<string>> dictPath = curSSWorkbook.GetImportFilterControl()._TreeFilterGroupParameters;
 
                 dlgInsertParameter dlg = new dlgInsertParameter(dictCurrentParameter, curSSWorkbook.objPersistedDocSettings.lstSSImportFilters, lstSheets, dictPath, dlgInsertParameter.InsertFromDialog.DesignerColumnDetails);
                 DialogResult dlgResult = dlg.ShowDialog();

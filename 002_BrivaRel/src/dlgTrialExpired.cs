@@ -32,7 +32,7 @@ namespace BrivaRel
             catch (Exception ex)
             {
                 AddinUtilities.HandleError(ex.ToString(), System.Reflection.MethodInfo.GetCurrentMethod().Name);
-                AddinUtilities.ShowWarningMsg(this, "Failed to collect trial details for " + AddinUtilities.PRODUCT_NAME + " to display to you. Please contact " + AddinUtilities.PRODUCT_NAME + " support.");
+                AddinUtilities.ShowWarningMsg(this, "Failed to collect trial details for " + SSConstants.c_strAppTitle + " to display to you. Please contact " + SSConstants.c_strAppTitle + " support.");
             }
         }
 
@@ -43,13 +43,13 @@ namespace BrivaRel
                 DialogResult = DialogResult.OK;
                 // The add-in version is appended straight onto the buy URL. Close runs only if the
                 // browser starts; otherwise the warning below is shown.
-                System.Diagnostics.Process.Start(BrivaRel.AddinUtilities.URL_BUY_NOW + BrivaRel.AddinUtilities.GetSSAddInVersion());
+                System.Diagnostics.Process.Start(GarvaNor.Constants.ProductPricingAndPurchasingURL + BrivaRel.AddinUtilities.GetSSAddInVersion());
                 Close();
             }
             catch (Exception ex)
             {
                 AddinUtilities.HandleError(ex.ToString(), System.Reflection.MethodInfo.GetCurrentMethod().Name);
-                AddinUtilities.ShowWarningMsg(this, "Failed to buy " + AddinUtilities.PRODUCT_NAME + ". Please contact " + AddinUtilities.PRODUCT_NAME + " support.");
+                AddinUtilities.ShowWarningMsg(this, "Failed to buy " + SSConstants.c_strAppTitle + ". Please contact " + SSConstants.c_strAppTitle + " support.");
             }
         }
 
@@ -65,7 +65,7 @@ namespace BrivaRel
             catch (Exception ex)
             {
                 AddinUtilities.HandleError(ex.ToString(), System.Reflection.MethodInfo.GetCurrentMethod().Name);
-                AddinUtilities.ShowWarningMsg(this, "Failed to collect trial details for " + AddinUtilities.PRODUCT_NAME + " to display to you. Please contact " + AddinUtilities.PRODUCT_NAME + " support.");
+                AddinUtilities.ShowWarningMsg(this, "Failed to collect trial details for " + SSConstants.c_strAppTitle + " to display to you. Please contact " + SSConstants.c_strAppTitle + " support.");
             }
         }
     }

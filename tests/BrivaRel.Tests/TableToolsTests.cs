@@ -1,6 +1,6 @@
 #if BRIVAREL_UI
-// The table editor (TableEditorManager) logs through LogHandler and reads keys through Metadata,
-// which build only with the UI cluster; these tests are compiled when BRIVAREL_UI is defined.
+// The table editor (TableEditorManager) logs through LogHandler and reads foreign keys through
+// Metadata, which build only with the UI cluster; these tests are compiled when BRIVAREL_UI is defined.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -33,12 +33,46 @@ namespace BrivaRel.Tests
             command.Close();
         }
 
-        private List<DatabaseColumnInfo> Columns(string table)
+        // Name, type, nullability and length of each column, in order, as the catalog has them.
+        private List<(string Name, string Type, bool Nullable, int Length)> Columns(string table)
         {
-            string error = "";
-            List<DatabaseColumnInfo> columns = Metadata.GetTableColumns(_database.Name, "dbo", table, ref error, Connection(), "");
-            Assert.Equal("", error);
+            var command = new SSDbCommand(Connection(), "");
+            command.CommandText = "SELECT c.name, t.name AS type_name, c.is_nullable, c.max_length FROM sys.columns c " +
+                "INNER JOIN sys.types t ON t.user_type_id = c.user_type_id WHERE c.object_id = OBJECT_ID('dbo." + table + "') ORDER BY c.column_id";
+            var columns = new List<(string, string, bool, int)>();
+            using (var reader = command.ExecuteReader())
+            {
+                while (reader.Read())
+                {
+                    columns.Add((reader.GetString(0), reader.GetString(1), Convert.ToBoolean(reader[2]), Convert.ToInt32(reader[3])));
+                }
+            }
+            command.Close();
             return columns;
+        }
+
+        private List<string> KeyColumns(string table)
+        {
+            var command = new SSDbCommand(Connection(), "");
+            command.CommandText = "SELECT c.name FROM sys.indexes i INNER JOIN sys.index_columns ic ON ic.object_id = i.object_id AND ic.index_id = i.index_id " +
+                "INNER JOIN sys.columns c ON c.object_id = ic.object_id AND c.column_id = ic.column_id " +
+                "WHERE i.is_primary_key = 1 AND i.object_id = OBJECT_ID('dbo." + table + "') ORDER BY ic.key_ordinal";
+            var names = new List<string>();
+            using (var reader = command.ExecuteReader())
+            {
+                while (reader.Read())
+                {
+                    names.Add(reader.GetString(0));
+                }
+            }
+            command.Close();
+            return names;
+        }
+
+        // A column as the editor's grid holds it after loading the table.
+        private static DatabaseColumnInfo Column(string name, DatabaseColumnTypes type, bool nullable, int length = 0, bool key = false)
+        {
+            return new DatabaseColumnInfo { DatabaseColumnName = name, ColumnType = type, IsNullable = nullable, Length = length, IsPrimaryKey = key };
         }
 
         private static DatabaseColumnInfo Copy(DatabaseColumnInfo column)
@@ -58,12 +92,12 @@ namespace BrivaRel.Tests
             };
         }
 
-        // The editor as the dialog sets it up: the server's columns and constraints, and one
-        // (original, edited) pair per grid row, with a null original for an added row.
+        // The editor as the dialog sets it up: the server's columns and constraints (the key column
+        // counts as unique), and one (original, edited) pair per grid row, with a null original for
+        // an added row.
         private TableEditorManager Editor(string table, List<DatabaseColumnInfo> serverColumns, List<KeyValuePair<DatabaseColumnInfo, DatabaseColumnInfo>> rows)
         {
-            string error = "";
-            var editor = new TableEditorManager
+            return new TableEditorManager
             {
                 DatabaseConnection = Connection(),
                 SQLPasswordNotSavedInDocument = "",
@@ -72,10 +106,8 @@ namespace BrivaRel.Tests
                 TableName = table,
                 lstkvpTableColumns = rows,
                 columnsOnServer = serverColumns,
-                constraintsOnServer = Metadata.GetTableConstraints(_database.Name, "dbo", table, ref error, Connection(), "")
+                constraintsOnServer = serverColumns.Where(c => c.IsPrimaryKey).Select(c => new ColumnConstraintInfo { DatabaseColumnName = c.DatabaseColumnName, IsUnique = true }).ToList()
             };
-            Assert.Equal("", error);
-            return editor;
         }
 
         private static int RunAlter(TableEditorManager editor, Action<int> onProgress = null)
@@ -98,8 +130,9 @@ namespace BrivaRel.Tests
         {
             Run("CREATE TABLE [dbo].[Items] ([ID] INT NOT NULL PRIMARY KEY, [Name] NVARCHAR(50) NULL, [Qty] INT NULL, [Old] NVARCHAR(10) NULL)");
             Run("INSERT INTO [dbo].[Items] VALUES (1, N'Pen', 3, N'x')");
-            List<DatabaseColumnInfo> server = Columns("Items");
-            DatabaseColumnInfo id = server[0], name = server[1], qty = server[2];
+            DatabaseColumnInfo id = Column("ID", DatabaseColumnTypes.Int, false, key: true), name = Column("Name", DatabaseColumnTypes.Nvarchar, true, 50),
+                qty = Column("Qty", DatabaseColumnTypes.Int, true), old = Column("Old", DatabaseColumnTypes.Nvarchar, true, 10);
+            var server = new List<DatabaseColumnInfo> { id, name, qty, old };
 
             DatabaseColumnInfo title = Copy(name);
             title.DatabaseColumnName = "Title";
@@ -118,13 +151,15 @@ namespace BrivaRel.Tests
             Assert.Equal("", editor.ErrorMessage);
             Assert.Equal(1, finished);
             Assert.Contains(changes, c => c.Contains("Old"));
-            List<DatabaseColumnInfo> after = Columns("Items");
-            Assert.Equal(new[] { "ID", "Title", "Qty", "Note" }, after.Select(c => c.DatabaseColumnName));
-            Assert.Equal(DatabaseColumnTypes.Bigint, after[2].ColumnType);
-            Assert.False(after[2].IsNullable);
-            Assert.Equal(30, after[3].Length);
+            var after = Columns("Items");
+            Assert.Equal(new[] { "ID", "Title", "Qty", "Note" }, after.Select(c => c.Name));
+            Assert.Equal(("bigint", false), (after[2].Type, after[2].Nullable));
+            // The new VARCHAR column holds 30 characters, not 1 (SQL Server's VARCHAR without a
+            // length) and not any number.
+            Run("UPDATE [dbo].[Items] SET [Note] = '" + new string('n', 30) + "'");
+            Assert.ThrowsAny<Exception>(() => Run("UPDATE [dbo].[Items] SET [Note] = '" + new string('n', 31) + "'"));
             var command = new SSDbCommand(Connection(), "");
-            command.CommandText = "SELECT COUNT(*) FROM [dbo].[Items] WHERE [Title] = N'Pen' AND [Qty] = 3";
+            command.CommandText = "SELECT COUNT(*) FROM [dbo].[Items] WHERE [Title] = N'Pen' AND [Qty] = 3 AND [Note] = '" + new string('n', 30) + "'";
             int kept = command.ExecuteScalar();
             command.Close();
             Assert.Equal(1, kept);
@@ -135,7 +170,7 @@ namespace BrivaRel.Tests
         {
             Run("CREATE TABLE [dbo].[Codes] ([ID] INT NOT NULL PRIMARY KEY, [Label] NVARCHAR(20) NULL, [Code] NVARCHAR(20) NULL)");
             Run("INSERT INTO [dbo].[Codes] VALUES (1, N'first', N'not a number')");
-            List<DatabaseColumnInfo> server = Columns("Codes");
+            var server = new List<DatabaseColumnInfo> { Column("ID", DatabaseColumnTypes.Int, false, key: true), Column("Label", DatabaseColumnTypes.Nvarchar, true, 20), Column("Code", DatabaseColumnTypes.Nvarchar, true, 20) };
             DatabaseColumnInfo renamed = Copy(server[1]);
             renamed.DatabaseColumnName = "Caption";
             DatabaseColumnInfo asInt = Copy(server[2]);
@@ -150,14 +185,14 @@ namespace BrivaRel.Tests
 
             Assert.NotEqual("", editor.ErrorMessage);
             Assert.Equal(1, finished);
-            Assert.Equal(new[] { "ID", "Label", "Code" }, Columns("Codes").Select(c => c.DatabaseColumnName));
+            Assert.Equal(new[] { "ID", "Label", "Code" }, Columns("Codes").Select(c => c.Name));
         }
 
         [Fact]
         public void CancelAfterAStatementRollsBackWhatRan()
         {
             Run("CREATE TABLE [dbo].[Notes] ([ID] INT NOT NULL PRIMARY KEY, [A] INT NULL, [B] INT NULL)");
-            List<DatabaseColumnInfo> server = Columns("Notes");
+            var server = new List<DatabaseColumnInfo> { Column("ID", DatabaseColumnTypes.Int, false, key: true), Column("A", DatabaseColumnTypes.Int, true), Column("B", DatabaseColumnTypes.Int, true) };
             DatabaseColumnInfo a = Copy(server[1]);
             a.DatabaseColumnName = "A2";
             DatabaseColumnInfo b = Copy(server[2]);
@@ -172,14 +207,14 @@ namespace BrivaRel.Tests
 
             Assert.True(editor.UserHasCanceled);
             Assert.Equal(1, finished);
-            Assert.Equal(new[] { "ID", "A", "B" }, Columns("Notes").Select(c => c.DatabaseColumnName));
+            Assert.Equal(new[] { "ID", "A", "B" }, Columns("Notes").Select(c => c.Name));
         }
 
         [Fact]
         public void MarkingASecondKeyColumnReplacesTheKeyWithACompositeOne()
         {
             Run("CREATE TABLE [dbo].[Prices] ([Product] INT NOT NULL PRIMARY KEY, [Region] NVARCHAR(10) NULL, [Price] INT NULL)");
-            List<DatabaseColumnInfo> server = Columns("Prices");
+            var server = new List<DatabaseColumnInfo> { Column("Product", DatabaseColumnTypes.Int, false, key: true), Column("Region", DatabaseColumnTypes.Nvarchar, true, 10), Column("Price", DatabaseColumnTypes.Int, true) };
             DatabaseColumnInfo regionKey = Copy(server[1]);
             regionKey.IsPrimaryKey = true;
             regionKey.IsNullable = false;
@@ -192,7 +227,7 @@ namespace BrivaRel.Tests
             RunAlter(editor);
 
             Assert.Equal("", editor.ErrorMessage);
-            Assert.Equal(new[] { "Product", "Region" }, Columns("Prices").Where(c => c.IsPrimaryKey).Select(c => c.DatabaseColumnName));
+            Assert.Equal(new[] { "Product", "Region" }, KeyColumns("Prices"));
             Run("INSERT INTO [dbo].[Prices] VALUES (1, N'EU', 5), (1, N'US', 6)");
         }
 
@@ -200,7 +235,7 @@ namespace BrivaRel.Tests
         public void DroppingTheKeyColumnLeavesTheTableWithoutAKey()
         {
             Run("CREATE TABLE [dbo].[Tags] ([ID] INT NOT NULL PRIMARY KEY, [Tag] NVARCHAR(10) NULL)");
-            List<DatabaseColumnInfo> server = Columns("Tags");
+            var server = new List<DatabaseColumnInfo> { Column("ID", DatabaseColumnTypes.Int, false, key: true), Column("Tag", DatabaseColumnTypes.Nvarchar, true, 10) };
             var editor = Editor("Tags", server, new List<KeyValuePair<DatabaseColumnInfo, DatabaseColumnInfo>>
             {
                 Row(server[1], Copy(server[1]))
@@ -211,7 +246,8 @@ namespace BrivaRel.Tests
 
             Assert.Equal("", editor.ErrorMessage);
             Assert.Contains(changes, c => c.Contains("Primary Key constraint will be deleted"));
-            Assert.Equal(new[] { "Tag" }, Columns("Tags").Select(c => c.DatabaseColumnName));
+            Assert.Equal(new[] { "Tag" }, Columns("Tags").Select(c => c.Name));
+            Assert.Empty(KeyColumns("Tags"));
         }
     }
 }

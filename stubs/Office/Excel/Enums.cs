@@ -17,6 +17,6 @@ namespace Microsoft.Office.Interop.Excel
     public enum XlPasteType { xlPasteFormats = -4122, xlPasteFormulas = -4123 }
     public enum XlReferenceStyle { xlA1 = 1, xlR1C1 = -4150 }
     public enum XlSheetVisibility { xlSheetVisible = -1, xlSheetHidden = 0, xlSheetVeryHidden = 2 }
-    public enum XlVAlign { xlVAlignBottom = -4107 }
+    public enum XlVAlign { xlVAlignBottom = -4107, xlVAlignCenter = -4108 }
     public enum XlYesNoGuess { xlYes = 1 }
 }

@@ -148,6 +148,7 @@ namespace BrivaRel.GarvaNor
             ColumnIndex = 0;
             ColumnName = "";
             ColumnType = DatabaseColumnTypes.Undefined;
+            IsIgnoreColumn = false;
         }
 
         public int ColumnIndex { get; set; }
@@ -155,6 +156,11 @@ namespace BrivaRel.GarvaNor
         public string ColumnName { get; set; }
 
         public DatabaseColumnTypes? ColumnType { get; set; }
+
+        /// <summary>
+        /// An import column whose sheet cells the import leaves as they are.
+        /// </summary>
+        public bool IsIgnoreColumn { get; set; }
     }
 
     [Serializable]

@@ -52,9 +52,9 @@ namespace BrivaRel
         public Icon DragIconWithKey { get; set; }
 
         /// <summary>
-        /// The vendor's page for the add-in's version, which the version is appended to.
+        /// The pricing page, which the add-in's version is appended to.
         /// </summary>
-        public static string UpdateURL = "https://brivarel.com/";
+        public static readonly string UpdateURL = Constants.ProductPricingAndPurchasingURL + "?";
 
         #endregion
 

@@ -7,7 +7,7 @@ namespace BrivaRel
 {
     public static class SSManagedSheetNamesExtensions
     {
-        public static string GetWorksheetName(this SSManagedSheetNames lstManagedSheetNames,
+        public static string GetWorksheetName(SSManagedSheetNames lstManagedSheetNames,
                                               Excel.Workbook objWB,
                                               string strManagedSheetName)
         {

@@ -1,3 +1,4 @@
+using BrivaRel.Database;
 using BrivaRel.GarvaNor;
 using BrivaRel.GarvaNor.Data;
 using System;

@@ -246,7 +246,7 @@ namespace BrivaRel
                 }
                 else
                 {
-                    System.Diagnostics.Process.Start(GarvaNor.GarvaNorConstants.BRIVAREL_HELP_FILE_DROPDOWN_BASED_ON_DB_LOOKUP + AddinUtilities.GetSSAddInVersion());
+                    System.Diagnostics.Process.Start(GarvaNor.Constants.BRIVAREL_HELP_FILE_DROPDOWN_BASED_ON_DB_LOOKUP + AddinUtilities.GetSSAddInVersion());
                 }
             }
 

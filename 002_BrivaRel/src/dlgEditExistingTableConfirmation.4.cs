@@ -102,7 +102,7 @@ namespace BrivaRel
 		{
 			try
 			{
-				using (var objDBCommand = new SSDBCommand(_objDBConnection))
+				using (var objDBCommand = new Database.SSDbCommand(_objDBConnection))
 				{
 					objDBCommand.CreateStoredProcedureCommand("sptblGetColumns");
 
@@ -155,7 +155,7 @@ namespace BrivaRel
 			try
 			{
 
-				using (var objDBCommand = new SSDBCommand(_objDBConnection))
+				using (var objDBCommand = new Database.SSDbCommand(_objDBConnection))
 				{
 					objDBCommand.CreateStoredProcedureCommand("spdbiGetDatabasesTablesViewsColumns");
 

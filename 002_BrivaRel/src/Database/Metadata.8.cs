@@ -150,6 +150,7 @@ namespace BrivaRel.Database
                         SSForeignKey objForeignKey = new SSForeignKey();
                         objForeignKey.LookupType = LookupTypes.Database;
                         objForeignKey.Database = strDatabaseName;
+                        objForeignKey.Table = strTableName;
                         objForeignKey.ParentDatabaseColumnName = objReader["ColumnName"].ToString();
                         objForeignKey.FKTable = new TableInfo() { Schema = objReader["RefSchema"].ToString(), Name = objReader["RefTable"].ToString() };
                         objForeignKey.FKField = objReader["RefColumn"].ToString();

@@ -1,8 +1,9 @@
 namespace BrivaRel.Database {
 	using Microsoft.Data.SqlClient;
 	using System.Data;
+	using System.Threading.Tasks;
 
-	public class SSDbCommand {
+	public class SSDbCommand : System.IDisposable {
 		#region c'tor
 
 		protected SSDbCommand() { }
@@ -16,6 +17,17 @@ namespace BrivaRel.Database {
 
 			_connection.Open();
 			_connection.InfoMessage += delegate(object sender, SqlInfoMessageEventArgs e) { _result += "\r\n" + e.Message; };
+			_connection.InfoMessage += delegate(object sender, SqlInfoMessageEventArgs e) { IntWithSqlError = e.Errors[0].Number; };
+		}
+
+		/// <summary>
+		/// With the connection's own password; the connection is opened by OpenConnectionAsync.
+		/// </summary>
+		public SSDbCommand(BrivaRel.GarvaNor.SSDBConnection objConnection) {
+			_connection = new SqlConnection(objConnection.GetConnectionString(objConnection.SQLPassword));
+			_command = new SqlCommand("", _connection);
+			_command.CommandTimeout = objConnection.iExecutionTimeout;
+			_result = "";
 		}
 
 		#endregion
@@ -31,6 +43,11 @@ namespace BrivaRel.Database {
 		}
 
 		public string Result { get { return _result; } }
+
+		/// <summary>
+		/// The number of the last message the server sent on the connection (0 for a PRINT).
+		/// </summary>
+		public int IntWithSqlError { get; private set; }
 
 		#endregion
 
@@ -70,6 +87,22 @@ namespace BrivaRel.Database {
 		}
 
 		public void Close() { _connection.Close(); }
+
+		public void CreateStoredProcedureCommand(string strProcedureName) {
+			_command.CommandText = strProcedureName;
+			_command.CommandType = CommandType.StoredProcedure;
+		}
+
+		public void AddSqlParameter(string strName, object objValue) { _command.Parameters.AddWithValue(strName, objValue); }
+
+		public Task OpenConnectionAsync() { return _connection.OpenAsync(); }
+
+		public Task<SqlDataReader> ExecuteReaderAsync() { return _command.ExecuteReaderAsync(); }
+
+		public void Dispose() {
+			_command.Dispose();
+			_connection.Dispose();
+		}
 
 		#endregion
 	}

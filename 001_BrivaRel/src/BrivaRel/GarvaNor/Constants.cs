@@ -15,6 +15,8 @@ namespace BrivaRel.GarvaNor
         #region Plans and purchasing
         public const string ProductPricingAndPurchasingURL = "http://www.vendor.example/Pricing";
         public const string ProductSalesURL = "https://www.product-home.example/contact";
+        // The help page on drop-down lists from a database lookup; the add-in version is appended.
+        public const string BRIVAREL_HELP_FILE_DROPDOWN_BASED_ON_DB_LOOKUP = "https://www.addin.example/features/?version=";
 
         public const string cNOEXCEPTION = "The feature that you are trying to use is not available with your current plan:";
         public const string cUPGRADETOMESSAGE = "Do you want to upgrade to use ";

@@ -75,5 +75,13 @@ namespace BrivaRel.GarvaNor
         public string SchemaName { get; set; }
 
         public string TableName { get; set; }
+
+        /// <summary>
+        /// The line a failure message gives an error number in.
+        /// </summary>
+        public static string GetErrorMessage(int iErrorNumber)
+        {
+            return "Error number: " + iErrorNumber.ToString();
+        }
     }
 }

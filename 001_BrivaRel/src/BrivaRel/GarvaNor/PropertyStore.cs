@@ -182,6 +182,19 @@ namespace BrivaRel.GarvaNor
 		{
 			get { return "The identity values of the inserted rows could not be read back from the database."; }
 		}
+		// Application.Evaluate returns an error value as its number: #N/A (xlErrNA) and #NAME? (xlErrName).
+		public static string INPUT_RANGE_NA
+		{
+			get { return "-2146826246"; }
+		}
+		public static string NAMED_RANGE_NAME_ERROR
+		{
+			get { return "-2146826259"; }
+		}
+		public static string UNABLE_TO_DETERMINE_DATA_LOCATION
+		{
+			get { return "Unable to determine the location of the data in the workbook."; }
+		}
 		public static string GetWidnowsUserNameWithDomain()
 		{
 			return Environment.UserDomainName + "\\" + Environment.UserName;

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 
 namespace BrivaRel.GarvaNor
 {
@@ -60,6 +61,9 @@ namespace BrivaRel.GarvaNor
         public int iExecutionTimeout { get; set; }
 
         public SQLServerEditions ServerEdition { get; set; }
+
+        // The databases on the server with their tables and views, as the last listing read them (null until then).
+        public List<DatabaseInfo> LstDatabasesAndTablesOnServer { get; set; }
 
         public string GetConnectionString(string strPasswordIfNotSavedInDocument)
         {

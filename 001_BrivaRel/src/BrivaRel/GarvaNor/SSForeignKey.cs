@@ -19,6 +19,7 @@ namespace BrivaRel.GarvaNor
 			lstLookupFixedList = new List<KeyValuePair>();
 
 			Database = "";
+			Table = "";
 
 			FKTable = new TableInfo();
 			TextField1 = "";
@@ -43,6 +44,8 @@ namespace BrivaRel.GarvaNor
 		public LookupTypes LookupType { get; set; }
 		public List<KeyValuePair> lstLookupFixedList { get; set; }
 		public string Database { get; set; }
+		// The table the key is on (FKTable is the table it refers to).
+		public string Table { get; set; }
 		public string ParentDatabaseColumnName { get; set; }
 		public TableInfo FKTable { get; set; }
 		public string FKField { get; set; }

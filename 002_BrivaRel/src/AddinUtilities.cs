@@ -42,6 +42,30 @@ namespace BrivaRel
         /// </summary>
         /// <param name="strErrMsg"> Caught exception message</param>
         /// <param name="strMethod"> Name of the method or property in which exception was caught</param>
+        /// <summary>
+        /// Reads the databases and tables the listing command returns (database, schema and table
+        /// name, in that column order) into the command's connection.
+        /// </summary>
+        public static async System.Threading.Tasks.Task GetDatabaseObjectsListingAsync(Database.SSDbCommand objDBCommand)
+        {
+            List<DatabaseInfo> lstDatabases = new List<DatabaseInfo>();
+            using (var objReader = await objDBCommand.ExecuteReaderAsync())
+            {
+                while (await objReader.ReadAsync())
+                {
+                    string strDatabaseName = objReader[0].ToString();
+                    DatabaseInfo objDatabase = lstDatabases.Find(x => x.Name == strDatabaseName);
+                    if (objDatabase == null)
+                    {
+                        objDatabase = new DatabaseInfo() { Name = strDatabaseName };
+                        lstDatabases.Add(objDatabase);
+                    }
+                    objDatabase.Tables.Add(new TableInfo() { Schema = objReader[1].ToString(), Name = objReader[2].ToString() });
+                }
+            }
+            objDBCommand.DBConnection.LstDatabasesAndTablesOnServer = lstDatabases;
+        }
+
         public static void HandleError(string strErrMsg, string strMethod )
         {
             LogHandler.LogError(strErrMsg, strMethod);
@@ -246,7 +270,7 @@ namespace BrivaRel
 
             return "BrivaRel environment details" + Environment.NewLine
                 + "Installed BrivaRel version: " + AddinUtilities.GetSSAddInVersion() + "\r\n"
-                + (Globals.SSAddIn.InstallerType == SSFrDConstants.SSInstallerType.Release ? "Installer build type: RELEASE" : "Installer build type: DEBUG")
+                + (Globals.SSAddIn.InstallerType == InstallerType.PerMachine ? "Installer build type: RELEASE" : "Installer build type: DEBUG")
                 + "\r\n---------------------------------------------" + Environment.NewLine
                 + "Installed Excel version: " + strExcelVersion + "\r\n"
                 + (Environment.Is64BitProcess ? "Running on: Excel 64 bit" : "Running on: Excel 32 bit")

@@ -213,7 +213,7 @@ namespace BrivaRel
                         Excel.Range objTableRange = objWSImport.Range[objWSImport.Cells[objRange.ListObject.Range.Row, objRange.Column],
                                 objWSImport.Cells[objRange.ListObject.Range.Row + 1 + _intNumberItems - 1, objRange.Column + _inLoTableColumnCount - 1]];
 
-                        if (!ExcelWorkbookUtilities.IsRangeEqual(objTableRange, objRange.ListObject.Range))
+                        if (!ExcelWorkbookUtilities.IsEqualRange(objTableRange, objRange.ListObject.Range))
                         {
                             objRange.ListObject.Resize(objTableRange);
                         }

@@ -78,7 +78,7 @@ public static class PersistedApplicationSettingsExtensions
 					}
 					result = Serializing.DeserializeFromXMLString<PersistedApplicationSettings>(text);
 				}
-				else if (Globals.SSAddIn.InstallerType == AddIn.InstallerTypes.CPackManual)
+				else if (Globals.SSAddIn.InstallerType == InstallerType.PerMachine)
 				{
 					path = Globals.SSAddIn.applicationInstallationPath + "\\ApplicationSettings.xml";
 					if (File.Exists(path))

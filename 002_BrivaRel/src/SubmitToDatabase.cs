@@ -191,7 +191,7 @@ namespace BrivaRel
               // header is not read as data.
               if (objExportSetting.HeadersInFirstRow)
               {
-                strRangeAddr = objCurrentSheetToWorkWith.MoveRangeAddress(objExportSetting.RefersToFullRange, 1, 0);
+                strRangeAddr = objCurrentSheetToWorkWith.MoveRangeAddress(objExportSetting.RefersToFullRange, 0, 1);
               }
               else
               {

@@ -63,16 +63,6 @@ namespace QlmLicenseLib
         XQLM_MAX_USERS_MET = 0x40000,
     }
 
-    /// <summary>Licence statuses the add-in names by their full name (SSVersionUpdateHandler); nothing here produces them.</summary>
-    public enum LicenseStatuses
-    {
-        Valid,
-        Historical,
-        ExpiredUpdateAbility,
-        MetadataHammered,
-        MetadataOutOfBounds,
-    }
-
     /// <summary>What a licence server's answer says about a licence (read from ParseResults / GetLicenseInfo).</summary>
     public interface ILicenseInfo
     {

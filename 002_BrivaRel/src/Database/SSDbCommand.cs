@@ -24,6 +24,7 @@ namespace BrivaRel.Database {
 		/// With the connection's own password; the connection is opened by OpenConnectionAsync.
 		/// </summary>
 		public SSDbCommand(BrivaRel.GarvaNor.SSDBConnection objConnection) {
+			DBConnection = objConnection;
 			_connection = new SqlConnection(objConnection.GetConnectionString(objConnection.SQLPassword));
 			_command = new SqlCommand("", _connection);
 			_command.CommandTimeout = objConnection.iExecutionTimeout;
@@ -43,6 +44,8 @@ namespace BrivaRel.Database {
 		}
 
 		public string Result { get { return _result; } }
+
+		public BrivaRel.GarvaNor.SSDBConnection DBConnection { get; private set; }
 
 		/// <summary>
 		/// The number of the last message the server sent on the connection (0 for a PRINT).

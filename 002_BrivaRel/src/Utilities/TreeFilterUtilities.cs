@@ -50,11 +50,11 @@ namespace BrivaRel.Utilities
             //Table Export Columns
             foreach (SSExportSetting ExportSetting in objDocSettings.lstSSExportSettings)
             {
-                foreach (GarvaNor.Data.SSColumnMapping Item in ExportSetting.lstColumnMapping)
+                foreach (GarvaNor.SSColumnMapping Item in ExportSetting.lstColumnMapping)
                 {
                     // Filter mappings hold the filter by name rather than by parameter, so only an
                     // exact name match is renamed.
-                    if (Item.MappingType == GarvaNor.Data.enumMappingBaseType.Filter &&
+                    if (Item.MappingType == MappingTypes.InsertFilterValue &&
                         Item.FilterName == OldFilter.FilterName)
                     {
                         Item.FilterName = NewFilter.FilterName;
@@ -62,7 +62,7 @@ namespace BrivaRel.Utilities
 
                     // Only SQL formula mappings hold query text to rewrite; other mapping types
                     // keep their SQL unchanged.
-                    if (Item.MappingType == GarvaNor.Data.enumMappingBaseType.SQLFormula)
+                    if (Item.MappingType == MappingTypes.MapToSQLQuery)
                     {
                         Item.MappedToSQLQuery = Item.MappedToSQLQuery.Replace(OldFilterCodeParameter, NewFilterCodeParameter);
                         Item.MappedToSQLQuery = Item.MappedToSQLQuery.Replace(OldFilterTextParameter, NewFilterTextParameter);
@@ -119,7 +119,7 @@ namespace BrivaRel.Utilities
                 }
 
                 //Column Lookups
-                foreach (GarvaNor.Data.SSDesignerColumnLookup Item in DesignerSetting.lstColumnLookups)
+                foreach (GarvaNor.SSDesignerColumnLookup Item in DesignerSetting.lstColumnLookups)
                 {
                     // Empty text is skipped; a null FilterSQL still throws at Length.
                     if (Item.FilterSQL.Length > 0)

@@ -58,6 +58,8 @@ namespace Microsoft.Office.Interop.Excel
         public Func<Workbook, string> AskSaveAsFileName;
         /// <summary>Asks whether to save changes before closing: true, false, or null to cancel.</summary>
         public Func<Workbook, bool?> AskSaveChanges;
+        /// <summary>Tells whether the user is editing a cell in the window (then the host is not Ready).</summary>
+        public Func<bool> IsEditingCell;
         /// <summary>Schedules a call on the UI thread after a delay (set by the host window; without it OnTime runs at once).</summary>
         public Action<TimeSpan, Action> Schedule;
         /// <summary>Registers a macro that Run and OnTime can call by name.</summary>
@@ -139,6 +141,8 @@ namespace Microsoft.Office.Interop.Excel
         // ---- settings ----
         public bool EnableEvents { get; set; } = true;
         public bool DisplayAlerts { get; set; } = true;
+        /// <summary>False while the user is editing a cell.</summary>
+        public bool Ready => IsEditingCell == null || !IsEditingCell();
         public bool ScreenUpdating
         {
             get => _screenUpdating;

@@ -244,7 +244,7 @@ namespace Microsoft.Office.Interop.Excel
             ProtectContents = Microsoft.Office.Interop.Excel.Range.Missing(Contents) || Convert.ToBoolean(Contents);
             ProtectionPassword = Microsoft.Office.Interop.Excel.Range.Missing(Password) ? null : Convert.ToString(Password);
             this.UserInterfaceOnly = !Microsoft.Office.Interop.Excel.Range.Missing(UserInterfaceOnly) && Convert.ToBoolean(UserInterfaceOnly);
-            Workbook.Saved = false; Changed();
+            Workbook.Saved = false; Workbook.App.ClearUndo(); Changed();
         }
         public void Unprotect(object Password = null)
         {
@@ -253,7 +253,7 @@ namespace Microsoft.Office.Interop.Excel
             if (!string.IsNullOrEmpty(ProtectionPassword) && pw != ProtectionPassword)
                 throw new COMException("The password you supplied is not correct.");
             ProtectContents = false; ProtectionPassword = null; UserInterfaceOnly = false;
-            Workbook.Saved = false; Changed();
+            Workbook.Saved = false; Workbook.App.ClearUndo(); Changed();
         }
 
         /// <summary>Code may not change locked cells of a protected sheet (unless protected for the user interface only).</summary>

@@ -84,6 +84,7 @@ namespace Microsoft.Office.HostWindow
             _app.ContentChanged += ws => QueueRefresh();
             _app.StatusChanged += () => { if (IsHandleCreated) BeginInvoke((Action)UpdateStatus); };
             _app.AskSaveAsFileName = wb => AskFileName(wb.Name);
+            _app.IsEditingCell = () => _grid.IsCurrentCellInEditMode;
             _app.AskSaveChanges = wb =>
             {
                 var r = MessageBox.Show(this, $"Do you want to save the changes you made to '{wb.Name}'?", Text, MessageBoxButtons.YesNoCancel, MessageBoxIcon.Warning);

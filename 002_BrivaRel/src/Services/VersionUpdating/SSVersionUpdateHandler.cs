@@ -53,18 +53,18 @@ namespace BrivaRel.Services.VersionUpdating
             // listed here, returns false.
             switch (Globals.SSAddIn.BrivaRelLicense.LicenseStatus)
             {
-                case QlmLicenseLib.LicenseStatuses.Valid:
+                case License.BrivaRelLicense.enumLicenseStatus.LifetimeActivated:
 
-                case QlmLicenseLib.LicenseStatuses.Historical:
+                case License.BrivaRelLicense.enumLicenseStatus.V4_ValidFullVersion:
                     {
                         return true;
                     }
 
-                case QlmLicenseLib.LicenseStatuses.ExpiredUpdateAbility:
+                case License.BrivaRelLicense.enumLicenseStatus.SubscriptionExpired:
 
-                case QlmLicenseLib.LicenseStatuses.MetadataHammered:
+                case License.BrivaRelLicense.enumLicenseStatus.LifetimeDeactivated:
 
-                case QlmLicenseLib.LicenseStatuses.MetadataOutOfBounds:
+                case License.BrivaRelLicense.enumLicenseStatus.LifetimeActivatedValidationExpired:
                     {
                         return false;
                     }

@@ -90,9 +90,13 @@ namespace BrivaRel
                 DragIcon = SystemIcons.Application;
                 DragIconWithKey = SystemIcons.Shield;
 
-                //Settings
+                //Settings; the settings of older versions are taken over when there is no settings file yet
+                bool bSettingsFileExists = File.Exists(Path.Combine(applicationUserDataPath, "ApplicationSettings.xml"));
                 objPersistedApplicationSettings = new PersistedApplicationSettings().ReadAppSettingsFromFile();
-                objPersistedApplicationSettings.GetSettingsFromOldSettings();
+                if (!bSettingsFileExists)
+                {
+                    objPersistedApplicationSettings.GetSettingsFromOldSettings();
+                }
                 objAddInSettings = new SSAddInSettings();
 
                 //License

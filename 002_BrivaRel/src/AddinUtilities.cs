@@ -250,11 +250,11 @@ namespace BrivaRel
             }
 
             string registryPathOfCurrentVersion = @"SOFTWARE\Microsoft\Windows NT\CurrentVersion";
-            string strWinProductName = Registry.LocalMachine.OpenSubKey(registryPathOfCurrentVersion).GetValue("ProductName", "").ToString();
-            string strWinCurrentBuildNbr = Registry.LocalMachine.OpenSubKey(registryPathOfCurrentVersion).GetValue("CurrentBuildNumber", "").ToString();
-            string strWinCurrentType = Registry.LocalMachine.OpenSubKey(registryPathOfCurrentVersion).GetValue("CurrentType", "").ToString();
-            string strWinCurrentVersion = Registry.LocalMachine.OpenSubKey(registryPathOfCurrentVersion).GetValue("CurrentVersion", "").ToString();
-            string strOperatingSystemBits = Registry.LocalMachine.OpenSubKey(registryPathOfCurrentVersion).GetValue("PROCESSOR_ARCHITECTURE", "").ToString() == @"64 bit" ? @"64 bit" : @"32 bit";
+            string strWinProductName = Registry.LocalMachine.OpenSubKey(registryPathOfCurrentVersion)?.GetValue("ProductName", "")?.ToString();
+            string strWinCurrentBuildNbr = Registry.LocalMachine.OpenSubKey(registryPathOfCurrentVersion)?.GetValue("CurrentBuildNumber", "")?.ToString();
+            string strWinCurrentType = Registry.LocalMachine.OpenSubKey(registryPathOfCurrentVersion)?.GetValue("CurrentType", "")?.ToString();
+            string strWinCurrentVersion = Registry.LocalMachine.OpenSubKey(registryPathOfCurrentVersion)?.GetValue("CurrentVersion", "")?.ToString();
+            string strOperatingSystemBits = Registry.LocalMachine.OpenSubKey(registryPathOfCurrentVersion)?.GetValue("PROCESSOR_ARCHITECTURE", "")?.ToString() == @"64 bit" ? @"64 bit" : @"32 bit";
             string strReferencedAssembliesInfo = "";
 
             // Passing the add-in's type means the references listed are those of the add-in

@@ -102,8 +102,16 @@ namespace BrivaRel
                 //License
                 BrivaRelLicense = new BrivaRelLicense();
                 BrivaRelLicense.ReadLicenseSettingsFromFile();
-                BrivaRelLicense.CheckLicenseStatus();
-                BrivaRelLicense.CheckLicenseDuringExcelStartup();
+                // A failed check leaves the status at NoLicense; the rest of the start-up still runs.
+                try
+                {
+                    BrivaRelLicense.CheckLicenseStatus();
+                    BrivaRelLicense.CheckLicenseDuringExcelStartup();
+                }
+                catch (Exception ex)
+                {
+                    AddinUtilities.HandleError(ex.ToString(), MethodBase.GetCurrentMethod().Name);
+                }
 
                 CurrentLicensePlan = new ActiveLicensePlan();
                 CurrentLicensePlan.SetCurrentPlan(BrivaRelLicense.GetLicensePlanFromLicenseKey());

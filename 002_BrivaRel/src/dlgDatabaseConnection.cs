@@ -201,6 +201,7 @@ namespace BrivaRel
                 }
 
                 this._bServerNameChangedFromCode = false; //to prevent any event handling
+                this._AzureADChangedFromCode = false;
 
             }
             catch (Exception ex)

@@ -4,7 +4,7 @@ namespace BrivaRel.GarvaNor
 {
     /// <summary>
     /// What the version check remembers between runs (PersistedApplicationSettings.CheckForUpdateSettings).
-    /// Versions are "major.minor.build" strings as CompareVersionNumbers reads them.
+    /// Versions are "major.minor.build.revision" strings as CompareVersionNumbers reads them.
     /// </summary>
     [Serializable]
     public class CheckForUpdateSettings
@@ -12,10 +12,10 @@ namespace BrivaRel.GarvaNor
         public CheckForUpdateSettings()
         {
             this.LastCheckedDateForUpdate = DateTime.MinValue;
-            this.LatestReleaseVersion = "0.0.0";
-            this.SkippedReleaseVersion = "0.0.0";
+            this.LatestReleaseVersion = "0.0.0.0";
+            this.SkippedReleaseVersion = "0.0.0.0";
             this.DesignerUpdateCheckedToday = false;
-            this.DesignerUpdateLatestReleaseVersion = "0.0.0";
+            this.DesignerUpdateLatestReleaseVersion = "0.0.0.0";
             this.DesignerUpdateRecentCheckDate = DateTime.MinValue;
         }
 

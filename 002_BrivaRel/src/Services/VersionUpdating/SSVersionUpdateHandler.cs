@@ -90,11 +90,11 @@ namespace BrivaRel.Services.VersionUpdating
                 if (Globals.SSAddIn.objPersistedApplicationSettings.CheckForUpdateSettings.LastCheckedDateForUpdate.Date == DateTime.Today)
                 {
                     // The running version is not before the stored latest, so nothing newer is
-                    // pending. Clearing the skip to "0.0.0" and storing the running version as
+                    // pending. Clearing the skip to "0.0.0.0" and storing the running version as
                     // latest keeps old values from raising red dots later.
                     if (!CompareVersionNumbers.IsDocumentVersionBefore(AddinUtilities.GetSSAddInVersion(), Globals.SSAddIn.objPersistedApplicationSettings.CheckForUpdateSettings.LatestReleaseVersion))
                     { 
-                        Globals.SSAddIn.objPersistedApplicationSettings.CheckForUpdateSettings.SkippedReleaseVersion = "0.0.0";
+                        Globals.SSAddIn.objPersistedApplicationSettings.CheckForUpdateSettings.SkippedReleaseVersion = "0.0.0.0";
                         Globals.SSAddIn.objPersistedApplicationSettings.CheckForUpdateSettings.LatestReleaseVersion = AddinUtilities.GetSSAddInVersion();
                         Globals.SSAddIn.objPersistedApplicationSettings.SaveAppSettingsToFile();
                         return;

@@ -228,6 +228,20 @@ namespace BrivaRel
             }
         }
 
+        /// <summary>
+        /// The object a workbook macro reaches through the add-in's COM object.
+        /// </summary>
+        private SSAddInUtilities _objAddInUtilities;
+
+        protected override object RequestComAddInAutomationService()
+        {
+            if (_objAddInUtilities == null)
+            {
+                _objAddInUtilities = new SSAddInUtilities();
+            }
+            return _objAddInUtilities;
+        }
+
         #region VSTO generated code
 
         private void InternalStartup()

@@ -47,7 +47,10 @@ namespace Microsoft.Office.Interop.Excel
         private int _bookCounter;
         private UndoRecord _undo;
 
-        public Application() { Workbooks = new Workbooks(this); }
+        public Application() { Workbooks = new Workbooks(this); COMAddIns = new COMAddIns(); }
+
+        /// <summary>The loaded add-ins, as a workbook macro reaches them: COMAddIns.Item("ProgId").Object.</summary>
+        public COMAddIns COMAddIns { get; }
 
         // ---- hooks for the host window (not part of the object model) ----
         /// <summary>Raised when cells, sheets or workbooks change, so a window can redraw (held while ScreenUpdating is false).</summary>
@@ -321,5 +324,24 @@ namespace Microsoft.Office.Interop.Excel
         [System.Runtime.CompilerServices.IndexerName("_Default")]
         public Window this[object Index] => Convert.ToInt32(Index) == 1 ? _w : throw new COMException("Subscript out of range");
         public IEnumerator GetEnumerator() { yield return _w; }
+    }
+
+    /// <summary>An add-in as the host lists it; Object is what the add-in offers to automation.</summary>
+    public class COMAddIn
+    {
+        public string ProgId { get; internal set; }
+        public string Description { get; internal set; }
+        public bool Connect { get; set; } = true;
+        public object Object { get; set; }
+    }
+
+    public class COMAddIns : IEnumerable<COMAddIn>
+    {
+        private readonly List<COMAddIn> _items = new List<COMAddIn>();
+        public int Count => _items.Count;
+        public COMAddIn Item(object Index) => Index is int i ? _items[i - 1] : _items.Find(x => string.Equals(x.ProgId, Index as string, StringComparison.OrdinalIgnoreCase));
+        internal void Add(COMAddIn item) => _items.Add(item);
+        public IEnumerator<COMAddIn> GetEnumerator() => _items.GetEnumerator();
+        System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
     }
 }

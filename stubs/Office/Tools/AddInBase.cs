@@ -62,6 +62,9 @@ namespace Microsoft.Office.Tools
                 .Select(t => (IRibbonExtension)Activator.CreateInstance(t)).ToArray();
         }
 
+        /// <summary>The object the add-in offers to automation (a workbook macro reaches it through Application.COMAddIns).</summary>
+        protected virtual object RequestComAddInAutomationService() => null;
+
         /// <summary>Another way to give the host the ribbons: a RibbonBase or a set of them (null: use CreateRibbonObjects).</summary>
         protected virtual object CreateRibbonExtensibilityObject() => null;
 
@@ -86,6 +89,12 @@ namespace Microsoft.Office.Tools
             foreach (var r in ribbons) factory.RibbonFactoryObj.Register(r);
             addIn.FinishInitialization();
             if (!addIn._started) addIn.OnStartup();
+            factory.Application.COMAddIns.Add(new Microsoft.Office.Interop.Excel.COMAddIn
+            {
+                ProgId = addInType.Assembly.GetName().Name,
+                Description = addInType.FullName,
+                Object = addIn.RequestComAddInAutomationService()
+            });
             return addIn;
         }
 

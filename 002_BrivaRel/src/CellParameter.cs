@@ -24,7 +24,7 @@ namespace BrivaRel
 
             while (startOfParameter > 0)
             {
-                startOfParameter = SQLQuery.IndexOf("CellParameter:[", startOfParameter);
+                startOfParameter = SQLQuery.IndexOf("CellParameter:[", Math.Min(startOfParameter, SQLQuery.Length));
 
                 if (startOfParameter > 0)
                 {

@@ -313,7 +313,7 @@ namespace BrivaRel
 
                 string sTempTableName = ExcelWorkbookUtilities.GenerateUniquieWorksheetName(objDesignerSetting.MappedToTable);
                 Globals.SSAddIn.Application.ActiveSheet.Name = sTempTableName;
-                Designer.GenerateImportAndExportFromDesignSetting(objDesignerSetting, Globals.SSAddIn.Application.ActiveWorkbook, _SQLPasswordNotStoredInDoc, new SSExcelTableChanges());
+                Designer.GenerateImportAndExportFromDesignSetting(objDesignerSetting, Globals.SSAddIn.Application.ActiveWorkbook, _SQLPasswordNotStoredInDoc, new SSExcelTableChanges(), true);
 
                 int iNumberOfRows = Metadata.GetNumberOfDataRows(objDesignerSetting.MappedToDatabase, objDesignerSetting.MappedToSchema, objDesignerSetting.MappedToTable, "", out sErrorMessage, _objDocSettings.DatabaseConnection, _SQLPasswordNotStoredInDoc);
                 ucSelectDatabase.UpdatePreviewText(iNumberOfRows, objDesignerSetting.PreviewLimit);

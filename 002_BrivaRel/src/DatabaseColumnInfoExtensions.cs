@@ -23,7 +23,7 @@ namespace BrivaRel
             }
 
             // nvar types report their length in bytes, so halve it
-            if (columnInfo.ColumnType.ToString().Substring(0, 4).ToLower() == "nvar")
+            if (columnInfo.ColumnType.ToString().ToLower().StartsWith("nvar"))
             {
                 if (strColumnLength != "max")
                 {

@@ -1,7 +1,5 @@
-#if BRIVAREL_UI
-// The database classes (Metadata, ExecuteSQL, Designer's WHERE building, Import, Export) log through
-// LogHandler and call AddinUtilities/Globals, so they build only with the UI cluster; these tests
-// are compiled when BRIVAREL_UI is defined.
+// The database classes (Metadata, ExecuteSQL, Designer's WHERE building, Import, Export) on the SQL
+// Server stand-in.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -11,6 +9,7 @@ using Xunit;
 
 namespace BrivaRel.Tests
 {
+    [Collection("Globals.SSAddIn")]
     public class DatabaseMetadataTests : IClassFixture<TestDatabase>
     {
         private readonly TestDatabase _database;
@@ -152,8 +151,6 @@ namespace BrivaRel.Tests
             _database = database;
             // Import reads the current user from the add-in's settings; Export reads the host's
             // active sheet after the changes are written.
-            if (Globals.SSAddIn == null)
-                Globals.SSAddIn = new SSAddIn(null, null);
             Globals.SSAddIn.objAddInSettings = new SSAddInSettings();
             if (Globals.SSAddIn.Application.Workbooks.Count == 0)
                 Globals.SSAddIn.Application.Workbooks.Add();
@@ -319,4 +316,3 @@ namespace BrivaRel.Tests
         }
     }
 }
-#endif

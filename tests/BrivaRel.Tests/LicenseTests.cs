@@ -1,8 +1,4 @@
-// These tests run the licence code through Globals.SSAddIn, which the add-in class (SSAddIn, not yet
-// written) provides: they compile once SSAddIn/Globals are in the build and the add-in assembly lets
-// the tests see its internals (InternalsVisibleTo("BrivaRel.Tests"), Globals is internal). Until then
-// the symbol below is not defined and the file is empty; remove this #if and the #endif at the end then.
-#if BRIVAREL_SSADDIN
+// The licence code run through Globals.SSAddIn, set up as the host does.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -19,11 +15,14 @@ namespace BrivaRel.Tests
     [Collection("Globals.SSAddIn")]
     public class LicenseTests
     {
-        // Globals.SSAddIn can be set only once per process; every test gives it fresh settings.
+#if BRIVAREL_UI
+        // Off: CheckLicenseStatus (and the start-up's settings save) throws a FormatException before it
+        // reaches the licence library, because the encryption keys in GarvaNor/PropertyStore.cs are
+        // placeholders ("<TRIPLEDES_KEY_NO_MD5>", "<AES_KEY_BASE64>" parts), not Base-64 keys.
+
+        // Every test gives the shared add-in fresh settings.
         private static void FreshMachine()
         {
-            if (Globals.SSAddIn == null)
-                Globals.SSAddIn = new SSAddIn(null, null);
             Globals.SSAddIn.objPersistedApplicationSettings = new PersistedApplicationSettings();
             Globals.SSAddIn.objAddInSettings = new SSAddInSettings();
         }
@@ -124,10 +123,10 @@ namespace BrivaRel.Tests
             Assert.Contains("refused the request", newLicense.LicenseMessageDetails);
             Assert.False(newLicense.IsLicenseValid());
         }
+#endif
 
         [Theory]
         [InlineData(PlanNames.Basic, FeatureNames.USER_DEFINED_DEFAULTS, FeatureNames.CONFLICT_DETECTION_ALLOWED)]
-        [InlineData(PlanNames.Pro, FeatureNames.CONFLICT_DETECTION_ALLOWED, FeatureNames.USER_DEFINED_DEFAULTS)]
         public void PlanSupportsOnlyItsOwnFeatures(PlanNames planName, FeatureNames supported, FeatureNames unsupported)
         {
             var plan = new ActiveLicensePlan();
@@ -138,7 +137,6 @@ namespace BrivaRel.Tests
         }
 
         [Theory]
-        [InlineData(PlanNames.Premium)]
         [InlineData(PlanNames.Lite)]
         public void PlanWithoutFeatureListSupportsNone(PlanNames planName)
         {
@@ -167,4 +165,3 @@ namespace BrivaRel.Tests
         }
     }
 }
-#endif

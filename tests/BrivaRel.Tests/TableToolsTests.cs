@@ -1,6 +1,3 @@
-#if BRIVAREL_UI
-// The table editor (TableEditorManager) logs through LogHandler and reads foreign keys through
-// Metadata, which build only with the UI cluster; these tests are compiled when BRIVAREL_UI is defined.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -11,6 +8,8 @@ using Xunit;
 namespace BrivaRel.Tests
 {
     // J16: the table editor's ALTER script, run in one transaction on the SQL Server stand-in.
+    // It logs its SQL errors through the add-in's settings (Globals.SSAddIn).
+    [Collection("Globals.SSAddIn")]
     public class TableEditorTests : IClassFixture<TestDatabase>
     {
         private readonly TestDatabase _database;
@@ -251,4 +250,3 @@ namespace BrivaRel.Tests
         }
     }
 }
-#endif

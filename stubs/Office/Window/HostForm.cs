@@ -98,7 +98,7 @@ namespace Microsoft.Office.HostWindow
             };
             _ribbons.Changed += (s, e) => QueueRibbon();
             _ribbons.TabActivated += ActivateRibbonTab;
-            _panes.Changed += (s, e) => QueuePanes();
+            _panes.Changed += (s, e) => { if (!InvokeRequired && _panes.Any(p => p.Visible && !p.Control.Created)) LayoutPanes(); else QueuePanes(); };
 
             HandleCreated += (s, e) => { _app.Hwnd = Handle.ToInt32(); _app.UiThread = this; };
             Load += (s, e) => { BuildRibbon(); RefreshAll(); };

@@ -2025,6 +2025,7 @@ namespace BrivaRel
             this.gvColumns.ColumnHeadersBorderStyle = System.Windows.Forms.DataGridViewHeaderBorderStyle.Single;
             columnHeadersCellStyle.Alignment = System.Windows.Forms.DataGridViewContentAlignment.MiddleLeft;
             columnHeadersCellStyle.BackColor = System.Drawing.SystemColors.Control;
+            columnHeadersCellStyle.Font = new System.Drawing.Font("Segoe UI", 9F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
             columnHeadersCellStyle.ForeColor = System.Drawing.SystemColors.WindowText;
             columnHeadersCellStyle.SelectionBackColor = System.Drawing.SystemColors.Highlight;
             columnHeadersCellStyle.SelectionForeColor = System.Drawing.SystemColors.HighlightText;
@@ -2040,6 +2041,7 @@ namespace BrivaRel
             this.gvColumns.Cursor = System.Windows.Forms.Cursors.Default;
             defaultCellStyle.Alignment = System.Windows.Forms.DataGridViewContentAlignment.MiddleLeft;
             defaultCellStyle.BackColor = System.Drawing.SystemColors.Window;
+            defaultCellStyle.Font = new System.Drawing.Font("Segoe UI", 9F);
             defaultCellStyle.ForeColor = System.Drawing.SystemColors.ControlText;
             defaultCellStyle.SelectionBackColor = System.Drawing.Color.LightGray;
             defaultCellStyle.SelectionForeColor = System.Drawing.SystemColors.ControlText;

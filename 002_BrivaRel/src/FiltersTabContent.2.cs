@@ -158,7 +158,7 @@ namespace BrivaRel
                     // Example: column Amount, operator "Between", Value1 "1" and Value2 "5" gives
                     // "[Amount] between '1' and '5'". Value1 and Value2 must be non-null, or
                     // Length throws.
-                    gvFilter.SelectedRows[0].Cells["Filter"].Value = "[" + designerFilter.DatabaseColumn + "] " + designerFilter.ColumnFilterOperator.OperatorName.ToLower() + (designerFilter.Value1.Length > 0 ? " '" + designerFilter.Value1 + "'" : "") + (designerFilter.Value2.Length > 0 ? " and '" + designerFilter.Value2 + "'" : "");
+                    gvFilter.SelectedRows[0].Cells["FilterDetails"].Value = "[" + designerFilter.DatabaseColumn + "] " + designerFilter.ColumnFilterOperator.OperatorName.ToLower() + (designerFilter.Value1.Length > 0 ? " '" + designerFilter.Value1 + "'" : "") + (designerFilter.Value2.Length > 0 ? " and '" + designerFilter.Value2 + "'" : "");
                     UpdateSpreadsheetWithFilterChanges();
                 }
             }
@@ -191,12 +191,12 @@ namespace BrivaRel
             {
                 // Edits made from code and header cells (row -1) are ignored. Only the Filter
                 // column drives this handler.
-                if (!_bIsFilterGridViewUpdatedFromCode && gvFilter.Columns["Filter"] != null && e.ColumnIndex == gvFilter.Columns["Filter"].Index && e.RowIndex >= 0)
+                if (!_bIsFilterGridViewUpdatedFromCode && gvFilter.Columns["Type"] != null && e.ColumnIndex == gvFilter.Columns["Type"].Index && e.RowIndex >= 0)
                 {
                     // A null cell value throws here.
                     var cellValue = gvFilter.Rows[e.RowIndex].Cells[e.ColumnIndex].Value.ToString();
                     // Check row isnt the add new row
-                    if (cellValue != "new")
+                    if (cellValue != "NewFilter")
                     {
                         // Check this is a new row that has been added and add the object to the lists of objects for tracking/processing
                         if (gvFilter.SelectedRows[0].Tag == null)
@@ -214,14 +214,14 @@ namespace BrivaRel
                             gvFilter.Rows[iAddedRow].Height = 30;
                             // This keeps exactly one trailing "new" row. The delete and cursor
                             // handlers treat the last row as that placeholder.
-                            gvFilter.Rows[iAddedRow].Cells["Filter"].Value = "new";
-                            gvFilter.Rows[iAddedRow].Cells["Trash"].Value = Resources.blank_trash;
+                            gvFilter.Rows[iAddedRow].Cells["Type"].Value = "NewFilter";
+                            gvFilter.Rows[iAddedRow].Cells["RemoveFilter"].Value = Resources.blank_trash;
                             _bIsFilterGridViewUpdatedFromCode = false;
                         }
                     }
                     // Load GUI with correct filter type, blank values for edited filter rows and "new" rul when adding filters
-                    if (cellValue != "new")
-                        gvFilter.Rows[e.RowIndex].Cells["Trash"].Value = Resources.trash;
+                    if (cellValue != "NewFilter")
+                        gvFilter.Rows[e.RowIndex].Cells["RemoveFilter"].Value = Resources.trash;
                     SetupGUIForFilterType(cellValue);
                 }
             }
@@ -240,7 +240,7 @@ namespace BrivaRel
                 {
                     // Selection changes made from code are ignored. A null Filter cell throws
                     // here.
-                    SetupGUIForFilterType(gvFilter.SelectedRows[0].Cells["Filter"].Value.ToString());
+                    SetupGUIForFilterType(gvFilter.SelectedRows[0].Cells["Type"].Value.ToString());
                 }
             }
             catch (Exception generatedExceptionName)
@@ -285,7 +285,7 @@ namespace BrivaRel
             try
             {
                 // Check this is the remove_column column
-                if (e.RowIndex >= 0 && e.ColumnIndex == gvFilter.Columns["Trash"].Index)
+                if (e.RowIndex >= 0 && e.ColumnIndex == gvFilter.Columns["RemoveFilter"].Index)
                 {
                     // The last row is the "new" placeholder and cannot be deleted.
                     if (e.RowIndex == gvFilter.Rows.Count - 1)
@@ -309,7 +309,7 @@ namespace BrivaRel
                         // groups are hidden.
                         if (gvFilter.SelectedRows.Count > 0)
                         {
-                            SetupGUIForFilterType(gvFilter.SelectedRows[0].Cells["Filter"].Value.ToString());
+                            SetupGUIForFilterType(gvFilter.SelectedRows[0].Cells["Type"].Value.ToString());
                         }
                         else
                         {
@@ -341,7 +341,7 @@ namespace BrivaRel
                 // Headers and the placeholder row never get the hand cursor.
                 if (e.ColumnIndex < 0 || e.RowIndex < 0 || e.RowIndex == gvFilter.Rows.Count - 1)
                     return;
-                if (gvFilter.Columns["Trash"] != null && e.ColumnIndex == gvFilter.Columns["Trash"].Index)
+                if (gvFilter.Columns["RemoveFilter"] != null && e.ColumnIndex == gvFilter.Columns["RemoveFilter"].Index)
                     gvFilter.Cursor = Cursors.Hand;
                 else
                     gvFilter.Cursor = Cursors.Default;

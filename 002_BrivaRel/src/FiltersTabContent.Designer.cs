@@ -129,7 +129,7 @@ namespace BrivaRel {
             this.gvFilter.RowTemplate.DefaultCellStyle.Font = new System.Drawing.Font("Segoe UI", 9.75F);
             this.gvFilter.RowTemplate.Height = 26;
             this.gvFilter.RowTemplate.Resizable = System.Windows.Forms.DataGridViewTriState.True;
-            this.gvFilter.SelectionMode = System.Windows.Forms.DataGridViewSelectionMode.CellSelect;
+            this.gvFilter.SelectionMode = System.Windows.Forms.DataGridViewSelectionMode.FullRowSelect;
             this.gvFilter.ShowEditingIcon = false;
             this.gvFilter.Size = new System.Drawing.Size(460, 166);
             this.gvFilter.TabIndex = 3;

@@ -201,6 +201,11 @@ namespace Microsoft.Office.Interop.Excel
             else if (Worksheet.Normalize(value) == null && Count > 100000)
                 foreach (var (r, c) in ExistingCells()) cell(r, c, null);
             else foreach (var (r, c) in CellPositions()) cell(r, c, value);
+            // the host grows a table down over values written from inside it into the rows below (AutoCorrect "include new rows")
+            if (value != null)
+                foreach (var lo in Sheet.ListObjects.List)
+                    if (A.R1 > lo.Area.R1 && A.R1 <= lo.Area.R2 + 1 && A.R2 > lo.Area.R2 && A.C1 >= lo.Area.C1 && A.C2 <= lo.Area.C2)
+                        lo.Area = new Area(lo.Area.R1, lo.Area.C1, A.R2, lo.Area.C2);
             Sheet.Workbook.Saved = false;
             Sheet.Workbook.RaiseSheetChange(Sheet, this, fromUser: false);
         }

@@ -198,14 +198,36 @@ namespace BrivaRel
         {
             SSWorkbook objSSWorkbook = GetActiveSSWorkbook();
             if (objSSWorkbook == null) return;
-            ShowOverExcel(new dlgManageImports(objSSWorkbook, objSSWorkbook.objPersistedDocSettings.lstSSImportSettings));
+            //The manage dialog only returns New/Edit/Ok/Cancel: the import editor is opened here, on its copy of the list
+            var lstImports = objSSWorkbook.objPersistedDocSettings.lstSSImportSettings;
+            dlgManageImports dlgManage;
+            while (ShowOverExcel(dlgManage = new dlgManageImports(objSSWorkbook, lstImports)))
+            {
+                lstImports = dlgManage.lstUpdatedSSImportSettings;
+                dlgEditImport dlgEdit = dlgManage.ManageImportDialogResult == dlgManageImports.ManageImportDialogResults.Edit
+                    ? new dlgEditImport(objSSWorkbook, dlgManage.objSelectedSSImportSetting, lstImports)
+                    : new dlgEditImport(objSSWorkbook, lstImports);
+                //The editor notifies its owner on closing and needs a listener; the loop above takes its result
+                dlgEdit.OnCloseEditImport += delegate { };
+                ShowOverExcel(dlgEdit);
+            }
+            if (dlgManage.ManageImportDialogResult == dlgManageImports.ManageImportDialogResults.Ok)
+            {
+                objSSWorkbook.objPersistedDocSettings.lstSSImportSettings = dlgManage.lstUpdatedSSImportSettings;
+                objSSWorkbook.SaveSSDocSetting();
+            }
         }
 
         private void btnEditImportFilter_Click(object sender, RibbonControlEventArgs e)
         {
             SSWorkbook objSSWorkbook = GetActiveSSWorkbook();
             if (objSSWorkbook == null) return;
-            ShowOverExcel(new dlgEditImportFilter(objSSWorkbook, objSSWorkbook.objPersistedDocSettings.lstSSImportFilters));
+            dlgEditImportFilter dlg = new dlgEditImportFilter(objSSWorkbook, objSSWorkbook.objPersistedDocSettings.lstSSImportFilters);
+            if (ShowOverExcel(dlg))
+            {
+                objSSWorkbook.objPersistedDocSettings.lstSSImportFilters.Add(dlg.objUpdatedImportFilter);
+                objSSWorkbook.SaveSSDocSetting();
+            }
         }
 
         private void btnManageExports_Click(object sender, RibbonControlEventArgs e)
@@ -301,10 +323,16 @@ namespace BrivaRel
                     return;
                 }
                 TableCreatorManager objTableCreator = new TableCreatorManager(objListObject);
+                //The manager raises its progress events without a null check: it needs listeners
+                objTableCreator.OnSetMaxProgress += delegate { };
+                objTableCreator.OnUpdateProgress += delegate { };
+                objTableCreator.OnProcessingFinished += delegate { };
                 objTableCreator.DatabaseConnection = objSSWorkbook.objPersistedDocSettings.DatabaseConnection;
                 objTableCreator.SQLPasswordNotSavedInDocument = objSSWorkbook.SQLPasswordNotSavedInDocument;
                 objTableCreator.DatabaseName = objSSWorkbook.objPersistedDocSettings.DatabaseConnection.DefaultDatabase;
                 objTableCreator.SchemaName = "dbo";
+                objTableCreator.IdentityColumn = "ID";
+                objTableCreator.InsertData = true;
                 objTableCreator.TableName = Microsoft.VisualBasic.Interaction.InputBox(btnCreateTableFromRange.Label, tabBrivaRel.Label, objListObject.Name);
                 if (objTableCreator.TableName.Length == 0) return;
                 objTableCreator.GetHeaderNames();
@@ -344,6 +372,10 @@ namespace BrivaRel
                 objTableCopy.TableNameTo = Microsoft.VisualBasic.Interaction.InputBox(btnCopyTable.Label, tabBrivaRel.Label, objTableCopy.TableNameFrom + "_Copy");
                 if (objTableCopy.TableNameTo.Length == 0) return;
                 objTableCopy.CopyData = MessageBox.Show("Copy the rows of the table too?", btnCopyTable.Label, MessageBoxButtons.YesNo) == DialogResult.Yes;
+                //CopyTable re-creates the defaults, key and unique constraints from these
+                string strErrorMsg = "";
+                objTableCopy.columnsOnServer = Metadata.GetTableColumns(objTableCopy.DatabaseNameFrom, objTableCopy.SchemaNameFrom, objTableCopy.TableNameFrom, ref strErrorMsg, objTableCopy.DatabaseConnection, objTableCopy.SQLPasswordNotSavedInDocument);
+                objTableCopy.constraintsOnServer = Metadata.GetTableConstraints(objTableCopy.DatabaseNameFrom, objTableCopy.SchemaNameFrom, objTableCopy.TableNameFrom, ref strErrorMsg, objTableCopy.DatabaseConnection, objTableCopy.SQLPasswordNotSavedInDocument);
                 objTableCopy.CopyTable();
                 if (objTableCopy.ErrorMessage.Length > 0)
                 {

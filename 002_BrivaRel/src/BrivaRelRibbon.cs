@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Reflection;
 using System.Windows.Forms;
 using BrivaRel.Database;
@@ -80,7 +81,7 @@ namespace BrivaRel
                 SSWorkbook objSSWorkbook = GetActiveSSWorkbook();
                 if (objSSWorkbook != null && Globals.SSAddIn.BrivaRelLicense.CheckLicenseDuringRefreshAndSumbit())
                 {
-                    dlgProgress objRefresh = new dlgProgress(dlgProgress.enumProcessTasks.ImportFromDatabase, objSSWorkbook, false, false);
+                    dlgProgress objRefresh = new dlgProgress(dlgProgress.enumProcessTasks.ImportFromDatabase, objSSWorkbook, false, true);
 
                     NativeWindow xlWindow = ExcelWorkbookUtilities.GetExcelWindow();
                     objRefresh.ShowDialog(xlWindow);
@@ -136,6 +137,26 @@ namespace BrivaRel
                     {
                         tglDesignMode.Checked = false;
                         return;
+                    }
+                    //Document Settings > Design mode settings: a set password opens the designer only for who knows it
+                    if (objSSWorkbook != null && objSSWorkbook.objPersistedDocSettings.DesignModePassword.Length > 0)
+                    {
+                        dlgAskForDesignModePassword dlgPassword = new dlgAskForDesignModePassword();
+                        ShowOverExcel(dlgPassword);
+                        if (dlgPassword.EnteredPassword != objSSWorkbook.objPersistedDocSettings.DesignModePassword)
+                        {
+                            tglDesignMode.Checked = false;
+                            return;
+                        }
+                    }
+                    //The intro moves on from its design-mode step
+                    if (Globals.SSAddIn.objdlgClickDesignMode != null && !Globals.SSAddIn.objdlgClickDesignMode.IsDisposed)
+                    {
+                        Globals.SSAddIn.objdlgClickDesignMode.CloseDialog();
+                    }
+                    if (Globals.SSAddIn.objdlgIntroProgressExpanded != null && !Globals.SSAddIn.objdlgIntroProgressExpanded.IsDisposed)
+                    {
+                        Globals.SSAddIn.objdlgIntroProgressExpanded.DesignerModeClicked();
                     }
                     if (objSSWorkbook == null)
                     {
@@ -198,20 +219,28 @@ namespace BrivaRel
         {
             SSWorkbook objSSWorkbook = GetActiveSSWorkbook();
             if (objSSWorkbook == null) return;
-            //The manage dialog only returns New/Edit/Ok/Cancel: the import editor is opened here, on its copy of the list
-            var lstImports = objSSWorkbook.objPersistedDocSettings.lstSSImportSettings;
-            dlgManageImports dlgManage;
-            while (ShowOverExcel(dlgManage = new dlgManageImports(objSSWorkbook, lstImports)))
+            ShowManageImports(objSSWorkbook, objSSWorkbook.objPersistedDocSettings.lstSSImportSettings);
+        }
+
+        /// <summary>
+        /// The manage dialog only returns New/Edit/Ok/Cancel: the import editor is opened here, on the manage dialog's
+        /// copy of the list, beside the sheet (not modal, so its start cell can be picked in the sheet); when the editor
+        /// closes, the manage dialog comes back on the editor's list.
+        /// </summary>
+        private void ShowManageImports(SSWorkbook objSSWorkbook, List<SSImportSetting> lstImports)
+        {
+            dlgManageImports dlgManage = new dlgManageImports(objSSWorkbook, lstImports);
+            if (ShowOverExcel(dlgManage))
             {
-                lstImports = dlgManage.lstUpdatedSSImportSettings;
                 dlgEditImport dlgEdit = dlgManage.ManageImportDialogResult == dlgManageImports.ManageImportDialogResults.Edit
-                    ? new dlgEditImport(objSSWorkbook, dlgManage.objSelectedSSImportSetting, lstImports)
-                    : new dlgEditImport(objSSWorkbook, lstImports);
-                //The editor notifies its owner on closing and needs a listener; the loop above takes its result
-                dlgEdit.OnCloseEditImport += delegate { };
-                ShowOverExcel(dlgEdit);
+                    ? new dlgEditImport(objSSWorkbook, dlgManage.objSelectedSSImportSetting, dlgManage.lstUpdatedSSImportSettings)
+                    : new dlgEditImport(objSSWorkbook, dlgManage.lstUpdatedSSImportSettings);
+                dlgEdit.OnCloseEditImport += objDlgEdit => ShowManageImports(objSSWorkbook, objDlgEdit.lstUpdatedSSImportSetting);
+                NativeWindow xlWindow = ExcelWorkbookUtilities.GetExcelWindow();
+                dlgEdit.Show(xlWindow);
+                xlWindow.ReleaseHandle();
             }
-            if (dlgManage.ManageImportDialogResult == dlgManageImports.ManageImportDialogResults.Ok)
+            else if (dlgManage.ManageImportDialogResult == dlgManageImports.ManageImportDialogResults.Ok)
             {
                 objSSWorkbook.objPersistedDocSettings.lstSSImportSettings = dlgManage.lstUpdatedSSImportSettings;
                 objSSWorkbook.SaveSSDocSetting();
@@ -225,8 +254,17 @@ namespace BrivaRel
             dlgEditImportFilter dlg = new dlgEditImportFilter(objSSWorkbook, objSSWorkbook.objPersistedDocSettings.lstSSImportFilters);
             if (ShowOverExcel(dlg))
             {
-                objSSWorkbook.objPersistedDocSettings.lstSSImportFilters.Add(dlg.objUpdatedImportFilter);
+                SSPersistedDocSettings objDocSettings = objSSWorkbook.objPersistedDocSettings;
+                objDocSettings.lstSSImportFilters.Add(dlg.objUpdatedImportFilter);
                 objSSWorkbook.SaveSSDocSetting();
+
+                //The filter pane reads the filters' values again, as when the workbook is opened
+                string strManagedSheetName = objDocSettings.lstSSManagedSheetNames.GetStaticSheetName((Excel.Worksheet)Globals.SSAddIn.Application.ActiveSheet);
+                SSDesignerSetting objSSDesignerSetting = objDocSettings.lstSSDesignerSettings.Find(x => x.ManagedSheetName == strManagedSheetName);
+                objSSWorkbook.GetImportFilterControl(true)?.RefreshFilterPane(objDocSettings.lstSSImportFilters, objDocSettings.lstLastSelectedFilterValues,
+                    AddinUtilities.GetAddInSettings().objCurrentUser, objDocSettings.DatabaseConnection, objSSWorkbook.SQLPasswordNotSavedInDocument,
+                    objDocSettings.RefreshImportDataWhenWorkbookIsOpened, false, objDocSettings.EnableMultiSelectImportFilter, objSSWorkbook.objDocumentUserMode,
+                    objSSDesignerSetting?.lstFilterSettings, false, objSSWorkbook);
             }
         }
 
@@ -282,11 +320,26 @@ namespace BrivaRel
             if (objSSWorkbook == null) return;
             var lstProtections = objSSWorkbook.objPersistedDocSettings.lstDataDrivenColumnProtections;
             SSDataDrivenColumnProtection objExisting = lstProtections.Count > 0 ? lstProtections[0] : null;
+            //The rule's cells are followed through its named ranges, so the dialog shows where they are now
+            bool bNamesExist = objExisting != null && objExisting.AreDataDrivenProtectionReferencesValid();
+            if (bNamesExist)
+            {
+                objExisting.RefreshCellReferencesFromNamedRanges();
+            }
             dlgEditDataDrivenFormatting dlg = new dlgEditDataDrivenFormatting(objExisting);
             if (ShowOverExcel(dlg))
             {
+                //ApplyDataDrivenProtection reads the rule's range and counts through these names
+                SSDataDrivenColumnProtection objUpdated = dlg.updatedDataDrivenProtection;
+                if (bNamesExist)
+                {
+                    objUpdated.DeleteDataDrivenProtectionNamedRanges();
+                }
+                objSSWorkbook.objWB.Names.Add(objUpdated.GetNamedRangeName_CellRangeToProtect(), objUpdated.CellRangeToProtect, Visible: Globals.SSAddIn.ShowHiddenNamedRangedForDebugging);
+                objSSWorkbook.objWB.Names.Add(objUpdated.GetNamedRangeName_CellNumberOfColumns(), objUpdated.CellRefNumberOfColumnsToProtect, Visible: Globals.SSAddIn.ShowHiddenNamedRangedForDebugging);
+                objSSWorkbook.objWB.Names.Add(objUpdated.GetNamedRangeName_CellNumberOfRows(), objUpdated.CellRefNumberOfRowsToUnprotect, Visible: Globals.SSAddIn.ShowHiddenNamedRangedForDebugging);
                 lstProtections.Remove(objExisting);
-                lstProtections.Insert(0, dlg.updatedDataDrivenProtection);
+                lstProtections.Insert(0, objUpdated);
                 objSSWorkbook.SaveSSDocSetting();
             }
         }

@@ -340,6 +340,10 @@ namespace BrivaRel
                 //required so the checkboxes remain over the header columns
                 RepositionHeaderCheckboxes();
 
+                // Mono puts the first added row's name cell into edit (EditOnEnter) before its
+                // value is written; the editor is reloaded so ending that edit keeps the name.
+                gvColumns.RefreshEdit();
+
                 // From here on, CellValueChanged reacts to user edits again.
                 _bgvColumnUpdatedFromCode = false;
             }
@@ -395,7 +399,7 @@ namespace BrivaRel
                 int Prev_FirstDisplayedScrollingRowIndex = gvColumns.FirstDisplayedScrollingRowIndex;
 
                 //update the key column columns
-                if (e.ColumnIndex == 3)
+                if (e.ColumnIndex == -1)
                 {
                     List<string> lstNewKeyColumns = ShowSelectKeysDialog();
                     
@@ -598,6 +602,18 @@ namespace BrivaRel
                 // Ignores header-row changes and the writes this class makes while the guard flag
                 // is set.
                 if (e.RowIndex == -1 || _bgvColumnUpdatedFromCode)
+                {
+                    return;
+                }
+
+                // Mono raises CellValueChanged whenever an edit ends, also when the cell still
+                // holds the stored value; such an event changes nothing and sends nothing.
+                SSDesignerColumn storedColumn = _objDesignerSettings.lstColumnSettings.Find(x => x.DatabaseColumnInfo.DatabaseColumnName == gvColumns.Rows[e.RowIndex].Tag.ToString());
+                object cellValue = gvColumns.Rows[e.RowIndex].Cells[e.ColumnIndex].Value;
+                if (storedColumn != null && cellValue != null &&
+                    ((e.ColumnIndex == gvColumns.Columns["ColumnName"].Index && cellValue.ToString() == storedColumn.CustomColumnName) ||
+                     (e.ColumnIndex == gvColumns.Columns["ShowColumn"].Index && bool.Parse(cellValue.ToString()) == storedColumn.ShowColumn) ||
+                     (e.ColumnIndex == gvColumns.Columns["ReadOnly"].Index && bool.Parse(cellValue.ToString()) == storedColumn.IsReadOnly)))
                 {
                     return;
                 }

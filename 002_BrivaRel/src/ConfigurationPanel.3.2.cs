@@ -228,10 +228,10 @@ namespace BrivaRel
                 string sManagedSheetName = _objDocSettings.lstSSManagedSheetNames.GetOrAddStaticSheetName((Worksheet)Globals.SSAddIn.Application.ActiveSheet);
 
                 EnableTab(tcDesignerPanel.TabPages["tpDatabase"], true);
-                EnableTab(tcDesignerPanel.TabPages["tpColumns"], false);
-                EnableTab(tcDesignerPanel.TabPages["tpFilters"], false);
-                EnableTab(tcDesignerPanel.TabPages["tpPivot"], false);
-                EnableTab(tcDesignerPanel.TabPages["tpSettings"], false);
+                EnableTab(tcDesignerPanel.TabPages["tpColumns"], true);
+                EnableTab(tcDesignerPanel.TabPages["tpFilters"], true);
+                EnableTab(tcDesignerPanel.TabPages["tpPivot"], true);
+                EnableTab(tcDesignerPanel.TabPages["tpSettings"], true);
 
                 foreach (var itm in lstDatabaseColumns)
                 {

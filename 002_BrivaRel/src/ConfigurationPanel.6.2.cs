@@ -182,7 +182,7 @@ namespace BrivaRel
           }
 
           string strSQLStatement = Designer.GenerateWHEREFromDesignerFilters(objDesignerSetting.lstColumnSettings, objDesignerSetting.lstFilterSettings,
-            objDesignerSetting.FilterOperator, "", objDesignerSetting.OnlyAllowInserts);
+            objDesignerSetting.FilterOperator, "[" + objDesignerSetting.MappedToTable + "]", objDesignerSetting.OnlyAllowInserts);
           strSQLStatement = DBUtilities.InsertSQLParameterValues(strSQLStatement, lstTreeFilters, selectedFilterValues, AddinUtilities.GetAddInSettings().objCurrentUser.WindowsLogin, bIsMultiSelect);
           string ErrorMessage = "";
           strSQLStatement = CellParameter.InsertCellParameterValues(strSQLStatement,
@@ -257,7 +257,7 @@ namespace BrivaRel
         }
 
         string strSQLStatement = Designer.GenerateWHEREFromDesignerFilters(objDesignerSetting.lstColumnSettings, lstCustomDesignerFilters,
-          objDesignerSetting.FilterOperator, "", objDesignerSetting.OnlyAllowInserts);
+          objDesignerSetting.FilterOperator, "[" + objDesignerSetting.MappedToTable + "]", objDesignerSetting.OnlyAllowInserts);
         strSQLStatement = DBUtilities.InsertSQLParameterValues(strSQLStatement, lstTreeFilters, selectedFilterValues, AddinUtilities.GetAddInSettings().objCurrentUser.WindowsLogin, bIsMultiSelect);
         strSQLStatement = CellParameter.InsertCellParameterValues(strSQLStatement,
             CellParameter.GetCellParametersInQuery(strSQLStatement, "WHERE", ref ErrorMessage));

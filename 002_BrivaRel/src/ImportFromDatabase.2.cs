@@ -74,10 +74,10 @@ namespace BrivaRel
 
                 List<string> lstWorksheetNamesUnprotected = new List<string>();
 
-                // Outside production, or in design mode, this flag also enables preview updates,
+                // Outside production and in design mode, this flag also enables preview updates,
                 // the duplicate warning and the intro dialog.
                 bool _bShowDatabaseExecutionTimesInPopup = (
-                    AddinUtilities.GetAddInSettings().objApplicationMode != SSApplicationMode.Production) || (_objSSWorkbook.objDocumentUserMode == SSDocumentMode.DesignMode);
+                    AddinUtilities.GetAddInSettings().objApplicationMode != SSApplicationMode.Production) && (_objSSWorkbook.objDocumentUserMode == SSDocumentMode.DesignMode);
 
                 // A newly created hidden sheet stays hidden even when the debugging flag is set;
                 // only an existing one is made visible. Either way it is registered as a managed
@@ -384,6 +384,7 @@ namespace BrivaRel
 
                                         switch (objSSImport.lstSpreadsheetColumns[j].ColumnType)
                                         {
+                                            case DatabaseColumnTypes.Date:
                                             case DatabaseColumnTypes.Datetime:
                                             case DatabaseColumnTypes.Datetime2:
                                             case DatabaseColumnTypes.Datetimeoffset:
@@ -853,7 +854,7 @@ namespace BrivaRel
                     }
                 }
 
-                _objSSWorkbook.IsImportDataRefreshedAfterExportModified = false;
+                _objSSWorkbook.IsImportDataRefreshedAfterExportModified = true;
 
                 _swMeasureImportTime.Stop();
                 string _measureActionCategory = "ImportOperations";

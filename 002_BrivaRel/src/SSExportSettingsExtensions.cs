@@ -36,6 +36,11 @@ namespace BrivaRel
         public static int GetLastAbsoluteRow(this SSExportSetting objExportSetting, Excel.Worksheet objWS)
         {
             Excel.Range objFullRange = objWS.Range[objExportSetting.RefersToFullRange];
+            // A designer's export refers to its table's header row: its rows are those of the table below it
+            if (objFullRange.Rows.Count == 1 && objFullRange.ListObject != null)
+            {
+                objFullRange = objFullRange.ListObject.Range;
+            }
             return objFullRange.Row + objFullRange.Rows.Count - 1;
         }
 

@@ -174,6 +174,7 @@ namespace BrivaRel
 
                 lstExportChangeTracking = new List<ExportChangeTracking>();
                 lstImportChangeTracking = new List<ImportChangeTracking>();
+                lstSSDesignerSettingsToBeDeleted = new List<Guid>();
 
                 //Async Import
                 objBackgroundWorker = new SSBackgroundWorker();
@@ -200,6 +201,9 @@ namespace BrivaRel
                 {
                     //This was an existing SS workbook with persisted data
                     objPersistedDocSettings = objExistingDocSettings;
+
+                    //An opened document has no designer panel until design mode is turned on
+                    objDocumentUserMode = SSDocumentMode.UserMode;
 
                     CreateUserPanel();
 

@@ -182,8 +182,8 @@ public partial class SSWorkbook : IDisposable
 						objDlgEditExports.SelectedCellsChanged(false);
 						LogHandler.LogInfoLevelDebug("From Address: '" + Target.get_Address(External: false) + "', To rngParent.Address: '" + rngParent.get_Address(External: false) + "'", System.Reflection.MethodBase.GetCurrentMethod().Name);
 						rngParent.Show();
-						Globals.SSAddIn.Application.EnableEvents = false;
-						Globals.SSAddIn.Application.ScreenUpdating = false;
+						Globals.SSAddIn.Application.EnableEvents = true;
+						Globals.SSAddIn.Application.ScreenUpdating = true;
 					}
 				}
 			}

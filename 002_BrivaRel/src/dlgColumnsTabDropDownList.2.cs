@@ -173,8 +173,8 @@ namespace BrivaRel
 
 
         /// <summary>
-        /// Returns true when duplicates exist, after listing them in a message box. It returns
-        /// false when every value is distinct, including when the list is empty. Only Value is
+        /// Returns false when duplicates exist, after listing them in a message box. It returns
+        /// true when every value is distinct, including when the list is empty. Only Value is
         /// compared, with ordinal, case-sensitive string equality. For example, values A, B, A, C,
         /// B give the message "A,B", while "a" and "A" are not counted as duplicates.
         /// </summary>
@@ -198,10 +198,10 @@ namespace BrivaRel
                                 string.Join(",", lstDuplicates), 
                                 "Validation failed");
 
-                return true;
+                return false;
             }
             else
-            { return false; }
+            { return true; }
         }
                
 

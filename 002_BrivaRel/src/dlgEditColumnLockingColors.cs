@@ -77,8 +77,7 @@ namespace BrivaRel
                 LockedRowsTransparent = _lockedRowsTransparent;
 
                 
-                // Confirmation is reported as Yes, not OK, so the caller has to test for Yes.
-                DialogResult = DialogResult.Yes;
+                DialogResult = DialogResult.OK;
                 this.Hide();
                 this.Close();
 

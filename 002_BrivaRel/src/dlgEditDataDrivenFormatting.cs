@@ -73,9 +73,9 @@ namespace BrivaRel
             try
             {
                 List<ColumnLockingTypes> objComboItems = new List<ColumnLockingTypes>();
-                objComboItems.Add(new ColumnLockingTypes { Text = "Format Protected Columns", Value = GarvaNor.SSDataDrivenColumnProtection.enumColumnLockingType.ProtectedColsShaded.ToString() });
-                objComboItems.Add(new ColumnLockingTypes { Text = "Format Unprotected Columns", Value = GarvaNor.SSDataDrivenColumnProtection.enumColumnLockingType.UnprotectedColsShaded.ToString() });
-                objComboItems.Add(new ColumnLockingTypes { Text = "Format Protected and Unprotected Columns", Value = GarvaNor.SSDataDrivenColumnProtection.enumColumnLockingType.ProtectedAndUnprotected.ToString() });
+                objComboItems.Add(new ColumnLockingTypes { Text = "Format Protected Columns", Value = GarvaNor.SSDataDrivenColumnProtection.enumColumnLockingType.ProtectAndColor.ToString() });
+                objComboItems.Add(new ColumnLockingTypes { Text = "Format Unprotected Columns", Value = GarvaNor.SSDataDrivenColumnProtection.enumColumnLockingType.OnlyProtect.ToString() });
+                objComboItems.Add(new ColumnLockingTypes { Text = "Format Protected and Unprotected Columns", Value = GarvaNor.SSDataDrivenColumnProtection.enumColumnLockingType.OnlyColor.ToString() });
 
                 comboLockingColoring.ValueMember = "Value";
                 comboLockingColoring.DisplayMember = "Text";
@@ -284,7 +284,7 @@ namespace BrivaRel
 
                 // The blank or zero meaning of each count field depends on the mode, so all three
                 // labels are rewritten on every change.
-                if  ( comboLockingColoring.SelectedValue.ToString() == GarvaNor.SSDataDrivenColumnProtection.enumColumnLockingType.ProtectedColsShaded.ToString() )
+                if  ( comboLockingColoring.SelectedValue.ToString() == GarvaNor.SSDataDrivenColumnProtection.enumColumnLockingType.ProtectAndColor.ToString() )
                 {
                     
 
@@ -293,7 +293,7 @@ namespace BrivaRel
                     lblCellRefRowsToUnlock.Text = @"Number of Rows to Unprotect Below Data (zero or blank = unlock entire columns):";
 
                     lnkProtectedColsSetColor.Enabled = true;
-                } else if  (comboLockingColoring.SelectedValue.ToString() == GarvaNor.SSDataDrivenColumnProtection.enumColumnLockingType.UnprotectedColsShaded.ToString() ) {
+                } else if  (comboLockingColoring.SelectedValue.ToString() == GarvaNor.SSDataDrivenColumnProtection.enumColumnLockingType.OnlyProtect.ToString() ) {
 
                         
 

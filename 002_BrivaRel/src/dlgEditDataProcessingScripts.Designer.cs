@@ -385,7 +385,7 @@ namespace BrivaRel
             this.chkLstSheets.IntegralHeight = false;
             this.chkLstSheets.Location = new System.Drawing.Point(104, 94);
             this.chkLstSheets.Name = "chkLstSheets";
-            this.chkLstSheets.Size = new System.Drawing.Size(450, 80);
+            this.chkLstSheets.Size = new System.Drawing.Size(450, 60);
             this.chkLstSheets.TabIndex = 4;
             this.chkLstSheets.Visible = false;
             this.chkLstSheets.ItemCheck += new System.Windows.Forms.ItemCheckEventHandler(this.chkLstSheets_ItemCheck);
@@ -396,7 +396,7 @@ namespace BrivaRel
             this.pnlScriptBehaviors.Controls.Add(this.txtConfirmationText);
             this.pnlScriptBehaviors.Controls.Add(this.chkRefreshDataWhenUserExecutedScript);
             this.pnlScriptBehaviors.Controls.Add(this.picProFeatureDataPostProcessing);
-            this.pnlScriptBehaviors.Location = new System.Drawing.Point(0, 180);
+            this.pnlScriptBehaviors.Location = new System.Drawing.Point(0, 456);
             this.pnlScriptBehaviors.Name = "pnlScriptBehaviors";
             this.pnlScriptBehaviors.Size = new System.Drawing.Size(570, 64);
             this.pnlScriptBehaviors.TabIndex = 5;
@@ -439,25 +439,25 @@ namespace BrivaRel
             // 
             // lblSQLQuery
             // 
-            this.lblSQLQuery.Location = new System.Drawing.Point(8, 253);
+            this.lblSQLQuery.Location = new System.Drawing.Point(8, 163);
             this.lblSQLQuery.Name = "lblSQLQuery";
             this.lblSQLQuery.Size = new System.Drawing.Size(90, 20);
             this.lblSQLQuery.Text = "SQL:";
             // 
             // txtSQLQuery
             // 
-            this.txtSQLQuery.Location = new System.Drawing.Point(104, 250);
+            this.txtSQLQuery.Location = new System.Drawing.Point(104, 160);
             this.txtSQLQuery.Multiline = true;
             this.txtSQLQuery.Name = "txtSQLQuery";
             this.txtSQLQuery.ScrollBars = System.Windows.Forms.ScrollBars.Both;
-            this.txtSQLQuery.Size = new System.Drawing.Size(450, 140);
+            this.txtSQLQuery.Size = new System.Drawing.Size(450, 120);
             this.txtSQLQuery.TabIndex = 6;
             this.txtSQLQuery.WordWrap = false;
             this.txtSQLQuery.TextChanged += new System.EventHandler(this.txtSQLQuery_TextChanged);
             // 
             // btnExecuteSQL
             // 
-            this.btnExecuteSQL.Location = new System.Drawing.Point(104, 396);
+            this.btnExecuteSQL.Location = new System.Drawing.Point(104, 286);
             this.btnExecuteSQL.Name = "btnExecuteSQL";
             this.btnExecuteSQL.Size = new System.Drawing.Size(90, 25);
             this.btnExecuteSQL.TabIndex = 7;
@@ -467,7 +467,7 @@ namespace BrivaRel
             // 
             // progressBar
             // 
-            this.progressBar.Location = new System.Drawing.Point(204, 400);
+            this.progressBar.Location = new System.Drawing.Point(204, 290);
             this.progressBar.MarqueeAnimationSpeed = 30;
             this.progressBar.Name = "progressBar";
             this.progressBar.Size = new System.Drawing.Size(350, 16);
@@ -477,12 +477,12 @@ namespace BrivaRel
             // txtSQLResults
             // 
             this.txtSQLResults.BackColor = System.Drawing.Color.White;
-            this.txtSQLResults.Location = new System.Drawing.Point(104, 427);
+            this.txtSQLResults.Location = new System.Drawing.Point(104, 317);
             this.txtSQLResults.Multiline = true;
             this.txtSQLResults.Name = "txtSQLResults";
             this.txtSQLResults.ReadOnly = true;
             this.txtSQLResults.ScrollBars = System.Windows.Forms.ScrollBars.Vertical;
-            this.txtSQLResults.Size = new System.Drawing.Size(450, 80);
+            this.txtSQLResults.Size = new System.Drawing.Size(450, 130);
             this.txtSQLResults.TabIndex = 8;
             // 
             // btnOk

@@ -68,7 +68,9 @@ namespace BrivaRel
                     // @objname is the full database.schema.table name, while @newname is only the
                     // bare table name, so the schema stays the same. Every part goes through
                     // EscapeSqlLiteral because the names are placed inside quoted literals.
-                    var queryString = "EXEC sp_rename @objname='" + EscapeSqlLiteral(databaseName) + "." + EscapeSqlLiteral(currentTable.Schema) + "." + EscapeSqlLiteral(currentTable.Name) + "', @newname='" + EscapeSqlLiteral(newTableName) + "';";
+                    // It runs in the table's database (sp_rename takes only names of the current
+                    // database), whatever database the connection is on.
+                    var queryString = "EXEC [" + databaseName.Replace("]", "]]") + "].sys.sp_rename @objname='" + EscapeSqlLiteral(databaseName) + "." + EscapeSqlLiteral(currentTable.Schema) + "." + EscapeSqlLiteral(currentTable.Name) + "', @newname='" + EscapeSqlLiteral(newTableName) + "';";
                     TreeNode selNode;
                     try
                     {

@@ -119,7 +119,8 @@ namespace BrivaRel
                 {
                     case DatabaseColumnTypes.Nvarchar:
                     case DatabaseColumnTypes.Varchar:
-                        if (!strLength.Equals("Max", StringComparison.OrdinalIgnoreCase) && !(int.TryParse(strLength, out iLength) && iLength > 0))
+                        // A loaded (n)varchar(max) column shows its stored length, -1.
+                        if (!strLength.Equals("Max", StringComparison.OrdinalIgnoreCase) && !(int.TryParse(strLength, out iLength) && (iLength > 0 || iLength == -1)))
                         {
                             lstErrors.Add("Column " + strName + " needs a length greater than 0 or Max.");
                         }

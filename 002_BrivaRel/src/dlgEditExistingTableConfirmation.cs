@@ -294,9 +294,10 @@ namespace BrivaRel
                 // Leaves an 8 px gap between the grid and the Default Value row.
                 gvTableColumns.Height = tbllayoutDefaultValue.Location.Y - gvTableColumns.Location.Y - 8;
 
-                //Recalculate AutoSize
-                this.AutoScaleDimensions = new SizeF(96F, 96F);
+                //Recalculate AutoSize (the mode first: a runtime that scales as soon as the dimensions are set would
+                //otherwise scale the dialog by the font's size against 96)
                 this.AutoScaleMode = AutoScaleMode.Dpi;
+                this.AutoScaleDimensions = new SizeF(96F, 96F);
 
                 //Initialize filter button images
                 picShowDBFilter.Image = imlstFilterButtonImage.Images[0];

@@ -141,6 +141,8 @@ namespace BrivaRel
         /// </summary>
         private void RefreshMappingsComboBox()
         {
+            // A mapping cell still being edited would show the cleared choices.
+            gvMappings.EndEdit();
             MappedColumn.Items.Clear();
             MappedColumn.Items.Add(Properties.Resources.Unmapped);
             MappedColumn.Items.Add(Properties.Resources.DoNotUse);

@@ -327,7 +327,7 @@ namespace BrivaRel
         {
             try
             {
-                foreach (ListViewItem item in lvSelections.Items)
+                foreach (ListViewItem item in lvSelections.Items.Cast<ListViewItem>().ToList())
                 {
                     item.Remove();
                 }
@@ -398,6 +398,7 @@ namespace BrivaRel
             this.bntNew.Name = "bntNew";
             this.bntNew.Size = new System.Drawing.Size(75, 27);
             this.bntNew.TabIndex = 1;
+            this.bntNew.Text = "New";
             this.bntNew.UseVisualStyleBackColor = true;
             this.bntNew.Click += new System.EventHandler(this.bntNew_Click);
             // 
@@ -407,6 +408,7 @@ namespace BrivaRel
             this.btnEdit.Name = "btnEdit";
             this.btnEdit.Size = new System.Drawing.Size(75, 27);
             this.btnEdit.TabIndex = 2;
+            this.btnEdit.Text = "Edit";
             this.btnEdit.UseVisualStyleBackColor = true;
             this.btnEdit.Click += new System.EventHandler(this.btnEdit_Click);
             // 
@@ -416,11 +418,13 @@ namespace BrivaRel
             this.btnDelete.Name = "btnDelete";
             this.btnDelete.Size = new System.Drawing.Size(75, 27);
             this.btnDelete.TabIndex = 3;
+            this.btnDelete.Text = "Delete";
             this.btnDelete.UseVisualStyleBackColor = true;
             this.btnDelete.Click += new System.EventHandler(this.btnDelete_Click);
             // 
             // ImportName
             // 
+            this.ImportName.Text = "Import Name";
             this.ImportName.Width = 200;
             // 
             // lvSelections
@@ -441,10 +445,12 @@ namespace BrivaRel
             // 
             // InsertIntoCell
             // 
+            this.InsertIntoCell.Text = "Insert Into Cell";
             this.InsertIntoCell.Width = 180;
             // 
             // CreatedBy
             // 
+            this.CreatedBy.Text = "Created By Designer";
             this.CreatedBy.Width = 170;
             // 
             // btnOk
@@ -453,6 +459,7 @@ namespace BrivaRel
             this.btnOk.Name = "btnOk";
             this.btnOk.Size = new System.Drawing.Size(75, 27);
             this.btnOk.TabIndex = 4;
+            this.btnOk.Text = "OK";
             this.btnOk.UseVisualStyleBackColor = true;
             this.btnOk.Click += new System.EventHandler(this.btnOk_Click);
             // 
@@ -463,6 +470,7 @@ namespace BrivaRel
             this.btnCancel.Name = "btnCancel";
             this.btnCancel.Size = new System.Drawing.Size(75, 27);
             this.btnCancel.TabIndex = 5;
+            this.btnCancel.Text = "Cancel";
             this.btnCancel.UseVisualStyleBackColor = true;
             this.btnCancel.Click += new System.EventHandler(this.btnCancel_Click);
             // 
@@ -484,6 +492,7 @@ namespace BrivaRel
             this.Name = "dlgManageImports";
             this.ShowIcon = false;
             this.ShowInTaskbar = false;
+            this.Text = "Manage Imports";
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
             this.Load += new System.EventHandler(this.dlgManageImports_Load);
             this.ResumeLayout(false);

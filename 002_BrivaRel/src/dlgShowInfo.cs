@@ -109,6 +109,7 @@ namespace BrivaRel
             this.btnOk.Location = new Point(382, 322);
             this.btnOk.Size = new Size(90, 28);
             this.btnOk.TabIndex = 1;
+            this.btnOk.Text = "OK";
             this.btnOk.UseVisualStyleBackColor = true;
             this.btnOk.Click += new EventHandler(this.btnOk_Click);
             // 
@@ -119,6 +120,7 @@ namespace BrivaRel
             this.btnCancel.Location = new Point(478, 322);
             this.btnCancel.Size = new Size(90, 28);
             this.btnCancel.TabIndex = 2;
+            this.btnCancel.Text = "Cancel";
             this.btnCancel.UseVisualStyleBackColor = true;
             this.btnCancel.Click += new EventHandler(this.btnCancel_Click);
             // 
@@ -148,6 +150,7 @@ namespace BrivaRel
             this.lnkCopy.Size = new Size(100, 17);
             this.lnkCopy.TabIndex = 1;
             this.lnkCopy.TabStop = true;
+            this.lnkCopy.Text = "Copy to clipboard";
             this.lnkCopy.VisitedLinkColor = Color.SteelBlue;
             this.lnkCopy.LinkClicked += new LinkLabelLinkClickedEventHandler(this.lnkCopy_LinkClicked);
             // 
@@ -176,6 +179,7 @@ namespace BrivaRel
             this.ShowIcon = false;
             this.SizeGripStyle = SizeGripStyle.Hide;
             this.StartPosition = FormStartPosition.CenterParent;
+            this.Text = "System Info";
             this.Load += new EventHandler(this.dlgSystemInfo_Load);
             this.tlpSystemInfo.ResumeLayout(false);
             this.tlpSystemInfo.PerformLayout();

@@ -47,9 +47,11 @@ namespace ExcelHost
             form.CreateControl();   // the window handle exists before the add-in starts (Application.Hwnd)
             var handle = form.Handle;
 
-            // A workbook is open when the add-in starts, as when the host opens with a new book.
-            if (workbook != null) app.Workbooks.Open(Path.GetFullPath(workbook));
-            else app.Workbooks.Add();
+            // A new book is open when the add-in starts, as when the host opens with a new book. A workbook named on the
+            // command line opens once the host window is up and the add-in is loaded, as the host opens it: the add-in
+            // gets its WorkbookOpen then.
+            if (workbook == null) app.Workbooks.Add();
+            else form.Shown += (s, e) => app.Workbooks.Open(Path.GetFullPath(workbook));
 
             AddInBase addIn = noAddIn ? null : LoadAddIn(addInPath, factory);
 

@@ -39,7 +39,7 @@ class Config
     {
         var b = new NpgsqlConnectionStringBuilder(_base.ConnectionString)
         {
-            Database = db, Username = user, Password = pw, SearchPath = "dbo,sys,tds,public", Pooling = pooling,
+            Database = db, Username = user, Password = pw, SearchPath = "dbo,sys,tds,public", Pooling = pooling && _base.Pooling,
             IncludeErrorDetail = true, Timeout = 15, CommandTimeout = 0,
         };
         return b.ConnectionString;

@@ -5,6 +5,7 @@
 // Start (see start.sh, which also creates and starts a private PostgreSQL cluster):
 //   dotnet run --project stubs/SqlServer -- PORT [postgres-connection-string]
 // The connection string may also come from TDS_PG (default Host=127.0.0.1;Port=5433;Username=postgres;Password=postgres).
+// Its Pooling setting is kept: Pooling=false closes each PostgreSQL connection as soon as it is released.
 // TDS_PG_USER / TDS_PG_PASSWORD override the PostgreSQL superuser used to install the catalog views;
 // TDS_PG_DEFAULT_USER / TDS_PG_DEFAULT_PASSWORD are used for integrated-security (Windows) logins.
 // SQL logins are checked by PostgreSQL itself: the client's user name and password open the PostgreSQL connection.

@@ -32,7 +32,7 @@ if [ ! -s "$PGDATA/PG_VERSION" ]; then
 fi
 if ! as_pg "$PGBIN/pg_ctl" -D "$PGDATA" status >/dev/null 2>&1; then
   as_pg "$PGBIN/pg_ctl" -D "$PGDATA" -w -l "$PGDATA/server.log" \
-    -o "-p $PGPORT -k /tmp -c listen_addresses=127.0.0.1" start >/dev/null
+    -o "-p $PGPORT -k /tmp -c listen_addresses=127.0.0.1 -c max_connections=300" start >/dev/null
 fi
 
 export TDS_PG="Host=127.0.0.1;Port=$PGPORT;Username=$PGUSER_;Password=$PGPASS"

@@ -241,6 +241,36 @@ namespace BrivaRel.Tests
         }
 
         [Fact]
+        public void RefreshShowsRowsAnotherClientChangedSinceTheLastRefresh()
+        {
+            Run("CREATE TABLE [dbo].[Fruit] ([ID] INT IDENTITY(1,1) PRIMARY KEY, [Name] NVARCHAR(50) NULL, [Qty] INT NOT NULL)");
+            Run("INSERT INTO [dbo].[Fruit] ([Name], [Qty]) VALUES ('apple', 10), ('pear', 20)");
+            Microsoft.Office.Interop.Excel.Workbook wb = Globals.SSAddIn.Application.Workbooks.Add();
+            Microsoft.Office.Interop.Excel.Worksheet ws = (Microsoft.Office.Interop.Excel.Worksheet)wb.Worksheets[1];
+            wb.Names.Add("SSManagedSheet_1", "=" + ws.Name + "!$A$1");
+            SSPersistedDocSettings settings = DocSettings();
+            settings.SSDoc_GUID = Guid.NewGuid();
+            settings.lstSSManagedSheetNames.Add("SSManagedSheet_1");
+            settings.lstSSImportSettings.Add(new SSImportSetting { ImportName = "Fruit", ManagedSheetName = "SSManagedSheet_1", InsertIntoCell = "A1", InsertHeaderRow = true, DefaultDatabase = _database.Name,
+                SQLQueryText = "SELECT [ID], [Name], [Qty] FROM [dbo].[Fruit] ORDER BY [ID]" });
+            bool canceled = false;
+            var ssWorkbook = new SSWorkbook(wb, settings, ref canceled) { objDocumentUserMode = SSDocumentMode.UserMode };
+
+            // What the ribbon's Refresh runs once the licence check has passed.
+            new dlgProgress(dlgProgress.enumProcessTasks.ImportFromDatabase, ssWorkbook, false, true).ShowDialog();
+            Assert.Equal("pear", Convert.ToString(ws.Range["B3"].Value2));
+
+            // Another client changes a row and adds one; the next refresh shows both.
+            Run("UPDATE [dbo].[Fruit] SET [Qty] = 25 WHERE [Name] = 'pear'");
+            Run("INSERT INTO [dbo].[Fruit] ([Name], [Qty]) VALUES ('plum', 30)");
+            new dlgProgress(dlgProgress.enumProcessTasks.ImportFromDatabase, ssWorkbook, false, true).ShowDialog();
+
+            Assert.Equal(25d, Convert.ToDouble(ws.Range["C3"].Value2));
+            Assert.Equal("plum", Convert.ToString(ws.Range["B4"].Value2));
+            Assert.True(ssWorkbook.IsImportDataRefreshedAfterExportModified);
+        }
+
+        [Fact]
         public void UpdatesInsertsAndDeletesAreSavedAndTheNewIdentityComesBack()
         {
             SSExportSetting export = ItemsExport("Items");

@@ -125,6 +125,50 @@ namespace BrivaRel.Tests
         }
 #endif
 
+        // Runs action while closing every message box it shows; returns the text of the first one.
+        // (Mono's MessageBox is a form of its own, MessageBoxForm, with its text in msgbox_text.)
+        internal static string MessageShownBy(Action action)
+        {
+            string shownText = null;
+            using (var timer = new Timer { Interval = 100 })
+            {
+                timer.Tick += (s, e) =>
+                {
+                    var box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm" && f.Visible);
+                    if (box == null) return;
+                    var field = box.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+                    shownText = shownText ?? (string)field?.GetValue(box) ?? box.Text;
+                    box.Close();
+                };
+                timer.Start();
+                action();
+            }
+            return shownText;
+        }
+
+        [Fact]
+        public void EnteredKeyStopsAtThePlaceholderBindingKeyAndIsNotSaved()
+        {
+            // A key typed into the Enter License Key dialog: its status check first encrypts the
+            // licence binding with the key of PropertyStore.cs, a placeholder here, which throws
+            // before the licence library is asked. The dialog shows its error and stays open;
+            // nothing is saved and the add-in's licence stays as it was.
+            var dlg = new dlgEnterLicenseKey();
+            dlg.Show();
+            dlg.Controls.Find("txtKey", true)[0].Text = "ABCDE-FGHIJ-KLMNO-PQRST-UVWXY";
+            var btnOk = (Button)dlg.Controls.Find("btnOk", true)[0];
+
+            string shown = MessageShownBy(() => btnOk.PerformClick());
+
+            Assert.Equal("Error while saving data.  Please see transaction log.", shown);
+            Assert.True(dlg.Visible);
+            Assert.NotEqual(DialogResult.OK, dlg.DialogResult);
+            Assert.Equal(BrivaRelLicense.enumLicenseStatus.NoLicense, Globals.SSAddIn.BrivaRelLicense.LicenseStatus);
+            Assert.False(Globals.SSAddIn.BrivaRelLicense.IsLicenseValid());
+            Assert.Equal("", Globals.SSAddIn.objPersistedApplicationSettings.LicenseKey);
+            dlg.Close();
+        }
+
         [Theory]
         [InlineData(PlanNames.Basic, FeatureNames.USER_DEFINED_DEFAULTS, FeatureNames.CONFLICT_DETECTION_ALLOWED)]
         public void PlanSupportsOnlyItsOwnFeatures(PlanNames planName, FeatureNames supported, FeatureNames unsupported)

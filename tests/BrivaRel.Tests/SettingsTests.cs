@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using BrivaRel.GarvaNor;
 using Xunit;
 
@@ -84,6 +85,77 @@ namespace BrivaRel.Tests
         }
 
 #endif
+        // Help > Intro: the progress list and the design-mode step open; turning design mode on in the
+        // ribbon closes that step and moves the progress on (its pictures are blank placeholders,
+        // so the step is read from the list itself).
+        [Fact]
+        public void IntroStepsFollowDesignModeClick()
+        {
+            Globals.SSAddIn.Application.Workbooks.Add().Activate();
+            // The intro dialogs are owned by the host's window, which the host sets up before the add-in starts.
+            var hostWindow = new System.Windows.Forms.Form();
+            hostWindow.Show();
+            int hwnd = Globals.SSAddIn.Application.Hwnd;
+            Globals.SSAddIn.Application.Hwnd = hostWindow.Handle.ToInt32();
+            // The fixture's start-up had no host window: the intro it began there could not be shown.
+            Globals.SSAddIn.objdlgIntroProgressExpanded = null;
+            Globals.SSAddIn.objdlgClickDesignMode = null;
+            BrivaRelRibbon ribbon = Globals.Ribbons.BrivaRelRibbon;
+            ribbon.btnIntro.PerformClick();
+            dlgIntro00ProgressExpanded progress = Globals.SSAddIn.objdlgIntroProgressExpanded;
+            var step = typeof(dlgIntro00ProgressExpanded).GetField("_currentStep", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+            Assert.True(progress.Visible);
+            Assert.True(Globals.SSAddIn.objdlgClickDesignMode.Visible);
+            Assert.True(Globals.SSAddIn.objPersistedApplicationSettings.ShowIntroDuringStartup);
+            Assert.Equal(1, step.GetValue(progress));
+
+            // The designer may ask for a connection: every dialog it opens is closed.
+            CloseModalFormsWhile(() => ribbon.tglDesignMode.PerformClick());
+
+            Assert.True(Globals.SSAddIn.objdlgClickDesignMode.IsDisposed);
+            Assert.Equal(2, step.GetValue(progress));
+
+            if (ribbon.tglDesignMode.Checked) CloseModalFormsWhile(() => ribbon.tglDesignMode.PerformClick());
+            Intro.HideIntro();
+            progress.Close();
+            Globals.SSAddIn.Application.Hwnd = hwnd;
+            hostWindow.Dispose();
+        }
+
+        private static void CloseModalFormsWhile(Action action)
+        {
+            using (var timer = new System.Windows.Forms.Timer { Interval = 100 })
+            {
+                timer.Tick += (s, e) =>
+                {
+                    foreach (var form in System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().Where(f => f.Modal && f.Visible).ToList())
+                    {
+                        form.Close();
+                    }
+                };
+                timer.Start();
+                action();
+            }
+        }
+
+        // Help > System info: what GetSystemInfo gathers on this machine, shown in the info dialog.
+        [Fact]
+        public void SystemInfoGatheredAndShown()
+        {
+            string info = AddinUtilities.GetSystemInfo();
+
+            Assert.StartsWith("BrivaRel environment details", info);
+            Assert.Contains("Installed BrivaRel version: " + AddinUtilities.GetSSAddInVersion(), info);
+            Assert.Contains("Running on: Excel ", info);
+            Assert.Contains("Referenced assemblies:", info);
+            Assert.Contains("Assembly name: mscorlib.dll", info);
+
+            var dlg = new dlgShowInfo(info);
+            dlg.Show();
+            Assert.Equal(info, dlg.Controls.OfType<System.Windows.Forms.TableLayoutPanel>().Single().Controls.OfType<System.Windows.Forms.TextBox>().Single().Text);
+            dlg.Close();
+        }
+
         // Version numbers (major.minor.build.revision) compare part by part as numbers.
         [Fact]
         public void VersionNumbersCompareByParts()

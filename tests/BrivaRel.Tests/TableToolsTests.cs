@@ -1,8 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Windows.Forms;
 using BrivaRel.Database;
 using BrivaRel.GarvaNor;
+using BrivaRel.GUI.TableCreator;
+using Microsoft.Office.Interop.Excel;
 using Xunit;
 
 namespace BrivaRel.Tests
@@ -247,6 +250,230 @@ namespace BrivaRel.Tests
             Assert.Contains(changes, c => c.Contains("Primary Key constraint will be deleted"));
             Assert.Equal(new[] { "Tag" }, Columns("Tags").Select(c => c.Name));
             Assert.Empty(KeyColumns("Tags"));
+        }
+    }
+
+    // J17-J19 as the ribbon's Tables group runs them: Create Database (its dialog), Create Table from
+    // current range (TableCreatorManager on a list object) and Copy Table (TableCopyManager), on the
+    // SQL Server stand-in.
+    [Collection("Globals.SSAddIn")]
+    public class TableToolsTests : IClassFixture<TestDatabase>
+    {
+        private readonly TestDatabase _database;
+
+        public TableToolsTests(TestDatabase database)
+        {
+            _database = database;
+        }
+
+        private static void Run(SSDBConnection connection, string sql)
+        {
+            var command = new SSDbCommand(connection, "");
+            command.CommandText = sql;
+            command.ExecuteNonQuery();
+            command.Close();
+        }
+
+        // Each row of the result as its values joined by "|", NULL for a null.
+        private static List<string> Rows(SSDBConnection connection, string sql)
+        {
+            var command = new SSDbCommand(connection, "");
+            command.CommandText = sql;
+            var rows = new List<string>();
+            using (var reader = command.ExecuteReader())
+            {
+                while (reader.Read())
+                {
+                    rows.Add(string.Join("|", Enumerable.Range(0, reader.FieldCount).Select(i => reader.IsDBNull(i) ? "NULL" : Convert.ToString(reader.GetValue(i), System.Globalization.CultureInfo.InvariantCulture))));
+                }
+            }
+            command.Close();
+            return rows;
+        }
+
+        // Shows the dialog modally, as the ribbon does; once it is up, use works on it as the user would.
+        // Message boxes it raises meanwhile are closed; the texts of their controls are returned.
+        private static List<string> ShowAndUse(Form dlg, Action<Form> use)
+        {
+            var messages = new List<string>();
+            bool used = false;
+            using (var timer = new Timer { Interval = 100 })
+            {
+                timer.Tick += (s, e) =>
+                {
+                    foreach (Form other in System.Windows.Forms.Application.OpenForms.Cast<Form>().Where(f => f != dlg && f.Visible && f.Modal).ToList())
+                    {
+                        messages.Add(string.Join(" ", other.Controls.Cast<Control>().Select(c => c.Text)));
+                        other.Close();
+                    }
+                    if (!used && dlg.Visible)
+                    {
+                        // Posted, so that this tick has returned (and the timer ticks again) when a
+                        // message box opens.
+                        used = true;
+                        dlg.BeginInvoke((Action)(() => use(dlg)));
+                    }
+                };
+                timer.Start();
+                dlg.ShowDialog();
+            }
+            return messages;
+        }
+
+        private static Control Find(Form dlg, string name)
+        {
+            return dlg.Controls.Find(name, true).Single();
+        }
+
+        [Fact]
+        public void CreateDatabaseUsesTheCollationPickedFromTheServersList()
+        {
+            string name = "BrivaRelTests_" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            var dlg = new dlgCreateDatabaseConfirmation(TestDatabase.Connection(""), "");
+            List<string> collations = null;
+
+            ShowAndUse(dlg, d =>
+            {
+                var combo = (ComboBox)Find(d, "comboCollations");
+                collations = combo.Items.Cast<object>().Select(x => x.ToString()).ToList();
+                Find(d, "txtNewDatabaseName").Text = name;
+                combo.SelectedItem = "Latin1_General_CI_AS";
+                ((Button)Find(d, "btnOk")).PerformClick();
+            });
+
+            Assert.Equal(DialogResult.OK, dlg.DialogResult);
+            Assert.Equal("- Use default", collations[0]);
+            Assert.Contains("SQL_Latin1_General_CP1_CI_AS", collations);
+            Assert.Equal(new[] { "Latin1_General_CI_AS" }, Rows(TestDatabase.Connection(""), "SELECT collation_name FROM sys.databases WHERE name = '" + name + "'"));
+            Run(TestDatabase.Connection(""), "DROP DATABASE [" + name + "]");
+        }
+
+        [Fact]
+        public void ACollationTheServerRefusesCreatesNoDatabase()
+        {
+            string name = "BrivaRelTests_" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            var dlg = new dlgCreateDatabaseConfirmation(TestDatabase.Connection(""), "");
+
+            List<string> shown = ShowAndUse(dlg, d =>
+            {
+                Find(d, "txtNewDatabaseName").Text = name;
+                Find(d, "comboCollations").Text = "Klingon_CI_AS";
+                ((Button)Find(d, "btnOk")).PerformClick();
+            });
+
+            Assert.NotEqual(DialogResult.OK, dlg.DialogResult);
+            // The server's refusal is shown to the user.
+            Assert.Single(shown);
+            Assert.Empty(Rows(TestDatabase.Connection(""), "SELECT name FROM sys.databases WHERE name = '" + name + "'"));
+        }
+
+        // A sheet with a list object over A1:C4 (headers and three rows), and the table creator set up
+        // on it as the ribbon's Create Table from current range sets it up.
+        private TableCreatorManager CreatorForNewListObject(string table)
+        {
+            Workbook wb = Globals.SSAddIn.Application.Workbooks.Add();
+            Worksheet ws = (Worksheet)wb.Worksheets[1];
+            ws.Range["A1:C4"].Value2 = new object[,] { { "Name", "Qty", "Price" }, { "Apple", 3, 1.5 }, { "Pear", 5, 2.25 }, { "Plum", null, 0.75 } };
+            ListObject listObject = ws.ListObjects.Add(XlListObjectSourceType.xlSrcRange, ws.Range["A1:C4"], Type.Missing, XlYesNoGuess.xlYes, Type.Missing);
+            var creator = new TableCreatorManager(listObject)
+            {
+                DatabaseConnection = TestDatabase.Connection(_database.Name),
+                SQLPasswordNotSavedInDocument = "",
+                DatabaseName = _database.Name,
+                SchemaName = "dbo",
+                IdentityColumn = "ID",
+                InsertData = true,
+                TableName = table
+            };
+            creator.OnUpdateProgress += delegate { };
+            creator.OnProcessingFinished += delegate { };
+            creator.GetHeaderNames();
+            creator.OnSetMaxProgress += delegate { };
+            creator.GetTableData();
+            creator.GetSQLColumnTypesFromData();
+            return creator;
+        }
+
+        [Fact]
+        public void CreateTableFromAListObjectUploadsItsRows()
+        {
+            TableCreatorManager creator = CreatorForNewListObject("Fruit");
+
+            creator.CreateTableAndInsertData();
+
+            Assert.Equal("", creator.ErrorMessage);
+            Assert.Equal(new[] { "1|Apple|3|1.5", "2|Pear|5|2.25", "3|Plum|NULL|0.75" },
+                Rows(TestDatabase.Connection(_database.Name), "SELECT [ID], [Name], [Qty], CAST([Price] AS FLOAT) FROM [dbo].[Fruit] ORDER BY [ID]"));
+        }
+
+        [Fact]
+        public void CancelWhileUploadingLeavesNoTable()
+        {
+            TableCreatorManager creator = CreatorForNewListObject("Berries");
+            // Raised once the table is created, before the first row goes in.
+            creator.OnSetMaxProgress += rows => creator.SetUserHasCanceled();
+
+            creator.CreateTableAndInsertData();
+
+            Assert.True(creator.UserHasCanceled);
+            Assert.Equal(new[] { "0" }, Rows(TestDatabase.Connection(_database.Name), "SELECT COUNT(*) FROM sys.tables WHERE name = 'Berries'"));
+        }
+
+        // The copier set up as the ribbon's Copy Table sets it up, from dbo.Stock (key ID, a default on Qty).
+        private TableCopyManager CopierOfStock(string copyName, bool copyData)
+        {
+            SSDBConnection connection = TestDatabase.Connection(_database.Name);
+            Run(connection, "IF OBJECT_ID('dbo.Stock') IS NULL CREATE TABLE [dbo].[Stock] ([ID] INT NOT NULL PRIMARY KEY, [Item] NVARCHAR(20) NULL, [Qty] INT NOT NULL DEFAULT (0))");
+            Run(connection, "IF NOT EXISTS (SELECT 1 FROM [dbo].[Stock]) INSERT INTO [dbo].[Stock] VALUES (1, N'Pen', 4), (2, N'Ink', 7)");
+            var copier = new TableCopyManager
+            {
+                DatabaseConnection = connection,
+                SQLPasswordNotSavedInDocument = "",
+                DatabaseNameFrom = _database.Name,
+                DatabaseNameTo = _database.Name,
+                SchemaNameFrom = "dbo",
+                SchemaNameTo = "dbo",
+                TableNameFrom = "Stock",
+                TableNameTo = copyName,
+                CopyData = copyData
+            };
+            string error = "";
+            copier.columnsOnServer = Metadata.GetTableColumns(_database.Name, "dbo", "Stock", ref error, connection, "");
+            copier.constraintsOnServer = Metadata.GetTableConstraints(_database.Name, "dbo", "Stock", ref error, connection, "");
+            return copier;
+        }
+
+        // The key columns of a table, then its columns with a default, as "default:column".
+        private List<string> KeyAndDefaults(string table)
+        {
+            return Rows(TestDatabase.Connection(_database.Name), "SELECT c.name FROM sys.indexes i INNER JOIN sys.index_columns ic ON ic.object_id = i.object_id AND ic.index_id = i.index_id " +
+                "INNER JOIN sys.columns c ON c.object_id = ic.object_id AND c.column_id = ic.column_id WHERE i.is_primary_key = 1 AND i.object_id = OBJECT_ID('dbo." + table + "')")
+                .Concat(Rows(TestDatabase.Connection(_database.Name), "SELECT 'default:' + c.name FROM sys.default_constraints d INNER JOIN sys.columns c ON c.object_id = d.parent_object_id AND c.column_id = d.parent_column_id " +
+                "WHERE d.parent_object_id = OBJECT_ID('dbo." + table + "')")).ToList();
+        }
+
+        [Fact]
+        public void CopyTableCopiesRowsKeyAndDefaults()
+        {
+            TableCopyManager copier = CopierOfStock("Stock_Copy", true);
+
+            copier.CopyTable();
+
+            Assert.Equal("", copier.ErrorMessage);
+            Assert.Equal(new[] { "1|Pen|4", "2|Ink|7" }, Rows(TestDatabase.Connection(_database.Name), "SELECT [ID], [Item], [Qty] FROM [dbo].[Stock_Copy] ORDER BY [ID]"));
+            Assert.Equal(new[] { "ID", "default:Qty" }, KeyAndDefaults("Stock_Copy"));
+        }
+
+        [Fact]
+        public void CopyTableWithoutDataLeavesNoRows()
+        {
+            TableCopyManager copier = CopierOfStock("Stock_Empty", false);
+
+            copier.CopyTable();
+
+            Assert.Equal("", copier.ErrorMessage);
+            Assert.Equal(new[] { "0" }, Rows(TestDatabase.Connection(_database.Name), "SELECT COUNT(*) FROM [dbo].[Stock_Empty]"));
+            Assert.Equal(new[] { "ID", "default:Qty" }, KeyAndDefaults("Stock_Empty"));
         }
     }
 }

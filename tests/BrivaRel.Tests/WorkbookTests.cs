@@ -84,6 +84,21 @@ namespace BrivaRel.Tests
         }
 
         [Fact]
+        public void Save_OutsideDesignMode_OfWorkbookWithNoImportsOrExports_DropsTheAddInState()
+        {
+            Workbook wb = Globals.SSAddIn.Application.Workbooks.Add();
+            SSWorkbook ssWorkbook = new SSWorkbook(wb);
+            ssWorkbook.SaveSSDocSetting();
+            ssWorkbook.objDocumentUserMode = SSDocumentMode.UserMode;
+
+            wb.SaveAs(System.IO.Path.Combine(System.IO.Path.GetTempPath(), Guid.NewGuid() + ".xlsx"));
+
+            Assert.DoesNotContain(ssWorkbook, Globals.SSAddIn.lstSSWorkbooks);
+            Assert.Null(DocumentSettingsUtilities.ReadDocumentSettings(wb));
+            wb.Close();
+        }
+
+        [Fact]
         public void SheetEdit_InExportTable_MarksRowModified()
         {
             SSWorkbook ssWorkbook = NewManagedWorkbook();

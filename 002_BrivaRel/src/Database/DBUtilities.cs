@@ -670,6 +670,10 @@ namespace BrivaRel.Database
                 {
                     return SqlDbType.Int;
                 }
+                if (strSQLDataType.ToLower() == "numeric")
+                {
+                    return SqlDbType.Decimal;
+                }
 
             }
 

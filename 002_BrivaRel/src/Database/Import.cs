@@ -139,6 +139,7 @@ namespace BrivaRel.Database
                                                         }
                                                         break;
                                                     case DatabaseColumnTypes.Datetime:
+                                                    case DatabaseColumnTypes.Datetime2:
                                                     case DatabaseColumnTypes.Timestamp:
                                                     case DatabaseColumnTypes.Smalldatetime:
                                                     case DatabaseColumnTypes.Date:

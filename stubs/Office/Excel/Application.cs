@@ -124,8 +124,11 @@ namespace Microsoft.Office.Interop.Excel
             wb.Load(full);
             wb.Saved = true;
             Workbooks.List.Add(wb);
+            // The opened workbook is the active one when WorkbookOpen is raised; the activation events follow it.
+            var previous = ActiveWorkbookObj;
+            ActiveWorkbookObj = wb;
             if (EnableEvents) Dispatch(() => WorkbookOpen?.Invoke(wb));
-            wb.Activate();
+            if (Workbooks.List.Contains(wb) && ActiveWorkbookObj == wb) { ActiveWorkbookObj = previous; wb.Activate(); }
             OnContentChanged(null);
             return wb;
         }
@@ -262,10 +265,10 @@ namespace Microsoft.Office.Interop.Excel
             return m(Args.Where(a => !Microsoft.Office.Interop.Excel.Range.Missing(a)).ToArray());
         }
 
-        /// <summary>Runs a registered macro at the given time (unknown macros are ignored).</summary>
+        /// <summary>Runs a registered macro at the given time; an unknown macro (no VBA runs here) is only recorded on stderr.</summary>
         public void OnTime(object EarliestTime, string Procedure, object LatestTime = null, object Schedule = null)
         {
-            if (!_macros.ContainsKey(Procedure)) return;
+            if (!_macros.ContainsKey(Procedure)) { Console.Error.WriteLine($"OnTime: macro '{Procedure}' is not registered; not run."); return; }
             var when = EarliestTime is DateTime dt ? dt : DateTime.Now;
             var delay = when - DateTime.Now;
             if (delay < TimeSpan.Zero) delay = TimeSpan.Zero;

@@ -41,10 +41,7 @@ namespace BrivaRel.GarvaNor
 		{
 			ProtectAndColor,
 			OnlyProtect,
-			OnlyColor,
-			ProtectedColsShaded,
-			UnprotectedColsShaded,
-			ProtectedAndUnprotected
+			OnlyColor
 		}
 
 		/// <summary>

@@ -159,7 +159,7 @@ namespace BrivaRel.Services.VersionUpdating
             if (!_isNewVersionAvailable && calledByUser)
             {
                 NativeWindow objExcelWindow = ExcelWorkbookUtilities.GetExcelWindow();
-                AddinUtilities.ShowInfoMsg(objExcelWindow, "");
+                AddinUtilities.ShowInfoMsg(objExcelWindow, "No newer version of BrivaRel exists: you are using the latest version.");
                 objExcelWindow.ReleaseHandle();
                 return;
             }

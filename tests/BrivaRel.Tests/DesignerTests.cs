@@ -1,0 +1,127 @@
+// The designer pane's Columns tab, the drop-down list dialog and the filter row count (jobs J4, J5, J6)
+// on the started add-in and the SQL Server stand-in.
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Forms;
+using BrivaRel.Database;
+using BrivaRel.GarvaNor;
+using BrivaRel.GarvaNor.Data;
+using Xunit;
+
+namespace BrivaRel.Tests
+{
+    [Collection("Globals.SSAddIn")]
+    public class DesignerTests : IClassFixture<TestDatabase>
+    {
+        private readonly TestDatabase _database;
+
+        public DesignerTests(TestDatabase database)
+        {
+            _database = database;
+        }
+
+        private void Run(string sql)
+        {
+            var command = new SSDbCommand(TestDatabase.Connection(_database.Name), "");
+            command.CommandText = sql;
+            command.ExecuteNonQuery();
+            command.Close();
+        }
+
+        private static SSDesignerColumn Column(string name, int order, DatabaseColumnTypes type, bool key = false)
+        {
+            return new SSDesignerColumn
+            {
+                DatabaseColumnInfo = new DatabaseColumnInfo { DatabaseColumnName = name, ColumnType = type, IsIdentity = key, IsPrimaryKey = key, IsNullable = !key },
+                CustomColumnName = name,
+                ColumnOrder = order,
+                ShowColumn = true,
+                IsKeyColumn = key
+            };
+        }
+
+        // J4: the Columns tab sends a hidden column as removed at its sheet column and a ticked
+        // read-only box as a read-only column; an edit that ends on the stored value sends nothing.
+        [Fact]
+        public void ColumnsTab_HideAndReadOnlySendTheirSheetColumn_UnchangedEditSendsNothing()
+        {
+            var setting = new SSDesignerSetting { UpperLeftCell = "B3", MappedToDatabase = _database.Name, MappedToSchema = "dbo", MappedToTable = "Product" };
+            setting.lstColumnSettings.Add(Column("ProductID", 1, DatabaseColumnTypes.Int, true));
+            setting.lstColumnSettings.Add(Column("Name", 2, DatabaseColumnTypes.Nvarchar));
+            setting.lstColumnSettings.Add(Column("Qty", 3, DatabaseColumnTypes.Int));
+            var tab = new ColumnsTabContent();
+            var sent = new List<ColumnsTabContent.OnColumnSettingsChangedEventArgs>();
+            tab.OnColumnSettingsChanged += (s, e) => sent.Add(e);
+            tab.UpdateColumnsTab(setting, TestDatabase.Connection(_database.Name), "", 0);
+            var grid = (DataGridView)tab.Controls.Find("gvColumns", true).Single();
+
+            // Under Mono ending an edit raises CellValueChanged with the value the cell already held.
+            grid.Rows[1].Cells["ColumnName"].Value = "Name";
+            grid.Rows[2].Cells["ShowColumn"].Value = true;
+            Assert.Empty(sent);
+
+            grid.Rows[2].Cells["ShowColumn"].Value = false;
+            var hidden = Assert.Single(sent);
+            Assert.Equal(SSExcelTableChanges.ColumnChangeType.ColumnRemoved, hidden.ExcelTableColumnChange.ColumnChange);
+            // Qty is the table's 3rd column; the table starts in sheet column B.
+            Assert.Equal(4, hidden.ExcelTableColumnChange.CurrentExcelColumnIndex);
+            Assert.False(hidden.lstColumnSettings.Single(c => c.DatabaseColumnInfo.DatabaseColumnName == "Qty").ShowColumn);
+
+            grid.Rows[1].Cells["ReadOnly"].Value = true;
+            Assert.Equal(2, sent.Count);
+            Assert.Equal(SSExcelTableChanges.ColumnChangeType.ColumnSetReadOnly, sent[1].ExcelTableColumnChange.ColumnChange);
+            Assert.Equal(3, sent[1].ExcelTableColumnChange.CurrentExcelColumnIndex);
+            Assert.True(sent[1].lstColumnSettings.Single(c => c.DatabaseColumnInfo.DatabaseColumnName == "Name").IsReadOnly);
+        }
+
+        // J5: a fixed list with distinct items is accepted and handed back as the column's lookup.
+        [Fact]
+        public void DropDownListDialog_DistinctFixedListIsAccepted()
+        {
+            var existing = new SSDesignerColumnLookup { DatabaseColumnName = "CategoryID", LookupType = LookupTypes.FixedList, FixedListText = "Fruit¦Vegetable¦Dairy" };
+            PlanNames plan = Globals.SSAddIn.CurrentLicensePlan.CurrentPlanName;
+            Globals.SSAddIn.CurrentLicensePlan.SetCurrentPlan(PlanNames.Lite);
+            try
+            {
+                using (var dialog = new dlgColumnsTabDropDownList(existing, _database.Name, "dbo", "Product", "CategoryID", true, TestDatabase.Connection(_database.Name), ""))
+                {
+                    dialog.Show();
+                    ((Button)dialog.Controls.Find("btnOk", true).Single()).PerformClick();
+
+                    Assert.Equal(DialogResult.OK, dialog.DialogResult);
+                    Assert.Equal(LookupTypes.FixedList, dialog.objUpdatedLookupColumn.LookupType);
+                    Assert.Equal("CategoryID", dialog.objUpdatedLookupColumn.DatabaseColumnName);
+                    Assert.Equal(new[] { "Fruit", "Vegetable", "Dairy" }, dialog.objUpdatedLookupColumn.GetListWithFixedItems().Select(x => x.Value));
+                }
+            }
+            finally
+            {
+                Globals.SSAddIn.CurrentLicensePlan.SetCurrentPlan(plan);
+            }
+        }
+
+        // J6: the row count the designer checks its filters with (ValidateCustomWHEREFilter: the WHERE
+        // on the table's own name) follows the filters.
+        [Fact]
+        public void RowCount_FollowsTheDesignerFilters()
+        {
+            // The designer's WHERE also keeps only rows not marked deleted ([IsDeleted] = 0 or NULL).
+            Run("CREATE TABLE [dbo].[Stock] ([ID] INT IDENTITY(1,1) PRIMARY KEY, [Item] NVARCHAR(20), [Qty] INT, [IsDeleted] BIT NULL)");
+            Run("INSERT INTO [dbo].[Stock] ([Item], [Qty], [IsDeleted]) VALUES ('a', 5, 0), ('b', 25, NULL), ('c', 40, 0), ('d', 50, 1)");
+            var columns = new List<SSDesignerColumn> { Column("ID", 1, DatabaseColumnTypes.Int, true), Column("Item", 2, DatabaseColumnTypes.Nvarchar), Column("Qty", 3, DatabaseColumnTypes.Int) };
+            var filters = new List<SSDesignerFilter>
+            {
+                new SSDesignerFilter { Type = DesignerFilterTypes.ColumnFilter, DatabaseColumn = "Qty", Value1 = "10",
+                    ColumnFilterOperator = new SSDesignerColumnFilterOperator { ColumnFilterType = DesignerColumnFilterOperatorType.NumberFilter, OperatorKey = "GREATERTHAN", Operator = ">" } }
+            };
+            string error;
+
+            int all = Metadata.GetNumberOfDataRows(_database.Name, "dbo", "Stock", "", out error, TestDatabase.Connection(_database.Name), "");
+            int filtered = Metadata.GetNumberOfDataRows(_database.Name, "dbo", "Stock", Designer.GenerateWHEREFromDesignerFilters(columns, filters, "AND", "[Stock]", false), out error, TestDatabase.Connection(_database.Name), "");
+
+            Assert.Equal("", error);
+            Assert.Equal(4, all);
+            Assert.Equal(2, filtered);
+        }
+    }
+}

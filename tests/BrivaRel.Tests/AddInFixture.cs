@@ -6,6 +6,9 @@ using Microsoft.Office.Tools;
 using Microsoft.Office.Tools.Excel;
 using Xunit;
 
+// Mono's configuration and Windows Forms are not safe to start from two threads at once: all tests run one after another.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace BrivaRel.Tests
 {
     // Globals.SSAddIn and Globals.Factory can be set once per process: the tests that need them share

@@ -207,13 +207,10 @@ namespace BrivaRel
         {
             try
             {
-                // Only isIdentity is captured here. The caller sees Cancel and uses
-                // SelectKeysButtonClicked to tell this case apart from a plain cancel.
-                isIdentity = chkIsIdentity.Checked;
-
+                // The caller opens key selection when it sees OK with SelectKeysButtonClicked set;
+                // the dialog's other values are taken as OK takes them.
                 SelectKeysButtonClicked = true;
-                DialogResult = DialogResult.Cancel;
-                Close();
+                btnOk_Click(sender, e);
             }
             catch (Exception ex)
             {

@@ -2,6 +2,7 @@
 // on the started add-in and the SQL Server stand-in.
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using BrivaRel.Database;
 using BrivaRel.GarvaNor;
@@ -72,6 +73,41 @@ namespace BrivaRel.Tests
             Assert.Equal(SSExcelTableChanges.ColumnChangeType.ColumnSetReadOnly, sent[1].ExcelTableColumnChange.ColumnChange);
             Assert.Equal(3, sent[1].ExcelTableColumnChange.CurrentExcelColumnIndex);
             Assert.True(sent[1].lstColumnSettings.Single(c => c.DatabaseColumnInfo.DatabaseColumnName == "Name").IsReadOnly);
+        }
+
+        // J4: the column details' Select Keys link opens the key dialog, and the keys picked there are sent.
+        [Fact]
+        public void ColumnDetails_SelectKeysSendsTheKeysPickedInTheKeyDialog()
+        {
+            Run("CREATE TABLE [dbo].[Shelf] ([ShelfID] INT PRIMARY KEY, [Code] NVARCHAR(10), [Qty] INT)");
+            Run("INSERT INTO [dbo].[Shelf] VALUES (1, 'A1', 5), (2, 'A2', 5)");
+            Globals.SSAddIn.Application.Workbooks.Add().Activate();
+            new SSWorkbook(Globals.SSAddIn.Application.ActiveWorkbook);
+            var setting = new SSDesignerSetting { UpperLeftCell = "A1", MappedToDatabase = _database.Name, MappedToSchema = "dbo", MappedToTable = "Shelf" };
+            setting.lstColumnSettings.Add(Column("ShelfID", 1, DatabaseColumnTypes.Int, true));
+            setting.lstColumnSettings.Add(Column("Code", 2, DatabaseColumnTypes.Nvarchar));
+            setting.lstColumnSettings.Add(Column("Qty", 3, DatabaseColumnTypes.Int));
+            var tab = new ColumnsTabContent();
+            var sent = new List<ColumnsTabContent.OnColumnSettingsChangedEventArgs>();
+            tab.OnColumnSettingsChanged += (s, e) => sent.Add(e);
+            tab.UpdateColumnsTab(setting, TestDatabase.Connection(_database.Name), "", 0);
+            var grid = (DataGridView)tab.Controls.Find("gvColumns", true).Single();
+
+            using (var answers = new ModalAnswers()
+                .On("dlgTableColumnDetails", dlg => dlg.GetType().GetMethod("lnkSelectKeys_LinkClicked", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(dlg, new object[] { null, null }))
+                .On("dlgSelectKeyColumn", dlg =>
+                {
+                    var keys = Ui.Find<DataGridView>(dlg, "gvKeyColumns");
+                    keys.Rows[0].Cells["IsKey"].Value = false;
+                    keys.Rows[1].Cells["IsKey"].Value = true;
+                    Ui.Find<Button>(dlg, "btnOk").PerformClick();
+                }))
+            {
+                tab.GetType().GetMethod("gvColumns_CellClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(tab, new object[] { grid, new DataGridViewCellEventArgs(grid.Columns["Settings"].Index, 1) });
+                Assert.Empty(answers.Messages);
+            }
+
+            Assert.Equal(new[] { "Code" }, Assert.Single(sent).lstNewKeyColumns);
         }
 
         // J5: a fixed list with distinct items is accepted and handed back as the column's lookup.

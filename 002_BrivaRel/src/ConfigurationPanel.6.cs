@@ -56,9 +56,9 @@ namespace BrivaRel
           // Note: We bypass the user prompt "This action will overwrite your current designer settings; do you want to contine?"...
           //   if column option edits are only about changing the order of key columns ...
           //   ... and that the order of key columns are detected to be different.
-          if (e.lstNewKeyColumns.Count > 1)
+          if (e.lstNewKeyColumns.Count > 0)
           {
-            // This branch runs only when more than one key column comes in. It changes nothing but
+            // This branch runs when new key columns come in. It changes nothing but
             // the key flags and never asks OverwriteDataChanges. If the joined names match,
             // nothing changes, yet the sheet is still regenerated and saved below.
             List<string> lstCurrentlyMarkedKeyColumns = 

@@ -608,9 +608,9 @@ namespace BrivaRel
                     if (objSSExportSetting.lstPrimaryKeysBeforeChange != null)
                         objSSExportSetting.lstPrimaryKeysBeforeChange.Clear();
 
-                    // Integrity imports are handled in import name order, and only those on this
+                    // The data imports are handled in import name order, and only those on this
                     // export's managed sheet.
-                    var lstChildImport = lstImport.FindAll(q => q.IsIntegrityCheckImport == true).ToList().OrderBy(x => x.ImportName);
+                    var lstChildImport = lstImport.FindAll(q => q.IsIntegrityCheckImport == false).ToList().OrderBy(x => x.ImportName);
                     foreach (SSDTImport objSSImport in lstChildImport)
                     {
                         if (objSSImport.ManagedSheetName != objSSExportSetting.ManagedSheetName) continue;
@@ -650,7 +650,7 @@ namespace BrivaRel
                             AddinUtilities.FinalReleaseComObject(_objExportFullRange);
                         }
                         else if (_iIntegrityCrowns + _iRowsInImportCount - 1 < _objExportFullRange.Row ||
-                            !objSSExportSetting.ExportAllRows && _iIntegrityCrowns > _objExportFullRange.Row + _objExportFullRange.Rows.Count - 1)
+                            !objSSExportSetting.ExportAllRows && _iIntegrityCrowns > objSSExportSetting.GetLastAbsoluteRow(objWSExport))
                         {
                             // not overlapping with the export
                             AddinUtilities.FinalReleaseComObject(_objIntegrityColumnsRange);
@@ -661,7 +661,7 @@ namespace BrivaRel
                         {
                             objSSExportSetting.iNumberOfRowsInTable = _objIntegrityTableRange.ListObject == null ? 0 : _objIntegrityTableRange.ListObject.ListRows.Count;
 
-                            // The primary key snapshot starts at whichever is lower, the integrity
+                            // The primary key snapshot starts at whichever is lower, the import
                             // data start or the export's first row, and rows above the export are
                             // subtracted. For example, with data starting at row 3 with 10 rows
                             // and the export starting at row 5, the snapshot starts at row 5 with
@@ -674,8 +674,8 @@ namespace BrivaRel
 
                             if (objSSExportSetting.ExportAllRows == false)
                             {
-                                if (_iRowsEitherInBordersOrInData > _objExportFullRange.Rows.Count - _iExportHeadersRowCount)
-                                    _iRowsEitherInBordersOrInData = _objExportFullRange.Rows.Count - _iExportHeadersRowCount;
+                                if (_iRowsEitherInBordersOrInData > objSSExportSetting.GetLastAbsoluteRow(objWSExport) - _objExportFullRange.Row + 1 - _iExportHeadersRowCount)
+                                    _iRowsEitherInBordersOrInData = objSSExportSetting.GetLastAbsoluteRow(objWSExport) - _objExportFullRange.Row + 1 - _iExportHeadersRowCount;
                             }
 
                             objSSExportSetting.RefreshPrimaryKeysBeforeChange((Microsoft.Office.Interop.Excel.Worksheet)_objWB.Worksheets[_strManagedWorksheetName], _iIntegrityTableStart, _iRowsEitherInBordersOrInData, _objDocSettings.NullValueIdentifier);

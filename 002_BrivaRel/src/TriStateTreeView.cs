@@ -4,7 +4,7 @@ using System.Windows.Forms;
 namespace BrivaRel
 {
     /// <summary>
-    /// The tree of the multi-select import filters. With CheckBoxesTriState, checking a node checks
+    /// The tree of the import filters. With CheckBoxesTriState, and in single select (no check boxes), checking a node checks
     /// or clears all nodes below it, and a node stays checked while any node below it is checked
     /// (partly checked), so the checked values are found by going down the checked nodes.
     /// OnAfterCheckComleted is raised once per check, after the nodes above and below follow it.
@@ -54,7 +54,7 @@ namespace BrivaRel
                 return;
             }
 
-            if (CheckBoxesTriState)
+            if (CheckBoxesTriState || !EnableMultiSelectTreeFilters)
             {
                 _bUpdatingRelatedNodes = true;
                 SetChildNodesChecked(e.Node, e.Node.Checked);

@@ -1,0 +1,96 @@
+// A sheet bound to a table by the designer (J3), edited by the user (J9) and saved back (J8), on the
+// host stand-in and the SQL Server stand-in.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using BrivaRel.Database;
+using BrivaRel.GarvaNor;
+using Xunit;
+using Excel = Microsoft.Office.Interop.Excel;
+
+namespace BrivaRel.Tests
+{
+    [Collection("Globals.SSAddIn")]
+    public class DesignerBoundTests : IClassFixture<TestDatabase>
+    {
+        private readonly TestDatabase _database;
+
+        public DesignerBoundTests(TestDatabase database)
+        {
+            _database = database;
+            Globals.SSAddIn.objAddInSettings = new SSAddInSettings();
+            // A new workbook takes the user's last connection.
+            Globals.SSAddIn.objPersistedApplicationSettings = new PersistedApplicationSettings { DefaultDBConnection = TestDatabase.Connection(_database.Name) };
+        }
+
+        private void Run(string sql)
+        {
+            var command = new SSDbCommand(TestDatabase.Connection(_database.Name), "");
+            command.CommandText = sql;
+            command.ExecuteNonQuery();
+            command.Close();
+        }
+
+        private List<string> Rows(string sql)
+        {
+            var response = new ExecuteSQLQueryResponse();
+            string error = "";
+            ExecuteSQL.GetColumnsAndData(sql, 0, ref response, ref error, "", TestDatabase.Connection(_database.Name), "");
+            return response.lstDataRows.Select(r => string.Join("|", r.C.Select(c => c.V))).ToList();
+        }
+
+        [Fact]
+        public void EditInADesignerBoundSheet_IsTrackedAndSavedToItsTable()
+        {
+            Run("CREATE TABLE [dbo].[Goods] ([ID] INT IDENTITY(1,1) PRIMARY KEY, [Name] NVARCHAR(50) NULL, [Qty] INT NULL)");
+            Run("INSERT INTO [dbo].[Goods] ([Name], [Qty]) VALUES ('a', 10), ('b', 20), ('c', 30)");
+            // The two progress dialogs (the designer's load, the save) close themselves.
+            using var answers = new ModalAnswers().On("dlgProgress", f => { }).On("dlgProgress", f => { });
+            Excel.Workbook wb = Globals.SSAddIn.Application.Workbooks.Add();
+            wb.Activate();
+            // The design-mode button on a workbook the add-in does not manage yet.
+            var ssWorkbook = new SSWorkbook(wb);
+            SSPersistedDocSettings docSettings = ssWorkbook.objPersistedDocSettings;
+
+            // What the designer pane does when the table is picked on an empty sheet.
+            string error = "";
+            List<DatabaseColumnInfo> columns = Metadata.GetTableColumns(_database.Name, "dbo", "Goods", ref error, docSettings.DatabaseConnection, "");
+            var designerSetting = new SSDesignerSetting();
+            docSettings.lstSSDesignerSettings.Add(designerSetting);
+            designerSetting.EnablePreviewMode();
+            designerSetting.MappedToDatabase = _database.Name;
+            designerSetting.MappedToSchema = "dbo";
+            designerSetting.MappedToTable = "Goods";
+            designerSetting.TableType = TableType.Table;
+            string managedSheetName = docSettings.lstSSManagedSheetNames.GetOrAddStaticSheetName((Excel.Worksheet)Globals.SSAddIn.Application.ActiveSheet);
+            foreach (var column in columns)
+            {
+                designerSetting.lstColumnSettings.Add(new SSDesignerColumn { DatabaseColumnInfo = column, CustomColumnName = column.DatabaseColumnName, ColumnOrder = columns.IndexOf(column) + 1, ShowColumn = true, IsKeyColumn = column.IsPrimaryKey || column.IsIdentity });
+            }
+            designerSetting.IdentityColumn = columns.Find(x => x.IsIdentity).DatabaseColumnName;
+            designerSetting.ManagedSheetName = managedSheetName;
+            designerSetting.UpperLeftCell = "A3";
+            Globals.SSAddIn.Application.ActiveSheet.Name = ExcelWorkbookUtilities.GenerateUniquieWorksheetName("Goods");
+            Designer.GenerateImportAndExportFromDesignSetting(designerSetting, Globals.SSAddIn.Application.ActiveWorkbook, "", new SSExcelTableChanges(), true);
+            ssWorkbook.SaveSSDocSetting();
+
+            Excel.Worksheet ws = (Excel.Worksheet)wb.ActiveSheet;
+            Assert.Equal("b", Convert.ToString(ws.Range["B5"].Value2));
+            Assert.NotNull(ws.Range["B5"].ListObject);
+
+            // The design-mode button again; the user changes b's quantity.
+            ssWorkbook.DisableDesignerMode();
+            ws.Range["C5"].Value2 = 25;
+
+            SSExportSetting export = Assert.Single(docSettings.lstSSExportSettings);
+            DCR modified = Assert.Single(export.lstChangedRows);
+            Assert.True(modified.M);
+            Assert.Equal("2", modified.K.PrimaryKeyValue[0].V);
+
+            // What the ribbon's Save runs once the licence check has passed.
+            new dlgProgress(dlgProgress.enumProcessTasks.SubmitToDatabase, ssWorkbook, false, false).ShowDialog();
+
+            Assert.Equal(new[] { "1|a|10", "2|b|25", "3|c|30" }, Rows("SELECT [ID], [Name], [Qty] FROM [dbo].[Goods] ORDER BY [ID]"));
+        }
+    }
+}

@@ -1,0 +1,77 @@
+// The import filter pane (J10) of an opened workbook: its filter values read from the database, a value picked
+// in it and the sheet's import loaded again for that value.
+using System;
+using System.Linq;
+using System.Windows.Forms;
+using BrivaRel.Database;
+using BrivaRel.GarvaNor;
+using Microsoft.Office.Interop.Excel;
+using Xunit;
+
+namespace BrivaRel.Tests
+{
+    [Collection("Globals.SSAddIn")]
+    public class FilterPaneTests : IClassFixture<TestDatabase>
+    {
+        private readonly TestDatabase _database;
+
+        public FilterPaneTests(TestDatabase database)
+        {
+            _database = database;
+            Globals.SSAddIn.objAddInSettings = new SSAddInSettings { objCurrentUser = new SSDocUser { WindowsLogin = "tester" } };
+        }
+
+        private void Run(string sql)
+        {
+            var command = new SSDbCommand(TestDatabase.Connection(_database.Name), "");
+            command.CommandText = sql;
+            command.ExecuteNonQuery();
+            command.Close();
+        }
+
+        [Fact]
+        public void PickingAFilterValueInThePane_StoresItAndReloadsTheSheetWithItsRows()
+        {
+            Run("CREATE TABLE [dbo].[Categories] ([Code] NVARCHAR(10) PRIMARY KEY, [Name] NVARCHAR(20))");
+            Run("INSERT INTO [dbo].[Categories] VALUES ('F', 'Fruit'), ('B', 'Bakery')");
+            Run("CREATE TABLE [dbo].[Products] ([ID] INT PRIMARY KEY, [Name] NVARCHAR(20), [Category] NVARCHAR(10))");
+            Run("INSERT INTO [dbo].[Products] VALUES (1, 'apple', 'F'), (2, 'bread', 'B'), (3, 'pear', 'F')");
+            Workbook wb = Globals.SSAddIn.Application.Workbooks.Add();
+            Worksheet ws = (Worksheet)wb.Worksheets[1];
+            wb.Activate();
+            wb.Names.Add("SSManagedSheet_1", "=" + ws.Name + "!$A$1");
+            var settings = new SSPersistedDocSettings { DatabaseConnection = TestDatabase.Connection(_database.Name), SSDoc_GUID = Guid.NewGuid(), IsUserPanelVisible = false };
+            settings.lstSSManagedSheetNames.Add("SSManagedSheet_1");
+            settings.lstSSImportSettings.Add(new SSImportSetting { ImportName = "Products", ManagedSheetName = "SSManagedSheet_1", InsertIntoCell = "A1", DefaultDatabase = _database.Name,
+                SQLQueryText = "SELECT [Name] FROM [dbo].[Products] WHERE [Category] = @Category_Code ORDER BY [ID]" });
+            settings.lstSSImportFilters.Add(new SSFilter { FilterName = "Category", FilterOrder = 1,
+                SQLQuery = "SELECT [Code] AS [Value], [Name] AS [Text] FROM [dbo].[Categories] ORDER BY [Name]" });
+            using var answers = new ModalAnswers();
+            bool canceled = false;
+            var ssWorkbook = new SSWorkbook(wb, settings, ref canceled);
+
+            // The ribbon's toggle shows the pane, which read the filter's values when the workbook was opened.
+            Globals.Ribbons.BrivaRelRibbon.tglImportFilter.PerformClick();
+            Assert.True(ssWorkbook.IsImportFilterPanelVisible());
+            SelectImportDataFilter pane = ssWorkbook.GetImportFilterControl();
+            TreeView tree = Ui.Find<TreeView>(pane, "tvFilters");
+            Ui.PumpUntil(() => tree.Nodes.Count > 0 && tree.Nodes[0].Nodes.Count > 0);
+            TreeNode category = Assert.Single(tree.Nodes.Cast<TreeNode>());
+            Assert.Equal(new[] { "Bakery", "Fruit" }, category.Nodes.Cast<TreeNode>().Select(n => n.Text));
+
+            TreeNode fruit = category.Nodes[1];
+            // The user clicks 'Fruit' (under Mono a synthesized mouse down/up does not reach the tree's nodes, so the
+            // tree raises its NodeMouseClick as its click handling does).
+            typeof(TreeView).GetMethod("OnNodeMouseClick", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                .Invoke(tree, new object[] { new TreeNodeMouseClickEventArgs(fruit, MouseButtons.Left, 1, fruit.Bounds.X + 2, fruit.Bounds.Y + 2) });
+
+            SSFilterSelectedValue picked = Assert.Single(ssWorkbook.objPersistedDocSettings.lstLastSelectedFilterValues);
+            Assert.Equal(new[] { "Category", "Fruit", "F" }, new[] { picked.FilterName, picked.FilterTexts, picked.FilterValues });
+
+            // The pick's reload waits behind the licence check, which refuses here; then what it runs once passed.
+            Assert.Null((object)ws.Range["A1"].Value2);
+            new dlgProgress(dlgProgress.enumProcessTasks.ImportFromDatabase, ssWorkbook, false, true, "Category", null).ShowDialog();
+            Assert.Equal(new[] { "apple", "pear", "" }, new[] { "A1", "A2", "A3" }.Select(a => Convert.ToString((object)ws.Range[a].Value2)));
+        }
+    }
+}

@@ -631,6 +631,7 @@ namespace BrivaRel
                         int _iExportHeadersRowCount = objSSExportSetting.HeadersInFirstRow ? 1 : 0;
 
                         Excel.Range _objExportFullRange = objWSExport.Range[objSSExportSetting.RefersToFullRange];
+                        int _iExportLastRow = objSSExportSetting.GetLastAbsoluteRow(objWSExport);
 
                         // This range is taken relative to the export's entire rows, so its Row
                         // equals the export's first row.
@@ -650,7 +651,7 @@ namespace BrivaRel
                             AddinUtilities.FinalReleaseComObject(_objExportFullRange);
                         }
                         else if (_iIntegrityCrowns + _iRowsInImportCount - 1 < _objExportFullRange.Row ||
-                            !objSSExportSetting.ExportAllRows && _iIntegrityCrowns > objSSExportSetting.GetLastAbsoluteRow(objWSExport))
+                            !objSSExportSetting.ExportAllRows && _iIntegrityCrowns > _iExportLastRow)
                         {
                             // not overlapping with the export
                             AddinUtilities.FinalReleaseComObject(_objIntegrityColumnsRange);
@@ -674,8 +675,8 @@ namespace BrivaRel
 
                             if (objSSExportSetting.ExportAllRows == false)
                             {
-                                if (_iRowsEitherInBordersOrInData > objSSExportSetting.GetLastAbsoluteRow(objWSExport) - _objExportFullRange.Row + 1 - _iExportHeadersRowCount)
-                                    _iRowsEitherInBordersOrInData = objSSExportSetting.GetLastAbsoluteRow(objWSExport) - _objExportFullRange.Row + 1 - _iExportHeadersRowCount;
+                                if (_iRowsEitherInBordersOrInData > _iExportLastRow - _objExportFullRange.Row + 1 - _iExportHeadersRowCount)
+                                    _iRowsEitherInBordersOrInData = _iExportLastRow - _objExportFullRange.Row + 1 - _iExportHeadersRowCount;
                             }
 
                             objSSExportSetting.RefreshPrimaryKeysBeforeChange((Microsoft.Office.Interop.Excel.Worksheet)_objWB.Worksheets[_strManagedWorksheetName], _iIntegrityTableStart, _iRowsEitherInBordersOrInData, _objDocSettings.NullValueIdentifier);

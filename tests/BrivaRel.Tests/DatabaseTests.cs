@@ -22,6 +22,15 @@ namespace BrivaRel.Tests
 
         public string Name { get; }
 
+        // Runs a statement in this database.
+        public void Run(string sql)
+        {
+            var command = new SSDbCommand(Connection(Name), "");
+            command.CommandText = sql;
+            command.ExecuteNonQuery();
+            command.Close();
+        }
+
         public static SSDBConnection Connection(string database, string password = null)
         {
             return new SSDBConnection

@@ -24,19 +24,11 @@ namespace BrivaRel.Tests
             return TestDatabase.Connection(_database.Name);
         }
 
-        private void Run(string sql)
-        {
-            var command = new SSDbCommand(Connection(), "");
-            command.CommandText = sql;
-            command.ExecuteNonQuery();
-            command.Close();
-        }
-
         [Fact]
         public void ListsDatabasesAndTheTablesAndViewsOfOne()
         {
-            Run("CREATE TABLE [dbo].[Customers] ([ID] INT PRIMARY KEY, [Name] NVARCHAR(50))");
-            Run("CREATE VIEW [dbo].[CustomerNames] AS SELECT [Name] FROM [dbo].[Customers]");
+            _database.Run("CREATE TABLE [dbo].[Customers] ([ID] INT PRIMARY KEY, [Name] NVARCHAR(50))");
+            _database.Run("CREATE VIEW [dbo].[CustomerNames] AS SELECT [Name] FROM [dbo].[Customers]");
             string error = "";
 
             List<string> databases = Metadata.GetDatabases(ref error, Connection(), "", true);
@@ -53,8 +45,8 @@ namespace BrivaRel.Tests
         [Fact]
         public void ReadsATablesColumnsAndKeys()
         {
-            Run("CREATE TABLE [dbo].[Regions] ([Code] NVARCHAR(10) PRIMARY KEY)");
-            Run("CREATE TABLE [dbo].[Sales] ([ID] INT IDENTITY(1,1) PRIMARY KEY, [Region] NVARCHAR(10) NULL REFERENCES [dbo].[Regions]([Code]), [Amount] DECIMAL(10,2) NOT NULL)");
+            _database.Run("CREATE TABLE [dbo].[Regions] ([Code] NVARCHAR(10) PRIMARY KEY)");
+            _database.Run("CREATE TABLE [dbo].[Sales] ([ID] INT IDENTITY(1,1) PRIMARY KEY, [Region] NVARCHAR(10) NULL REFERENCES [dbo].[Regions]([Code]), [Amount] DECIMAL(10,2) NOT NULL)");
             string error = "";
 
             List<DatabaseColumnInfo> columns = Metadata.GetTableColumns(_database.Name, "dbo", "Sales", ref error, Connection(), "");
@@ -74,8 +66,8 @@ namespace BrivaRel.Tests
         [Fact]
         public void RepeatedKeyValuesAreReportedOnce()
         {
-            Run("CREATE TABLE [dbo].[Imports] ([Code] NVARCHAR(10), [Year] INT)");
-            Run("INSERT INTO [dbo].[Imports] VALUES ('A', 2024), ('A', 2024), ('A', 2025), ('B', 2024), ('B', 2024), ('B', 2024)");
+            _database.Run("CREATE TABLE [dbo].[Imports] ([Code] NVARCHAR(10), [Year] INT)");
+            _database.Run("INSERT INTO [dbo].[Imports] VALUES ('A', 2024), ('A', 2024), ('A', 2025), ('B', 2024), ('B', 2024), ('B', 2024)");
             string error = "";
 
             List<List<string>> repeated = Metadata.AreTableRowsUnique(_database.Name, "dbo", "Imports", new List<string> { "Code", "Year" }, Connection(), "", ref error);
@@ -161,14 +153,6 @@ namespace BrivaRel.Tests
             return new SSPersistedDocSettings { DatabaseConnection = TestDatabase.Connection(_database.Name) };
         }
 
-        private void Run(string sql)
-        {
-            var command = new SSDbCommand(TestDatabase.Connection(_database.Name), "");
-            command.CommandText = sql;
-            command.ExecuteNonQuery();
-            command.Close();
-        }
-
         private List<string> Rows(string table)
         {
             var response = new ExecuteSQLQueryResponse();
@@ -180,8 +164,8 @@ namespace BrivaRel.Tests
         // A sheet range A:C bound to dbo.<table> (ID identity key, Name, Qty).
         private SSExportSetting ItemsExport(string table)
         {
-            Run("CREATE TABLE [dbo].[" + table + "] ([ID] INT IDENTITY(1,1) PRIMARY KEY, [Name] NVARCHAR(50) NULL, [Qty] INT NOT NULL)");
-            Run("INSERT INTO [dbo].[" + table + "] ([Name], [Qty]) VALUES ('a', 10), ('b', 20), ('c', 30)");
+            _database.Run("CREATE TABLE [dbo].[" + table + "] ([ID] INT IDENTITY(1,1) PRIMARY KEY, [Name] NVARCHAR(50) NULL, [Qty] INT NOT NULL)");
+            _database.Run("INSERT INTO [dbo].[" + table + "] ([Name], [Qty]) VALUES ('a', 10), ('b', 20), ('c', 30)");
             var export = new SSExportSetting { SSExportSettingID = Guid.NewGuid(), MappedToDatabase = _database.Name, MappedToSchema = "dbo", MappedToTable = table, IdentityColumn = "ID" };
             export.lstColumnMapping.Add(new SSColumnMapping { DatabaseColumnName = "ID", SpreadsheetColumnName = "ID", IsKeyColumn = true, AbsoluteSheetColumnIndex = 1, ColumnType = DatabaseColumnTypes.Int, MappingType = MappingTypes.MapToSpreadsheet });
             export.lstColumnMapping.Add(new SSColumnMapping { DatabaseColumnName = "Name", SpreadsheetColumnName = "Name", AbsoluteSheetColumnIndex = 2, ColumnType = DatabaseColumnTypes.Nvarchar, ColumnLength = 50, IsNullable = true, MappingType = MappingTypes.MapToSpreadsheet });
@@ -208,8 +192,8 @@ namespace BrivaRel.Tests
         [Fact]
         public void ImportReadsTheFilteredSortedSelectAsCellTextsAndLimitsDesignPreviews()
         {
-            Run("CREATE TABLE [dbo].[Prices] ([ID] INT PRIMARY KEY, [Region] NVARCHAR(10), [Price] DECIMAL(10,2) NULL, [ValidFrom] DATE)");
-            Run("INSERT INTO [dbo].[Prices] VALUES (1, 'N', 1.50, '2024-01-02'), (2, 'N', NULL, '2024-01-03'), (3, 'S', 3.25, '2024-01-04'), (4, 'N', 4.00, '2024-01-05')");
+            _database.Run("CREATE TABLE [dbo].[Prices] ([ID] INT PRIMARY KEY, [Region] NVARCHAR(10), [Price] DECIMAL(10,2) NULL, [ValidFrom] DATE)");
+            _database.Run("INSERT INTO [dbo].[Prices] VALUES (1, 'N', 1.50, '2024-01-02'), (2, 'N', NULL, '2024-01-03'), (3, 'S', 3.25, '2024-01-04'), (4, 'N', 4.00, '2024-01-05')");
             SSPersistedDocSettings settings = DocSettings();
             var designer = new SSDesignerSetting { PreviewLimit = 2 };
             settings.lstSSDesignerSettings.Add(designer);
@@ -243,8 +227,8 @@ namespace BrivaRel.Tests
         [Fact]
         public void RefreshShowsRowsAnotherClientChangedSinceTheLastRefresh()
         {
-            Run("CREATE TABLE [dbo].[Fruit] ([ID] INT IDENTITY(1,1) PRIMARY KEY, [Name] NVARCHAR(50) NULL, [Qty] INT NOT NULL)");
-            Run("INSERT INTO [dbo].[Fruit] ([Name], [Qty]) VALUES ('apple', 10), ('pear', 20)");
+            _database.Run("CREATE TABLE [dbo].[Fruit] ([ID] INT IDENTITY(1,1) PRIMARY KEY, [Name] NVARCHAR(50) NULL, [Qty] INT NOT NULL)");
+            _database.Run("INSERT INTO [dbo].[Fruit] ([Name], [Qty]) VALUES ('apple', 10), ('pear', 20)");
             Microsoft.Office.Interop.Excel.Workbook wb = Globals.SSAddIn.Application.Workbooks.Add();
             Microsoft.Office.Interop.Excel.Worksheet ws = (Microsoft.Office.Interop.Excel.Worksheet)wb.Worksheets[1];
             wb.Names.Add("SSManagedSheet_1", "=" + ws.Name + "!$A$1");
@@ -261,8 +245,8 @@ namespace BrivaRel.Tests
             Assert.Equal("pear", Convert.ToString(ws.Range["B3"].Value2));
 
             // Another client changes a row and adds one; the next refresh shows both.
-            Run("UPDATE [dbo].[Fruit] SET [Qty] = 25 WHERE [Name] = 'pear'");
-            Run("INSERT INTO [dbo].[Fruit] ([Name], [Qty]) VALUES ('plum', 30)");
+            _database.Run("UPDATE [dbo].[Fruit] SET [Qty] = 25 WHERE [Name] = 'pear'");
+            _database.Run("INSERT INTO [dbo].[Fruit] ([Name], [Qty]) VALUES ('plum', 30)");
             new dlgProgress(dlgProgress.enumProcessTasks.ImportFromDatabase, ssWorkbook, false, true).ShowDialog();
 
             Assert.Equal(25d, Convert.ToDouble(ws.Range["C3"].Value2));
@@ -319,8 +303,8 @@ namespace BrivaRel.Tests
         [Fact]
         public void RowsChangedInTheDatabaseSinceTheyWereReadAreConflicts()
         {
-            Run("CREATE TABLE [dbo].[Orders] ([ID] INT PRIMARY KEY, [Qty] INT, [ModifiedAt] DATETIME)");
-            Run("INSERT INTO [dbo].[Orders] VALUES (1, 10, '2024-01-02 10:00:00'), (2, 20, '2024-01-02 10:00:00')");
+            _database.Run("CREATE TABLE [dbo].[Orders] ([ID] INT PRIMARY KEY, [Qty] INT, [ModifiedAt] DATETIME)");
+            _database.Run("INSERT INTO [dbo].[Orders] VALUES (1, 10, '2024-01-02 10:00:00'), (2, 20, '2024-01-02 10:00:00')");
             var export = new SSExportSetting { SSExportSettingID = Guid.NewGuid(), Name = "Orders", MappedToDatabase = _database.Name, MappedToSchema = "dbo", MappedToTable = "Orders", IsConflictDetectionEnabled = true };
             export.lstColumnMapping.Add(new SSColumnMapping { DatabaseColumnName = "ID", SpreadsheetColumnName = "ID", IsKeyColumn = true, AbsoluteSheetColumnIndex = 1, ColumnType = DatabaseColumnTypes.Int, MappingType = MappingTypes.MapToSpreadsheet });
             export.lstColumnMapping.Add(new SSColumnMapping { DatabaseColumnName = "Qty", SpreadsheetColumnName = "Qty", AbsoluteSheetColumnIndex = 2, ColumnType = DatabaseColumnTypes.Int, MappingType = MappingTypes.MapToSpreadsheet });

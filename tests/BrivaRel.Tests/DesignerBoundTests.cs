@@ -23,14 +23,6 @@ namespace BrivaRel.Tests
             Globals.SSAddIn.objPersistedApplicationSettings = new PersistedApplicationSettings { DefaultDBConnection = TestDatabase.Connection(_database.Name) };
         }
 
-        private void Run(string sql)
-        {
-            var command = new SSDbCommand(TestDatabase.Connection(_database.Name), "");
-            command.CommandText = sql;
-            command.ExecuteNonQuery();
-            command.Close();
-        }
-
         private List<string> Rows(string sql)
         {
             var response = new ExecuteSQLQueryResponse();
@@ -42,8 +34,8 @@ namespace BrivaRel.Tests
         [Fact]
         public void EditInADesignerBoundSheet_IsTrackedAndSavedToItsTable()
         {
-            Run("CREATE TABLE [dbo].[Goods] ([ID] INT IDENTITY(1,1) PRIMARY KEY, [Name] NVARCHAR(50) NULL, [Qty] INT NULL)");
-            Run("INSERT INTO [dbo].[Goods] ([Name], [Qty]) VALUES ('a', 10), ('b', 20), ('c', 30)");
+            _database.Run("CREATE TABLE [dbo].[Goods] ([ID] INT IDENTITY(1,1) PRIMARY KEY, [Name] NVARCHAR(50) NULL, [Qty] INT NULL)");
+            _database.Run("INSERT INTO [dbo].[Goods] ([Name], [Qty]) VALUES ('a', 10), ('b', 20), ('c', 30)");
             // The two progress dialogs (the designer's load, the save) close themselves.
             using var answers = new ModalAnswers().On("dlgProgress", f => { }).On("dlgProgress", f => { });
             Excel.Workbook wb = Globals.SSAddIn.Application.Workbooks.Add();

@@ -21,14 +21,6 @@ namespace BrivaRel.Tests
             _database = database;
         }
 
-        private void Run(string sql)
-        {
-            var command = new SSDbCommand(TestDatabase.Connection(_database.Name), "");
-            command.CommandText = sql;
-            command.ExecuteNonQuery();
-            command.Close();
-        }
-
         private static SSDesignerColumn Column(string name, int order, DatabaseColumnTypes type, bool key = false)
         {
             return new SSDesignerColumn
@@ -41,19 +33,26 @@ namespace BrivaRel.Tests
             };
         }
 
-        // J4: the Columns tab sends a hidden column as removed at its sheet column and a ticked
-        // read-only box as a read-only column; an edit that ends on the stored value sends nothing.
-        [Fact]
-        public void ColumnsTab_HideAndReadOnlySendTheirSheetColumn_UnchangedEditSendsNothing()
+        // The Columns tab on dbo.Product (ProductID the key, Name, Qty) placed at B3; what it sends goes to sent.
+        private ColumnsTabContent ProductColumnsTab(List<ColumnsTabContent.OnColumnSettingsChangedEventArgs> sent)
         {
             var setting = new SSDesignerSetting { UpperLeftCell = "B3", MappedToDatabase = _database.Name, MappedToSchema = "dbo", MappedToTable = "Product" };
             setting.lstColumnSettings.Add(Column("ProductID", 1, DatabaseColumnTypes.Int, true));
             setting.lstColumnSettings.Add(Column("Name", 2, DatabaseColumnTypes.Nvarchar));
             setting.lstColumnSettings.Add(Column("Qty", 3, DatabaseColumnTypes.Int));
             var tab = new ColumnsTabContent();
-            var sent = new List<ColumnsTabContent.OnColumnSettingsChangedEventArgs>();
             tab.OnColumnSettingsChanged += (s, e) => sent.Add(e);
             tab.UpdateColumnsTab(setting, TestDatabase.Connection(_database.Name), "", 0);
+            return tab;
+        }
+
+        // J4: the Columns tab sends a hidden column as removed at its sheet column and a ticked
+        // read-only box as a read-only column; an edit that ends on the stored value sends nothing.
+        [Fact]
+        public void ColumnsTab_HideAndReadOnlySendTheirSheetColumn_UnchangedEditSendsNothing()
+        {
+            var sent = new List<ColumnsTabContent.OnColumnSettingsChangedEventArgs>();
+            ColumnsTabContent tab = ProductColumnsTab(sent);
             var grid = (DataGridView)tab.Controls.Find("gvColumns", true).Single();
 
             // Under Mono ending an edit raises CellValueChanged with the value the cell already held.
@@ -79,18 +78,12 @@ namespace BrivaRel.Tests
         [Fact]
         public void ColumnDetails_SelectKeysSendsTheKeysPickedInTheKeyDialog()
         {
-            Run("CREATE TABLE [dbo].[Shelf] ([ShelfID] INT PRIMARY KEY, [Code] NVARCHAR(10), [Qty] INT)");
-            Run("INSERT INTO [dbo].[Shelf] VALUES (1, 'A1', 5), (2, 'A2', 5)");
+            _database.Run("CREATE TABLE [dbo].[Product] ([ProductID] INT PRIMARY KEY, [Name] NVARCHAR(10), [Qty] INT)");
+            _database.Run("INSERT INTO [dbo].[Product] VALUES (1, 'A1', 5), (2, 'A2', 5)");
             Globals.SSAddIn.Application.Workbooks.Add().Activate();
             new SSWorkbook(Globals.SSAddIn.Application.ActiveWorkbook);
-            var setting = new SSDesignerSetting { UpperLeftCell = "A1", MappedToDatabase = _database.Name, MappedToSchema = "dbo", MappedToTable = "Shelf" };
-            setting.lstColumnSettings.Add(Column("ShelfID", 1, DatabaseColumnTypes.Int, true));
-            setting.lstColumnSettings.Add(Column("Code", 2, DatabaseColumnTypes.Nvarchar));
-            setting.lstColumnSettings.Add(Column("Qty", 3, DatabaseColumnTypes.Int));
-            var tab = new ColumnsTabContent();
             var sent = new List<ColumnsTabContent.OnColumnSettingsChangedEventArgs>();
-            tab.OnColumnSettingsChanged += (s, e) => sent.Add(e);
-            tab.UpdateColumnsTab(setting, TestDatabase.Connection(_database.Name), "", 0);
+            ColumnsTabContent tab = ProductColumnsTab(sent);
             var grid = (DataGridView)tab.Controls.Find("gvColumns", true).Single();
 
             using (var answers = new ModalAnswers()
@@ -107,7 +100,7 @@ namespace BrivaRel.Tests
                 Assert.Empty(answers.Messages);
             }
 
-            Assert.Equal(new[] { "Code" }, Assert.Single(sent).lstNewKeyColumns);
+            Assert.Equal(new[] { "Name" }, Assert.Single(sent).lstNewKeyColumns);
         }
 
         // J5: a fixed list with distinct items is accepted and handed back as the column's lookup.
@@ -142,8 +135,8 @@ namespace BrivaRel.Tests
         public void RowCount_FollowsTheDesignerFilters()
         {
             // The designer's WHERE also keeps only rows not marked deleted ([IsDeleted] = 0 or NULL).
-            Run("CREATE TABLE [dbo].[Stock] ([ID] INT IDENTITY(1,1) PRIMARY KEY, [Item] NVARCHAR(20), [Qty] INT, [IsDeleted] BIT NULL)");
-            Run("INSERT INTO [dbo].[Stock] ([Item], [Qty], [IsDeleted]) VALUES ('a', 5, 0), ('b', 25, NULL), ('c', 40, 0), ('d', 50, 1)");
+            _database.Run("CREATE TABLE [dbo].[Stock] ([ID] INT IDENTITY(1,1) PRIMARY KEY, [Item] NVARCHAR(20), [Qty] INT, [IsDeleted] BIT NULL)");
+            _database.Run("INSERT INTO [dbo].[Stock] ([Item], [Qty], [IsDeleted]) VALUES ('a', 5, 0), ('b', 25, NULL), ('c', 40, 0), ('d', 50, 1)");
             var columns = new List<SSDesignerColumn> { Column("ID", 1, DatabaseColumnTypes.Int, true), Column("Item", 2, DatabaseColumnTypes.Nvarchar), Column("Qty", 3, DatabaseColumnTypes.Int) };
             var filters = new List<SSDesignerFilter>
             {

@@ -25,14 +25,6 @@ namespace BrivaRel.Tests
             Globals.SSAddIn.objPersistedApplicationSettings = new PersistedApplicationSettings();
         }
 
-        private void Run(string sql)
-        {
-            var command = new SSDbCommand(TestDatabase.Connection(_database.Name), "");
-            command.CommandText = sql;
-            command.ExecuteNonQuery();
-            command.Close();
-        }
-
         private List<string> Rows(string sql)
         {
             var response = new ExecuteSQLQueryResponse();
@@ -113,9 +105,9 @@ namespace BrivaRel.Tests
         [Fact]
         public void SaveUsesTheNullIdentifierAndRunsThePostSaveSqlInItsTransaction()
         {
-            Run("CREATE TABLE [dbo].[Notes] ([ID] INT PRIMARY KEY, [Note] NVARCHAR(50) NULL)");
-            Run("CREATE TABLE [dbo].[SaveLog] ([Entry] NVARCHAR(50))");
-            Run("INSERT INTO [dbo].[Notes] VALUES (1, 'a'), (2, 'b')");
+            _database.Run("CREATE TABLE [dbo].[Notes] ([ID] INT PRIMARY KEY, [Note] NVARCHAR(50) NULL)");
+            _database.Run("CREATE TABLE [dbo].[SaveLog] ([Entry] NVARCHAR(50))");
+            _database.Run("INSERT INTO [dbo].[Notes] VALUES (1, 'a'), (2, 'b')");
             // As the ribbon copies them from the Document Settings dialog.
             var settings = new SSPersistedDocSettings { DatabaseConnection = TestDatabase.Connection(_database.Name), NullValueIdentifier = "<null>" };
             settings.PostSaveSQLSetting.SQLQueryText = "INSERT INTO [dbo].[SaveLog] VALUES ('saved')";
@@ -198,8 +190,8 @@ namespace BrivaRel.Tests
         [Fact]
         public void PreLoadingScriptsRunBeforeTheImportReadsAndAFailingOneUndoesThemAll()
         {
-            Run("CREATE TABLE [dbo].[Prices] ([ID] INT PRIMARY KEY, [Price] INT)");
-            Run("INSERT INTO [dbo].[Prices] VALUES (1, 10)");
+            _database.Run("CREATE TABLE [dbo].[Prices] ([ID] INT PRIMARY KEY, [Price] INT)");
+            _database.Run("INSERT INTO [dbo].[Prices] VALUES (1, 10)");
             var settings = new SSPersistedDocSettings(Guid.NewGuid());
             SSWorkbook ssWorkbook = NewWorkbook(settings);
             settings.DataProcessingScripts.Add(new SSDataProcessingScript { Name = "Double", ScriptType = DataProcessingScriptType.PreDataPull, IsEnabled = true, lstSheetsToExecute = { ManagedName }, SQLQueryText = "UPDATE [dbo].[Prices] SET [Price] = [Price] * 2" });
@@ -226,7 +218,7 @@ namespace BrivaRel.Tests
         [Fact]
         public void ScriptTestRunCommitsAndShowsTheServersMessages()
         {
-            Run("CREATE TABLE [dbo].[Runs] ([Line] INT)");
+            _database.Run("CREATE TABLE [dbo].[Runs] ([Line] INT)");
             var settings = new SSPersistedDocSettings(Guid.NewGuid());
             SSWorkbook ssWorkbook = NewWorkbook(settings);
             settings.DataProcessingScripts.Add(new SSDataProcessingScript { Name = "OnDemand", ScriptType = DataProcessingScriptType.USER_EXECUTABLE, IsEnabled = true, LastUsedScript = true, SQLQueryText = "INSERT INTO [dbo].[Runs] VALUES (1); PRINT 'one row in'" });

@@ -21,21 +21,13 @@ namespace BrivaRel.Tests
             Globals.SSAddIn.objAddInSettings = new SSAddInSettings { objCurrentUser = new SSDocUser { WindowsLogin = "tester" } };
         }
 
-        private void Run(string sql)
-        {
-            var command = new SSDbCommand(TestDatabase.Connection(_database.Name), "");
-            command.CommandText = sql;
-            command.ExecuteNonQuery();
-            command.Close();
-        }
-
         [Fact]
         public void PickingAFilterValueInThePane_StoresItAndReloadsTheSheetWithItsRows()
         {
-            Run("CREATE TABLE [dbo].[Categories] ([Code] NVARCHAR(10) PRIMARY KEY, [Name] NVARCHAR(20))");
-            Run("INSERT INTO [dbo].[Categories] VALUES ('F', 'Fruit'), ('B', 'Bakery')");
-            Run("CREATE TABLE [dbo].[Products] ([ID] INT PRIMARY KEY, [Name] NVARCHAR(20), [Category] NVARCHAR(10))");
-            Run("INSERT INTO [dbo].[Products] VALUES (1, 'apple', 'F'), (2, 'bread', 'B'), (3, 'pear', 'F')");
+            _database.Run("CREATE TABLE [dbo].[Categories] ([Code] NVARCHAR(10) PRIMARY KEY, [Name] NVARCHAR(20))");
+            _database.Run("INSERT INTO [dbo].[Categories] VALUES ('F', 'Fruit'), ('B', 'Bakery')");
+            _database.Run("CREATE TABLE [dbo].[Products] ([ID] INT PRIMARY KEY, [Name] NVARCHAR(20), [Category] NVARCHAR(10))");
+            _database.Run("INSERT INTO [dbo].[Products] VALUES (1, 'apple', 'F'), (2, 'bread', 'B'), (3, 'pear', 'F')");
             Workbook wb = Globals.SSAddIn.Application.Workbooks.Add();
             Worksheet ws = (Worksheet)wb.Worksheets[1];
             wb.Activate();

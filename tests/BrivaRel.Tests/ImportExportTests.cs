@@ -127,14 +127,6 @@ namespace BrivaRel.Tests
             Globals.SSAddIn.Application.Hwnd = HostWindow.Handle.ToInt32();
         }
 
-        private void Run(string sql)
-        {
-            var command = new SSDbCommand(TestDatabase.Connection(_database.Name), "");
-            command.CommandText = sql;
-            command.ExecuteNonQuery();
-            command.Close();
-        }
-
         // A new workbook, active, managed by the add-in and connected to the test database, as after the
         // ribbon's Design Mode and Database Connection.
         private SSWorkbook NewWorkbook()
@@ -175,8 +167,8 @@ namespace BrivaRel.Tests
         [Fact]
         public void CustomSqlImport_MadeThroughManageImports_IsPreviewedStoredAndLoadedAtItsCell()
         {
-            Run("CREATE TABLE [dbo].[Fruit] ([ID] INT PRIMARY KEY, [Name] NVARCHAR(20))");
-            Run("INSERT INTO [dbo].[Fruit] VALUES (1, 'Apple'), (2, 'Pear')");
+            _database.Run("CREATE TABLE [dbo].[Fruit] ([ID] INT PRIMARY KEY, [Name] NVARCHAR(20))");
+            _database.Run("INSERT INTO [dbo].[Fruit] VALUES (1, 'Apple'), (2, 'Pear')");
             SSWorkbook ssWorkbook = NewWorkbook();
             Worksheet ws = (Worksheet)ssWorkbook.objWB.ActiveSheet;
             ws.Range["B3"].Select();
@@ -263,8 +255,8 @@ namespace BrivaRel.Tests
         [Fact]
         public void ImportFilter_MadeThroughTheRibbon_IsStoredAndThePaneListsItsValues()
         {
-            Run("CREATE TABLE [dbo].[Products] ([ID] INT PRIMARY KEY, [Category] NVARCHAR(20))");
-            Run("INSERT INTO [dbo].[Products] VALUES (1, 'Fruit'), (2, 'Bakery'), (3, 'Fruit')");
+            _database.Run("CREATE TABLE [dbo].[Products] ([ID] INT PRIMARY KEY, [Category] NVARCHAR(20))");
+            _database.Run("INSERT INTO [dbo].[Products] VALUES (1, 'Fruit'), (2, 'Bakery'), (3, 'Fruit')");
             using var answers = new ModalAnswers().On("dlgEditImportFilter", f =>
             {
                 Ui.Find<TextBox>(f, "txtName").Text = "Category";
@@ -323,7 +315,7 @@ namespace BrivaRel.Tests
         [Fact]
         public void Export_MadeInTheExportEditor_IsStoredWithItsRangeTableAndKey()
         {
-            Run("CREATE TABLE [dbo].[Orders] ([OrderID] INT PRIMARY KEY, [Customer] NVARCHAR(50) NULL, [Amount] DECIMAL(10,2) NULL)");
+            _database.Run("CREATE TABLE [dbo].[Orders] ([OrderID] INT PRIMARY KEY, [Customer] NVARCHAR(50) NULL, [Amount] DECIMAL(10,2) NULL)");
             using var answers = new ModalAnswers();
             SSWorkbook ssWorkbook = NewWorkbook();
             Worksheet ws = (Worksheet)ssWorkbook.objWB.ActiveSheet;
@@ -346,7 +338,7 @@ namespace BrivaRel.Tests
         [Fact]
         public void Export_WithoutKeyColumn_IsRefused()
         {
-            Run("CREATE TABLE [dbo].[Notes] ([ID] INT PRIMARY KEY, [Text] NVARCHAR(50) NULL)");
+            _database.Run("CREATE TABLE [dbo].[Notes] ([ID] INT PRIMARY KEY, [Text] NVARCHAR(50) NULL)");
             using var answers = new ModalAnswers();
             SSWorkbook ssWorkbook = NewWorkbook();
             Worksheet ws = (Worksheet)ssWorkbook.objWB.ActiveSheet;

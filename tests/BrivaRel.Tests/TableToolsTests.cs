@@ -27,14 +27,6 @@ namespace BrivaRel.Tests
             return TestDatabase.Connection(_database.Name);
         }
 
-        private void Run(string sql)
-        {
-            var command = new SSDbCommand(Connection(), "");
-            command.CommandText = sql;
-            command.ExecuteNonQuery();
-            command.Close();
-        }
-
         // Name, type, nullability and length of each column, in order, as the catalog has them.
         private List<(string Name, string Type, bool Nullable, int Length)> Columns(string table)
         {
@@ -130,8 +122,8 @@ namespace BrivaRel.Tests
         [Fact]
         public void DropRenameRetypeAndAddAreAppliedTogetherAndKeepTheRows()
         {
-            Run("CREATE TABLE [dbo].[Items] ([ID] INT NOT NULL PRIMARY KEY, [Name] NVARCHAR(50) NULL, [Qty] INT NULL, [Old] NVARCHAR(10) NULL)");
-            Run("INSERT INTO [dbo].[Items] VALUES (1, N'Pen', 3, N'x')");
+            _database.Run("CREATE TABLE [dbo].[Items] ([ID] INT NOT NULL PRIMARY KEY, [Name] NVARCHAR(50) NULL, [Qty] INT NULL, [Old] NVARCHAR(10) NULL)");
+            _database.Run("INSERT INTO [dbo].[Items] VALUES (1, N'Pen', 3, N'x')");
             DatabaseColumnInfo id = Column("ID", DatabaseColumnTypes.Int, false, key: true), name = Column("Name", DatabaseColumnTypes.Nvarchar, true, 50),
                 qty = Column("Qty", DatabaseColumnTypes.Int, true), old = Column("Old", DatabaseColumnTypes.Nvarchar, true, 10);
             var server = new List<DatabaseColumnInfo> { id, name, qty, old };
@@ -158,8 +150,8 @@ namespace BrivaRel.Tests
             Assert.Equal(("bigint", false), (after[2].Type, after[2].Nullable));
             // The new VARCHAR column holds 30 characters, not 1 (SQL Server's VARCHAR without a
             // length) and not any number.
-            Run("UPDATE [dbo].[Items] SET [Note] = '" + new string('n', 30) + "'");
-            Assert.ThrowsAny<Exception>(() => Run("UPDATE [dbo].[Items] SET [Note] = '" + new string('n', 31) + "'"));
+            _database.Run("UPDATE [dbo].[Items] SET [Note] = '" + new string('n', 30) + "'");
+            Assert.ThrowsAny<Exception>(() => _database.Run("UPDATE [dbo].[Items] SET [Note] = '" + new string('n', 31) + "'"));
             var command = new SSDbCommand(Connection(), "");
             command.CommandText = "SELECT COUNT(*) FROM [dbo].[Items] WHERE [Title] = N'Pen' AND [Qty] = 3 AND [Note] = '" + new string('n', 30) + "'";
             int kept = command.ExecuteScalar();
@@ -170,8 +162,8 @@ namespace BrivaRel.Tests
         [Fact]
         public void AFailingStatementRollsBackTheStatementsBeforeIt()
         {
-            Run("CREATE TABLE [dbo].[Codes] ([ID] INT NOT NULL PRIMARY KEY, [Label] NVARCHAR(20) NULL, [Code] NVARCHAR(20) NULL)");
-            Run("INSERT INTO [dbo].[Codes] VALUES (1, N'first', N'not a number')");
+            _database.Run("CREATE TABLE [dbo].[Codes] ([ID] INT NOT NULL PRIMARY KEY, [Label] NVARCHAR(20) NULL, [Code] NVARCHAR(20) NULL)");
+            _database.Run("INSERT INTO [dbo].[Codes] VALUES (1, N'first', N'not a number')");
             var server = new List<DatabaseColumnInfo> { Column("ID", DatabaseColumnTypes.Int, false, key: true), Column("Label", DatabaseColumnTypes.Nvarchar, true, 20), Column("Code", DatabaseColumnTypes.Nvarchar, true, 20) };
             DatabaseColumnInfo renamed = Copy(server[1]);
             renamed.DatabaseColumnName = "Caption";
@@ -193,7 +185,7 @@ namespace BrivaRel.Tests
         [Fact]
         public void CancelAfterAStatementRollsBackWhatRan()
         {
-            Run("CREATE TABLE [dbo].[Notes] ([ID] INT NOT NULL PRIMARY KEY, [A] INT NULL, [B] INT NULL)");
+            _database.Run("CREATE TABLE [dbo].[Notes] ([ID] INT NOT NULL PRIMARY KEY, [A] INT NULL, [B] INT NULL)");
             var server = new List<DatabaseColumnInfo> { Column("ID", DatabaseColumnTypes.Int, false, key: true), Column("A", DatabaseColumnTypes.Int, true), Column("B", DatabaseColumnTypes.Int, true) };
             DatabaseColumnInfo a = Copy(server[1]);
             a.DatabaseColumnName = "A2";
@@ -215,7 +207,7 @@ namespace BrivaRel.Tests
         [Fact]
         public void MarkingASecondKeyColumnReplacesTheKeyWithACompositeOne()
         {
-            Run("CREATE TABLE [dbo].[Prices] ([Product] INT NOT NULL PRIMARY KEY, [Region] NVARCHAR(10) NULL, [Price] INT NULL)");
+            _database.Run("CREATE TABLE [dbo].[Prices] ([Product] INT NOT NULL PRIMARY KEY, [Region] NVARCHAR(10) NULL, [Price] INT NULL)");
             var server = new List<DatabaseColumnInfo> { Column("Product", DatabaseColumnTypes.Int, false, key: true), Column("Region", DatabaseColumnTypes.Nvarchar, true, 10), Column("Price", DatabaseColumnTypes.Int, true) };
             DatabaseColumnInfo regionKey = Copy(server[1]);
             regionKey.IsPrimaryKey = true;
@@ -230,13 +222,13 @@ namespace BrivaRel.Tests
 
             Assert.Equal("", editor.ErrorMessage);
             Assert.Equal(new[] { "Product", "Region" }, KeyColumns("Prices"));
-            Run("INSERT INTO [dbo].[Prices] VALUES (1, N'EU', 5), (1, N'US', 6)");
+            _database.Run("INSERT INTO [dbo].[Prices] VALUES (1, N'EU', 5), (1, N'US', 6)");
         }
 
         [Fact]
         public void DroppingTheKeyColumnLeavesTheTableWithoutAKey()
         {
-            Run("CREATE TABLE [dbo].[Tags] ([ID] INT NOT NULL PRIMARY KEY, [Tag] NVARCHAR(10) NULL)");
+            _database.Run("CREATE TABLE [dbo].[Tags] ([ID] INT NOT NULL PRIMARY KEY, [Tag] NVARCHAR(10) NULL)");
             var server = new List<DatabaseColumnInfo> { Column("ID", DatabaseColumnTypes.Int, false, key: true), Column("Tag", DatabaseColumnTypes.Nvarchar, true, 10) };
             var editor = Editor("Tags", server, new List<KeyValuePair<DatabaseColumnInfo, DatabaseColumnInfo>>
             {

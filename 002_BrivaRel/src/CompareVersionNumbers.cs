@@ -98,8 +98,8 @@ namespace BrivaRel
         /// <returns></returns>
         private static bool ParseVersion(string stringVersion, out int Major, out int Minor, out int Build, out int Revision)
         {
-            // Expects at least four dot-separated integer parts. Parts after the fourth are
-            // ignored, so "1.2.3.4.5" parses as 1.2.3.4.
+            // Expects dot-separated integer parts; a missing fourth part counts as 0, so "7.0.4"
+            // parses as 7.0.4.0. Parts after the fourth are ignored, so "1.2.3.4.5" parses as 1.2.3.4.
             string[] arrayStrings = stringVersion.Split('.');
             int intMajor = 0;
             int intMinor = 0;
@@ -112,7 +112,7 @@ namespace BrivaRel
                 {
                     if (Int32.TryParse(arrayStrings[2], out intBuild))
                     {
-                        if (Int32.TryParse(arrayStrings[3], out intRevision))
+                        if (arrayStrings.Length < 4 || Int32.TryParse(arrayStrings[3], out intRevision))
                         {
                             Major = intMajor;
                             Minor = intMinor;

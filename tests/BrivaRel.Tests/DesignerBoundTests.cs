@@ -31,13 +31,11 @@ namespace BrivaRel.Tests
             return response.lstDataRows.Select(r => string.Join("|", r.C.Select(c => c.V))).ToList();
         }
 
-        [Fact]
-        public void EditInADesignerBoundSheet_IsTrackedAndSavedToItsTable()
+        // A new sheet bound by the designer to a new table of three rows (J3), design mode off again.
+        private (SSWorkbook, Excel.Worksheet, SSExportSetting) BindNewTable(string table)
         {
-            _database.Run("CREATE TABLE [dbo].[Goods] ([ID] INT IDENTITY(1,1) PRIMARY KEY, [Name] NVARCHAR(50) NULL, [Qty] INT NULL)");
-            _database.Run("INSERT INTO [dbo].[Goods] ([Name], [Qty]) VALUES ('a', 10), ('b', 20), ('c', 30)");
-            // The two progress dialogs (the designer's load, the save) close themselves.
-            using var answers = new ModalAnswers().On("dlgProgress", f => { }).On("dlgProgress", f => { });
+            _database.Run("CREATE TABLE [dbo].[" + table + "] ([ID] INT IDENTITY(1,1) PRIMARY KEY, [Name] NVARCHAR(50) NULL, [Qty] INT NULL, [Price] DECIMAL(10,2) NULL)");
+            _database.Run("INSERT INTO [dbo].[" + table + "] ([Name], [Qty], [Price]) VALUES ('a', 10, 1.20), ('b', 20, 2.50), ('c', 30, 3.00)");
             Excel.Workbook wb = Globals.SSAddIn.Application.Workbooks.Add();
             wb.Activate();
             // The design-mode button on a workbook the add-in does not manage yet.
@@ -46,13 +44,13 @@ namespace BrivaRel.Tests
 
             // What the designer pane does when the table is picked on an empty sheet.
             string error = "";
-            List<DatabaseColumnInfo> columns = Metadata.GetTableColumns(_database.Name, "dbo", "Goods", ref error, docSettings.DatabaseConnection, "");
+            List<DatabaseColumnInfo> columns = Metadata.GetTableColumns(_database.Name, "dbo", table, ref error, docSettings.DatabaseConnection, "");
             var designerSetting = new SSDesignerSetting();
             docSettings.lstSSDesignerSettings.Add(designerSetting);
             designerSetting.EnablePreviewMode();
             designerSetting.MappedToDatabase = _database.Name;
             designerSetting.MappedToSchema = "dbo";
-            designerSetting.MappedToTable = "Goods";
+            designerSetting.MappedToTable = table;
             designerSetting.TableType = TableType.Table;
             string managedSheetName = docSettings.lstSSManagedSheetNames.GetOrAddStaticSheetName((Excel.Worksheet)Globals.SSAddIn.Application.ActiveSheet);
             foreach (var column in columns)
@@ -62,27 +60,42 @@ namespace BrivaRel.Tests
             designerSetting.IdentityColumn = columns.Find(x => x.IsIdentity).DatabaseColumnName;
             designerSetting.ManagedSheetName = managedSheetName;
             designerSetting.UpperLeftCell = "A3";
-            Globals.SSAddIn.Application.ActiveSheet.Name = ExcelWorkbookUtilities.GenerateUniquieWorksheetName("Goods");
+            Globals.SSAddIn.Application.ActiveSheet.Name = ExcelWorkbookUtilities.GenerateUniquieWorksheetName(table);
             Designer.GenerateImportAndExportFromDesignSetting(designerSetting, Globals.SSAddIn.Application.ActiveWorkbook, "", new SSExcelTableChanges(), true);
             ssWorkbook.SaveSSDocSetting();
 
             Excel.Worksheet ws = (Excel.Worksheet)wb.ActiveSheet;
             Assert.Equal("b", Convert.ToString(ws.Range["B5"].Value2));
             Assert.NotNull(ws.Range["B5"].ListObject);
-
-            // The design-mode button again; the user changes b's quantity.
+            // The design-mode button again.
             ssWorkbook.DisableDesignerMode();
-            ws.Range["C5"].Value2 = 25;
+            return (ssWorkbook, ws, Assert.Single(docSettings.lstSSExportSettings));
+        }
 
-            SSExportSetting export = Assert.Single(docSettings.lstSSExportSettings);
+        // What the ribbon's Save runs once the licence check has passed.
+        private static void Save(SSWorkbook ssWorkbook)
+        {
+            new dlgProgress(dlgProgress.enumProcessTasks.SubmitToDatabase, ssWorkbook, false, false).ShowDialog();
+        }
+
+        [Fact]
+        public void EditInADesignerBoundSheet_IsTrackedAndSavedToItsTable()
+        {
+            // The two progress dialogs (the designer's load, the save) close themselves.
+            using var answers = new ModalAnswers().On("dlgProgress", f => { }).On("dlgProgress", f => { });
+            var (ssWorkbook, ws, export) = BindNewTable("Goods");
+
+            // The user changes b's quantity and price (a decimal).
+            ws.Range["C5"].Value2 = 25;
+            ws.Range["D5"].Value2 = 2.75;
+
             DCR modified = Assert.Single(export.lstChangedRows);
             Assert.True(modified.M);
             Assert.Equal("2", modified.K.PrimaryKeyValue[0].V);
 
-            // What the ribbon's Save runs once the licence check has passed.
-            new dlgProgress(dlgProgress.enumProcessTasks.SubmitToDatabase, ssWorkbook, false, false).ShowDialog();
+            Save(ssWorkbook);
 
-            Assert.Equal(new[] { "1|a|10", "2|b|25", "3|c|30" }, Rows("SELECT [ID], [Name], [Qty] FROM [dbo].[Goods] ORDER BY [ID]"));
+            Assert.Equal(new[] { "1|a|10|1.20", "2|b|25|2.75", "3|c|30|3.00" }, Rows("SELECT [ID], [Name], [Qty], [Price] FROM [dbo].[Goods] ORDER BY [ID]"));
         }
     }
 }

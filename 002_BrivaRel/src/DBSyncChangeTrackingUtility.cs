@@ -102,6 +102,11 @@ namespace BrivaRel
             foreach (ExportChangeTracking objTracking in objSSWorkbook.lstExportChangeTracking.FindAll(x => x.ManagedSheetName == strManagedSheetName))
             {
                 Excel.Range objFullRange = objWS.Range[objTracking.RefersToFullRange];
+                // A designer's export refers to its table's header row: its rows are those of the table below it
+                if (objFullRange.Rows.Count == 1 && objFullRange.ListObject != null)
+                {
+                    objFullRange = objFullRange.ListObject.Range;
+                }
                 int iLastRow = objFullRange.Row + objFullRange.Rows.Count - 1;
                 int iLastColumn = objFullRange.Column + objFullRange.Columns.Count - 1;
 

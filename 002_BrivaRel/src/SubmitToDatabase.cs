@@ -715,10 +715,13 @@ namespace BrivaRel
                 arrNewPrimaryKeys[j, 0] = lstRowsToUpdatePrimaryKey[j + iStartIdx].K.PrimaryKeyValue.Find(x => x.I == iIdentityColumnAbsoluteIndex).V;
               }
 
-              // ...and assign the new primary key values, in one operation to the cells
+              // ...and assign the new primary key values, in one operation to the cells (events off: the add-in's
+              // own write of the new keys is no edit for Workbook_SheetChange to police)
+              Globals.SSAddIn.Application.EnableEvents = false;
               (objCurrentSheetToWorkWith.Range[objCurrentSheetToWorkWith.Cells[lstRowsToUpdatePrimaryKey[iStartIdx].K.TemporaryRowIndex, iIdentityColumnAbsoluteIndex],
                                       objCurrentSheetToWorkWith.Cells[lstRowsToUpdatePrimaryKey[i].K.TemporaryRowIndex, iIdentityColumnAbsoluteIndex]]).Value2
                                                                                                                                                           = arrNewPrimaryKeys;
+              Globals.SSAddIn.Application.EnableEvents = true;
 
               // The next run starts after the row that closed this one.
               iStartIdx = i + 1;

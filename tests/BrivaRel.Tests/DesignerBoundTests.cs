@@ -52,6 +52,8 @@ namespace BrivaRel.Tests
             designerSetting.MappedToSchema = "dbo";
             designerSetting.MappedToTable = table;
             designerSetting.TableType = TableType.Table;
+            // The Settings tab's boxes for inserting and deleting rows are ticked.
+            designerSetting.AllowRowInsert = designerSetting.AllowRowDelete = true;
             string managedSheetName = docSettings.lstSSManagedSheetNames.GetOrAddStaticSheetName((Excel.Worksheet)Globals.SSAddIn.Application.ActiveSheet);
             foreach (var column in columns)
             {
@@ -96,6 +98,35 @@ namespace BrivaRel.Tests
             Save(ssWorkbook);
 
             Assert.Equal(new[] { "1|a|10|1.20", "2|b|25|2.75", "3|c|30|3.00" }, Rows("SELECT [ID], [Name], [Qty], [Price] FROM [dbo].[Goods] ORDER BY [ID]"));
+        }
+
+        [Fact]
+        public void RowTypedBelowADesignerBoundTable_IsInsertedAndItsIdentityComesBack()
+        {
+            using var answers = new ModalAnswers().On("dlgProgress", f => { }).On("dlgProgress", f => { });
+            var (ssWorkbook, ws, _) = BindNewTable("NewGoods");
+
+            // The user types a row just below the table, as the host window hands it on.
+            Globals.SSAddIn.Application.TypeIntoCell(ws.Range["B7"], "d");
+            Globals.SSAddIn.Application.TypeIntoCell(ws.Range["C7"], "40");
+            Globals.SSAddIn.Application.TypeIntoCell(ws.Range["D7"], "4.25");
+            Save(ssWorkbook);
+
+            Assert.Equal(new[] { "1|a|10|1.20", "2|b|20|2.50", "3|c|30|3.00", "4|d|40|4.25" }, Rows("SELECT [ID], [Name], [Qty], [Price] FROM [dbo].[NewGoods] ORDER BY [ID]"));
+            Assert.Equal("4", Convert.ToString(ws.Range["A7"].Value2));
+        }
+
+        [Fact]
+        public void RowDeletedFromADesignerBoundTable_IsDeletedBySave()
+        {
+            using var answers = new ModalAnswers().On("dlgProgress", f => { }).On("dlgProgress", f => { });
+            var (ssWorkbook, ws, _) = BindNewTable("OldGoods");
+
+            // The user deletes b's row (Edit, Delete Sheet Rows in the host window).
+            Globals.SSAddIn.Application.DeleteSheetRows(ws.Range["B5"]);
+            Save(ssWorkbook);
+
+            Assert.Equal(new[] { "1|a|10|1.20", "3|c|30|3.00" }, Rows("SELECT [ID], [Name], [Qty], [Price] FROM [dbo].[OldGoods] ORDER BY [ID]"));
         }
     }
 }

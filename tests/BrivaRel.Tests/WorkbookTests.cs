@@ -115,8 +115,8 @@ namespace BrivaRel.Tests
 
 #if BRIVAREL_UI
         // Off: the host stand-in lets Undo restore only an edit typed in its window (a write from code
-        // clears Undo, as in the real host) and has no public way to type into a cell without that
-        // window, so the handler's Undo of the wrong value can't be reached from a test yet.
+        // clears Undo, as in the real host); this test still writes through Value2, not through the
+        // window's way of typing (Application.TypeIntoCell), so the handler's Undo can't reach it.
 
         // Runs action while closing each message or dialog that it opens; returns the first one's text.
         private static string CloseDialogsOpenedBy(Action action)

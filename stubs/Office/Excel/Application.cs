@@ -1,5 +1,6 @@
 // Stand-in for the spreadsheet host's object model (Microsoft.Office.Interop.Excel), which can't be had here:
-// the Application (workbooks, active objects, settings, Undo of the last user edit, macros) and its events, plus Window(s).
+// the Application (workbooks, active objects, settings, the user's typing and row deletes in the host window and Undo of the
+// last one, macros) and its events, plus Window(s).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -165,13 +166,49 @@ namespace Microsoft.Office.Interop.Excel
         public string Name => "Microsoft Excel";
 
         // ---- undo ----
-        private sealed class UndoRecord { public Worksheet Sheet; public Area Area; public List<(int r, int c, Cell cell)> Before; }
+        private sealed class UndoRecord { public Worksheet Sheet; public Area Area; public List<(int r, int c, Cell cell)> Before; public Action Restore; }
 
         /// <summary>Called by the host window before a user edit is applied, so that Undo can restore it.</summary>
         public void RecordUserEdit(Range target)
         {
             var before = target.CellPositions().Select(p => (p.r, p.c, target.Sheet.Peek(p.r, p.c)?.Clone())).ToList();
             _undo = new UndoRecord { Sheet = target.Sheet, Area = target.A, Before = before };
+        }
+
+        /// <summary>Called by the host window when the user types into a cell: recorded for Undo, stored as typed, then SheetChange.
+        /// A value typed in the row just below a table makes the table one row longer, as the host's AutoCorrect does.</summary>
+        public void TypeIntoCell(Range cell, string text)
+        {
+            var ws = cell.Sheet; var a = cell.A;
+            RecordUserEdit(cell);
+            ws.SetTyped(a.R1, a.C1, text);
+            foreach (var lo in ws.ListObjects.List.Where(l => text.Length > 0 && a.R1 == l.Area.R2 + 1 && a.C1 >= l.Area.C1 && a.C1 <= l.Area.C2))
+            {
+                var was = lo.Area;
+                _undo.Restore += () => lo.Area = was;
+                lo.Area = new Area(was.R1, was.C1, a.R1, was.C2);
+            }
+            ws.Workbook.Saved = false;
+            ws.Workbook.RaiseSheetChange(ws, cell, true);
+        }
+
+        /// <summary>Called by the host window when the user deletes the rows of the selection: recorded for Undo (the sheet's cells,
+        /// tables, names and formats as they were), then <c>EntireRow.Delete()</c>, which raises SheetChange.</summary>
+        public void DeleteSheetRows(Range selection)
+        {
+            var ws = selection.Sheet;
+            var cells = ws.CellMap.ToDictionary(kv => kv.Key, kv => kv.Value.Clone());
+            var tables = ws.ListObjects.List.Select(l => (l, l.Area)).ToList();
+            var names = ws.Workbook.Names.List.Select(n => (n, n.Sheet, n.Areas, n.Formula)).ToList();
+            var layers = ws.Layers.Select(l => (l, l.Area)).ToList();
+            _undo = new UndoRecord { Sheet = ws, Area = selection.EntireRow.A, Before = new List<(int r, int c, Cell cell)>(), Restore = () =>
+            {
+                ws.CellMap.Clear(); foreach (var kv in cells) ws.CellMap[kv.Key] = kv.Value;
+                ws.ListObjects.List.Clear(); foreach (var (l, a) in tables) { l.Area = a; ws.ListObjects.List.Add(l); }
+                foreach (var (n, sheet, areas, formula) in names) { n.Sheet = sheet; n.Areas = areas; n.Formula = formula; }
+                ws.Layers.Clear(); foreach (var (l, a) in layers) { l.Area = a; ws.Layers.Add(l); }
+            } };
+            selection.EntireRow.Delete();
         }
 
         internal void ClearUndo() => _undo = null;
@@ -183,6 +220,7 @@ namespace Microsoft.Office.Interop.Excel
             _undo = null;
             foreach (var (r, c, cell) in u.Before)
                 if (cell == null) u.Sheet.Remove(r, c); else u.Sheet.CellMap[Worksheet.Key(r, c)] = cell.Clone();
+            u.Restore?.Invoke();
             u.Sheet.Workbook.RaiseSheetChange(u.Sheet, new Range(u.Sheet, u.Area), true);
         }
 

@@ -1,7 +1,8 @@
 // Stand-in for the spreadsheet host's window, which can't be had here: the ribbon tabs as rows of buttons
 // (from the add-in's RibbonBase controls), the custom task panes docked beside the sheet, the active sheet as an
-// editable grid with sheet tabs, a status bar and File: New, Open, Save, Save As, Close. Typing in a cell,
-// selecting and switching sheets raise the host's events through the object model.
+// editable grid with sheet tabs, a status bar, File: New, Open, Save, Save As, Close, Edit: Delete Sheet Rows and
+// Insert: Table. Typing in a cell, deleting rows, selecting and switching sheets raise the host's events through the
+// object model.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -58,9 +59,13 @@ namespace Microsoft.Office.HostWindow
             file.DropDownItems.Add("&Close", null, (s, e) => Guard(() => _app.ActiveWorkbook?.Close()));
             file.DropDownItems.Add(new ToolStripSeparator());
             file.DropDownItems.Add("E&xit", null, (s, e) => Close());
+            var edit = new ToolStripMenuItem("&Edit");
+            edit.DropDownItems.Add("&Delete Sheet Rows", null, (s, e) => Guard(DeleteRows));
+            var insert = new ToolStripMenuItem("&Insert");
+            insert.DropDownItems.Add("&Table", null, (s, e) => Guard(InsertTable));
             _windowMenu.DropDownOpening += (s, e) => FillWindowMenu();
             _windowMenu.DropDownItems.Add("(none)");
-            menu.Items.Add(file); menu.Items.Add(_windowMenu);
+            menu.Items.Add(file); menu.Items.Add(edit); menu.Items.Add(insert); menu.Items.Add(_windowMenu);
             MainMenuStrip = menu;
 
             _status.Items.Add(_statusText);
@@ -467,7 +472,36 @@ namespace Microsoft.Office.HostWindow
             string text = Convert.ToString(_grid.Rows[e.RowIndex].Cells[e.ColumnIndex].Value) ?? "";
             string before = Convert.ToString(ws.GetFormula(e.RowIndex + 1, e.ColumnIndex + 1));
             if (text == before) { QueueRefresh(); return; }
-            UserEdit(ws, new Area(e.RowIndex + 1, e.ColumnIndex + 1, e.RowIndex + 1, e.ColumnIndex + 1), (r, c) => ws.SetTyped(r, c, text));
+            TypeIn(ws, e.RowIndex + 1, e.ColumnIndex + 1, text);
+        }
+
+        private void TypeIn(Worksheet ws, int row, int col, string text)
+        {
+            Guard(() => _app.TypeIntoCell(new XlRange(ws, new Area(row, col, row, col)), text));
+            QueueRefresh();
+        }
+
+        /// <summary>Edit, Delete Sheet Rows: deletes the rows of the selection, as the host does.</summary>
+        private void DeleteRows()
+        {
+            CommitEdit();
+            var ws = _shownSheet;
+            if (ws?.Selection == null) return;
+            if (ws.ProtectContents)
+            {
+                MessageBox.Show(this, "The cell or chart you're trying to change is on a protected sheet.", Text, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                return;
+            }
+            _app.DeleteSheetRows(ws.Selection);
+            QueueRefresh();
+        }
+
+        /// <summary>Insert, Table: makes a table over the selection, its first row the headers.</summary>
+        private void InsertTable()
+        {
+            CommitEdit();
+            var ws = _shownSheet;
+            if (ws?.Selection != null) ws.ListObjects.Add(XlListObjectSourceType.xlSrcRange, ws.Selection, Type.Missing, XlYesNoGuess.xlYes);
         }
 
         private void Grid_KeyDown(object sender, KeyEventArgs e)
@@ -511,7 +545,7 @@ namespace Microsoft.Office.HostWindow
             foreach (var v in values)
             {
                 var val = v;
-                menu.Items.Add(val, null, (s, e) => UserEdit(ws, new Area(row + 1, col + 1, row + 1, col + 1), (r, c) => ws.SetTyped(r, c, val)));
+                menu.Items.Add(val, null, (s, e) => TypeIn(ws, row + 1, col + 1, val));
             }
             menu.Items.Add(new ToolStripSeparator());
             menu.Items.Add("(clear)", null, (s, e) => UserEdit(ws, new Area(row + 1, col + 1, row + 1, col + 1), (r, c) => ws.SetEntry(r, c, null)));

@@ -60,7 +60,8 @@ namespace BrivaRel.Tests
             Assert.True(columns[1].IsNullable);
             Assert.Equal(DatabaseColumnTypes.Decimal, columns[2].ColumnType);
             Assert.False(columns[2].IsNullable);
-            Assert.Contains(constraints, c => c.DatabaseColumnName == "ID" && c.IsUnique);
+            // The key is no unique constraint of its own.
+            Assert.Contains(constraints, c => c.DatabaseColumnName == "ID" && !c.IsUnique);
         }
 
         [Fact]

@@ -435,11 +435,12 @@ namespace BrivaRel.Tests
             return copier;
         }
 
-        // The key columns of a table, then its columns with a default, as "default:column".
+        // The key columns of a table, then those of its other unique indexes and constraints, as
+        // "unique:column", then its columns with a default, as "default:column".
         private List<string> KeyAndDefaults(string table)
         {
-            return Rows(TestDatabase.Connection(_database.Name), "SELECT c.name FROM sys.indexes i INNER JOIN sys.index_columns ic ON ic.object_id = i.object_id AND ic.index_id = i.index_id " +
-                "INNER JOIN sys.columns c ON c.object_id = ic.object_id AND c.column_id = ic.column_id WHERE i.is_primary_key = 1 AND i.object_id = OBJECT_ID('dbo." + table + "')")
+            return Rows(TestDatabase.Connection(_database.Name), "SELECT (CASE WHEN i.is_primary_key = 1 THEN '' ELSE 'unique:' END) + c.name FROM sys.indexes i INNER JOIN sys.index_columns ic ON ic.object_id = i.object_id AND ic.index_id = i.index_id " +
+                "INNER JOIN sys.columns c ON c.object_id = ic.object_id AND c.column_id = ic.column_id WHERE i.is_unique = 1 AND i.object_id = OBJECT_ID('dbo." + table + "') ORDER BY i.is_primary_key DESC")
                 .Concat(Rows(TestDatabase.Connection(_database.Name), "SELECT 'default:' + c.name FROM sys.default_constraints d INNER JOIN sys.columns c ON c.object_id = d.parent_object_id AND c.column_id = d.parent_column_id " +
                 "WHERE d.parent_object_id = OBJECT_ID('dbo." + table + "')")).ToList();
         }

@@ -23,7 +23,7 @@ namespace BrivaRel.Database
                 string strSys = objDBConnection.ServerEdition == SQLServerEditions.SQL_Azure ? "" : "[" + EscapeSqlIdentifier(strDatabaseName) + "].";
                 objSQLCommand.CommandText = "select " + Environment.NewLine +
                 "co.name as columnName" + Environment.NewLine +
-                ", CASE WHEN i.index_id = 1 THEN 'True' \r\nELSE 'False' END as isUnique " + Environment.NewLine +
+                ", CASE WHEN i.is_unique = 1 AND i.is_primary_key = 0 THEN 'True' \r\nELSE 'False' END as isUnique " + Environment.NewLine +
                 ", CASE WHEN fk.constraint_column_id is not null THEN 'True' ELSE 'False' END as isForeignKey" + Environment.NewLine +
                 "from " + strSys + "sys.indexes i " + Environment.NewLine +
                 "inner join " + strSys + "sys.index_columns ic " + Environment.NewLine +

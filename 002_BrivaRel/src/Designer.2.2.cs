@@ -216,7 +216,7 @@ namespace BrivaRel
                     int intFormulaStartCol = 81;
                     foreach (SSDesignerColumn col in lstColumnSettings)
                     {
-                        var designerColumnLookup = objDesignerSetting.lstColumnLookups.Find(x => x.DatabaseColumnName == col.DatabaseColumnInfo.DatabaseColumnName);
+                        var designerColumnLookup = objDesignerSetting.lstColumnLookups.Find(x => x.DatabaseColumnName == col.DatabaseColumnInfo.DatabaseColumnName && x.LookupType == LookupTypes.Database);
                         if (designerColumnLookup == null)
                         {
                             strImportSQL = strImportSQL + strImportTab + objDesignerSetting.MappedToTable + "].[" + col.DatabaseColumnInfo.DatabaseColumnName + "]";
@@ -296,7 +296,7 @@ namespace BrivaRel
                     {
                         if (col.IsKeyColumn)
                         {
-                            SSDesignerColumnLookup lookup = objDesignerSetting.lstColumnLookups.Find(x => x.DatabaseColumnName == col.DatabaseColumnInfo.DatabaseColumnName);
+                            SSDesignerColumnLookup lookup = objDesignerSetting.lstColumnLookups.Find(x => x.DatabaseColumnName == col.DatabaseColumnInfo.DatabaseColumnName && x.LookupType == LookupTypes.Database);
                             if (lookup == null)
                             {
                                 nonPivotCols = nonPivotCols + strImportTab2 + col.DatabaseColumnInfo.DatabaseColumnName + "]";
@@ -331,7 +331,7 @@ namespace BrivaRel
                     {
                         if (col.IsKeyColumn)
                         {
-                            SSDesignerColumnLookup lookup = objDesignerSetting.lstColumnLookups.Find(x => x.DatabaseColumnName == col.DatabaseColumnInfo.DatabaseColumnName);
+                            SSDesignerColumnLookup lookup = objDesignerSetting.lstColumnLookups.Find(x => x.DatabaseColumnName == col.DatabaseColumnInfo.DatabaseColumnName && x.LookupType == LookupTypes.Database);
                             if (lookup == null)
                             {
                                 trailingCols = trailingCols + strImportTab2 + col.DatabaseColumnInfo.DatabaseColumnName + "]";
@@ -379,7 +379,7 @@ namespace BrivaRel
                     List<SSDesignerColumn> lstGroupByColumns = lstColumnSettings.FindAll(x => x.IsKeyColumn);
                     foreach (var col in lstGroupByColumns)
                     {
-                        SSDesignerColumnLookup lookup = objDesignerSetting.lstColumnLookups.Find(x => x.DatabaseColumnName == col.DatabaseColumnInfo.DatabaseColumnName);
+                        SSDesignerColumnLookup lookup = objDesignerSetting.lstColumnLookups.Find(x => x.DatabaseColumnName == col.DatabaseColumnInfo.DatabaseColumnName && x.LookupType == LookupTypes.Database);
                         if (lookup == null)
                         {
                             groupByCols = groupByCols + strImportTab2 + col.DatabaseColumnInfo.DatabaseColumnName + "]";

@@ -79,7 +79,7 @@ namespace BrivaRel
         /// </summary>
         public static bool IsNameValid(Microsoft.Office.Interop.Excel.Workbook workBook, String namedRangeName)
         {
-            if (workBook.Application.Evaluate(namedRangeName).ToString().Equals(Common.INPUT_RANGE_NA))
+            if (!IsNameAndReferenceValid(workBook, namedRangeName))
                 return false;
             else
                 return true;

@@ -718,7 +718,9 @@ namespace BrivaRel
                         if (objColumnMapping.MappingType == MappingTypes.UnusedDBColumn) continue;
 
                         // The list starts below the header row. With ExportAllRows it runs to the
-                        // last row of the sheet so that appended rows get the dropdown too.
+                        // last row of the sheet so that appended rows get the dropdown too, else to
+                        // the export's last row (a designer's export: its table's). A fixed list is
+                        // its own items; a database list is the _INDEX name of its import.
                         int _iFirstRow = objSSExportSetting.HeadersInFirstRow ? _objExportStartRange.Row + 1 : _objExportStartRange.Row;
                         int _iLastRow;
 
@@ -728,7 +730,7 @@ namespace BrivaRel
                         }
                         else
                         {
-                            _iLastRow = _objExportStartRange.Row + _objExportStartRange.Rows.Count - 1;
+                            _iLastRow = objSSExportSetting.GetLastAbsoluteRow(objWSExport);
                         }
 
                         Excel.Range objValidationRange = objWSExport.Range[objWSExport.Cells[_iFirstRow, objColumnMapping.AbsoluteSheetColumnIndex],
@@ -738,7 +740,7 @@ namespace BrivaRel
                         // error on cells that already carry validation.
                         objValidationRange.Validation.Delete();
                         objValidationRange.Validation.Add(XlDVType.xlValidateList, XlDVAlertStyle.xlValidAlertStop, XlFormatConditionOperator.xlBetween,
-                            "=" + objLookup.GetLookupImportName() + "_INDEX");
+                            objLookup.LookupType == GarvaNor.Data.LookupTypes.FixedList ? string.Join(",", objLookup.lstLookupFixedList.Select(x => x.Value)) : "=" + objLookup.GetLookupImportName() + "_INDEX");
 
                         AddinUtilities.FinalReleaseComObject(objValidationRange);
                     }

@@ -308,7 +308,8 @@ namespace BrivaRel
                         Globals.SSAddIn.Application.EnableEvents = false;
                         string text3 = "";
                         bool changeUndone = false;
-                        if (!readOnlyValueFound)
+                        // An edit that reaches a read-only column is undone, whatever read-only
+                        // values its row holds (the new value itself is one of them).
                         {
                             if (!cellsPastedOverRightBorder)
                             {

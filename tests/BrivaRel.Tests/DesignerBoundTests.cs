@@ -1,10 +1,11 @@
-// A sheet bound to a table by the designer (J3), edited by the user (J9) and saved back (J8), on the
+// A sheet bound to a table by the designer (J3), with drop-down lists (J5), edited by the user (J9) and saved back (J8), on the
 // host stand-in and the SQL Server stand-in.
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using BrivaRel.Database;
 using BrivaRel.GarvaNor;
+using BrivaRel.GarvaNor.Data;
 using Xunit;
 using Excel = Microsoft.Office.Interop.Excel;
 
@@ -31,28 +32,25 @@ namespace BrivaRel.Tests
             return response.lstDataRows.Select(r => string.Join("|", r.C.Select(c => c.V))).ToList();
         }
 
-        [Fact]
-        public void EditInADesignerBoundSheet_IsTrackedAndSavedToItsTable()
+        // What the designer pane does when a table is picked on an empty sheet of a new workbook: the sheet
+        // bound to dbo.<table> at A3, with setup's column choices; the designer's load closes itself.
+        private SSWorkbook BindSheet(string table, Action<SSDesignerSetting> setup = null)
         {
-            _database.Run("CREATE TABLE [dbo].[Goods] ([ID] INT IDENTITY(1,1) PRIMARY KEY, [Name] NVARCHAR(50) NULL, [Qty] INT NULL)");
-            _database.Run("INSERT INTO [dbo].[Goods] ([Name], [Qty]) VALUES ('a', 10), ('b', 20), ('c', 30)");
-            // The two progress dialogs (the designer's load, the save) close themselves.
-            using var answers = new ModalAnswers().On("dlgProgress", f => { }).On("dlgProgress", f => { });
+            using var answers = new ModalAnswers().On("dlgProgress", f => { });
             Excel.Workbook wb = Globals.SSAddIn.Application.Workbooks.Add();
             wb.Activate();
             // The design-mode button on a workbook the add-in does not manage yet.
             var ssWorkbook = new SSWorkbook(wb);
             SSPersistedDocSettings docSettings = ssWorkbook.objPersistedDocSettings;
 
-            // What the designer pane does when the table is picked on an empty sheet.
             string error = "";
-            List<DatabaseColumnInfo> columns = Metadata.GetTableColumns(_database.Name, "dbo", "Goods", ref error, docSettings.DatabaseConnection, "");
+            List<DatabaseColumnInfo> columns = Metadata.GetTableColumns(_database.Name, "dbo", table, ref error, docSettings.DatabaseConnection, "");
             var designerSetting = new SSDesignerSetting();
             docSettings.lstSSDesignerSettings.Add(designerSetting);
             designerSetting.EnablePreviewMode();
             designerSetting.MappedToDatabase = _database.Name;
             designerSetting.MappedToSchema = "dbo";
-            designerSetting.MappedToTable = "Goods";
+            designerSetting.MappedToTable = table;
             designerSetting.TableType = TableType.Table;
             string managedSheetName = docSettings.lstSSManagedSheetNames.GetOrAddStaticSheetName((Excel.Worksheet)Globals.SSAddIn.Application.ActiveSheet);
             foreach (var column in columns)
@@ -62,10 +60,21 @@ namespace BrivaRel.Tests
             designerSetting.IdentityColumn = columns.Find(x => x.IsIdentity).DatabaseColumnName;
             designerSetting.ManagedSheetName = managedSheetName;
             designerSetting.UpperLeftCell = "A3";
-            Globals.SSAddIn.Application.ActiveSheet.Name = ExcelWorkbookUtilities.GenerateUniquieWorksheetName("Goods");
+            setup?.Invoke(designerSetting);
+            Globals.SSAddIn.Application.ActiveSheet.Name = ExcelWorkbookUtilities.GenerateUniquieWorksheetName(table);
             Designer.GenerateImportAndExportFromDesignSetting(designerSetting, Globals.SSAddIn.Application.ActiveWorkbook, "", new SSExcelTableChanges(), true);
             ssWorkbook.SaveSSDocSetting();
+            return ssWorkbook;
+        }
 
+        [Fact]
+        public void EditInADesignerBoundSheet_IsTrackedAndSavedToItsTable()
+        {
+            _database.Run("CREATE TABLE [dbo].[Goods] ([ID] INT IDENTITY(1,1) PRIMARY KEY, [Name] NVARCHAR(50) NULL, [Qty] INT NULL)");
+            _database.Run("INSERT INTO [dbo].[Goods] ([Name], [Qty]) VALUES ('a', 10), ('b', 20), ('c', 30)");
+            SSWorkbook ssWorkbook = BindSheet("Goods");
+            SSPersistedDocSettings docSettings = ssWorkbook.objPersistedDocSettings;
+            Excel.Workbook wb = ssWorkbook.objWB;
             Excel.Worksheet ws = (Excel.Worksheet)wb.ActiveSheet;
             Assert.Equal("b", Convert.ToString(ws.Range["B5"].Value2));
             Assert.NotNull(ws.Range["B5"].ListObject);
@@ -79,10 +88,66 @@ namespace BrivaRel.Tests
             Assert.True(modified.M);
             Assert.Equal("2", modified.K.PrimaryKeyValue[0].V);
 
-            // What the ribbon's Save runs once the licence check has passed.
+            // What the ribbon's Save runs once the licence check has passed; its progress dialog closes itself.
+            using var answers = new ModalAnswers().On("dlgProgress", f => { });
             new dlgProgress(dlgProgress.enumProcessTasks.SubmitToDatabase, ssWorkbook, false, false).ShowDialog();
 
             Assert.Equal(new[] { "1|a|10", "2|b|25", "3|c|30" }, Rows("SELECT [ID], [Name], [Qty] FROM [dbo].[Goods] ORDER BY [ID]"));
+        }
+
+        // J5: a fixed-list drop-down leaves the table's SELECT to the column itself: the column loads its
+        // values and its cells offer the list.
+        [Fact]
+        public void FixedListDropDown_ColumnLoadsAndOffersTheList()
+        {
+            _database.Run("CREATE TABLE [dbo].[Graded] ([ID] INT IDENTITY(1,1) PRIMARY KEY, [Name] NVARCHAR(50) NULL, [Grade] INT NULL)");
+            _database.Run("INSERT INTO [dbo].[Graded] ([Name], [Grade]) VALUES ('a', 1), ('b', 2), ('c', 3)");
+            SSWorkbook ssWorkbook = BindSheet("Graded", d => d.lstColumnLookups.Add(new SSDesignerColumnLookup { DatabaseColumnName = "Grade", LookupType = LookupTypes.FixedList, FixedListText = "1\n2\n3" }));
+            Excel.Worksheet ws = (Excel.Worksheet)ssWorkbook.objWB.ActiveSheet;
+
+            Assert.Equal("2", Convert.ToString(ws.Range["C5"].Value2));
+            Assert.Equal("1,2,3", ws.Range["C5"].Validation.Formula1);
+        }
+
+        // J5: a drop-down whose list broke the table's load (its table is gone) can be deleted; the column
+        // then loads plain.
+        [Fact]
+        public void DropDownThatBrokeTheLoad_IsDeleted_ColumnLoadsPlain()
+        {
+            _database.Run("CREATE TABLE [dbo].[Placed] ([ID] INT IDENTITY(1,1) PRIMARY KEY, [Name] NVARCHAR(50) NULL, [ShelfID] INT NULL)");
+            _database.Run("INSERT INTO [dbo].[Placed] ([Name], [ShelfID]) VALUES ('a', 1), ('b', 2)");
+            // The load's failure message is closed.
+            using var answers = new ModalAnswers().On("dlgProgress", f => { }).On("dlgProgress", f => { });
+            SSWorkbook ssWorkbook = BindSheet("Placed", d => d.lstColumnLookups.Add(new SSDesignerColumnLookup { DatabaseColumnName = "ShelfID", LookupInDatabase = _database.Name, LookupTable = new TableInfo { Schema = "dbo", Name = "Shelf" }, LookupTableKeyField = "ShelfID", LookupTableTextField1 = "Name" }));
+            SSDesignerSetting designerSetting = ssWorkbook.objPersistedDocSettings.lstSSDesignerSettings[0];
+            Excel.Worksheet ws = (Excel.Worksheet)ssWorkbook.objWB.ActiveSheet;
+
+            // What the Columns tab's Delete sends: the lookup gone, reported at the column's sheet position.
+            designerSetting.lstColumnLookups.Clear();
+            Designer.GenerateImportAndExportFromDesignSetting(designerSetting, ssWorkbook.objWB, "", new SSExcelTableChanges { ColumnChange = SSExcelTableChanges.ColumnChangeType.ColumnRemoved, CurrentExcelColumnIndex = 3 });
+
+            Assert.Equal("2", Convert.ToString(ws.Range["C5"].Value2));
+            Assert.Null(ws.Range["C5"].Validation.Formula1);
+        }
+
+        // J9: a value typed into a column made read-only is undone, and nothing is recorded.
+        [Fact]
+        public void EditInAReadOnlyColumn_IsUndone()
+        {
+            _database.Run("CREATE TABLE [dbo].[Stock] ([ID] INT IDENTITY(1,1) PRIMARY KEY, [Name] NVARCHAR(50) NULL, [Qty] INT NULL)");
+            _database.Run("INSERT INTO [dbo].[Stock] ([Name], [Qty]) VALUES ('a', 10), ('b', 20)");
+            SSWorkbook ssWorkbook = BindSheet("Stock", d => d.lstColumnSettings[1].IsReadOnly = true);
+            ssWorkbook.DisableDesignerMode();
+            Excel.Worksheet ws = (Excel.Worksheet)ssWorkbook.objWB.ActiveSheet;
+
+            // A value the user puts in B5: the host keeps the cell for Undo, then the value comes in (here from a
+            // cell beside the table, as writes from code clear Undo).
+            ws.Range["H1"].Value2 = "Kiwi";
+            Globals.SSAddIn.Application.RecordUserEdit(ws.Range["B5"]);
+            ws.Range["H1"].Copy(ws.Range["B5"]);
+
+            Assert.Equal("b", Convert.ToString(ws.Range["B5"].Value2));
+            Assert.Empty(ssWorkbook.objPersistedDocSettings.lstSSExportSettings[0].lstChangedRows);
         }
     }
 }

@@ -81,7 +81,7 @@ namespace BrivaRel
                 SSWorkbook objSSWorkbook = GetActiveSSWorkbook();
                 if (objSSWorkbook != null && Globals.SSAddIn.BrivaRelLicense.CheckLicenseDuringRefreshAndSumbit())
                 {
-                    dlgProgress objRefresh = new dlgProgress(dlgProgress.enumProcessTasks.ImportFromDatabase, objSSWorkbook, false, true);
+                    using dlgProgress objRefresh = new dlgProgress(dlgProgress.enumProcessTasks.ImportFromDatabase, objSSWorkbook, false, true);
 
                     NativeWindow xlWindow = ExcelWorkbookUtilities.GetExcelWindow();
                     objRefresh.ShowDialog(xlWindow);
@@ -141,7 +141,7 @@ namespace BrivaRel
                     //Document Settings > Design mode settings: a set password opens the designer only for who knows it
                     if (objSSWorkbook != null && objSSWorkbook.objPersistedDocSettings.DesignModePassword.Length > 0)
                     {
-                        dlgAskForDesignModePassword dlgPassword = new dlgAskForDesignModePassword();
+                        using dlgAskForDesignModePassword dlgPassword = new dlgAskForDesignModePassword();
                         ShowOverExcel(dlgPassword);
                         if (dlgPassword.EnteredPassword != objSSWorkbook.objPersistedDocSettings.DesignModePassword)
                         {
@@ -205,10 +205,16 @@ namespace BrivaRel
         {
             SSWorkbook objSSWorkbook = GetActiveSSWorkbook();
             if (objSSWorkbook == null) return;
-            dlgDatabaseConnection dlg = new dlgDatabaseConnection(objSSWorkbook.objPersistedDocSettings.DatabaseConnection, objSSWorkbook.SQLPasswordNotSavedInDocument,
+            using dlgDatabaseConnection dlg = new dlgDatabaseConnection(objSSWorkbook.objPersistedDocSettings.DatabaseConnection, objSSWorkbook.SQLPasswordNotSavedInDocument,
                 Globals.SSAddIn.objAddInSettings.objApplicationMode, objSSWorkbook.objDocumentUserMode, false, true);
             if (ShowOverExcel(dlg))
             {
+                //An open designer pane takes the connection as from its own link: it stores it and lists its databases
+                if (objSSWorkbook.IsDesignerPanelVisible())
+                {
+                    objSSWorkbook.GetDesignerConfigurationControl().ucSelectDatabase.ChangeServerConnection(dlg.objUpdatedDBConnection, dlg.strSQLPasswordNotSavedInDocument);
+                    return;
+                }
                 objSSWorkbook.objPersistedDocSettings.DatabaseConnection = dlg.objUpdatedDBConnection;
                 objSSWorkbook.SQLPasswordNotSavedInDocument = dlg.strSQLPasswordNotSavedInDocument;
                 objSSWorkbook.SaveSSDocSetting();
@@ -229,7 +235,7 @@ namespace BrivaRel
         /// </summary>
         private void ShowManageImports(SSWorkbook objSSWorkbook, List<SSImportSetting> lstImports)
         {
-            dlgManageImports dlgManage = new dlgManageImports(objSSWorkbook, lstImports);
+            using dlgManageImports dlgManage = new dlgManageImports(objSSWorkbook, lstImports);
             if (ShowOverExcel(dlgManage))
             {
                 dlgEditImport dlgEdit = dlgManage.ManageImportDialogResult == dlgManageImports.ManageImportDialogResults.Edit
@@ -251,7 +257,7 @@ namespace BrivaRel
         {
             SSWorkbook objSSWorkbook = GetActiveSSWorkbook();
             if (objSSWorkbook == null) return;
-            dlgEditImportFilter dlg = new dlgEditImportFilter(objSSWorkbook, objSSWorkbook.objPersistedDocSettings.lstSSImportFilters);
+            using dlgEditImportFilter dlg = new dlgEditImportFilter(objSSWorkbook, objSSWorkbook.objPersistedDocSettings.lstSSImportFilters);
             if (ShowOverExcel(dlg))
             {
                 SSPersistedDocSettings objDocSettings = objSSWorkbook.objPersistedDocSettings;
@@ -272,8 +278,10 @@ namespace BrivaRel
         {
             SSWorkbook objSSWorkbook = GetActiveSSWorkbook();
             if (objSSWorkbook == null) return;
-            objSSWorkbook.objDlgManageExports = new dlgManageExports(objSSWorkbook);
-            ShowOverExcel(objSSWorkbook.objDlgManageExports);
+            using (objSSWorkbook.objDlgManageExports = new dlgManageExports(objSSWorkbook))
+            {
+                ShowOverExcel(objSSWorkbook.objDlgManageExports);
+            }
         }
 
         private void btnDocSettings_Click(object sender, RibbonControlEventArgs e)
@@ -281,7 +289,7 @@ namespace BrivaRel
             SSWorkbook objSSWorkbook = GetActiveSSWorkbook();
             if (objSSWorkbook == null) return;
             SSPersistedDocSettings objDocSettings = objSSWorkbook.objPersistedDocSettings;
-            dlgDocSettings dlg = new dlgDocSettings(objDocSettings, objSSWorkbook.SQLPasswordNotSavedInDocument, objSSWorkbook.objWB, false);
+            using dlgDocSettings dlg = new dlgDocSettings(objDocSettings, objSSWorkbook.SQLPasswordNotSavedInDocument, objSSWorkbook.objWB, false);
             if (ShowOverExcel(dlg))
             {
                 objDocSettings.RefreshImportDataWhenWorkbookIsOpened = dlg.RefreshImportDataWhenWorkbookIsOpened;
@@ -311,7 +319,8 @@ namespace BrivaRel
         {
             SSWorkbook objSSWorkbook = GetActiveSSWorkbook();
             if (objSSWorkbook == null) return;
-            ShowOverExcel(new dlgEditDataProcessingScripts(objSSWorkbook));
+            using dlgEditDataProcessingScripts dlg = new dlgEditDataProcessingScripts(objSSWorkbook);
+            ShowOverExcel(dlg);
         }
 
         private void btnDataDrivenFormatting_Click(object sender, RibbonControlEventArgs e)
@@ -326,7 +335,7 @@ namespace BrivaRel
             {
                 objExisting.RefreshCellReferencesFromNamedRanges();
             }
-            dlgEditDataDrivenFormatting dlg = new dlgEditDataDrivenFormatting(objExisting);
+            using dlgEditDataDrivenFormatting dlg = new dlgEditDataDrivenFormatting(objExisting);
             if (ShowOverExcel(dlg))
             {
                 //ApplyDataDrivenProtection reads the rule's range and counts through these names
@@ -351,14 +360,16 @@ namespace BrivaRel
         private void btnEditExistingTable_Click(object sender, RibbonControlEventArgs e)
         {
             SSWorkbook objSSWorkbook = GetActiveSSWorkbook();
-            ShowOverExcel(new dlgEditExistingTableConfirmation(objSSWorkbook == null ? "" : objSSWorkbook.SQLPasswordNotSavedInDocument));
+            using dlgEditExistingTableConfirmation dlg = new dlgEditExistingTableConfirmation(objSSWorkbook == null ? "" : objSSWorkbook.SQLPasswordNotSavedInDocument);
+            ShowOverExcel(dlg);
         }
 
         private void btnCreateDatabase_Click(object sender, RibbonControlEventArgs e)
         {
             SSWorkbook objSSWorkbook = GetActiveSSWorkbook();
             SSDBConnection objConnection = objSSWorkbook == null ? Globals.SSAddIn.objPersistedApplicationSettings.DefaultDBConnection : objSSWorkbook.objPersistedDocSettings.DatabaseConnection;
-            ShowOverExcel(new dlgCreateDatabaseConfirmation(objConnection, objSSWorkbook == null ? "" : objSSWorkbook.SQLPasswordNotSavedInDocument));
+            using dlgCreateDatabaseConfirmation dlg = new dlgCreateDatabaseConfirmation(objConnection, objSSWorkbook == null ? "" : objSSWorkbook.SQLPasswordNotSavedInDocument);
+            ShowOverExcel(dlg);
         }
 
         /// <summary>
@@ -454,12 +465,14 @@ namespace BrivaRel
 
         private void btnTrialInfo_Click(object sender, RibbonControlEventArgs e)
         {
-            ShowOverExcel(new dlgTrialInfo());
+            using dlgTrialInfo dlg = new dlgTrialInfo();
+            ShowOverExcel(dlg);
         }
 
         private void btnAbout_Click(object sender, RibbonControlEventArgs e)
         {
-            ShowOverExcel(new dlgAbout());
+            using dlgAbout dlg = new dlgAbout();
+            ShowOverExcel(dlg);
         }
 
         private void btnIntro_Click(object sender, RibbonControlEventArgs e)
@@ -470,12 +483,14 @@ namespace BrivaRel
 
         private void btnSystemInfo_Click(object sender, RibbonControlEventArgs e)
         {
-            ShowOverExcel(new dlgShowInfo(AddinUtilities.GetSystemInfo()));
+            using dlgShowInfo dlg = new dlgShowInfo(AddinUtilities.GetSystemInfo());
+            ShowOverExcel(dlg);
         }
 
         private void btnEnterLicenseKey_Click(object sender, RibbonControlEventArgs e)
         {
-            ShowOverExcel(new dlgEnterLicenseKey());
+            using dlgEnterLicenseKey dlg = new dlgEnterLicenseKey();
+            ShowOverExcel(dlg);
         }
 
         #endregion

@@ -27,7 +27,7 @@ namespace BrivaRel
         private DataGridViewImageColumn dataGridViewImageColumn4;
         private InfoHeader infofHeaderSort;
         private TabPage tpDatabase;
-        private DatabaseTabContent ucSelectDatabase;
+        internal DatabaseTabContent ucSelectDatabase;
         private ColumnsTabContent ucTableColumns;
         private TabPage tpFilters;
         private FiltersTabContent ucFiltersTab;

@@ -395,29 +395,37 @@ namespace BrivaRel
         {
             try
             {
-                dlgDatabaseConnection objDlg = new dlgDatabaseConnection(_objDBConnection, _SQLPasswordNotSavedInDocument, AddinUtilities.GetAddInSettings().objApplicationMode, SSDocumentMode.DesignMode, false, true);
+                using dlgDatabaseConnection objDlg = new dlgDatabaseConnection(_objDBConnection, _SQLPasswordNotSavedInDocument, AddinUtilities.GetAddInSettings().objApplicationMode, SSDocumentMode.DesignMode, false, true);
                 if (objDlg.ShowDialog() != DialogResult.OK)
                 {
                     return;
                 }
-                _objDBConnection = objDlg.objUpdatedDBConnection;
-                _SQLPasswordNotSavedInDocument = objDlg.strSQLPasswordNotSavedInDocument;
-                lblServer.Text = "Server: " + _objDBConnection.SQLServerName;
-
-                if (OnServerConnectionChanged != null)
-                {
-                    OnServerConnectionChanged(this, new OnServerConnectionChangedEventArgs()
-                    {
-                        objDBConnection = _objDBConnection,
-                        SQLPasswordNotSavedInDocument = _SQLPasswordNotSavedInDocument,
-                        bUpdateConfigPanel = true
-                    });
-                }
+                ChangeServerConnection(objDlg.objUpdatedDBConnection, objDlg.strSQLPasswordNotSavedInDocument);
             }
             catch (Exception ex)
             {
                 AddinUtilities.HandleError(ex.ToString(), MethodBase.GetCurrentMethod().Name);
                 AddinUtilities.ShowWarningMsg(Properties.Resources.ErrorGeneral);
+            }
+        }
+
+        /// <summary>
+        /// Works on the given connection from now on (from the link above or the ribbon's Database Connection)
+        /// </summary>
+        public void ChangeServerConnection(SSDBConnection objDBConnection, string SQLPasswordNotSavedInDocument)
+        {
+            _objDBConnection = objDBConnection;
+            _SQLPasswordNotSavedInDocument = SQLPasswordNotSavedInDocument;
+            lblServer.Text = "Server: " + _objDBConnection.SQLServerName;
+
+            if (OnServerConnectionChanged != null)
+            {
+                OnServerConnectionChanged(this, new OnServerConnectionChangedEventArgs()
+                {
+                    objDBConnection = _objDBConnection,
+                    SQLPasswordNotSavedInDocument = _SQLPasswordNotSavedInDocument,
+                    bUpdateConfigPanel = true
+                });
             }
         }
 

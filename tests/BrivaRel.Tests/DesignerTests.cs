@@ -1,5 +1,7 @@
-// The designer pane's Columns tab, the drop-down list dialog and the filter row count (jobs J4, J5, J6)
+// The designer pane's Database tab after the ribbon's Database Connection (J1), its Columns tab, the
+// drop-down list dialog and the filter row count (jobs J4, J5, J6)
 // on the started add-in and the SQL Server stand-in.
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -44,6 +46,42 @@ namespace BrivaRel.Tests
             tab.OnColumnSettingsChanged += (s, e) => sent.Add(e);
             tab.UpdateColumnsTab(setting, TestDatabase.Connection(_database.Name), "", 0);
             return tab;
+        }
+
+        // J1: a connection made with the ribbon's Database Connection reaches the open designer pane, which
+        // lists the new server's databases.
+        [Fact]
+        public void RibbonConnection_OpenDesignerPaneListsItsDatabases()
+        {
+            Globals.SSAddIn.objAddInSettings = new SSAddInSettings();
+            Globals.SSAddIn.objPersistedApplicationSettings = new PersistedApplicationSettings { IntroSelectTableShown = true };
+            Globals.SSAddIn.Application.Workbooks.Add().Activate();
+            var ssWorkbook = new SSWorkbook(Globals.SSAddIn.Application.ActiveWorkbook);
+            ssWorkbook.objPersistedDocSettings.DatabaseConnection = new SSDBConnection { SQLServerName = "127.0.0.1,1", iConnectionTimeout = 1 };
+            // Design Mode, the host window creating the pane it shows; the pane's warning (no server there) is closed.
+            EventHandler showPanes = (s, e) => { foreach (var pane in Globals.SSAddIn.CustomTaskPanes.Where(p => p.Visible)) pane.Control.CreateControl(); };
+            Globals.SSAddIn.CustomTaskPanes.Changed += showPanes;
+            using (new ModalAnswers())
+            {
+                ssWorkbook.EnableDesignerMode();
+            }
+            Globals.SSAddIn.CustomTaskPanes.Changed -= showPanes;
+            SSDBConnection server = TestDatabase.Connection("");
+
+            using (new ModalAnswers().On("dlgDatabaseConnection", dlg =>
+            {
+                Ui.Find<ComboBox>(dlg, "cbSQLServer").Text = server.SQLServerName;
+                Ui.Find<RadioButton>(dlg, "rbSQLServerAuthentication").Checked = true;
+                Ui.Find<TextBox>(dlg, "txtUserName").Text = server.SQLUserName;
+                Ui.Find<TextBox>(dlg, "txtPassword").Text = server.SQLPassword;
+                Ui.Find<Button>(dlg, "btnOk").PerformClick();
+            }))
+            {
+                Globals.Ribbons.BrivaRelRibbon.btnDatabaseConnection.PerformClick();
+            }
+
+            var databases = Ui.Find<ComboBox>(ssWorkbook.GetDesignerConfigurationControl(), "comboDatabase");
+            Assert.Contains(_database.Name, databases.Items.Cast<string>());
         }
 
         // J4: the Columns tab sends a hidden column as removed at its sheet column and a ticked

@@ -230,6 +230,7 @@ namespace BrivaRel
                 EnableTab(tcDesignerPanel.TabPages["tpDatabase"], true);
                 EnableTab(tcDesignerPanel.TabPages["tpColumns"], true);
                 EnableTab(tcDesignerPanel.TabPages["tpFilters"], true);
+                EnableTab(tcDesignerPanel.TabPages["tpSort"], true);
                 EnableTab(tcDesignerPanel.TabPages["tpPivot"], true);
                 EnableTab(tcDesignerPanel.TabPages["tpSettings"], true);
 

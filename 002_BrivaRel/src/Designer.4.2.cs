@@ -46,18 +46,26 @@ namespace BrivaRel
                                     {
                                         case "EQUALS":
                                         case "DOESNOTEQUAL":
+                                        case "=":
+                                        case "<>":
+                                        case "EqualsI":
+                                        case "NotEqualsI":
                                             strWHERE += strTableAlias + ".[" + EscapeIdentifier(objFilter.DatabaseColumn) + "] " + objFilter.ColumnFilterOperator.Operator + " '" + objFilter.Value1.Replace("'", "''") + "'";
                                             break;
                                         case "STARTSWITH":
+                                        case "begins with":
                                             strWHERE += "LEFT(" + strTableAlias + ".[" + EscapeIdentifier(objFilter.DatabaseColumn) + "], " + objFilter.Value1.Length.ToString() + ") = '" + objFilter.Value1.Replace("'", "''") + "'";
                                             break;
                                         case "ENDSWITH":
+                                        case "EndsWith":
                                             strWHERE += "RIGHT(" + strTableAlias + ".[" + EscapeIdentifier(objFilter.DatabaseColumn) + "], " + objFilter.Value1.Length.ToString() + ") = '" + objFilter.Value1.Replace("'", "''") + "'";
                                             break;
                                         case "CONTAINS":
+                                        case "Contains":
                                             strWHERE += strTableAlias + ".[" + EscapeIdentifier(objFilter.DatabaseColumn) + "] LIKE '%" + objFilter.Value1.Replace("'", "''").Replace("[", "[[]") + "%'";
                                             break;
                                         case "NOTCONTAIN":
+                                        case "NotContains":
                                             strWHERE += strTableAlias + ".[" + EscapeIdentifier(objFilter.DatabaseColumn) + "] NOT LIKE '%" + objFilter.Value1.Replace("'", "''").Replace("[", "[[]") + "%'";
                                             break;
                                         case "Is EMPTY":
@@ -83,6 +91,11 @@ namespace BrivaRel
                                         case "AFTER":
                                         case "BEFORE_OR_EQUAL":
                                         case "AFTER_OR_EQUAL":
+                                        case "=":
+                                        case ">":
+                                        case ">=":
+                                        case "<":
+                                        case "<=":
                                         case "":
                                             strWHERE += strTableAlias + ".[" + EscapeIdentifier(objFilter.DatabaseColumn) + "] ";
                                             strWHERE += objFilter.ColumnFilterOperator.Operator + " '" + objFilter.Value1.Replace(",", "").Replace("'", "''") + "'";

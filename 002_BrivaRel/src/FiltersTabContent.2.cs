@@ -128,6 +128,11 @@ namespace BrivaRel
                                     if (!GetChangedDoubleValue(ref designerFilter, bFilterUpdated))
                                         return;
                                     break;
+                                case "=":
+                                case ">":
+                                case ">=":
+                                case "<":
+                                case "<=":
                                 case "Contains":
                                 case "Not_Contains":
                                 case "Ends":
@@ -195,6 +200,14 @@ namespace BrivaRel
                 {
                     // A null cell value throws here.
                     var cellValue = gvFilter.Rows[e.RowIndex].Cells[e.ColumnIndex].Value.ToString();
+                    // Mono's combo cell commits the shown name ("Column Filter"), not its key: the key is put back.
+                    ComboBoxFilterType shownType = _lstComboBoxFilterTypes.Find(x => x.FilterTypeName == cellValue);
+                    if (shownType != null)
+                    {
+                        _bIsFilterGridViewUpdatedFromCode = true;
+                        gvFilter.Rows[e.RowIndex].Cells[e.ColumnIndex].Value = cellValue = shownType.FilterTypeKey;
+                        _bIsFilterGridViewUpdatedFromCode = false;
+                    }
                     // Check row isnt the add new row
                     if (cellValue != "NewFilter")
                     {

@@ -322,6 +322,7 @@ namespace BrivaRel
                 switch (strValidationType)
                 {
                     case "NumericValue":
+                    case "System.Decimal":
                         decimal decimalResult;
                         if (decimal.TryParse(objSelectedFilter.Value1, out decimalResult) == true)
                             bIsValueValid = true;
@@ -329,11 +330,13 @@ namespace BrivaRel
                     // int.TryParse rejects fractions and anything outside the Int32 range, e.g.
                     // "2.5" or "3000000000".
                     case "IntValue":
+                    case "System.Int32":
                         int intResult;
                         if (int.TryParse(objSelectedFilter.Value1, out intResult) == true)
                             bIsValueValid = true;
                         break;
                     case "DateTimeValue":
+                    case "System.DateTime":
                         var filterDatabaseColumn = objSelectedFilter.DatabaseColumn;
                         if (_objDesignerSetting.lstColumnSettings.Find(x =>
                                 x.DatabaseColumnInfo.DatabaseColumnName == filterDatabaseColumn).DatabaseColumnInfo.ColumnType
@@ -358,6 +361,7 @@ namespace BrivaRel
                         break;
                     // Any text is accepted here, but empty text still gives false below.
                     case "TextValue":
+                    case "System.String":
                         bIsValueValid = true;
                         break;
                 }

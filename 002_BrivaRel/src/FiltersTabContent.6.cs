@@ -174,7 +174,7 @@ namespace BrivaRel
                 // properties of the operator objects bound later.
                 comboColumnFilterCondition.DataSource = null;
                 comboColumnFilterCondition.ValueMember = "OperatorName";
-                comboColumnFilterCondition.DisplayMember = "OperatorUIText";
+                comboColumnFilterCondition.DisplayMember = "OperatorName";
                 #endregion Update the item collection in Where Condition column
                 #endregion Update Column Filter Tab
 

@@ -262,7 +262,12 @@ namespace BrivaRel
                               objOperator.OperatorKey == "ContainsAllWords" ||
                               objOperator.OperatorKey == "DoesNotContainAllWords" ||
                               objOperator.OperatorKey == "ContainsAnyWord" ||
-                              objOperator.OperatorKey == "DoesNotContainAnyWord"
+                              objOperator.OperatorKey == "DoesNotContainAnyWord" ||
+                              // and the keys of the operator list (GetColumnFilterOperators)
+                              objOperator.OperatorKey == "=" || objOperator.OperatorKey == "<>" ||
+                              objOperator.OperatorKey == "Contains" || objOperator.OperatorKey == "NotContains" ||
+                              objOperator.OperatorKey == "begins with" || objOperator.OperatorKey == "EndsWith" ||
+                              objOperator.OperatorKey == "EqualsI" || objOperator.OperatorKey == "NotEqualsI"
                            )
                         {
                             txtColumnFilterSingleValue.Visible = true;

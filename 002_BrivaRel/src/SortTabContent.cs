@@ -236,6 +236,10 @@ namespace BrivaRel
                     // The flag is raised while this handler writes cells itself, so those writes
                     // return early in the check above instead of re-entering.
                     _bIsSortControlsUpdatedFromCode = true;
+                    // Mono's combo cell commits the shown order ("ASC"), not its key: the key is put back.
+                    SortOrderComboboxItem shownOrder = _objSortOrderComboItems.Find(x => x.SortOrderText == Convert.ToString(gvSort.Rows[e.RowIndex].Cells["SortOrder"].Value));
+                    if (shownOrder != null)
+                        gvSort.Rows[e.RowIndex].Cells["SortOrder"].Value = shownOrder.SortOrderKey;
                     // Editing the last row turns it into a real sort entry, so a fresh placeholder
                     // row is appended below it. This keeps exactly one placeholder row at the end
                     // of the grid.

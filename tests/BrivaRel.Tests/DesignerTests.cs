@@ -1,4 +1,4 @@
-// The designer pane's Columns tab, the drop-down list dialog and the filter row count (jobs J4, J5, J6)
+// The designer pane's Columns, Filters and Sort tabs, the drop-down list dialog and the filter row count (jobs J4, J5, J6)
 // on the started add-in and the SQL Server stand-in.
 using System.Collections.Generic;
 using System.Linq;
@@ -44,6 +44,29 @@ namespace BrivaRel.Tests
             tab.OnColumnSettingsChanged += (s, e) => sent.Add(e);
             tab.UpdateColumnsTab(setting, TestDatabase.Connection(_database.Name), "", 0);
             return tab;
+        }
+
+        // The design-mode button on a new workbook of the user's last connection, then the table picked in the Database tab.
+        private ConfigurationPanel DesignerOn(string table)
+        {
+            // A user who has seen the select-table intro.
+            Globals.SSAddIn.objPersistedApplicationSettings = new PersistedApplicationSettings { DefaultDBConnection = TestDatabase.Connection(_database.Name), IntroSelectTableShown = true };
+            // The host window shows a pane it docks: its control is created (and loaded).
+            Globals.SSAddIn.CustomTaskPanes.Changed += (s, e) => Globals.SSAddIn.CustomTaskPanes.Where(p => p.Visible).ToList().ForEach(p => p.Control.CreateControl());
+            Globals.SSAddIn.Application.Workbooks.Add().Activate();
+            var ssWorkbook = new SSWorkbook(Globals.SSAddIn.Application.ActiveWorkbook);
+            ssWorkbook.EnableDesignerMode();
+            ConfigurationPanel panel = ssWorkbook.GetDesignerConfigurationControl();
+            typeof(ConfigurationPanel).GetMethod("OnTableSelectionChanged", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(panel, new object[] { null,
+                new DatabaseTabContent.OnTableSelectionChangedHandlerEventArgs { DatabaseName = _database.Name, SchemaName = "dbo", TableName = table, TableType = TableType.Table } });
+            return panel;
+        }
+
+        // The sheet's first rows in column B (the table's 2nd column; its header is in row 3).
+        private static string[] SheetItems(int count)
+        {
+            var ws = (Microsoft.Office.Interop.Excel.Worksheet)Globals.SSAddIn.Application.ActiveSheet;
+            return Enumerable.Range(4, count).Select(r => System.Convert.ToString((object)ws.Range["B" + r].Value2)).ToArray();
         }
 
         // J4: the Columns tab sends a hidden column as removed at its sheet column and a ticked
@@ -127,6 +150,48 @@ namespace BrivaRel.Tests
             {
                 Globals.SSAddIn.CurrentLicensePlan.SetCurrentPlan(plan);
             }
+        }
+
+        // J6: a column filter picked in the Filters tab's grid (Mono's grid commits the type's shown name), its
+        // condition picked by its shown text and a number typed for it reload the sheet with the rows that match.
+        [Fact]
+        public void FiltersTab_ColumnFilterPickedInItsGridReloadsTheMatchingRows()
+        {
+            _database.Run("CREATE TABLE [dbo].[Bins] ([ID] INT IDENTITY(1,1) PRIMARY KEY, [Item] NVARCHAR(20), [Qty] INT, [IsDeleted] BIT NULL)");
+            _database.Run("INSERT INTO [dbo].[Bins] ([Item], [Qty], [IsDeleted]) VALUES ('a', 5, 0), ('b', 25, NULL), ('c', 40, 0)");
+            using var answers = new ModalAnswers().On("dlgProgress", f => { }).On("dlgProgress", f => { });
+            var tab = Ui.Find<FiltersTabContent>(DesignerOn("Bins"), "ucFiltersTab");
+            var grid = Ui.Find<DataGridView>(tab, "gvFilter");
+
+            // The user clicks the new-filter row and picks the type.
+            grid.Rows[0].Selected = true;
+            grid.Rows[0].Cells["Type"].Value = "Column Filter";
+            Ui.Find<ComboBox>(tab, "comboColumnFilterColumn").SelectedItem = "Qty";
+            var condition = Ui.Find<ComboBox>(tab, "comboColumnFilterCondition");
+            condition.SelectedIndex = condition.FindStringExact("is Greater than");
+            var value = Ui.Find<TextBox>(tab, "txtColumnFilterSingleValue");
+            value.Text = "10";
+            typeof(FiltersTabContent).GetMethod("txtRowFilterSingleValue_KeyPress", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(tab, new object[] { value, new KeyPressEventArgs('\r') });
+
+            Assert.Equal("ColumnFilter", grid.Rows[0].Cells["Type"].Value);
+            Assert.Equal(new[] { "b", "c" }, SheetItems(2));
+        }
+
+        // J6: the Sort tab can be used once a table is picked, and a sort on one column (its order picked as Mono's
+        // grid commits it, by its shown text) orders the sheet's rows.
+        [Fact]
+        public void SortTab_IsUsableAfterATableIsPickedAndItsSortOrdersTheRows()
+        {
+            _database.Run("CREATE TABLE [dbo].[Shelf] ([ID] INT IDENTITY(1,1) PRIMARY KEY, [Item] NVARCHAR(20), [Qty] INT)");
+            _database.Run("INSERT INTO [dbo].[Shelf] ([Item], [Qty]) VALUES ('a', 30), ('b', 10), ('c', 20)");
+            using var answers = new ModalAnswers().On("dlgProgress", f => { }).On("dlgProgress", f => { }).On("dlgProgress", f => { });
+            var grid = Ui.Find<DataGridView>(Ui.Find<SortTabContent>(DesignerOn("Shelf"), "ucSortTab"), "gvSort");
+
+            Assert.True(grid.Enabled);
+            grid.Rows[0].Cells["SortOrder"].Value = "ASC";
+            grid.Rows[0].Cells["SortColumn"].Value = "Qty";
+
+            Assert.Equal(new[] { "b", "c", "a" }, SheetItems(3));
         }
 
         // J6: the row count the designer checks its filters with (ValidateCustomWHEREFilter: the WHERE

@@ -366,8 +366,7 @@ namespace BrivaRel
                 // reported as an error.
                 string strValidation = ValidateColumnsTable(true);
                 int newRowIndex = gvTableColumns.Rows.Add(new DataGridViewRow());
-                // AllowNulls is stored as the string "True", not as a bool.
-                gvTableColumns.Rows[newRowIndex].Cells["AllowNull"].Value = true.ToString();
+                gvTableColumns.Rows[newRowIndex].Cells["AllowNull"].Value = true;
                 gvTableColumns.Rows[newRowIndex].Selected = true;
                 gvTableColumns.CurrentCell = gvTableColumns.Rows[newRowIndex].Cells["ColumnName"];
                 gvTableColumns.Rows[newRowIndex].Cells["ColumnName"].Selected = true;

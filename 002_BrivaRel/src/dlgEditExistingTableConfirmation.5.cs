@@ -123,8 +123,8 @@ namespace BrivaRel
 
                     this.gvTableColumns.Rows[xyz].Cells["ColumnName"].Value = objColumn.DatabaseColumnName;
                     this.gvTableColumns.Rows[xyz].Cells["ColumnDataType"].Value = objColumn.ColumnType.ToString();
-                    this.gvTableColumns.Rows[xyz].Cells["AllowNull"].Value = objColumn.IsNullable.ToString();
-                    this.gvTableColumns.Rows[xyz].Cells["IsPrimaryKey"].Value = objColumn.IsPrimaryKey.ToString();
+                    this.gvTableColumns.Rows[xyz].Cells["AllowNull"].Value = objColumn.IsNullable;
+                    this.gvTableColumns.Rows[xyz].Cells["IsPrimaryKey"].Value = objColumn.IsPrimaryKey;
                     this.gvTableColumns.Rows[xyz].Cells["IsIdentity"].Value = objColumn.IsIdentity.ToString();
                     this.gvTableColumns.Rows[xyz].Cells["HasDefaultValue"].Value = objColumn.HasDefaultValue.ToString();
 
@@ -146,6 +146,8 @@ namespace BrivaRel
 
 
                 }
+                // The first cell went into edit mode (EditOnEnter) before its name was set: the editor shows the name.
+                this.gvTableColumns.RefreshEdit();
 
                 if (_restoreColumnSelection)
                 {

@@ -15,8 +15,9 @@ namespace BrivaRel
         #region Grid rows
 
         /// <summary>
-        /// Builds the column definition a grid row shows. Check cells hold "True"/"False" when
-        /// loaded and a bool once the user clicks them. A primary key column is never nullable.
+        /// Builds the column definition a grid row shows. The Null? and Primary Key cells hold a bool
+        /// (a user's click sets one too), the hidden check cells "True"/"False". A primary key column
+        /// is never nullable.
         /// </summary>
         private DatabaseColumnInfo GetDatabaseColumnInfoFromGrid(DataGridViewRow row)
         {

@@ -385,10 +385,10 @@ namespace BrivaRel
          // 
          // picShowDBFilter
          // 
-         this.picShowDBFilter.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
+         this.picShowDBFilter.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
          this.picShowDBFilter.Cursor = System.Windows.Forms.Cursors.Hand;
          this.picShowDBFilter.Image = global::BrivaRel.Properties.Resources.Filter;
-         this.picShowDBFilter.Location = new System.Drawing.Point(426, 286);
+         this.picShowDBFilter.Location = new System.Drawing.Point(426, 16);
          this.picShowDBFilter.Margin = new System.Windows.Forms.Padding(3, 5, 6, 0);
          this.picShowDBFilter.Name = "picShowDBFilter";
          this.picShowDBFilter.Size = new System.Drawing.Size(62, 37);
@@ -459,11 +459,11 @@ namespace BrivaRel
          // 
          // txtTableFilter
          // 
-         this.txtTableFilter.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left) 
+         this.txtTableFilter.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left) 
             | System.Windows.Forms.AnchorStyles.Right)));
          this.txtTableFilter.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
          this.txtTableFilter.ForeColor = System.Drawing.Color.DarkGray;
-         this.txtTableFilter.Location = new System.Drawing.Point(214, 286);
+         this.txtTableFilter.Location = new System.Drawing.Point(214, 16);
          this.txtTableFilter.Margin = new System.Windows.Forms.Padding(3, 5, 3, 0);
          this.txtTableFilter.Name = "txtTableFilter";
          this.txtTableFilter.Size = new System.Drawing.Size(208, 20);
@@ -477,7 +477,7 @@ namespace BrivaRel
          // 
          this.txtDatabaseFilter.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
          this.txtDatabaseFilter.ForeColor = System.Drawing.Color.DarkGray;
-         this.txtDatabaseFilter.Location = new System.Drawing.Point(3, 286);
+         this.txtDatabaseFilter.Location = new System.Drawing.Point(3, 16);
          this.txtDatabaseFilter.Margin = new System.Windows.Forms.Padding(3, 5, 3, 0);
          this.txtDatabaseFilter.Name = "txtDatabaseFilter";
          this.txtDatabaseFilter.Size = new System.Drawing.Size(208, 20);
@@ -536,13 +536,13 @@ namespace BrivaRel
          // 
          // grpSelectedTable
          // 
-         this.grpSelectedTable.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left) 
+         this.grpSelectedTable.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left) 
             | System.Windows.Forms.AnchorStyles.Right)));
          this.grpSelectedTable.AutoSizeMode = System.Windows.Forms.AutoSizeMode.GrowAndShrink;
          this.grpSelectedTable.Controls.Add(this.lblDatabaseAndTable);
          this.grpSelectedTable.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F);
          this.grpSelectedTable.ForeColor = System.Drawing.Color.DimGray;
-         this.grpSelectedTable.Location = new System.Drawing.Point(9, 361);
+         this.grpSelectedTable.Location = new System.Drawing.Point(9, 8);
          this.grpSelectedTable.Margin = new System.Windows.Forms.Padding(3);
          this.grpSelectedTable.Name = "grpSelectedTable";
          this.grpSelectedTable.Size = new System.Drawing.Size(500, 46);
@@ -583,8 +583,8 @@ namespace BrivaRel
          this.splitContainer1.Panel2.Controls.Add(this.btnCancel);
          this.splitContainer1.Panel2.Controls.Add(this.grpEditTable);
          this.splitContainer1.Panel2.Controls.Add(this.btnOk);
-         this.splitContainer1.Size = new System.Drawing.Size(520, 621);
-         this.splitContainer1.SplitterDistance = 433;
+         this.splitContainer1.Size = new System.Drawing.Size(1040, 621);
+         this.splitContainer1.SplitterDistance = 520;
          this.splitContainer1.SplitterWidth = 2;
          this.splitContainer1.TabIndex = 0;
          this.splitContainer1.TabStop = false;
@@ -595,7 +595,7 @@ namespace BrivaRel
          this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
          this.BackColor = System.Drawing.Color.White;
          this.CancelButton = this.btnCancel;
-         this.ClientSize = new System.Drawing.Size(520, 621);
+         this.ClientSize = new System.Drawing.Size(1040, 621);
          this.Controls.Add(this.splitContainer1);
          this.Name = "dlgEditExistingTableConfirmation";
          this.ShowIcon = false;

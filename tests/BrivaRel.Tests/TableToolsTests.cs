@@ -225,6 +225,36 @@ namespace BrivaRel.Tests
             _database.Run("INSERT INTO [dbo].[Prices] VALUES (1, N'EU', 5), (1, N'US', 6)");
         }
 
+        // The dialog itself: its column grid and Add Column link lie inside its editor panel, the loaded
+        // columns keep their names, and a column added there is applied.
+        [Fact]
+        public void TheDialogShowsTheColumnGridAndAppliesAnAddedColumn()
+        {
+            _database.Run("CREATE TABLE [dbo].[Parts] ([ID] INT NOT NULL PRIMARY KEY, [Name] NVARCHAR(20) NULL)");
+            Globals.SSAddIn.objPersistedApplicationSettings = new PersistedApplicationSettings { DefaultDBConnection = Connection() };
+            using var answers = new ModalAnswers().On("dlgEditChangesConfirmation", f => Ui.Find<Button>(f, "btnYes").PerformClick()).On("dlgNewProgressPanel", f => { });
+            using var dialog = new dlgEditExistingTableConfirmation(Connection().SQLPassword);
+            dialog.Show();
+            var tree = Ui.Find<TreeView>(dialog, "tvDatabaseAndTables");
+            Ui.PumpUntil(() => tree.Nodes.Cast<TreeNode>().Any(n => n.Text == _database.Name));
+            tree.SelectedNode = tree.Nodes.Cast<TreeNode>().Single(n => n.Text == _database.Name).Nodes.Cast<TreeNode>().Single(n => n.Text == "dbo.Parts");
+            var grid = Ui.Find<DataGridView>(dialog, "gvTableColumns");
+            Ui.PumpUntil(() => grid.Rows.Count == 2);
+            GroupBox editor = Ui.Find<GroupBox>(dialog, "grpEditTable");
+            LinkLabel addColumn = Ui.Find<LinkLabel>(dialog, "lnkAddColumn");
+            Assert.True(grid.Bottom < editor.Height && grid.Right < editor.Width && addColumn.Left > 0, grid.Bounds + " " + addColumn.Bounds + " in " + editor.Size);
+
+            dialog.GetType().GetMethod("lnkAddColumn_LinkClicked", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(dialog, new object[] { null, null });
+            // The link puts the new row's name in edit: the user types it.
+            grid.EditingControl.Text = "Note";
+            grid.Rows[2].Cells["ColumnDataType"].Value = "Int";
+            grid.CurrentCell = grid.Rows[1].Cells["ColumnName"];
+            Ui.Find<Button>(dialog, "btnApply").PerformClick();
+
+            Assert.Empty(answers.Messages);
+            Assert.Equal(new[] { "ID", "Name", "Note" }, Columns("Parts").Select(c => c.Name));
+        }
+
         [Fact]
         public void DroppingTheKeyColumnLeavesTheTableWithoutAKey()
         {

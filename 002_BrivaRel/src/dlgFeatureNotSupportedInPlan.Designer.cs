@@ -54,7 +54,7 @@ namespace BrivaRel
             this.btnOk.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
             this.btnOk.DialogResult = System.Windows.Forms.DialogResult.OK;
             this.btnOk.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, ((System.Drawing.FontStyle)((System.Drawing.FontStyle.Bold | System.Drawing.FontStyle.Underline))), System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.btnOk.Location = new System.Drawing.Point(201, 164);
+            this.btnOk.Location = new System.Drawing.Point(483, 305);
             this.btnOk.Name = "btnOk";
             this.btnOk.Size = new System.Drawing.Size(68, 29);
             this.btnOk.TabIndex = 7;
@@ -64,13 +64,13 @@ namespace BrivaRel
             // 
             // lblUpgradeText
             // 
-            this.lblUpgradeText.AutoSize = true;
+            this.lblUpgradeText.AutoSize = false;
             this.lblUpgradeText.Font = new System.Drawing.Font("Georgia", 9.75F);
             this.lblUpgradeText.ForeColor = System.Drawing.SystemColors.ControlText;
             this.lblUpgradeText.Location = new System.Drawing.Point(54, 106);
             this.lblUpgradeText.Margin = new System.Windows.Forms.Padding(4, 0, 4, 0);
             this.lblUpgradeText.Name = "lblUpgradeText";
-            this.lblUpgradeText.Size = new System.Drawing.Size(244, 48);
+            this.lblUpgradeText.Size = new System.Drawing.Size(290, 48);
             this.lblUpgradeText.TabIndex = 12;
             this.lblUpgradeText.Text = "You must upgrade to";
             // 
@@ -105,7 +105,7 @@ namespace BrivaRel
             this.lnkPricePlanDetails.DisabledLinkColor = System.Drawing.Color.SteelBlue;
             this.lnkPricePlanDetails.Font = new System.Drawing.Font("Georgia", 9.75F);
             this.lnkPricePlanDetails.LinkColor = System.Drawing.Color.SteelBlue;
-            this.lnkPricePlanDetails.Location = new System.Drawing.Point(54, 212);
+            this.lnkPricePlanDetails.Location = new System.Drawing.Point(54, 240);
             this.lnkPricePlanDetails.Name = "lnkPricePlanDetails";
             this.lnkPricePlanDetails.Size = new System.Drawing.Size(152, 48);
             this.lnkPricePlanDetails.TabIndex = 18;
@@ -152,13 +152,13 @@ namespace BrivaRel
             this.tableLayoutPanel1.ColumnCount = 2;
             this.tableLayoutPanel1.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle());
             this.tableLayoutPanel1.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle());
-            this.tableLayoutPanel1.Controls.Add(this.lblUnsupportedFeatureName, 0, 0);
-            this.tableLayoutPanel1.Controls.Add(this.lblUnsupportedFeatureText, 1, 0);
+            this.tableLayoutPanel1.Controls.Add(this.lblUnsupportedFeatureName, 0, 1);
+            this.tableLayoutPanel1.Controls.Add(this.lblUnsupportedFeatureText, 0, 0);
             this.tableLayoutPanel1.Location = new System.Drawing.Point(15, 156);
             this.tableLayoutPanel1.Name = "tableLayoutPanel1";
-            this.tableLayoutPanel1.RowCount = 1;
+            this.tableLayoutPanel1.RowCount = 2;
             this.tableLayoutPanel1.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Absolute, 48.95728F));
-            this.tableLayoutPanel1.Size = new System.Drawing.Size(190, 48);
+            this.tableLayoutPanel1.Size = new System.Drawing.Size(500, 70);
             this.tableLayoutPanel1.TabIndex = 19;
             // 
             // lblUnsupportedFeatureName
@@ -190,12 +190,12 @@ namespace BrivaRel
             // dlgFeatureNotSupportedInPlan
             // 
             this.AcceptButton = this.btnOk;
-            this.AutoScaleDimensions = new System.Drawing.SizeF(10F, 25F);
-            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Dpi;
+            this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
+            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.AutoSizeMode = System.Windows.Forms.AutoSizeMode.GrowAndShrink;
             this.BackColor = System.Drawing.Color.White;
             this.CancelButton = this.btnOk;
-            this.ClientSize = new System.Drawing.Size(576, 221);
+            this.ClientSize = new System.Drawing.Size(576, 345);
             this.Controls.Add(this.grpCurrentPlan);
             this.Controls.Add(this.grUpgrade);
             this.Controls.Add(this.btnOk);

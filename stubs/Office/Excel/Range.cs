@@ -178,6 +178,16 @@ namespace Microsoft.Office.Interop.Excel
         {
             Sheet.CheckWritable(this);
             App.ClearUndo();
+            // the host grows a table down over values written from inside it into the rows below (AutoCorrect "include new rows"),
+            // its columns' number formats carried onto the new rows
+            if (value != null)
+                foreach (var lo in Sheet.ListObjects.List)
+                    if (A.R1 > lo.Area.R1 && A.R1 <= lo.Area.R2 + 1 && A.R2 > lo.Area.R2 && A.C1 >= lo.Area.C1 && A.C2 <= lo.Area.C2)
+                    {
+                        for (int c = lo.Area.C1; c <= lo.Area.C2; c++)
+                            Sheet.Format(new Range(Sheet, new Area(lo.Area.R2 + 1, c, A.R2, c)), nameof(Cell.NumberFormat), Sheet.Look(lo.Area.R2, c).NumberFormat);
+                        lo.Area = new Area(lo.Area.R1, lo.Area.C1, A.R2, lo.Area.C2);
+                    }
             if (value is Array arr && arr.Rank == 2)
             {
                 int lr = arr.GetLowerBound(0), lc = arr.GetLowerBound(1);
@@ -201,25 +211,21 @@ namespace Microsoft.Office.Interop.Excel
             else if (Worksheet.Normalize(value) == null && Count > 100000)
                 foreach (var (r, c) in ExistingCells()) cell(r, c, null);
             else foreach (var (r, c) in CellPositions()) cell(r, c, value);
-            // the host grows a table down over values written from inside it into the rows below (AutoCorrect "include new rows")
-            if (value != null)
-                foreach (var lo in Sheet.ListObjects.List)
-                    if (A.R1 > lo.Area.R1 && A.R1 <= lo.Area.R2 + 1 && A.R2 > lo.Area.R2 && A.C1 >= lo.Area.C1 && A.C2 <= lo.Area.C2)
-                        lo.Area = new Area(lo.Area.R1, lo.Area.C1, A.R2, lo.Area.C2);
             Sheet.Workbook.Saved = false;
             Sheet.Workbook.RaiseSheetChange(Sheet, this, fromUser: false);
         }
 
+        // text written from code is entered as if typed (numbers become numbers, unless the cell's format is text)
         public dynamic Value2
         {
             get => Read((r, c) => Sheet.GetValue(r, c));
-            set => Write((object)value, (r, c, v) => Sheet.SetEntry(r, c, v));
+            set => Write((object)value, (r, c, v) => { if (v is string s) Sheet.SetTyped(r, c, s); else Sheet.SetEntry(r, c, v); });
         }
 
         public dynamic Value
         {
             get => Read((r, c) => Sheet.GetValue(r, c, asDate: true));
-            set => Write((object)value, (r, c, v) => Sheet.SetEntry(r, c, v));
+            set => Write((object)value, (r, c, v) => { if (v is string s) Sheet.SetTyped(r, c, s); else Sheet.SetEntry(r, c, v); });
         }
         public dynamic get_Value(object RangeValueDataType = null) => Value;
         public void set_Value(object RangeValueDataType, object value) => Value = value;

@@ -103,7 +103,7 @@ namespace BrivaRel
             else if (objDesignerColumnSetting.DatabaseColumnInfo.ColumnType == GarvaNor.DatabaseColumnTypes.Date)
             {
                 objLeftUpperCell.ListObject.ListColumns[excelTableColumnIndex].DataBodyRange.NumberFormat =
-                        System.Globalization.CultureInfo.CurrentCulture.DateTimeFormat.LongTimePattern.Replace("tt", "AM/PM");
+                        System.Globalization.CultureInfo.CurrentCulture.DateTimeFormat.ShortDatePattern;
             }
             else if (objDesignerColumnSetting.DatabaseColumnInfo.ColumnType == GarvaNor.DatabaseColumnTypes.Smalldatetime)
             {

@@ -135,6 +135,17 @@ namespace BrivaRel.Tests
             Assert.Equal(new[] { "1|a|10|1.20", "3|c|30|3.00" }, Rows("SELECT [ID], [Name], [Qty], [Price] FROM [dbo].[OldGoods] ORDER BY [ID]"));
         }
 
+        // J3: a DATE column of the bound table shows its values as dates.
+        [Fact]
+        public void DateColumnOfADesignerBoundSheet_ShowsDates()
+        {
+            _database.Run("CREATE TABLE [dbo].[Dated] ([ID] INT IDENTITY(1,1) PRIMARY KEY, [Name] NVARCHAR(50) NULL, [Added] DATE NULL)");
+            _database.Run("INSERT INTO [dbo].[Dated] ([Name], [Added]) VALUES ('a', '2023-12-30'), ('b', '2024-02-14')");
+            Excel.Worksheet ws = (Excel.Worksheet)BindSheet("Dated").objWB.ActiveSheet;
+
+            Assert.Equal(new DateTime(2024, 2, 14).ToShortDateString(), ws.Range["C5"].Text);
+        }
+
         // J5: a fixed-list drop-down leaves the table's SELECT to the column itself: the column loads its
         // values and its cells offer the list.
         [Fact]

@@ -48,6 +48,15 @@ namespace BrivaRel.Tests
             return tab;
         }
 
+        // The design-mode button, the host window creating (and loading) the pane it shows and docks.
+        private static void EnableDesignerMode(SSWorkbook ssWorkbook)
+        {
+            EventHandler showPanes = (s, e) => { foreach (var pane in Globals.SSAddIn.CustomTaskPanes.Where(p => p.Visible)) pane.Control.CreateControl(); };
+            Globals.SSAddIn.CustomTaskPanes.Changed += showPanes;
+            ssWorkbook.EnableDesignerMode();
+            Globals.SSAddIn.CustomTaskPanes.Changed -= showPanes;
+        }
+
         // J1: a connection made with the ribbon's Database Connection reaches the open designer pane, which
         // lists the new server's databases.
         [Fact]
@@ -58,14 +67,11 @@ namespace BrivaRel.Tests
             Globals.SSAddIn.Application.Workbooks.Add().Activate();
             var ssWorkbook = new SSWorkbook(Globals.SSAddIn.Application.ActiveWorkbook);
             ssWorkbook.objPersistedDocSettings.DatabaseConnection = new SSDBConnection { SQLServerName = "127.0.0.1,1", iConnectionTimeout = 1 };
-            // Design Mode, the host window creating the pane it shows; the pane's warning (no server there) is closed.
-            EventHandler showPanes = (s, e) => { foreach (var pane in Globals.SSAddIn.CustomTaskPanes.Where(p => p.Visible)) pane.Control.CreateControl(); };
-            Globals.SSAddIn.CustomTaskPanes.Changed += showPanes;
+            // Design Mode; the pane's warning (no server there) is closed.
             using (new ModalAnswers())
             {
-                ssWorkbook.EnableDesignerMode();
+                EnableDesignerMode(ssWorkbook);
             }
-            Globals.SSAddIn.CustomTaskPanes.Changed -= showPanes;
             SSDBConnection server = TestDatabase.Connection("");
 
             using (new ModalAnswers().On("dlgDatabaseConnection", dlg =>
@@ -89,11 +95,9 @@ namespace BrivaRel.Tests
         {
             // A user who has seen the select-table intro.
             Globals.SSAddIn.objPersistedApplicationSettings = new PersistedApplicationSettings { DefaultDBConnection = TestDatabase.Connection(_database.Name), IntroSelectTableShown = true };
-            // The host window shows a pane it docks: its control is created (and loaded).
-            Globals.SSAddIn.CustomTaskPanes.Changed += (s, e) => Globals.SSAddIn.CustomTaskPanes.Where(p => p.Visible).ToList().ForEach(p => p.Control.CreateControl());
             Globals.SSAddIn.Application.Workbooks.Add().Activate();
             var ssWorkbook = new SSWorkbook(Globals.SSAddIn.Application.ActiveWorkbook);
-            ssWorkbook.EnableDesignerMode();
+            EnableDesignerMode(ssWorkbook);
             ConfigurationPanel panel = ssWorkbook.GetDesignerConfigurationControl();
             typeof(ConfigurationPanel).GetMethod("OnTableSelectionChanged", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(panel, new object[] { null,
                 new DatabaseTabContent.OnTableSelectionChangedHandlerEventArgs { DatabaseName = _database.Name, SchemaName = "dbo", TableName = table, TableType = TableType.Table } });

@@ -113,11 +113,6 @@ namespace BrivaRel.Tests
             Assert.True(export.ExportHasUnsavedDBChanges || ssWorkbook.WorkbookHasUnsubmittedDataChanges());
         }
 
-#if BRIVAREL_UI
-        // Off: the host stand-in lets Undo restore only an edit typed in its window (a write from code
-        // clears Undo, as in the real host); this test still writes through Value2, not through the
-        // window's way of typing (Application.TypeIntoCell), so the handler's Undo can't reach it.
-
         // Runs action while closing each message or dialog that it opens; returns the first one's text.
         private static string CloseDialogsOpenedBy(Action action)
         {
@@ -144,14 +139,14 @@ namespace BrivaRel.Tests
             SSWorkbook ssWorkbook = NewManagedWorkbook();
             Worksheet ws = (Worksheet)ssWorkbook.objWB.Worksheets[1];
 
-            string shown = CloseDialogsOpenedBy(() => ws.Range["C2"].Value2 = "ten");
+            // Typed in the host window (a write from code would clear Undo, as in the real host).
+            string shown = CloseDialogsOpenedBy(() => Globals.SSAddIn.Application.TypeIntoCell(ws.Range["C2"], "ten"));
 
             Assert.NotNull(shown);
 
             Assert.Equal(10d, Convert.ToDouble(ws.Range["C2"].Value2));
             Assert.Empty(ssWorkbook.objPersistedDocSettings.lstSSExportSettings[0].lstChangedRows);
         }
-#endif
 
         [Fact]
         public void DeletingWholeRowsThroughAnExportTable_OutsideDesignMode_IsCancelledAsRowDelete()

@@ -91,7 +91,9 @@ namespace BrivaRel
                                      strOperatorKey == DesignerColumnFilterType.NotLesserThan.ToString() ||
                                      strOperatorKey == DesignerColumnFilterType.Like.ToString() ||
                                      strOperatorKey == DesignerColumnFilterType.NotLike.ToString() ||
-                                     strOperatorKey == DesignerColumnFilterType.In.ToString())
+                                     strOperatorKey == DesignerColumnFilterType.In.ToString() ||
+                                     // and the keys of the operator list (GetColumnFilterOperators)
+                                     strOperatorKey == "=" || strOperatorKey == ">" || strOperatorKey == ">=" || strOperatorKey == "<" || strOperatorKey == "<=")
                             {
                                 txtColumnFilterSingleValue.Text = objDesignerFilter.Value1;
                             }

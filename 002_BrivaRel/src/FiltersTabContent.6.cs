@@ -149,11 +149,11 @@ namespace BrivaRel
                     _lstDesignerFilters.Add(new GarvaNor.SSDesignerFilter(objDesignerFilter));
                 }
 
-                _bIsFilterGridViewUpdatedFromCode = false;
+                _bIsFilterGridViewUpdatedFromCode = true;
 
-                // The comparison is exact and case-sensitive, so anything other than "AND",
+                // The comparison ignores case, so a stored "And" selects AND; anything else,
                 // including null, selects OR.
-                if (_objDesignerSetting.FilterOperator == Enum.GetName(typeof(BrivaRel.GarvaNor.SSDataTypeExportFilterOperator), BrivaRel.GarvaNor.SSDataTypeExportFilterOperator.AND))
+                if (string.Equals(_objDesignerSetting.FilterOperator, Enum.GetName(typeof(BrivaRel.GarvaNor.SSDataTypeExportFilterOperator), BrivaRel.GarvaNor.SSDataTypeExportFilterOperator.AND), StringComparison.OrdinalIgnoreCase))
                 {
                     // Changing Checked raises rdbtnAND_CheckedChanged, which writes FilterOperator
                     // back and pushes to the spreadsheet unless _bIsFilterGridViewUpdatedFromCode
@@ -173,7 +173,7 @@ namespace BrivaRel
                 // Clearing DataSource drops any earlier binding. The member names refer to
                 // properties of the operator objects bound later.
                 comboColumnFilterCondition.DataSource = null;
-                comboColumnFilterCondition.ValueMember = "OperatorName";
+                comboColumnFilterCondition.ValueMember = "OperatorKey";
                 comboColumnFilterCondition.DisplayMember = "OperatorName";
                 #endregion Update the item collection in Where Condition column
                 #endregion Update Column Filter Tab
@@ -236,7 +236,9 @@ namespace BrivaRel
                 // trash icon.
                 gvFilter.Rows[irowCount].Cells["RemoveFilter"].Value = BrivaRel.Properties.Resources.blank_trash;
                 gvFilter.Rows[irowCount].Cells["FilterDetails"].Selected = false;
-                gvFilter.Rows[irowCount].Selected = false;
+                // Nothing stays selected, so selecting row 0 below raises SelectionChanged and
+                // shows its filter.
+                gvFilter.ClearSelection();
 
                 _bIsFilterGridViewUpdatedFromCode = false;
 

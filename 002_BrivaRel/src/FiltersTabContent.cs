@@ -158,8 +158,6 @@ namespace BrivaRel
                         comboColumnFilterCondition.DataSource = _lstColumnFilterOperators.FindAll(x => x.ColumnFilterType == DesignerColumnFilterOperatorType.BitFilter).FindAll(x => x.SupportsDatabaseColumnType == null);
                         break;
                 }
-
-                _bIsFilterGridViewUpdatedFromCode = true;
             }
             catch (Exception ex)
             {

@@ -259,5 +259,57 @@ namespace BrivaRel.Tests
             Assert.Equal(4, all);
             Assert.Equal(2, filtered);
         }
+
+        // The Filters tab as the designer opens it on a saved setting of dbo.Plants: Qty > 10 and Planted > 2000-01-01.
+        private static FiltersTabContent SavedFiltersTab(string filterOperator)
+        {
+            var setting = new SSDesignerSetting { MappedToTable = "Plants", FilterOperator = filterOperator };
+            setting.lstColumnSettings.Add(Column("ID", 1, DatabaseColumnTypes.Int, true));
+            setting.lstColumnSettings.Add(Column("Qty", 2, DatabaseColumnTypes.Int));
+            setting.lstColumnSettings.Add(Column("Planted", 3, DatabaseColumnTypes.Date));
+            List<SSDesignerColumnFilterOperator> operators = new SSDesignerColumnFilterOperator().GetColumnFilterOperators();
+            setting.lstFilterSettings.Add(new SSDesignerFilter { Type = DesignerFilterTypes.ColumnFilter, DatabaseColumn = "Qty", Value1 = "10",
+                ColumnFilterOperator = operators.Find(x => x.ColumnFilterType == DesignerColumnFilterOperatorType.NumberFilter && x.OperatorKey == ">") });
+            setting.lstFilterSettings.Add(new SSDesignerFilter { Type = DesignerFilterTypes.ColumnFilter, DatabaseColumn = "Planted", Value1 = "2000-01-01",
+                ColumnFilterOperator = operators.Find(x => x.ColumnFilterType == DesignerColumnFilterOperatorType.DateFilter && x.OperatorKey == ">") });
+            var tab = new FiltersTabContent();
+            tab.CreateControl();
+            tab.UpdateFiltersTab(setting);
+            return tab;
+        }
+
+        // J6: reopening the designer on a sheet with a saved filter opens the Filters tab without a warning.
+        [Fact]
+        public void FiltersTab_OpensQuietlyOnASavedFilter()
+        {
+            using var answers = new ModalAnswers();
+            SavedFiltersTab("And");
+            Ui.Pump(300);
+
+            Assert.Empty(answers.Messages);
+        }
+
+        // J6: a saved column filter shows its column, condition and value (a number and a date condition).
+        [Fact]
+        public void FiltersTab_ShowsASavedColumnFilterBack()
+        {
+            using var answers = new ModalAnswers();
+            FiltersTabContent tab = SavedFiltersTab("And");
+            var grid = Ui.Find<DataGridView>(tab, "gvFilter");
+            var condition = Ui.Find<ComboBox>(tab, "comboColumnFilterCondition");
+            var value = Ui.Find<TextBox>(tab, "txtColumnFilterSingleValue");
+
+            Assert.Equal(new object[] { "Qty", "is Greater than", "10" }, new object[] { Ui.Find<ComboBox>(tab, "comboColumnFilterColumn").SelectedItem, condition.Text, value.Text });
+            grid.Rows[1].Selected = true;
+            Assert.Equal(new object[] { "Planted", "is Greater than", "2000-01-01" }, new object[] { Ui.Find<ComboBox>(tab, "comboColumnFilterColumn").SelectedItem, condition.Text, value.Text });
+        }
+
+        // J6: Combine Filters shows the stored choice; a new designer setting joins its filters with AND.
+        [Fact]
+        public void FiltersTab_CombineFiltersShowsTheStoredAnd()
+        {
+            using var answers = new ModalAnswers();
+            Assert.True(Ui.Find<RadioButton>(SavedFiltersTab(new SSDesignerSetting().FilterOperator), "rdbtnAND").Checked);
+        }
     }
 }

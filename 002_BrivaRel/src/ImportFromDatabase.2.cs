@@ -221,7 +221,7 @@ namespace BrivaRel
                         AddinUtilities.FinalReleaseComObject(objTableRange);
 
                         // clear the remaining rows below the resized table
-                        int _intFirstRowBelowTable = objRange.Row + _intNumberItems;
+                        int _intFirstRowBelowTable = objRange.Row + _iInsertHeadersRowCount + _intNumberItems;
 
                         if (_iFullRange >= _intFirstRowBelowTable)
                         {

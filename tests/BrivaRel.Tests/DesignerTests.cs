@@ -311,5 +311,25 @@ namespace BrivaRel.Tests
             using var answers = new ModalAnswers();
             Assert.True(Ui.Find<RadioButton>(SavedFiltersTab(new SSDesignerSetting().FilterOperator), "rdbtnAND").Checked);
         }
+
+        // J6/J7: with Auto-size Excel table on, a narrower filter reloads the sheet and its last data row keeps
+        // its formats (the date column's format).
+        [Fact]
+        public void AutoSizedTable_NarrowerFilterKeepsTheLastRowsFormats()
+        {
+            _database.Run("CREATE TABLE [dbo].[Beds] ([ID] INT IDENTITY(1,1) PRIMARY KEY, [Item] NVARCHAR(20), [Qty] INT, [Planted] DATE, [IsDeleted] BIT NULL)");
+            _database.Run("INSERT INTO [dbo].[Beds] ([Item], [Qty], [Planted], [IsDeleted]) VALUES ('a', 5, '2024-02-26', 0), ('b', 25, '2024-02-27', 0), ('c', 40, '2024-02-28', 0)");
+            using var answers = new ModalAnswers().On("dlgProgress", f => { }).On("dlgProgress", f => { });
+            ConfigurationPanel panel = DesignerOn("Beds");
+            SSWorkbookUtilities.GetActiveSSWorkbook(Globals.SSAddIn.Application.ActiveWorkbook).objPersistedDocSettings.lstSSDesignerSettings[0].AutoSizeExcelTable = true;
+            var filter = new SSDesignerFilter { Type = DesignerFilterTypes.ColumnFilter, DatabaseColumn = "Qty", Value1 = "10",
+                ColumnFilterOperator = new SSDesignerColumnFilterOperator().GetColumnFilterOperators().Find(x => x.ColumnFilterType == DesignerColumnFilterOperatorType.NumberFilter && x.OperatorKey == ">") };
+            typeof(ConfigurationPanel).GetMethod("OnFiltersChanged", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(panel, new object[] { null,
+                new FiltersTabContent.OnFilterSettingsChangedEventArgs { lstFiltersSettings = new List<SSDesignerFilter> { filter } } });
+
+            var ws = (Microsoft.Office.Interop.Excel.Worksheet)Globals.SSAddIn.Application.ActiveSheet;
+            Assert.Equal(new[] { "b", "c" }, SheetItems(2));
+            Assert.Equal((string)ws.Range["D4"].NumberFormat, (string)ws.Range["D5"].NumberFormat);
+        }
     }
 }

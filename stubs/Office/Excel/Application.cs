@@ -176,7 +176,8 @@ namespace Microsoft.Office.Interop.Excel
         }
 
         /// <summary>Called by the host window when the user types into a cell: recorded for Undo, stored as typed, then SheetChange.
-        /// A value typed in the row just below a table makes the table one row longer, as the host's AutoCorrect does.</summary>
+        /// A value typed in the row just below a table makes the table one row longer, as the host's AutoCorrect does; the new row
+        /// takes its columns' number formats and font colours (undone with the typing).</summary>
         public void TypeIntoCell(Range cell, string text)
         {
             var ws = cell.Sheet; var a = cell.A;
@@ -186,6 +187,8 @@ namespace Microsoft.Office.Interop.Excel
             {
                 var was = lo.Area;
                 _undo.Restore += () => lo.Area = was;
+                _undo.Before.AddRange(Enumerable.Range(was.C1, was.Cols).Where(c => c != a.C1).Select(c => (a.R1, c, ws.Peek(a.R1, c)?.Clone())));
+                lo.CarryFormatsDown(a.R1);
                 lo.Area = new Area(was.R1, was.C1, a.R1, was.C2);
             }
             ws.Workbook.Saved = false;

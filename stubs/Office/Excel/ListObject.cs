@@ -68,6 +68,7 @@ namespace Microsoft.Office.Interop.Excel
         {
             var a = Range.A;
             if (a.R1 != Area.R1) throw new COMException("The header row must stay in the same place.");
+            CarryFormatsDown(a.R2);
             Area = a;
             FillHeaders();
             Sheet.Workbook.Saved = false;
@@ -76,6 +77,17 @@ namespace Microsoft.Office.Interop.Excel
 
         public void Unlist() { Sheet.ListObjects.List.Remove(this); Sheet.Workbook.Saved = false; Sheet.Changed(); }
         public void Delete() { Range.Clear(); Unlist(); }
+
+        /// <summary>Rows the table grows over, down to r2, take the number format and font colour of its columns' last row, as the host does.</summary>
+        internal void CarryFormatsDown(int r2)
+        {
+            for (int c = Area.C1; c <= Area.C2 && r2 > Area.R2; c++)
+            {
+                var below = new Range(Sheet, new Area(Area.R2 + 1, c, r2, c));
+                Sheet.Format(below, nameof(Cell.NumberFormat), Sheet.Look(Area.R2, c).NumberFormat);
+                Sheet.Format(below, nameof(Cell.FontColor), Sheet.Look(Area.R2, c).FontColor);
+            }
+        }
 
         /// <summary>Empty header cells get "ColumnN", as the host does.</summary>
         internal void FillHeaders()

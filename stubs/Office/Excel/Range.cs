@@ -179,13 +179,12 @@ namespace Microsoft.Office.Interop.Excel
             Sheet.CheckWritable(this);
             App.ClearUndo();
             // the host grows a table down over values written from inside it into the rows below (AutoCorrect "include new rows"),
-            // its columns' number formats carried onto the new rows
+            // its columns' number formats and font colours carried onto the new rows
             if (value != null)
                 foreach (var lo in Sheet.ListObjects.List)
                     if (A.R1 > lo.Area.R1 && A.R1 <= lo.Area.R2 + 1 && A.R2 > lo.Area.R2 && A.C1 >= lo.Area.C1 && A.C2 <= lo.Area.C2)
                     {
-                        for (int c = lo.Area.C1; c <= lo.Area.C2; c++)
-                            Sheet.Format(new Range(Sheet, new Area(lo.Area.R2 + 1, c, A.R2, c)), nameof(Cell.NumberFormat), Sheet.Look(lo.Area.R2, c).NumberFormat);
+                        lo.CarryFormatsDown(A.R2);
                         lo.Area = new Area(lo.Area.R1, lo.Area.C1, A.R2, lo.Area.C2);
                     }
             if (value is Array arr && arr.Rank == 2)

@@ -259,5 +259,77 @@ namespace BrivaRel.Tests
             Assert.Equal(4, all);
             Assert.Equal(2, filtered);
         }
+
+        // The Filters tab as the designer opens it on a saved setting of dbo.Plants: Qty > 10 and Planted > 2000-01-01.
+        private static FiltersTabContent SavedFiltersTab(string filterOperator)
+        {
+            var setting = new SSDesignerSetting { MappedToTable = "Plants", FilterOperator = filterOperator };
+            setting.lstColumnSettings.Add(Column("ID", 1, DatabaseColumnTypes.Int, true));
+            setting.lstColumnSettings.Add(Column("Qty", 2, DatabaseColumnTypes.Int));
+            setting.lstColumnSettings.Add(Column("Planted", 3, DatabaseColumnTypes.Date));
+            List<SSDesignerColumnFilterOperator> operators = new SSDesignerColumnFilterOperator().GetColumnFilterOperators();
+            setting.lstFilterSettings.Add(new SSDesignerFilter { Type = DesignerFilterTypes.ColumnFilter, DatabaseColumn = "Qty", Value1 = "10",
+                ColumnFilterOperator = operators.Find(x => x.ColumnFilterType == DesignerColumnFilterOperatorType.NumberFilter && x.OperatorKey == ">") });
+            setting.lstFilterSettings.Add(new SSDesignerFilter { Type = DesignerFilterTypes.ColumnFilter, DatabaseColumn = "Planted", Value1 = "2000-01-01",
+                ColumnFilterOperator = operators.Find(x => x.ColumnFilterType == DesignerColumnFilterOperatorType.DateFilter && x.OperatorKey == ">") });
+            var tab = new FiltersTabContent();
+            tab.CreateControl();
+            tab.UpdateFiltersTab(setting);
+            return tab;
+        }
+
+        // J6: reopening the designer on a sheet with a saved filter opens the Filters tab without a warning.
+        [Fact]
+        public void FiltersTab_OpensQuietlyOnASavedFilter()
+        {
+            using var answers = new ModalAnswers();
+            SavedFiltersTab("And");
+            Ui.Pump(300);
+
+            Assert.Empty(answers.Messages);
+        }
+
+        // J6: a saved column filter shows its column, condition and value (a number and a date condition).
+        [Fact]
+        public void FiltersTab_ShowsASavedColumnFilterBack()
+        {
+            using var answers = new ModalAnswers();
+            FiltersTabContent tab = SavedFiltersTab("And");
+            var grid = Ui.Find<DataGridView>(tab, "gvFilter");
+            var condition = Ui.Find<ComboBox>(tab, "comboColumnFilterCondition");
+            var value = Ui.Find<TextBox>(tab, "txtColumnFilterSingleValue");
+
+            Assert.Equal(new object[] { "Qty", "is Greater than", "10" }, new object[] { Ui.Find<ComboBox>(tab, "comboColumnFilterColumn").SelectedItem, condition.Text, value.Text });
+            grid.Rows[1].Selected = true;
+            Assert.Equal(new object[] { "Planted", "is Greater than", "2000-01-01" }, new object[] { Ui.Find<ComboBox>(tab, "comboColumnFilterColumn").SelectedItem, condition.Text, value.Text });
+        }
+
+        // J6: Combine Filters shows the stored choice; a new designer setting joins its filters with AND.
+        [Fact]
+        public void FiltersTab_CombineFiltersShowsTheStoredAnd()
+        {
+            using var answers = new ModalAnswers();
+            Assert.True(Ui.Find<RadioButton>(SavedFiltersTab(new SSDesignerSetting().FilterOperator), "rdbtnAND").Checked);
+        }
+
+        // J6/J7: with Auto-size Excel table on, a narrower filter reloads the sheet and its last data row keeps
+        // its formats (the date column's format).
+        [Fact]
+        public void AutoSizedTable_NarrowerFilterKeepsTheLastRowsFormats()
+        {
+            _database.Run("CREATE TABLE [dbo].[Beds] ([ID] INT IDENTITY(1,1) PRIMARY KEY, [Item] NVARCHAR(20), [Qty] INT, [Planted] DATE, [IsDeleted] BIT NULL)");
+            _database.Run("INSERT INTO [dbo].[Beds] ([Item], [Qty], [Planted], [IsDeleted]) VALUES ('a', 5, '2024-02-26', 0), ('b', 25, '2024-02-27', 0), ('c', 40, '2024-02-28', 0)");
+            using var answers = new ModalAnswers().On("dlgProgress", f => { }).On("dlgProgress", f => { });
+            ConfigurationPanel panel = DesignerOn("Beds");
+            SSWorkbookUtilities.GetActiveSSWorkbook(Globals.SSAddIn.Application.ActiveWorkbook).objPersistedDocSettings.lstSSDesignerSettings[0].AutoSizeExcelTable = true;
+            var filter = new SSDesignerFilter { Type = DesignerFilterTypes.ColumnFilter, DatabaseColumn = "Qty", Value1 = "10",
+                ColumnFilterOperator = new SSDesignerColumnFilterOperator().GetColumnFilterOperators().Find(x => x.ColumnFilterType == DesignerColumnFilterOperatorType.NumberFilter && x.OperatorKey == ">") };
+            typeof(ConfigurationPanel).GetMethod("OnFiltersChanged", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(panel, new object[] { null,
+                new FiltersTabContent.OnFilterSettingsChangedEventArgs { lstFiltersSettings = new List<SSDesignerFilter> { filter } } });
+
+            var ws = (Microsoft.Office.Interop.Excel.Worksheet)Globals.SSAddIn.Application.ActiveSheet;
+            Assert.Equal(new[] { "b", "c" }, SheetItems(2));
+            Assert.Equal((string)ws.Range["D4"].NumberFormat, (string)ws.Range["D5"].NumberFormat);
+        }
     }
 }

@@ -564,6 +564,8 @@ namespace BrivaRel
           AddinUtilities.ShowWarningMsg("When a saving the changed made to sheet data, a First Defined Column was Missing Data " + Environment.NewLine + Environment.NewLine +
                                                     "You need to fix this first before submitting the data to the Database! The cells have been marked with a remark tag.");
           CancelSubmitData();
+
+          OnCancel?.Invoke();
           return;
         }
 

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using BrivaRel.GarvaNor;
+using BrivaRel.GarvaNor.Data;
 using Excel = Microsoft.Office.Interop.Excel;
 
 namespace BrivaRel
@@ -49,8 +50,9 @@ namespace BrivaRel
         #region Primary keys
 
         /// <summary>
-        /// The values and texts of the export's drop-down lookups, read from the named ranges
-        /// the import of each lookup fills (first column the value, second the text shown).
+        /// The values and texts of the export's drop-down lookups: a fixed list's from its items, a
+        /// database list's from the named range its import fills (first column the value, second
+        /// the text shown).
         /// </summary>
         public static List<LookupValues> GenerateDDLLookupValues(this SSExportSetting objExportSetting, Excel.Workbook objWB)
         {
@@ -60,6 +62,14 @@ namespace BrivaRel
             {
                 string strLookupName = objLookup.GetLookupImportName();
                 SSColumnMapping objColumnMapping = objExportSetting.lstColumnMapping.Find(x => x.DatabaseColumnName == objLookup.ParentDatabaseColumnName);
+
+                // A fixed list has no import: its values and texts are its own items.
+                if (objColumnMapping != null && objLookup.LookupType == LookupTypes.FixedList)
+                {
+                    lstLookupValues.Add(new LookupValues { LookupName = strLookupName, AbsoluteColumnIndex = objColumnMapping.AbsoluteSheetColumnIndex,
+                        lstValues = objLookup.lstLookupFixedList.Select(x => x.Key).ToList(), lstTexts = objLookup.lstLookupFixedList.Select(x => x.Value).ToList() });
+                    continue;
+                }
 
                 if (objColumnMapping == null || !ExcelWorkbookUtilities.IsNameAndReferenceValid(objWB, strLookupName))
                 {

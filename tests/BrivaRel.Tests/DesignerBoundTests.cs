@@ -200,5 +200,20 @@ namespace BrivaRel.Tests
             Assert.Equal("b", Convert.ToString(ws.Range["B5"].Value2));
             Assert.Empty(ssWorkbook.objPersistedDocSettings.lstSSExportSettings[0].lstChangedRows);
         }
+
+        // J5/J8: a sheet with a fixed-list drop-down saves an edit (the list's items are its values).
+        [Fact]
+        public void EditInASheetWithAFixedList_IsSaved()
+        {
+            _database.Run("CREATE TABLE [dbo].[Sized] ([ID] INT IDENTITY(1,1) PRIMARY KEY, [Qty] INT NULL, [Size] NVARCHAR(5) NULL)");
+            _database.Run("INSERT INTO [dbo].[Sized] ([Qty], [Size]) VALUES (10, 'S'), (20, 'M')");
+            SSWorkbook ssWorkbook = BindSheet("Sized", d => d.lstColumnLookups.Add(new SSDesignerColumnLookup { DatabaseColumnName = "Size", LookupType = LookupTypes.FixedList, FixedListText = "S\nM\nL" }));
+            ssWorkbook.DisableDesignerMode();
+
+            ((Excel.Worksheet)ssWorkbook.objWB.ActiveSheet).Range["B5"].Value2 = 25;
+            Save(ssWorkbook);
+
+            Assert.Equal(new[] { "1|10|S", "2|25|M" }, Rows("SELECT [ID], [Qty], [Size] FROM [dbo].[Sized] ORDER BY [ID]"));
+        }
     }
 }

@@ -460,12 +460,13 @@ namespace BrivaRel
 
                         if (dlgLookup.IsDeleted == true){
 
-                            // A deleted lookup is reported as a Deleted change at the column's
-                            // sheet position. Example: a table starting at sheet column 3, with
-                            // the column at table index 2, gives 3 + 2 - 1 = 4.
+                            // A deleted lookup is reported as a removed lookup at the column's
+                            // sheet position (the column stays; its list goes). Example: a table
+                            // starting at sheet column 3, with the column at table index 2, gives
+                            // 3 + 2 - 1 = 4.
                             int ExcelTableIndex = _objDesignerSettings.GetExcelTableIndexForColumn(objColumn);
                             int UpperLeftColumnIndex = ExcelWorksheetUtilities.GetExcelColumnNumberFromName(_objDesignerSettings.UpperLeftCell);
-                            excelTableChanges.ColumnChange = SSExcelTableChanges.ColumnChangeType.ColumnRemoved;
+                            excelTableChanges.ColumnChange = SSExcelTableChanges.ColumnChangeType.LookupRemoved;
                             excelTableChanges.CurrentExcelColumnIndex = UpperLeftColumnIndex + ExcelTableIndex - 1;
 
                         }

@@ -175,7 +175,7 @@ namespace BrivaRel.Tests
 
             // What the Columns tab's Delete sends: the lookup gone, reported at the column's sheet position.
             designerSetting.lstColumnLookups.Clear();
-            Designer.GenerateImportAndExportFromDesignSetting(designerSetting, ssWorkbook.objWB, "", new SSExcelTableChanges { ColumnChange = SSExcelTableChanges.ColumnChangeType.ColumnRemoved, CurrentExcelColumnIndex = 3 });
+            Designer.GenerateImportAndExportFromDesignSetting(designerSetting, ssWorkbook.objWB, "", new SSExcelTableChanges { ColumnChange = SSExcelTableChanges.ColumnChangeType.LookupRemoved, CurrentExcelColumnIndex = 3 });
 
             Assert.Equal("2", Convert.ToString(ws.Range["C5"].Value2));
             Assert.Null(ws.Range["C5"].Validation.Formula1);
@@ -214,6 +214,31 @@ namespace BrivaRel.Tests
             Save(ssWorkbook);
 
             Assert.Equal(new[] { "1|10|S", "2|25|M" }, Rows("SELECT [ID], [Qty], [Size] FROM [dbo].[Sized] ORDER BY [ID]"));
+        }
+
+        // J5: Delete in the Columns tab's drop-down dialog takes the list off its column, which stays in the table.
+        [Fact]
+        public void FixedListDeletedInTheColumnsTab_ColumnStaysInTheTable()
+        {
+            _database.Run("CREATE TABLE [dbo].[Listed] ([ID] INT IDENTITY(1,1) PRIMARY KEY, [Name] NVARCHAR(50) NULL, [Size] NVARCHAR(5) NULL)");
+            _database.Run("INSERT INTO [dbo].[Listed] ([Name], [Size]) VALUES ('a', 'S'), ('b', 'M')");
+            SSWorkbook ssWorkbook = BindSheet("Listed", d => d.lstColumnLookups.Add(new SSDesignerColumnLookup { DatabaseColumnName = "Size", LookupType = LookupTypes.FixedList, FixedListText = "S\nM\nL" }));
+            SSDesignerSetting designerSetting = ssWorkbook.objPersistedDocSettings.lstSSDesignerSettings[0];
+            Globals.SSAddIn.objPersistedApplicationSettings.IntroDropDownListsShown = true;
+            // The designer pane takes the tab's change: the lookup gone, the sheet rebuilt.
+            var tab = new ColumnsTabContent();
+            tab.OnColumnSettingsChanged += (s, e) => { designerSetting.lstColumnLookups.Clear(); Designer.GenerateImportAndExportFromDesignSetting(designerSetting, ssWorkbook.objWB, "", e.ExcelTableColumnChange); };
+            tab.UpdateColumnsTab(designerSetting, TestDatabase.Connection(_database.Name), "", 0);
+            var grid = Ui.Find<System.Windows.Forms.DataGridView>(tab, "gvColumns");
+
+            using (new ModalAnswers().On("dlgProgress", f => { }).On("dlgColumnsTabDropDownList", dlg => dlg.BeginInvoke(new Action(() => dlg.GetType().GetMethod("lnkbtnDelete_LinkClicked", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(dlg, new object[] { null, null })))))
+            {
+                tab.GetType().GetMethod("gvColumns_CellClick", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(tab, new object[] { grid, new System.Windows.Forms.DataGridViewCellEventArgs(grid.Columns["DropDownList"].Index, 2) });
+            }
+
+            Excel.Worksheet ws = (Excel.Worksheet)ssWorkbook.objWB.ActiveSheet;
+            Assert.Equal(3, ws.Range["A3"].ListObject.ListColumns.Count);
+            Assert.Null(ws.Range["C5"].Validation.Formula1);
         }
     }
 }

@@ -393,7 +393,8 @@ namespace BrivaRel
                 objTableCreator.OnProcessingFinished += delegate { };
                 objTableCreator.DatabaseConnection = objSSWorkbook.objPersistedDocSettings.DatabaseConnection;
                 objTableCreator.SQLPasswordNotSavedInDocument = objSSWorkbook.SQLPasswordNotSavedInDocument;
-                objTableCreator.DatabaseName = objSSWorkbook.objPersistedDocSettings.DatabaseConnection.DefaultDatabase;
+                objTableCreator.DatabaseName = GetWorkingDatabase(objSSWorkbook);
+                if (objTableCreator.DatabaseName.Length == 0) return;
                 objTableCreator.SchemaName = "dbo";
                 objTableCreator.IdentityColumn = "ID";
                 objTableCreator.InsertData = true;
@@ -427,7 +428,8 @@ namespace BrivaRel
                 TableCopyManager objTableCopy = new TableCopyManager();
                 objTableCopy.DatabaseConnection = objSSWorkbook.objPersistedDocSettings.DatabaseConnection;
                 objTableCopy.SQLPasswordNotSavedInDocument = objSSWorkbook.SQLPasswordNotSavedInDocument;
-                objTableCopy.DatabaseNameFrom = objTableCopy.DatabaseConnection.DefaultDatabase;
+                objTableCopy.DatabaseNameFrom = GetWorkingDatabase(objSSWorkbook);
+                if (objTableCopy.DatabaseNameFrom.Length == 0) return;
                 objTableCopy.DatabaseNameTo = objTableCopy.DatabaseNameFrom;
                 objTableCopy.SchemaNameFrom = "dbo";
                 objTableCopy.SchemaNameTo = "dbo";
@@ -451,6 +453,30 @@ namespace BrivaRel
                 AddinUtilities.HandleError(ex.ToString(), MethodBase.GetCurrentMethod().Name);
                 AddinUtilities.ShowWarningMsg(Properties.Resources.UnknownErrorExceptionOccured);
             }
+        }
+
+        /// <summary>
+        /// The database the user works in: the one picked in the open designer pane, else the active sheet's bound database,
+        /// else the connection's default database; "" (after a warning) when none is known.
+        /// </summary>
+        private static string GetWorkingDatabase(SSWorkbook objSSWorkbook)
+        {
+            SSPersistedDocSettings objDocSettings = objSSWorkbook.objPersistedDocSettings;
+            string strDatabase = objSSWorkbook.IsDesignerPanelVisible() ? objSSWorkbook.GetDesignerConfigurationControl().ucSelectDatabase.SelectedDatabase : null;
+            if (string.IsNullOrEmpty(strDatabase))
+            {
+                string strManagedSheetName = objDocSettings.lstSSManagedSheetNames.GetStaticSheetName((Excel.Worksheet)Globals.SSAddIn.Application.ActiveSheet);
+                strDatabase = objDocSettings.lstSSDesignerSettings.Find(x => x.ManagedSheetName == strManagedSheetName)?.MappedToDatabase;
+            }
+            if (string.IsNullOrEmpty(strDatabase))
+            {
+                strDatabase = objDocSettings.DatabaseConnection.DefaultDatabase;
+            }
+            if (strDatabase.Length == 0)
+            {
+                AddinUtilities.ShowWarningMsg("Pick the database to work in, in the designer pane's Database tab (Design Mode), or set a Default database in the Database Connection's Advanced settings.");
+            }
+            return strDatabase;
         }
 
         #endregion

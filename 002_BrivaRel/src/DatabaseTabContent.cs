@@ -91,6 +91,11 @@ namespace BrivaRel
         /// </summary>
         private bool _bUpdatedFromCode { get; set; }
 
+        /// <summary>
+        /// The database picked in the list, or null when none is
+        /// </summary>
+        public string SelectedDatabase => comboDatabase.SelectedItem as string;
+
         #endregion
 
         #region Constructor

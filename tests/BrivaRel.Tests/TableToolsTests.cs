@@ -498,5 +498,67 @@ namespace BrivaRel.Tests
             Assert.Equal(new[] { "0" }, Rows(TestDatabase.Connection(_database.Name), "SELECT COUNT(*) FROM [dbo].[Stock_Empty]"));
             Assert.Equal(new[] { "ID", "default:Qty" }, KeyAndDefaults("Stock_Empty"));
         }
+
+        // A new active workbook on a connection that names no database, Design Mode on and the test
+        // database picked in the pane's Database tab.
+        private SSWorkbook WorkbookWithDatabasePickedInPane()
+        {
+            Globals.SSAddIn.objAddInSettings = new SSAddInSettings();
+            Globals.SSAddIn.objPersistedApplicationSettings = new PersistedApplicationSettings { IntroSelectTableShown = true };
+            Globals.SSAddIn.Application.Workbooks.Add().Activate();
+            var ssWorkbook = new SSWorkbook(Globals.SSAddIn.Application.ActiveWorkbook);
+            ssWorkbook.objPersistedDocSettings.DatabaseConnection = TestDatabase.Connection("");
+            // The host window creates the pane it shows.
+            EventHandler showPanes = (s, e) => { foreach (var pane in Globals.SSAddIn.CustomTaskPanes.Where(p => p.Visible)) pane.Control.CreateControl(); };
+            Globals.SSAddIn.CustomTaskPanes.Changed += showPanes;
+            ssWorkbook.EnableDesignerMode();
+            Globals.SSAddIn.CustomTaskPanes.Changed -= showPanes;
+            Ui.Find<ComboBox>(ssWorkbook.GetDesignerConfigurationControl(), "comboDatabase").SelectedItem = _database.Name;
+            return ssWorkbook;
+        }
+
+        // The ribbon's name prompt (an input box): the name typed, if any, then OK.
+        private static void Answer(Form inputBox, string name = null)
+        {
+            if (name != null) inputBox.Controls.OfType<System.Windows.Forms.TextBox>().Single().Text = name;
+            inputBox.Controls.OfType<Button>().Single(b => b.Text == "OK").PerformClick();
+        }
+
+        // J18 through the ribbon: the table and its rows go to the database picked in the pane.
+        [Fact]
+        public void CreateTableFromRangeOnTheRibbonWorksInTheDatabasePickedInThePane()
+        {
+            Worksheet ws = (Worksheet)WorkbookWithDatabasePickedInPane().objWB.ActiveSheet;
+            // Put in past the sheet-change handler, which undoes edits until the workbook's first refresh.
+            Globals.SSAddIn.Application.EnableEvents = false;
+            ws.Range["A1:B3"].Value2 = new object[,] { { "Code", "Label" }, { "A1", "Bolt" }, { "B2", "Nut" } };
+            Globals.SSAddIn.Application.EnableEvents = true;
+            ws.ListObjects.Add(XlListObjectSourceType.xlSrcRange, ws.Range["A1:B3"], Type.Missing, XlYesNoGuess.xlYes, Type.Missing);
+            ws.Range["A2"].Select();
+
+            using (new ModalAnswers().On("Form", f => Answer(f, "Widgets")))
+            {
+                Globals.Ribbons.BrivaRelRibbon.btnCreateTableFromRange.PerformClick();
+            }
+
+            Assert.Equal(new[] { "1|A1|Bolt", "2|B2|Nut" }, Rows(TestDatabase.Connection(_database.Name), "SELECT [ID], [Code], [Label] FROM [dbo].[Widgets] ORDER BY [ID]"));
+        }
+
+        // J19 through the ribbon: the table of the database picked in the pane is copied there, rows too.
+        [Fact]
+        public void CopyTableOnTheRibbonWorksInTheDatabasePickedInThePane()
+        {
+            _database.Run("CREATE TABLE [dbo].[Parts] ([ID] INT NOT NULL PRIMARY KEY, [Name] NVARCHAR(20) NULL)");
+            _database.Run("INSERT INTO [dbo].[Parts] VALUES (1, N'Gear')");
+            WorkbookWithDatabasePickedInPane();
+
+            // The table's name, then the copy's name as offered; the rows question is answered Yes.
+            using (new ModalAnswers().On("Form", f => Answer(f, "Parts")).On("Form", f => Answer(f)))
+            {
+                Globals.Ribbons.BrivaRelRibbon.btnCopyTable.PerformClick();
+            }
+
+            Assert.Equal(new[] { "1|Gear" }, Rows(TestDatabase.Connection(_database.Name), "SELECT [ID], [Name] FROM [dbo].[Parts_Copy]"));
+        }
     }
 }

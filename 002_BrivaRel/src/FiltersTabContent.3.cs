@@ -23,7 +23,7 @@ namespace BrivaRel
                     // AutoSize for row 0 and Percent for row 2, and custom WHERE mode swaps them.
                     var temp = tbllayoutFilter.RowStyles;
                     temp[0].SizeType = SizeType.AutoSize;
-                    temp[1].Height = 100;
+                    temp[2].Height = 100;
                     temp[2].SizeType = SizeType.Percent;
 
                     // This needs a selected grid row whose Tag holds the filter ID. If nothing is
@@ -109,7 +109,7 @@ namespace BrivaRel
 
                     var temp = tbllayoutFilter.RowStyles;
                     temp[0].SizeType = SizeType.Percent;
-                    temp[1].Height = 100;
+                    temp[0].Height = 100;
                     temp[2].SizeType = SizeType.AutoSize;
 
                     SSDesignerFilter objDesignerFilter = _lstDesignerFilters.Find(x =>

@@ -331,5 +331,17 @@ namespace BrivaRel.Tests
             Assert.Equal(new[] { "b", "c" }, SheetItems(2));
             Assert.Equal((string)ws.Range["D4"].NumberFormat, (string)ws.Range["D5"].NumberFormat);
         }
+
+        // J6: in column-filter mode the list of filters keeps its room above the column-filter editor, so it
+        // can be clicked (and another filter added).
+        [Fact]
+        public void FiltersTab_ColumnFilterModeLeavesTheListOfFiltersInView()
+        {
+            using var answers = new ModalAnswers();
+            FiltersTabContent tab = SavedFiltersTab("And");
+            Ui.Pump(300);
+
+            Assert.True(Ui.Find<DataGridView>(tab, "gvFilter").Bottom <= Ui.Find<GroupBox>(tab, "grColumnFilter").Top);
+        }
     }
 }

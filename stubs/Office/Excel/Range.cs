@@ -215,16 +215,18 @@ namespace Microsoft.Office.Interop.Excel
         }
 
         // text written from code is entered as if typed (numbers become numbers, unless the cell's format is text)
+        private void Enter(int r, int c, object v) { if (v is string s) Sheet.SetTyped(r, c, s); else Sheet.SetEntry(r, c, v); }
+
         public dynamic Value2
         {
             get => Read((r, c) => Sheet.GetValue(r, c));
-            set => Write((object)value, (r, c, v) => { if (v is string s) Sheet.SetTyped(r, c, s); else Sheet.SetEntry(r, c, v); });
+            set => Write((object)value, Enter);
         }
 
         public dynamic Value
         {
             get => Read((r, c) => Sheet.GetValue(r, c, asDate: true));
-            set => Write((object)value, (r, c, v) => { if (v is string s) Sheet.SetTyped(r, c, s); else Sheet.SetEntry(r, c, v); });
+            set => Write((object)value, Enter);
         }
         public dynamic get_Value(object RangeValueDataType = null) => Value;
         public void set_Value(object RangeValueDataType, object value) => Value = value;

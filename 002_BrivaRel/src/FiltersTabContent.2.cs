@@ -306,8 +306,8 @@ namespace BrivaRel
                     // Confirm delete
                     if (MessageBox.Show("Are you sure you wish to delete this filter?", "Delete filter?", MessageBoxButtons.YesNo) == DialogResult.Yes)
                     {
-                        // Every filter whose ID matches the selected row's Tag is removed.
-                        int iRemovedCount = _lstDesignerFilters.RemoveAll(x => x.ID.ToString() == gvFilter.SelectedRows[0].Tag.ToString());
+                        // Every filter whose ID matches the clicked row's Tag is removed.
+                        int iRemovedCount = _lstDesignerFilters.RemoveAll(x => x.ID.ToString() == gvFilter.Rows[e.RowIndex].Tag.ToString());
                         gvFilter.Rows.RemoveAt(e.RowIndex);
                         // The editors are cleared so the deleted filter's values are not left
                         // showing.

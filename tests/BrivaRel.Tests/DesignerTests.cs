@@ -312,6 +312,22 @@ namespace BrivaRel.Tests
             Assert.True(Ui.Find<RadioButton>(SavedFiltersTab(new SSDesignerSetting().FilterOperator), "rdbtnAND").Checked);
         }
 
+        // J6: the trash icon of a row other than the selected one deletes the clicked row's filter.
+        [Fact]
+        public void FiltersTab_DeletesTheClickedFilterNotTheSelectedOne()
+        {
+            using var answers = new ModalAnswers();
+            FiltersTabContent tab = SavedFiltersTab("And");
+            var grid = Ui.Find<DataGridView>(tab, "gvFilter");
+            List<SSDesignerFilter> reached = null;
+            tab.OnFilterSettingsChanged += (s, e) => reached = e.lstFiltersSettings;
+            grid.Rows[1].Selected = true;
+
+            tab.GetType().GetMethod("gvFilter_CellClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(tab, new object[] { grid, new DataGridViewCellEventArgs(grid.Columns["RemoveFilter"].Index, 0) });
+
+            Assert.Equal(new[] { "Planted" }, reached.Select(x => x.DatabaseColumn));
+        }
+
         // J6/J7: with Auto-size Excel table on, a narrower filter reloads the sheet and its last data row keeps
         // its formats (the date column's format).
         [Fact]

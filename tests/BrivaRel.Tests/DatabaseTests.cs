@@ -138,7 +138,7 @@ namespace BrivaRel.Tests
             }
 
             Assert.Equal(DBNull.Value, DBUtilities.ConvertExcelValueToDataTableValue("null", Column(DatabaseColumnTypes.Int, true), settings));
-            Assert.Null(DBUtilities.ConvertExcelValueToDataTableValue("", Column(DatabaseColumnTypes.Int, true), settings));
+            Assert.Equal(DBNull.Value, DBUtilities.ConvertExcelValueToDataTableValue("", Column(DatabaseColumnTypes.Int, true), settings));
             Assert.Equal(12, DBUtilities.ConvertExcelValueToDataTableValue("12", Column(DatabaseColumnTypes.Int), settings));
             Assert.Equal(true, DBUtilities.ConvertExcelValueToDataTableValue("TRUE", Column(DatabaseColumnTypes.Bit), settings));
             Assert.Equal(false, DBUtilities.ConvertExcelValueToDataTableValue("falsch", Column(DatabaseColumnTypes.Bit), settings));

@@ -124,6 +124,22 @@ namespace BrivaRel.Tests
         }
 
         [Fact]
+        public void RowTypedBelowADesignerBoundTable_WithItsNullableDateBlank_IsInsertedWithNull()
+        {
+            _database.Run("CREATE TABLE [dbo].[Sown] ([ID] INT IDENTITY(1,1) PRIMARY KEY, [Name] NVARCHAR(50) NULL, [SownOn] DATE NULL)");
+            _database.Run("INSERT INTO [dbo].[Sown] ([Name], [SownOn]) VALUES ('a', '2024-02-14')");
+            SSWorkbook ssWorkbook = BindSheet("Sown");
+            Excel.Worksheet ws = (Excel.Worksheet)ssWorkbook.objWB.ActiveSheet;
+            ssWorkbook.DisableDesignerMode();
+
+            // The user types a name just below the table and leaves its date blank.
+            Globals.SSAddIn.Application.TypeIntoCell(ws.Range["B5"], "b");
+            Save(ssWorkbook);
+
+            Assert.Equal(new[] { "2|b" }, Rows("SELECT [ID], [Name] FROM [dbo].[Sown] WHERE [SownOn] IS NULL"));
+        }
+
+        [Fact]
         public void RowDeletedFromADesignerBoundTable_IsDeletedBySave()
         {
             var (ssWorkbook, ws, _) = BindNewTable("OldGoods");

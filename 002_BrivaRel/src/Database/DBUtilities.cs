@@ -331,7 +331,7 @@ namespace BrivaRel.Database
             }
 
 
-            return objExcelValue;
+            return objExcelValue ?? DBNull.Value;
         }
         public static void SetParameterValue(SqlParameter objSQLParam, string strValue, SSColumnMapping objColMapping, SSPersistedDocSettings objDocSettings)
         {

@@ -354,6 +354,7 @@ namespace Microsoft.Office.Interop.Excel
         {
             if (Sheet.Workbook.ActiveSheetObj != Sheet) Sheet.Activate();
             Sheet.Selection = this;
+            Sheet.Changed();
             Sheet.Workbook.RaiseSelectionChange(Sheet, this);
             return true;
         }

@@ -84,6 +84,8 @@ namespace Microsoft.Office.HostWindow
                 new System.Drawing.Rectangle(e.RowBounds.Left, e.RowBounds.Top, _grid.RowHeadersWidth - 4, e.RowBounds.Height), Color.Black,
                 TextFormatFlags.Right | TextFormatFlags.VerticalCenter);
             _grid.KeyDown += Grid_KeyDown;
+            _grid.MouseDown += (s, e) => { if (!_grid.ContainsFocus) _grid.Focus(); };
+            EnabledChanged += (s, e) => { if (Enabled && IsHandleCreated) BeginInvoke((Action)(() => _grid.Focus())); };
             _ribbonTabs.SelectedIndexChanged += (s, e) => _selectedRibbonTab = _ribbonTabs.SelectedTab?.Name;
 
             _app.ContentChanged += ws => QueueRefresh();

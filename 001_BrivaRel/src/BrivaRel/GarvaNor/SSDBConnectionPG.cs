@@ -63,11 +63,11 @@ namespace BrivaRel.GarvaNor
             {
                 if (this.SQLSavePassword == true)
                 {
-                    strConnectionString = strConnectionString + "password=" + Password + ";";
+                    strConnectionString = strConnectionString + "password=" + QuoteValue(Password) + ";";
                 }
                 else
                 {
-                    strConnectionString = strConnectionString + "password=" + strPasswordIfNotSavedInDocument + ";";
+                    strConnectionString = strConnectionString + "password=" + QuoteValue(strPasswordIfNotSavedInDocument) + ";";
                 }
             }
             else if(this.AuthMethod == PostgreSQLAuthMethod.MicrosoftEntra)
@@ -79,8 +79,8 @@ namespace BrivaRel.GarvaNor
                 } else
                 {
                     var handler = new JwtSecurityTokenHandler();
-                    var token = handler.ReadJwtToken(Password);
-                    if (token.ValidTo <= DateTime.UtcNow)
+                    var token = handler.CanReadToken(Password) ? handler.ReadJwtToken(Password) : null;
+                    if (token == null || token.ValidTo <= DateTime.UtcNow)
                     {
                         Password = Task.Run(() => GetToken()).GetAwaiter().GetResult();
                     }
@@ -99,6 +99,14 @@ namespace BrivaRel.GarvaNor
             strConnectionString = strConnectionString + "pooling=false";
 
             return strConnectionString;
+        }
+
+        private static string QuoteValue(string strValue)
+        {
+            strValue = strValue ?? "";
+            if (strValue.IndexOfAny(new[] { ';', '"', '\'' }) < 0 && strValue.Trim() == strValue)
+                return strValue;
+            return "\"" + strValue.Replace("\"", "\"\"") + "\"";
         }
 
         private async Task<string> GetToken()

@@ -20,6 +20,7 @@ namespace BrivaRel.GarvaNor
         {
             DatabaseColumnInfo = objToCopyFrom.DatabaseColumnInfo;
             CustomColumnName = objToCopyFrom.CustomColumnName;
+            ColumnOrder = objToCopyFrom.ColumnOrder;
             ShowColumn = objToCopyFrom.ShowColumn;
             IsReadOnly = objToCopyFrom.IsReadOnly;
             IsKeyColumn = objToCopyFrom.IsKeyColumn;

@@ -7,6 +7,7 @@ namespace A
 		/// BOOLEAN values, not four-byte Win32 BOOL values.
 		/// </summary>
 		[global::System.Runtime.InteropServices.DllImport("mscoree.dll", EntryPoint = "StrongNameSignatureVerificationEx", CharSet = global::System.Runtime.InteropServices.CharSet.Unicode)]
+		[return: global::System.Runtime.InteropServices.MarshalAs(global::System.Runtime.InteropServices.UnmanagedType.U1)]
 		internal static extern bool StrongNameSignatureVerificationEx(string filePath, [global::System.Runtime.InteropServices.MarshalAs(global::System.Runtime.InteropServices.UnmanagedType.U1)] bool forceVerification, [global::System.Runtime.InteropServices.MarshalAs(global::System.Runtime.InteropServices.UnmanagedType.U1)] ref bool wasVerified);
 
 		public StrongNameValidator()

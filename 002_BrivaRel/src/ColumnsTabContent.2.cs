@@ -292,9 +292,9 @@ namespace BrivaRel
                 SetCheckboxAllReadOnlyState();
 
                 // Zero needs no action, because the rebuilt grid already starts at the top.
-                if (FirstDisplayedScrollingRowIndex > 0)
+                if (FirstDisplayedScrollingRowIndex > 0 && gvColumns.Rows.Count > 0)
                 {
-                    gvColumns.FirstDisplayedScrollingRowIndex = FirstDisplayedScrollingRowIndex;
+                    gvColumns.FirstDisplayedScrollingRowIndex = Math.Min(FirstDisplayedScrollingRowIndex, gvColumns.Rows.Count - 1);
                 }
 
 
@@ -937,7 +937,7 @@ namespace BrivaRel
                 {
                     var gvTopDisplayedRowIndex = gvColumns.FirstDisplayedScrollingRowIndex;
                     // The last row is already visible, so scrolling down stops.
-                    if (gvColumns.Rows.GetLastRow(DataGridViewElementStates.Visible) == gvColumns.Rows.Count - 1)
+                    if (gvColumns.Rows.GetLastRow(DataGridViewElementStates.Displayed) == gvColumns.Rows.Count - 1)
                         return;
 
                     if (_lastAutoScroll.AddMilliseconds(600) < DateTime.Now)

@@ -137,6 +137,7 @@ namespace BrivaRel
         private System.Windows.Forms.DataGridViewImageColumn Settings;
         private System.Windows.Forms.ToolTip toolTipDynamicReadOnlyIcon;
         private System.Windows.Forms.LinkLabel lnkDynamicReadOnly;
+        private System.Windows.Forms.ContextMenu _rowContextMenu;
 
         #endregion
 
@@ -330,8 +331,8 @@ namespace BrivaRel
                 SetCheckboxAllReadOnlyState();
 
                 // 0 is already the top, so only a positive index is applied.
-                if (FirstDisplayedScrollingRowIndex > 0){
-                    gvColumns.FirstDisplayedScrollingRowIndex = FirstDisplayedScrollingRowIndex;
+                if (FirstDisplayedScrollingRowIndex > 0 && gvColumns.Rows.Count > 0){
+                    gvColumns.FirstDisplayedScrollingRowIndex = Math.Min(FirstDisplayedScrollingRowIndex, gvColumns.Rows.Count - 1);
                 }
 
                 //clear selection needs to be after firstdisplayedscrollingrowindex
@@ -481,6 +482,7 @@ namespace BrivaRel
                         // The import filter control may be null, and then the refresh is skipped.
                         importFilterControl?.ShowTreeFiltersInUseByWorksheet(ssWorkbook);
                     }
+                    dlgLookup.Dispose();
                 }
                 //Cog/Settings column (computed value or user default value, or Key color is clicked)
                 else if (e.ColumnIndex == this.gvColumns.Columns["Settings"].Index)
@@ -523,6 +525,7 @@ namespace BrivaRel
                             else{
                                 // Cancelling the key dialog drops every other change made in the
                                 // details dialog as well.
+                                objDlgTableColumns.Dispose();
                                 return;
                             }
                         }
@@ -570,6 +573,7 @@ namespace BrivaRel
                             importFilterControl?.ShowTreeFiltersInUseByWorksheet(ssWorkbook);
                         }
                     }
+                    objDlgTableColumns.Dispose();
                 }
             }
             catch (Exception exc)
@@ -804,10 +808,12 @@ namespace BrivaRel
                                     //this will cause a second cellValueChanged for reach readonly that was changed to be readonly (this just undoes that last readonly change)
                                     gvColumns.RefreshEdit();
                                     _bgvColumnUpdatedFromCode = false;
+                                    objdlgSelectViewBaseTable.Dispose();
                                     return;
                                 }
 
                                 _selectedBaseTable = objdlgSelectViewBaseTable.SelectedBaseTable;
+                                objdlgSelectViewBaseTable.Dispose();
                                 //mark all base Table columns as updatable
                                 if (_selectedBaseTable.SchemaAndName.Length > 0)
                                 {
@@ -1253,10 +1259,12 @@ namespace BrivaRel
                                 // Cancel puts the header box back to match the rows and sends
                                 // nothing.
                                 SetCheckboxAllReadOnlyState();
+                                objdlgSelectViewBaseTable.Dispose();
                                 return;
                             }
 
                             _selectedBaseTable = objdlgSelectViewBaseTable.SelectedBaseTable;
+                            objdlgSelectViewBaseTable.Dispose();
                             //mark all base Table columns as updatable
                             if (_selectedBaseTable.SchemaAndName.Length > 0)
                             {
@@ -1633,7 +1641,10 @@ namespace BrivaRel
                         return;
                     }
 
+                    // The previous menu has finished with its click by now, so it is released here.
+                    _rowContextMenu?.Dispose();
                     System.Windows.Forms.ContextMenu contextMenu = new System.Windows.Forms.ContextMenu();
+                    _rowContextMenu = contextMenu;
                     System.Windows.Forms.MenuItem mnuMoveToTopOfTable = contextMenu.MenuItems.Add("Move to Top Of Table", new EventHandler((moveToTopSender, moveToTopArgs) =>
                     {
                         // Same check as a drop: positions are read from the settings before the
@@ -1704,6 +1715,7 @@ namespace BrivaRel
                 //when the dialog form closes, it will close the Ribbon control EditPanel as well. As a hack, release the handle, so the screen doesnt fleekcer
                 System.Windows.Forms.DialogResult dr = dlgReadOnly.ShowDialog(nw);
                 nw.ReleaseHandle();
+                dlgReadOnly.Dispose();
                 
             }
             catch (Exception exc)
@@ -1740,9 +1752,12 @@ namespace BrivaRel
                 nw.ReleaseHandle();
 
                 if (dlgKeys.DialogResult == System.Windows.Forms.DialogResult.OK){
-                    return dlgKeys.lstSelectedKeyColumns;
+                    List<string> lstSelectedKeys = dlgKeys.lstSelectedKeyColumns;
+                    dlgKeys.Dispose();
+                    return lstSelectedKeys;
                 }
 
+                dlgKeys.Dispose();
                 return new List<string>();
             }
             catch (Exception exc)
@@ -1995,6 +2010,7 @@ namespace BrivaRel
                 {
                     components.Dispose();
                 }
+                _rowContextMenu?.Dispose();
             }
             base.Dispose(disposing);
         }

@@ -134,10 +134,10 @@ namespace BrivaRel
 
             if (int.TryParse(aryVersion[0], out intMajor))
             {
-                if (int.TryParse(aryVersion[1], out intMinor))
+                if (aryVersion.Length > 1 && int.TryParse(aryVersion[1], out intMinor))
                 {
-                    if (int.TryParse(aryVersion[2], out intBuild) &&
-                        int.TryParse(aryVersion[3], out intRevision))
+                    if (aryVersion.Length > 2 && int.TryParse(aryVersion[2], out intBuild) &&
+                        aryVersion.Length > 3 && int.TryParse(aryVersion[3], out intRevision))
                     {
                         Major = intMajor;
                         Minor = intMinor;

@@ -157,6 +157,7 @@ namespace BrivaRel
 
                             bDesignerSettingsNeedSaving = true;
                         }
+                        objSelectListItem.Dispose();
 
                     }
                     else
@@ -193,6 +194,7 @@ namespace BrivaRel
 
                                 bDesignerSettingsNeedSaving = true;
                             }
+                            objSelectListItem.Dispose();
 
                         }
 
@@ -215,6 +217,8 @@ namespace BrivaRel
                             ExcelWorksheetUtilities.UnProtectWorksheet(objWorksheet, _objDocSettings.ProtectionPassword);
                         }
 
+                        try
+                        {
                         // Update the table name if it still points to the previous table
                         //
                         if (objWorksheet.get_Range("A2").Value2 != null && objWorksheet.get_Range("A2").Value2.ToString() == strCurrentTable)
@@ -229,11 +233,15 @@ namespace BrivaRel
                             objWorksheet.get_Range("A3").Value2 = objDesignerSettings.MappedToDatabase + "." + objDesignerSettings.MappedToSchema + "." + objDesignerSettings.MappedToTable + ":DBSQLServer:" + _objDocSettings.DatabaseConnection.SQLServerName;
                         }
 
+                        }
+                        finally
+                        {
                         // Protect the worksheet again
                         //
                         if (b == true)
                         {
                             ExcelWorksheetUtilities.ProtectWorksheet(objWorksheet, _objDocSettings.ProtectionPassword);
+                        }
                         }
 
 
@@ -347,6 +355,8 @@ namespace BrivaRel
             {
                 AddinUtilities.HandleError(ex.ToString(), MethodBase.GetCurrentMethod().Name);
                 AddinUtilities.ShowWarningMsg(@"A danger has occured.");
+                this.Cursor = Cursors.Default;
+                this.Invalidate();
             }
 
 

@@ -182,10 +182,12 @@ namespace BrivaRel
                             }
                             if (ws.Range["B9"].Value2 != null)
                             {
-                                // The old value is matched with no server suffix. For example
-                                // "[Sales].[dbo].[Orders]" matches old values Sales, dbo and
+                                // The old value is matched with or without the server suffix. For
+                                // example "[Sales].[dbo].[Orders]" matches old values Sales, dbo and
                                 // Orders in any case. The value written back carries "@server".
-                                if (ws.Range["B9"].Value2.ToString().ToLower(CultureInfo.CurrentCulture) == $"[{selDatabase.ToLower(CultureInfo.CurrentCulture)}].[{selSchema.ToLower(CultureInfo.CurrentCulture)}].[{selTable.ToLower(CultureInfo.CurrentCulture)}]")
+                                string oldB9 = $"[{selDatabase.ToLower(CultureInfo.CurrentCulture)}].[{selSchema.ToLower(CultureInfo.CurrentCulture)}].[{selTable.ToLower(CultureInfo.CurrentCulture)}]";
+                                string curB9 = ws.Range["B9"].Value2.ToString().ToLower(CultureInfo.CurrentCulture);
+                                if (curB9 == oldB9 || curB9 == $"{oldB9}@{this._objDocSettings.DatabaseConnection.SQLServerName.ToLower(CultureInfo.CurrentCulture)}")
                                 {
                                     ws.Range["B9"].Value2 = $"[{SSDesignerSetting.MappedToDatabase}].[{SSDesignerSetting.MappedToSchema}].[{SSDesignerSetting.MappedToTable}]@{this._objDocSettings.DatabaseConnection.SQLServerName}";
                                 }
@@ -302,6 +304,7 @@ namespace BrivaRel
                 // Any failure, including a COM error from the sheet writes, is logged and shown as
                 // a single generic warning.
                 AddinUtilities.HandleError(ex.ToString(), MethodBase.GetCurrentMethod().Name);
+                this.Cursor = Cursors.Default;
                 AddinUtilities.ShowWarningMsg("An error occurred while updating the configuration panel.");
             }
         }

@@ -74,16 +74,18 @@ namespace BrivaRel
                     objWindow.ReleaseHandle();
                     if (dlgSKC.DialogResult != System.Windows.Forms.DialogResult.OK)
                     {
+                        dlgSKC.Dispose();
                         //user has canceled so set prior selection and return
                         if (objDesignerSetting != null)
                         {
                             bool bSuccess = ucSelectDatabase.SelectDatabaseTable(objDesignerSetting.MappedToDatabase, objDesignerSetting.MappedToSchema, objDesignerSetting.MappedToTable);
-                            this.Cursor = Cursors.Default;
-                            this.Invalidate();
                         }
+                        this.Cursor = Cursors.Default;
+                        this.Invalidate();
                         return;
                     }
                     lstSelectedKeyColumns = dlgSKC.lstSelectedKeyColumns;
+                    dlgSKC.Dispose();
                 }
 
 
@@ -96,16 +98,18 @@ namespace BrivaRel
                         NativeWindow objWindow = ExcelWorkbookUtilities.GetExcelWindow();
                         DialogResult dr = dlg.ShowDialog(objWindow);
                         objWindow.ReleaseHandle();
-                        if (dlg.DialogResult == System.Windows.Forms.DialogResult.OK)
+                        var selectedChange = dlg.SelectedChange;
+                        dlg.Dispose();
+                        if (dr == System.Windows.Forms.DialogResult.OK)
                         {
-                            if (dlg.SelectedChange == SSDesignerChanges.NewSheet)
+                            if (selectedChange == SSDesignerChanges.NewSheet)
                             {
                                 Globals.SSAddIn.Application.Worksheets.Add(Type.Missing, Globals.SSAddIn.Application.ActiveSheet, Type.Missing, Type.Missing);
                                 objDesignerSetting = new SSDesignerSetting();
                                 _objDocSettings.lstSSDesignerSettings.Add(objDesignerSetting);
                                 bool bSuccess = ucSelectDatabase.SelectDatabaseTable(e.DatabaseName, e.SchemaName, e.TableName);
                             }
-                            else if (dlg.SelectedChange == SSDesignerChanges.ReUseSheetNewDesign)
+                            else if (selectedChange == SSDesignerChanges.ReUseSheetNewDesign)
                             {
                                 //First check if the columns still exists, if yes, then the original sheet name should not be changed
                                 //Add the new column, Keep old sheet name, then replace the settings with new ones.
@@ -166,7 +170,7 @@ namespace BrivaRel
                             {
                                 //Need to reset everything and initalise it as if it was fresh
                                 bool bContinue = OverwriteDataChanges(objDesignerSetting);
-                                if (bContinue == false) return;
+                                if (bContinue == false) { this.Cursor = Cursors.Default; this.Invalidate(); return; }
 
                                 Guid guidCurrent = objDesignerSetting.SSDesignerSettingID;
                                 objDesignerSetting = new SSDesignerSetting();
@@ -188,7 +192,7 @@ namespace BrivaRel
                     {
                         //Need to reset everything and initalise it as if it was fresh
                         bool bContinue = OverwriteDataChanges(objDesignerSetting);
-                        if (bContinue == false) return;
+                        if (bContinue == false) { this.Cursor = Cursors.Default; this.Invalidate(); return; }
 
                         Guid guidCurrent = objDesignerSetting.SSDesignerSettingID;
                         objDesignerSetting = new SSDesignerSetting();
@@ -339,6 +343,7 @@ namespace BrivaRel
                     NativeWindow objWindowIntro = ExcelWorkbookUtilities.GetExcelWindow();
                     DialogResult dr = dlgIntro.ShowDialog(objWindowIntro);
                     objWindowIntro.ReleaseHandle();
+                    dlgIntro.Dispose();
                     Globals.SSAddIn.objPersistedApplicationSettings.IntroTableLoadedShown = true;
                     Globals.SSAddIn.objPersistedApplicationSettings.SaveAppSettingsToFile();
                 }
@@ -348,6 +353,7 @@ namespace BrivaRel
                     NativeWindow objWindowPreview = ExcelWorkbookUtilities.GetExcelWindow();
                     DialogResult dr = dlgPreview.ShowDialog(objWindowPreview);
                     objWindowPreview.ReleaseHandle();
+                    dlgPreview.Dispose();
                     Globals.SSAddIn.objPersistedApplicationSettings.IntroPreviewInfoShown = true;
                     Globals.SSAddIn.objPersistedApplicationSettings.SaveAppSettingsToFile();
                 }
@@ -363,6 +369,8 @@ namespace BrivaRel
             }
             catch (Exception ecp)
             {
+                Globals.SSAddIn.Application.EnableEvents = true;
+                this.Cursor = Cursors.Default;
                 AddinUtilities.HandleError(ecp.ToString(), MethodBase.GetCurrentMethod().Name);
                 AddinUtilities.ShowWarningMsg("Failed to change table, please try again. If the issue continues please contact customer support.");
             }

@@ -76,11 +76,13 @@ namespace BrivaRel
                     {
                         if (objDesignerSetting != null)
                             ucSelectDatabase.SelectDatabaseTable(objDesignerSetting.MappedToDatabase, objDesignerSetting.MappedToSchema, objDesignerSetting.MappedToTable);
+                        frmSelectKeyColumn.Dispose();
                         this.Cursor = Cursors.Default;
                         this.Invalidate();
                         return;
                     }
                     lstDBKeyColumns = frmSelectKeyColumn.lstSelectedKeyColumns;
+                    frmSelectKeyColumn.Dispose();
                 }
                 if (objDesignerSetting != null)
                 {
@@ -180,6 +182,8 @@ namespace BrivaRel
                                 // so the list holds one setting per ID.
                                 if (!OverwriteDataChanges(objDesignerSetting))
                                 {
+                                    this.Cursor = Cursors.Default;
+                                    this.Invalidate();
                                     return;
                                 }
                                 Guid guidDesignerSetting = objDesignerSetting.SSDesignerSettingID;
@@ -208,6 +212,8 @@ namespace BrivaRel
                         // only the data-change confirmation.
                         if (!OverwriteDataChanges(objDesignerSetting))
                         {
+                            this.Cursor = Cursors.Default;
+                            this.Invalidate();
                             return;
                         }
                         Guid guidDesignerSetting = objDesignerSetting.SSDesignerSettingID;
@@ -427,6 +433,8 @@ namespace BrivaRel
             catch (Exception ex)
             {
                 // Any exception is logged with the method name and reported as a generic warning.
+                Globals.SSAddIn.Application.EnableEvents = true;
+                this.Cursor = Cursors.Default;
                 AddinUtilities.HandleError(ex.ToString(), System.Reflection.MethodBase.GetCurrentMethod().Name);
                 AddinUtilities.ShowWarningMsg(ResourceTableDesigner.MsgUnexpectedError);
             }

@@ -86,6 +86,7 @@ namespace BrivaRel
                             ChangedSomething = true;
 
                         }
+                        frm.Dispose();
 
                     }
                     else if (lstDatabases.Find(x => x.Name == objDesignerSetting.MappedToDatabase).Tables.Find(x => x.Name == objDesignerSetting.MappedToTable) == null)
@@ -104,6 +105,7 @@ namespace BrivaRel
                             }
                             ChangedSomething = true;
                         }
+                        frm.Dispose();
 
                     }
 
@@ -117,6 +119,8 @@ namespace BrivaRel
                         dynamic objSheet = Globals.SSAddIn.Application.Worksheets[SheetToActivate];
                         bool setToTrue = objSheet.ProtectContents;
                         if (setToTrue) ExcelWorksheetUtilities.UnProtectWorksheet(objSheet, _objDocSettings.ProtectionPassword);
+                        try
+                        {
 
                         if (objSheet.Range["A2"].Value2 != null && objSheet.Range["A2"].Value2.ToString() == previouslyUsedTable)
                         {
@@ -129,7 +133,11 @@ namespace BrivaRel
                             rngPK.Value2 = objDesignerSetting.MappedToDatabase + "'.'" + objDesignerSetting.MappedToSchema + "'.'" + objDesignerSetting.MappedToTable + "'.ID" + _objDocSettings.DatabaseConnection.SQLServerName;
                         }
 
-                        if (setToTrue) ExcelWorksheetUtilities.ProtectWorksheet(objSheet, _objDocSettings.ProtectionPassword);
+                        }
+                        finally
+                        {
+                            if (setToTrue) ExcelWorksheetUtilities.ProtectWorksheet(objSheet, _objDocSettings.ProtectionPassword);
+                        }
 
                         Designer.GenerateImportAndExportFromDesignSetting(objDesignerSetting, Globals.SSAddIn.Application.ActiveWorkbook, _SQLPasswordNotStoredInDoc, new SSExcelTableChanges(), false);
 
@@ -150,6 +158,7 @@ namespace BrivaRel
             }
             catch (Exception ex)
             {
+                Globals.SSAddIn.Application.EnableEvents = true;
                 AddinUtilities.HandleError(ex.ToString(), System.Reflection.MethodBase.GetCurrentMethod().Name);
                 AddinUtilities.ShowWarningMsg(Properties.Resources.Warning_AnErrorHasOccurredConfiguringTheTool);
             }

@@ -182,6 +182,7 @@ namespace BrivaRel
             }
             catch (Exception ex)
             {
+                Globals.SSAddIn.Application.EnableEvents = true;
                 // Details go to the log, and the user only sees a generic warning.
                 AddinUtilities.HandleError(ex.ToString(), MethodBase.GetCurrentMethod().Name);
                 AddinUtilities.ShowWarningMsg("An error has occured please look at the logs.");

@@ -321,10 +321,15 @@ namespace BrivaRel
 
               Designer.GenerateImportAndExportFromDesignSetting(objSSDesignerSetting, Globals.SSAddIn.Application.ActiveWorkbook,
                   _SQLPasswordNotStoredInDoc, objExcelTableChanges, false, true);
+              SSWorkbookUtilities.GetActiveSSWorkbook(Globals.SSAddIn.Application.ActiveWorkbook).SaveSSDocSetting();
             }
 
             return;
           }
+
+          // The prompt comes before the key chooser and before any pivot state is touched.
+          if (!OverwriteDataChanges(objSSDesignerSetting))
+            return;
 
           // Collect the currently selected key columns
           List<string> lstSelectedKeyColumns = (
@@ -379,6 +384,7 @@ namespace BrivaRel
             // screen go back to match it.
             if (dlg.DialogResult != DialogResult.OK)
             {
+              dlg.Dispose();
               UpdateConfigurationPanel(objSSDesignerSetting.ManagedSheetName);
               return;
             }
@@ -398,6 +404,7 @@ namespace BrivaRel
               objSSDesignerSetting.lstColumnSettings.Find(x => x.DatabaseColumnInfo.DatabaseColumnName == keyColumn).IsKeyColumn = true;
               objSSDesignerSetting.lstColumnSettings.Find(x => x.DatabaseColumnInfo.DatabaseColumnName == keyColumn).IsReadOnly = true;
             }
+            dlg.Dispose();
           }
 
           // Before pivoting; clear out all the formula columns
@@ -439,11 +446,6 @@ namespace BrivaRel
                 objSSDesignerSetting.GetExcelTableIndexForColumn(objSSDesignerSetting.GetPivotValueColumn()) +
                 objSSDesignerSetting.lstPivotedColumns.Count - 1 + lngPivotKeyColumnExcelIndex - 1;
           }
-
-          // The prompt comes after the column delta is worked out but before any pivot state is
-          // touched.
-          if (!OverwriteDataChanges(objSSDesignerSetting))
-            return;
 
           // Clear out the existing pivoted columns
             if (objSSDesignerSetting.lstPivotedColumns.Count > 0)

@@ -193,6 +193,10 @@ namespace BrivaRel
 				// update the configuration panel
 				UpdateConfigurationPanel(strStaticSheetName);
 
+				// show default cursor
+				this.Cursor = Cursors.Default;
+				this.Invalidate();
+
 				// check if user did select a table already
 				bool blnTableSelected = false;
 
@@ -256,6 +260,10 @@ namespace BrivaRel
 			catch (Exception e)
 			{
 				// handle any exception and don't rethrow
+				// show default cursor
+				this.Cursor = Cursors.Default;
+				this.Invalidate();
+
 				AddinUtilities.HandleError(e.ToString(), MethodBase.GetCurrentMethod().Name);
 
 				AddinUtilities.ShowWarningMsg("An error occurred initializing the BrivaRel Designer. " +

@@ -17,7 +17,7 @@ namespace BrivaRel
             //1. if the value is not nullable and is back end NULL identifier then skip it allowing nulls
             if (objColMap.IsNullable)
             {
-                if (strValue == objPersistedDocSettings.NullValueIdentifier || (strValue == ExcelWorkbookUtilities.HashNotAvailable.Value && objPersistedDocSettings.NullValueIdentifier == ExcelWorkbookUtilities.HashNotAvailable.Key && strFormula == ExcelWorkbookUtilities.HashNotAvailable.Key))
+                if (strValue == objPersistedDocSettings.NullValueIdentifier || strValue.Length == 0 || (strValue == ExcelWorkbookUtilities.HashNotAvailable.Value && objPersistedDocSettings.NullValueIdentifier == ExcelWorkbookUtilities.HashNotAvailable.Key && strFormula == ExcelWorkbookUtilities.HashNotAvailable.Key))
                     return true;
             }
 
@@ -159,14 +159,14 @@ namespace BrivaRel
 
                         }
 
-                        Single fResult = 0;
+                        Double fResult = 0;
 
                         //Is this a numerical value?
-                        if (Single.TryParse(strValue, out fResult))
+                        if (Double.TryParse(strValue, out fResult))
                         {
                             //See whether it lies in the bounds
-                            Single fLowerBound = Single.MinValue;
-                            Single fUpperBound = Single.MaxValue;
+                            Double fLowerBound = Double.MinValue;
+                            Double fUpperBound = Double.MaxValue;
 
                             if (fResult < fLowerBound || fResult > fUpperBound)
                             {

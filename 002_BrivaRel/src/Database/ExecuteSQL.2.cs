@@ -54,7 +54,8 @@ namespace BrivaRel.Database
             {
                 // Only SqlException is handled here; any other exception propagates to the caller
                 // without this rollback.
-                objSSOracleCommand.RollbackTransaction();
+                if (objSSOracleCommand != null)
+                    objSSOracleCommand.RollbackTransaction();
 
                 // Go back to Info level mode - High
                 LogHandler.LogInfoLevelHigh(exc.StackTrace, MethodBase.GetCurrentMethod().Name);
@@ -165,7 +166,7 @@ namespace BrivaRel.Database
             }
             catch (SqlException exc)
             {
-                if (objDBConnection != null)
+                if (objSSDBCommand != null)
                     objSSDBCommand.RollbackTransaction();
 
                 // Go back to Info level mode - High

@@ -307,6 +307,8 @@ namespace BrivaRel.Database
                                     cmdUpdate.Parameters[strUpdatedDateParameter].SourceColumn = objCMColumn.DatabaseColumnName;
                                     break;
                                 case MappingTypes.Literal:
+                                    if (strLiteralChangedColumns.Length > 0)
+                                        strLiteralChangedColumns += ", ";
                                     strLiteralChangedColumns += $"[{objCMColumn.DatabaseColumnName}] = NULL";
                                     break;
                                 case MappingTypes.CellQuery:
@@ -859,6 +861,11 @@ namespace BrivaRel.Database
                             }
                         }
 
+                        if (strInsertColumns.EndsWith(", "))
+                            strInsertColumns = strInsertColumns.Substring(0, strInsertColumns.Length - 2);
+                        if (strValues.EndsWith(", "))
+                            strValues = strValues.Substring(0, strValues.Length - 2);
+
                         string strInsertQuery = $"INSERT INTO [{objExportRange.MappedToDatabase}].[{objExportRange.MappedToSchema}].[{objExportRange.MappedToTable}]{Environment.NewLine}(" +
                             strInsertColumns + ") VALUES (" + strValues + ")";
 
@@ -950,6 +957,9 @@ namespace BrivaRel.Database
 
                                     foreach (SSColumnMapping objColumn in literalAndFilterColumns)
                                     {
+                                        if (objColumn.HasDefaultValue && objColumn.ColumnType == DatabaseColumnTypes.Date)
+                                            continue;
+
                                         failedSaveErrorType = DataSaveErrorType.InsertedData;
                                         strFailedColumnName = objColumn.SpreadsheetColumnName;
                                         strFailedTypeName = objColumn.ColumnType.ToString();
@@ -970,7 +980,8 @@ namespace BrivaRel.Database
                                                 continue;
                                             }
 
-                                            drInsertData[objColumn.DatabaseColumnName] = strFailedValue;
+                                            drInsertData[objColumn.DatabaseColumnName] = DBUtilities.ConvertExcelValueToDataTableValue(strFailedValue,
+                                                objDcrInsertedRow.C.Find(x => x.I == pivotedColumnExcelAbsoluteIndex).F, objColumn, objDocSettings);
                                         }
                                         else if (objColumn.DatabaseColumnName == objExportRange.PivotKeyColumn)
                                         {
@@ -1107,9 +1118,13 @@ namespace BrivaRel.Database
             }
             catch (Exception ex)
             {
-                if (objTransaction != null)
+                try
                 {
-                    objTransaction.Rollback();
+                    if (objTransaction != null)
+                        objTransaction.Rollback();
+                }
+                finally
+                {
                     objDBConn.Close();
                 }
 

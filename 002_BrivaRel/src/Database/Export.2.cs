@@ -115,6 +115,8 @@ namespace BrivaRel.Database
                                     objCommand.CommandText = strSQLStatement;
 
                                     objDataReader = objCommand.ExecuteReader();
+                                    try
+                                    {
                                     while (objDataReader.Read())
                                     {
                                         DateTime objDTLastUpdated;
@@ -186,8 +188,12 @@ namespace BrivaRel.Database
 
                                         }
                                     }
-                                    if (objDataReader != null && objDataReader.IsClosed == false)
-                                        objDataReader.Close();
+                                    }
+                                    finally
+                                    {
+                                        if (objDataReader != null && objDataReader.IsClosed == false)
+                                            objDataReader.Close();
+                                    }
                                 }
                             }
                             LogHandler.LogInfoLevelDebug("Conflict Detection Complete - objExportSetting : " + objExportSetting.Name, MethodBase.GetCurrentMethod().Name);
@@ -198,6 +204,7 @@ namespace BrivaRel.Database
                     dicConflictingSpreadsheetRows.Add(objExportSetting.SSExportSettingID, objTempConflictingSpreedsheetRows);
                 }
                 objCommand.Close();
+                objCommand = null;
                 if (blnReturn == true)
                     return true;
                 return false;
@@ -212,6 +219,11 @@ namespace BrivaRel.Database
                 LogHandler.LogError(ex.ToString(), MethodBase.GetCurrentMethod().Name);
                 strErrorMessage = "An error occured while trying to perform conflict check during export operation. Please contact your instructor/admin.";
                 return true;
+            }
+            finally
+            {
+                if (objCommand != null)
+                    objCommand.Close();
             }
         }
 

@@ -137,6 +137,8 @@ namespace BrivaRel.Database
 
                                 objDbCommand.CommandText = strQuery;
                                 objDBReader = objDbCommand.ExecuteReader();
+                                try
+                                {
                                 while (objDBReader.Read())
                                 {
                                     DateTime ConflictDetectionDBTimestamp;
@@ -250,10 +252,13 @@ namespace BrivaRel.Database
                                         }
                                     }
                                 }
-
+                                }
+                                finally
+                                {
                                 if (objDBReader != null)
                                 {
                                     objDBReader.Close();
+                                }
                                 }
                             }
                         }
@@ -264,8 +269,6 @@ namespace BrivaRel.Database
                     dicConflictingDBRows.Add(objExportSetting.SSExportSettingID, lstConflictingDBRows);
                     dicConflictingSpreadsheetRows.Add(objExportSetting.SSExportSettingID, lstConflictingSpreadsheetRows);
                 } //End for each loop for saving all Export Settings, whether changed or not
-
-                objDbCommand.Close();
 
                 return blnConflictDetected;
             }
@@ -282,6 +285,13 @@ namespace BrivaRel.Database
                 LogHandler.LogError(objException.ToString(), MethodBase.GetCurrentMethod().Name);
                 strErrorMessage = "Conflict detection failed. Please contact support@spreadsheet-vendor.example.";
                 return false;
+            }
+            finally
+            {
+                if (objDbCommand != null)
+                {
+                    objDbCommand.Close();
+                }
             }
 
         }

@@ -126,6 +126,7 @@ namespace BrivaRel.Database
                     {
                         DeleteCommand.Parameters.Clear();
                         DeleteDataTable.Clear();
+                        DeleteDataTable.Columns.Clear();
                         DeleteDataTable.TableName = objExportRange.MappedToTable;
                         string strDeleteCommand = "DELETE FROM [" + objExportRange.MappedToDatabase + "].[" + objExportRange.MappedToSchema + "].[" + objExportRange.MappedToTable + "]" + Environment.NewLine;
                         strDeleteCommand += " WHERE ";
@@ -197,8 +198,9 @@ namespace BrivaRel.Database
                                         filterValue = filterParts[filterKeyColumn.InsertFilterValue_Part - 1];
                                     }
 
-                                    dr[filterKeyColumn.DatabaseColumnName] = filterValue;
                                 }
+
+                                dr[filterKeyColumn.DatabaseColumnName] = filterValue;
                             }
 
                             iDataSaveLocation = DataSaveErrorType.RowBeforeSave;
@@ -947,6 +949,12 @@ namespace BrivaRel.Database
                             }
                         }
 
+                        if (strInsertPart1.EndsWith(", "))
+                        {
+                            strInsertPart1 = strInsertPart1.Substring(0, strInsertPart1.Length - 2);
+                            strInsertPart2 = strInsertPart2.Substring(0, strInsertPart2.Length - 2);
+                        }
+
                         string strInsertQuery = "INSERT INTO [" + objExportRange.MappedToDatabase + "].[" + objExportRange.MappedToSchema + "].[" + objExportRange.MappedToTable + "]" + Environment.NewLine + "(" + strInsertPart1 + ") VALUES (" + strInsertPart2 + ")";
 
                         int iIdentityColIndex = -4;
@@ -1042,6 +1050,11 @@ namespace BrivaRel.Database
 
                                         foreach (SSColumnMapping objColumn in lstNonFixedValueColumns)
                                         {
+                                            if (objColumn.HasDefaultValue && objColumn.ColumnType == DatabaseColumnTypes.Timestamp)
+                                            {
+                                                continue;
+                                            }
+
                                             iDataSaveLocation = DataSaveErrorType.RowBeforeSave;
                                             strColumnNameForErrorMessage = objColumn.SpreadsheetColumnName;
                                             ColumnType = objColumn.ColumnType.ToString();
@@ -1066,7 +1079,7 @@ namespace BrivaRel.Database
                                                     continue;
                                                 }
 
-                                                dr[objColumn.DatabaseColumnName] = strColumnValueForErrorMessage;
+                                                dr[objColumn.DatabaseColumnName] = DBUtilities.ConvertExcelValueToDataTableValue(strColumnValueForErrorMessage, objColumn, objDocSettings);
                                             }
                                             else if (objColumn.DatabaseColumnName == objExportRange.PivotKeyColumn)
                                             {
@@ -1255,9 +1268,13 @@ namespace BrivaRel.Database
             }
             catch (Exception ex)
             {
-                if ((sqlTransaction != null))
+                try
                 {
-                    sqlTransaction.Rollback();
+                    if ((sqlTransaction != null))
+                        sqlTransaction.Rollback();
+                }
+                finally
+                {
                     cn.Close();
                 }
 

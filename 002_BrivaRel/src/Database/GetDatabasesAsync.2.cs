@@ -134,6 +134,7 @@ namespace BrivaRel.Database
                 progressDialog.OnShowChangeServer -= ProgressDialog_OnUserClickedSwitchDatabase;
                 progressDialog.OnUserCanceled -= ProgressDialog_OnUserCanceled;
                 OnProcessingFinished_WithReturnValue -= progressDialog.OnProcessingFinished;
+                progressDialog.Dispose();
 
                 // Checked before DialogResult because switching also sets the closed flag, so the
                 // dialog does not end with OK.
@@ -158,7 +159,7 @@ namespace BrivaRel.Database
                 else
                 {
                     //Task communicates this value back asynchronously
-                    if (progressDialog.DialogResult == DialogResult.OK)
+                    if (xlResult == DialogResult.OK)
                     {
                         //Success
                         return true;
@@ -214,6 +215,7 @@ namespace BrivaRel.Database
                     // if a later switch is cancelled.
                     _userUpdatedDBConnection = true;
                 }
+                dialog.Dispose();
             }
             catch (Exception ex)
             {
@@ -238,17 +240,22 @@ namespace BrivaRel.Database
                 bool processedSuccesfully = false;
                 bool finishedReading = false;
                 bool errorShown = false;
+                dlgCallDatabaseProgress currentDialog = progressDialog;
 
                 // There is no retry limit. Reading repeats until it succeeds or the user cancels
                 // or switches server.
-                while (!_userClosedDialog && !finishedReading)
+                while (!_userClosedDialog && !finishedReading && !currentDialog.IsDisposed)
                 {
                     // Reset before every attempt because the error text comes back by ref, and
                     // only empty text counts as success.
                     strDBError = "";
 
                     //Run the Code in parallel with UI Thread to show Progress bar
-                    await Task.Run(() => { _lstDatabases = Metadata.GetDatabases(ref strDBError, _dbConnection, _SQLPasswordNotSavedInDocument); });
+                    List<string> databases = null;
+                    await Task.Run(() => { databases = Metadata.GetDatabases(ref strDBError, _dbConnection, _SQLPasswordNotSavedInDocument); });
+                    if (currentDialog.IsDisposed)
+                        return;
+                    _lstDatabases = databases;
 
                     if (strDBError.Length == 0)
                     {
@@ -270,7 +277,7 @@ namespace BrivaRel.Database
                     // Seven ticks of 100 ms give about 0.7 s of countdown, plus the 600 ms wait
                     // below, so a new attempt starts roughly 1.3 s after a failure. The countdown
                     // stops early once the dialog is closed.
-                    for (int i = 7; i > 0 && !_userClosedDialog; i--)
+                    for (int i = 7; i > 0 && !_userClosedDialog && !currentDialog.IsDisposed; i--)
                     {
                         //Communicate back to progress dialog UI Thread
                         progressDialog.SetProgressText("Reading Databases ..." + i.ToString() + " seconds... you can close this dialog if you do not want to see all databses.");
@@ -278,13 +285,14 @@ namespace BrivaRel.Database
                         await Task.Delay(100);
                     }
 
-                    progressDialog.SetProgressText("Wait a few more seconds... we're almost done");
+                    if (!currentDialog.IsDisposed)
+                        currentDialog.SetProgressText("Wait a few more seconds... we're almost done");
                     await Task.Delay(600);
                 }
 
                 // Raised whether or not the read succeeded, and also after a cancel. The flag
                 // reflects only the last attempt.
-                if (OnProcessingFinished_WithReturnValue != null)
+                if (OnProcessingFinished_WithReturnValue != null && !currentDialog.IsDisposed)
                 {
                     //Communicate back to the progress dialog on UI thread
                     OnProcessingFinished_WithReturnValue(processedSuccesfully);

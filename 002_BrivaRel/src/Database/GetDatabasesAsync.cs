@@ -115,6 +115,7 @@ namespace BrivaRel.Database
                 progressDialog.OnShowChangeServer -= ProgressDialog_OnUserClickedSwitchDatabase;
                 progressDialog.OnUserCanceled -= ProgressDialog_OnUserCanceled;
                 OnProcessingFinished_WithReturnValue -= progressDialog.OnProcessingFinished;
+                progressDialog.Dispose();
 
 
                 if (_userClickedSwitchedServer)
@@ -131,13 +132,13 @@ namespace BrivaRel.Database
                         return false;
                     }
                 }
-                else if (progressDialog.DialogResult == DialogResult.Cancel)
+                else if (r == DialogResult.Cancel)
                 {
                     return false;
                 }
                 else
                 {
-                    return false;
+                    return true;
                 }
             }
             catch (Exception ex)
@@ -183,6 +184,7 @@ namespace BrivaRel.Database
                     // objUpdatedDBConnection.
                     _userUpdatedDBConnection = true;
                 }
+                dlgSwitchServer.Dispose();
             }
             catch (Exception ex)
             {
@@ -212,9 +214,11 @@ namespace BrivaRel.Database
 
                 success = false;
 
+                dlgCallDatabaseProgress ownDialog = progressDialog;
+
                 // Keeps retrying with no attempt limit until a load succeeds or the user cancels
                 // or switches server. Both of those set _userClosedDialog.
-                while (!_userClosedDialog && !getDBfinished)
+                while (!_userClosedDialog && !getDBfinished && !ownDialog.IsDisposed)
                 {
                     strDBError = "";
 
@@ -226,6 +230,8 @@ namespace BrivaRel.Database
                         _lstDatabases = Metadata.GetDatabases(ref strDBError, _dbConnection, _SQLPasswordNotSavedInDocument, true);
 
                     });
+
+                    if (ownDialog.IsDisposed) return;
 
                     if (strDBError.Length == 0)
                     {
@@ -247,20 +253,21 @@ namespace BrivaRel.Database
                         // Counts 3, 2, 1 at one second each and stops early once the user closes
                         // the dialog. With the extra second below, attempts are about 4 seconds
                         // apart.
-                        for (int i = 3; i > 0 && !_userClosedDialog; i--)
+                        for (int i = 3; i > 0 && !_userClosedDialog && !ownDialog.IsDisposed; i--)
                         {
                             progressDialog.SetProgressText("Failed. Trying again in " + i.ToString() + " seconds.");
                             progressDialog.Refresh();
                             await System.Threading.Tasks.Task.Delay(1000);
                         }
+                        if (ownDialog.IsDisposed) return;
                         progressDialog.SetProgressText("Failed. Trying again now.");
                         await System.Threading.Tasks.Task.Delay(1000);
                     }
                 }
 
-                // Tells the dialog the outcome. This also fires with false when the loop ended
-                // because the user closed it.
-                OnProcessingFinished_WithReturnValue?.Invoke(success);
+                // Tells the dialog the outcome. It does not fire once the dialog of this run has
+                // been closed and disposed.
+                if (!ownDialog.IsDisposed) OnProcessingFinished_WithReturnValue?.Invoke(success);
             }
             catch (Exception ex)
             {

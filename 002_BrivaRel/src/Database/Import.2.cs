@@ -210,6 +210,7 @@ namespace BrivaRel.Database
 
                                 objSSCommand.CommitTransaction();
                                 objSSCommand.Close();
+                                objSSCommand = null;
 
                                 bRetry = false;
                             }
@@ -218,6 +219,8 @@ namespace BrivaRel.Database
                                 if (objSSCommand != null)
                                 {
                                     objSSCommand.RollbackTransaction();
+                                    objSSCommand.Close();
+                                    objSSCommand = null;
                                 }
 
                                 LogHandler.LogInfoLevelHigh("An error occurred. " + Environment.NewLine + sqlex.Errors[0].LineNumber.ToString() + " " + Environment.NewLine + sqlex.Errors[0].Message + " " + Environment.NewLine, MethodBase.GetCurrentMethod().Name);
@@ -266,6 +269,13 @@ namespace BrivaRel.Database
             }
             catch (Exception ex)
             {
+                if (objSSCommand != null)
+                {
+                    objSSCommand.RollbackTransaction();
+                    objSSCommand.Close();
+                    objSSCommand = null;
+                }
+
                 LogHandler.LogError(ex.ToString(), MethodBase.GetCurrentMethod().Name);
                 strErrorMessage = "We are sorry, but an error occurred. We have logged the error, but we did not know about the cause of error.";
                 return new List<SSDTImport>();
@@ -389,6 +399,12 @@ namespace BrivaRel.Database
                 }
                 catch (SqlException sqlex)
                 {
+                    if (objSSCommand != null)
+                    {
+                        objSSCommand.Close();
+                        objSSCommand = null;
+                    }
+
                     LogHandler.LogInfoLevelHigh(sqlex.StackTrace, MethodBase.GetCurrentMethod().Name);
                     strErrorMessage = "An error occurred. " + Environment.NewLine + Environment.NewLine + "Output Message:" + Environment.NewLine + sqlex.Errors[0].Message;
 

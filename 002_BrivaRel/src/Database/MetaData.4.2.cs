@@ -63,6 +63,7 @@ namespace BrivaRel.Database
                             lst.Add(listEntries);
                         }
                     }
+                    dbCommand.Close();
                     return lst;
                 }
                 catch (SqlException ex)
@@ -94,6 +95,8 @@ namespace BrivaRel.Database
                 bool bolIsValid = false;
                 SSDbCommand dbCommand = new SSDbCommand(objDBConnection, strSQLPassword);
                 dbCommand.CommandText = "SELECT DB_ID('" + EscapeLiteral(strDatabaseName) + "') AS [DB_ID()];";
+                try
+                {
                 using (IDataReader dr = dbCommand.ExecuteReader())
                 {
                     while (dr.Read())
@@ -108,7 +111,11 @@ namespace BrivaRel.Database
                         }
                     }
                 }
-                dbCommand.Close();
+                }
+                finally
+                {
+                    dbCommand.Close();
+                }
                 return bolIsValid;
 
             }

@@ -73,7 +73,7 @@ namespace BrivaRel.Database
 			                FROM	
 				                INFORMATION_SCHEMA.TABLE_CONSTRAINTS TC
 				                INNER JOIN INFORMATION_SCHEMA.CONSTRAINT_COLUMN_USAGE CU ON TC.CONSTRAINT_NAME = CU.CONSTRAINT_NAME
-				                INNER JOIN INFORMATION_SCHEMA.COLUMNS C1 ON C.COLUMN_NAME = CU.COLUMN_NAME
+				                INNER JOIN INFORMATION_SCHEMA.COLUMNS C1 ON C1.TABLE_CATALOG = CU.TABLE_CATALOG AND C1.TABLE_SCHEMA = CU.TABLE_SCHEMA AND C1.TABLE_NAME = CU.TABLE_NAME AND C1.COLUMN_NAME = CU.COLUMN_NAME
 			                WHERE 
 				                CONSTRAINT_TYPE = 'PRIMARY KEY'
 				                AND C.TABLE_CATALOG = '" + strDatabaseNameLiteral + @"' 
@@ -131,7 +131,7 @@ namespace BrivaRel.Database
 			                WHERE 
 				                s.name = '" + strSchemaName + @"' 
 				                AND t.name= '" + strTableName + @"'
-				                AND c1.Name = '" + strDatabaseNameLiteral + @"') , 0) [IndexKey]		
+				                AND c1.Name = C.COLUMN_NAME GROUP BY c1.Name) , 0) [IndexKey]		
 	                FROM 
 		                INFORMATION_SCHEMA.COLUMNS C
 	                WHERE 
@@ -177,7 +177,7 @@ namespace BrivaRel.Database
 			                FROM	
 				                INFORMATION_SCHEMA.TABLE_CONSTRAINTS TC
 				                INNER JOIN INFORMATION_SCHEMA.CONSTRAINT_COLUMN_USAGE CU ON TC.CONSTRAINT_NAME = CU.CONSTRAINT_NAME
-				                INNER JOIN INFORMATION_SCHEMA.COLUMNS C1 ON C.COLUMN_NAME = CU.COLUMN_NAME
+				                INNER JOIN INFORMATION_SCHEMA.COLUMNS C1 ON C1.TABLE_CATALOG = CU.TABLE_CATALOG AND C1.TABLE_SCHEMA = CU.TABLE_SCHEMA AND C1.TABLE_NAME = CU.TABLE_NAME AND C1.COLUMN_NAME = CU.COLUMN_NAME
 			                WHERE 
 				                CONSTRAINT_TYPE = 'PRIMARY KEY'
 				                AND C.TABLE_CATALOG = '" + strDatabaseNameLiteral + @"' 
@@ -235,14 +235,14 @@ namespace BrivaRel.Database
 			                WHERE 
 				                s.name = '" + strSchemaName + @"' 
 				                AND t.name= '" + strTableName + @"'
-				                AND c1.Name = '" + strDatabaseNameLiteral + @"') , 0) [IndexKey]		
+				                AND c1.Name = C.COLUMN_NAME GROUP BY c1.Name) , 0) [IndexKey]		
 		                FROM 
 			                INFORMATION_SCHEMA.COLUMNS C
 		                WHERE 
 			                C.TABLE_CATALOG = '" + strDatabaseNameLiteral + @"' 
 			                AND C.TABLE_SCHEMA = '" + strSchemaName + @"' 
 			                AND C.TABLE_NAME = '" + strTableName + @"'
-			                AND concat('Index_', COLUMN_NAME) = IndexName
+			                AND concat('Index_', C.COLUMN_NAME) IN (SELECT i.name FROM sys.indexes i WHERE i.object_id = OBJECT_ID(QUOTENAME(C.TABLE_SCHEMA) + '.' + QUOTENAME(C.TABLE_NAME)))
 						--UNION
 						--Identify if Column is Index
 						--SELECT 
@@ -322,9 +322,9 @@ namespace BrivaRel.Database
                                 // IsPrimaryKey is a bit, so ToString gives "True" or "False",
                                 // which bool.Parse accepts.
                                 if (objReader["IsPrimaryKey"] != DBNull.Value) objDatabaseColumnInfoExtended.IsPrimaryKey = bool.Parse(objReader["IsPrimaryKey"].ToString());
-                                if (objReader["IsIdentity"] != DBNull.Value) objDatabaseColumnInfoExtended.IsIdentity = bool.Parse(objReader["IsIdentity"].ToString());
-                                if (objReader["IsNullable"] != DBNull.Value) objDatabaseColumnInfoExtended.IsNullable = bool.Parse(objReader["IsNullable"].ToString());
-                                if (objReader["HasDefaultValue"] != DBNull.Value) objDatabaseColumnInfoExtended.HasDefaultValue = bool.Parse(objReader["HasDefaultValue"].ToString());
+                                if (objReader["IsIdentity"] != DBNull.Value) objDatabaseColumnInfoExtended.IsIdentity = Convert.ToBoolean(objReader["IsIdentity"]);
+                                if (objReader["IsNullable"] != DBNull.Value) objDatabaseColumnInfoExtended.IsNullable = Convert.ToBoolean(objReader["IsNullable"]);
+                                if (objReader["HasDefaultValue"] != DBNull.Value) objDatabaseColumnInfoExtended.HasDefaultValue = Convert.ToBoolean(objReader["HasDefaultValue"]);
                                 // DefaultValue is read only when HasDefaultValue is true, which
                                 // requires the HasDefaultValue column to have been non-null.
                                 // Otherwise DefaultValue keeps its initial value. The text is the

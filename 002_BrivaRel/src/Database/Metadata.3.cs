@@ -56,12 +56,12 @@ namespace BrivaRel.Database
                     @"	d.name Datatype," + Environment.NewLine +
                     @"	a.column_id SortOrder," + Environment.NewLine +
                     @"	a.max_length [Length]," + Environment.NewLine +
-                    @"	case when e.column_id is not null then 1 else 0 end PrimaryKey," + Environment.NewLine +
+                    @"	case when f.column_id is not null then 1 else 0 end PrimaryKey," + Environment.NewLine +
                     @"	a.is_identity IsIdentity," + Environment.NewLine +
                     @"	a.is_nullable IsNullable," + Environment.NewLine +
                     @"	convert(bit, case when g.definition is not null then 1 else 0 end) HasDefaultValue," + Environment.NewLine +
                     @"	convert(varchar(MAX), g.definition) DefaultValue," + Environment.NewLine +
-                    @"	cast(case when f.major_id >= 0 then 1 else 0 end as bit) IsComputed," + Environment.NewLine +
+                    @"	cast(case when a.is_computed = 1 then 1 else 0 end as bit) IsComputed," + Environment.NewLine +
                     @"	isnull(cast(convert(varchar(MAX), i.value) as NVARCHAR(max)), N'''') Description," + Environment.NewLine +
                     @"	case when x.referenced_column_id is not null then 1 else 0 end IsForeignKey," + Environment.NewLine +
                     @"	case when x.referenced_column_id is not null then 1 else 0 end IsIndexed," + Environment.NewLine +
@@ -70,7 +70,7 @@ namespace BrivaRel.Database
                     @"into #Columns" + Environment.NewLine +
                     @"from sys.columns a" + Environment.NewLine +
                     @"inner join sys.schemas b" + Environment.NewLine +
-                    @"	on b.schema_id = (select schema_id from sys.tables where name = '" + strSafeTableName + @"')" + Environment.NewLine +
+                    @"	on b.schema_id = (select schema_id from sys.tables where object_id = a.object_id)" + Environment.NewLine +
                     @"inner join sys.tables c" + Environment.NewLine +
                     @"	on a.object_id = c.object_id" + Environment.NewLine +
                     @"left outer join sys.types d" + Environment.NewLine +
@@ -146,7 +146,7 @@ namespace BrivaRel.Database
                                     objDatabaseColumnInfo.Length = int.Parse(objIDataReader["Length"].ToString());
 
                                 if (objIDataReader["PrimaryKey"] != DBNull.Value)
-                                    objDatabaseColumnInfo.IsPrimaryKey = bool.Parse(objIDataReader["PrimaryKey"].ToString());
+                                    objDatabaseColumnInfo.IsPrimaryKey = Convert.ToBoolean(objIDataReader["PrimaryKey"]);
 
                                 if (objIDataReader["IsIdentity"] != DBNull.Value)
                                     objDatabaseColumnInfo.IsIdentity = bool.Parse(objIDataReader["IsIdentity"].ToString());

@@ -39,12 +39,13 @@ namespace BrivaRel.Database
                                                                 ref string strErrorMessage,
                                                                 SSDBConnection objDBConnection, string strSQLPassword)
         {
+            SSDbCommand objDBCmd = null;
             try
             {
 
                 // The same command is passed on to GetTableCheckDefinitions and closed only after
                 // both reads.
-                SSDbCommand objDBCmd = new SSDbCommand(objDBConnection, strSQLPassword);
+                objDBCmd = new SSDbCommand(objDBConnection, strSQLPassword);
                 List<ColumnConstraintInfo> lstColumnConstraints = new List<ColumnConstraintInfo>();
 
                 // Names are embedded in single-quoted SQL literals, so quotes are doubled, e.g.
@@ -57,13 +58,14 @@ namespace BrivaRel.Database
                 // e.g. a]b becomes [a]]b].
                 string strDatabasePrefix = objDBConnection.ServerEdition == ServerEditions.AzureSynapseAnalyticsServerEdition ? "" : "[" + (strDatabaseName ?? "").Replace("]", "]]") + "].";
 
-                objDBCmd.CommandText = strDatabasePrefix + System.Environment.NewLine + "[sys].[sysconstraints] as constraint" + System.Environment.NewLine +
-                                    "JOIN syscolumns column on column.colid = constraint.colid and column.id = constraint.id" + System.Environment.NewLine +
-                                    "JOIN sysobjects object on constraint.constid = object.id" + System.Environment.NewLine +
-                                    "WHERE OBJECT_NAME(constraint.id) = '" + strSafeTableName + "'" + System.Environment.NewLine +
-                                    "AND OBJECT_SCHEMA_NAME(constraint.id) = '" + strSafeSchemaName + "'" + System.Environment.NewLine +
-                                    "AND OBJECTPROPERTY(constraint.constid, N'IsUqCnst') = 1" + System.Environment.NewLine + //'Unique constraint
-                                    "AND OBJECTPROPERTY(constraint.id, N'IsMSShipped') = 0" + System.Environment.NewLine +
+                objDBCmd.CommandText = "SELECT [column].name as [Name], object_name([constraint].id) schemaname, 1 AS IsUnique, 0 AS IsForeignKey" + System.Environment.NewLine +
+                                    "FROM " + strDatabasePrefix + "[sys].[sysconstraints] as [constraint]" + System.Environment.NewLine +
+                                    "JOIN syscolumns [column] on [column].colid = [constraint].colid and [column].id = [constraint].id" + System.Environment.NewLine +
+                                    "JOIN sysobjects object on [constraint].constid = object.id" + System.Environment.NewLine +
+                                    "WHERE OBJECT_NAME([constraint].id) = '" + strSafeTableName + "'" + System.Environment.NewLine +
+                                    "AND OBJECT_SCHEMA_NAME([constraint].id) = '" + strSafeSchemaName + "'" + System.Environment.NewLine +
+                                    "AND OBJECTPROPERTY([constraint].constid, N'IsUqCnst') = 1" + System.Environment.NewLine + //'Unique constraint
+                                    "AND OBJECTPROPERTY([constraint].id, N'IsMSShipped') = 0" + System.Environment.NewLine +
                                     "UNION" + System.Environment.NewLine +
                                     "SELECT c.name as [Name], object_name(ic.object_id) schemaname, 1 AS IsUnique, 0 AS IsForeignKey" + System.Environment.NewLine +
                                     "FROM [sys].[indexes] i JOIN [sys].[index_columns] ic ON i.object_id = ic.object_id AND i.index_id = ic.index_id" + System.Environment.NewLine +
@@ -124,9 +126,9 @@ namespace BrivaRel.Database
                     // HasCheck flags.
                     if (strErrorMessage.Length == 0)
                     {
-                        // Captures the text between the first '[' and the last ']' of each
+                        // Captures the text inside each bracketed name of a
                         // definition, so "([Qty]>(0))" yields "Qty".
-                        var regexItem = new System.Text.RegularExpressions.Regex("(?<=(\\[))(.*)(?=(\\]))");
+                        var regexItem = new System.Text.RegularExpressions.Regex("(?<=(\\[))(.*?)(?=(\\]))");
 
                         foreach (string strCheckDef in lstCheckDefs)
                         {
@@ -161,6 +163,8 @@ namespace BrivaRel.Database
             {
                 LogHandler.LogError(ex.ToString(), System.Reflection.MethodBase.GetCurrentMethod().Name);
                 strErrorMessage = "Error: Getting column constraints failed." + System.Environment.NewLine + System.Environment.NewLine + ex.Message;
+                if (objDBCmd != null)
+                    objDBCmd.Close();
             }
 
             // An empty list is also returned when nothing failed and the table has no constraints,

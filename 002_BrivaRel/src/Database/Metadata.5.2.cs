@@ -209,7 +209,11 @@ namespace BrivaRel.Database
                                             // value column (if selected in the source e.g. to create a new account), 
                                             foreach (int iColumnIndex in lstIndices)
                                             {
-                                                objNewRow.C.Add(lstRows[i].C.Find(c => c.I == iColumnIndex));
+                                                C objSheetColumn = lstRows[i].C.Find(c => c.I == iColumnIndex);
+                                                if (objSheetColumn != null && !objNewRow.C.Exists(c => c.I == iColumnIndex))
+                                                {
+                                                    objNewRow.C.Add(objSheetColumn);
+                                                }
                                             }
                                         }
                                     }
@@ -232,7 +236,7 @@ namespace BrivaRel.Database
             catch (Exception ex)
             {
                 LogHandler.LogError(ex.ToString(), System.Reflection.MethodBase.GetCurrentMethod().Name);
-                return new List<DCR>();
+                throw;
             }
         }
     }

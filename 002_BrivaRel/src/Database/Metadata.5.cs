@@ -56,6 +56,7 @@ namespace BrivaRel.Database
                             lstRows.Add(lstColumnValues);
                         }
                     }
+                    objDBCmd.Close();
                     return lstRows;
                 }
                 catch (SqlException objEx)

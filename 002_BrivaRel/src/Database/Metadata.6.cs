@@ -83,7 +83,7 @@ namespace BrivaRel.Database
                         case MappingTypes.MapToSQLQuery:
                             {
                                 string strInsertQueryParameterInformation = "";
-                                strQuery += @" (SELECT " + objKeyColumn.DatabaseColumnName + " FROM (" + objKeyColumn.MappedToSQLQuery;
+                                strQuery += @" (SELECT " + objKeyColumn.DatabaseColumnName + " FROM (" + objKeyColumn.MappedToSQLQuery + ") AS QueryResult) = " + objKeyColumn.DatabaseColumnName;
                                 strQuery = DBUtilities.InsertSQLParameterValues(strQuery,
                                     objDocSettings.lstSSImportFilters, objDocSettings.lstLastSelectedFilterValues, AddinUtilities.GetAddInSettings().objCurrentUser.WindowsLogin, objDocSettings.EnableMultiSelectImportFilter);
                                 strQuery = CellParameter.InsertCellParameterValues(strQuery, CellParameter.GetCellParametersInQuery(strQuery, " WHERE (SELECT ", ref strInsertQueryParameterInformation));
@@ -150,7 +150,11 @@ namespace BrivaRel.Database
 
                                             foreach (int iColumnIndex in iChangeColumnIndexes)
                                             {
-                                                dcrRow.C.Add(pivotColumns[j].C.Find(x => x.I == iColumnIndex));
+                                                GarvaNor.C objChangeColumn = pivotColumns[j].C.Find(x => x.I == iColumnIndex);
+                                                if (objChangeColumn != null && !dcrRow.C.Exists(x => x.I == iColumnIndex))
+                                                {
+                                                    dcrRow.C.Add(objChangeColumn);
+                                                }
                                             }
                                         }
                                     }
@@ -171,7 +175,7 @@ namespace BrivaRel.Database
             catch (Exception Ex)
             {
                 LogHandler.LogError(Ex.ToString(), System.Reflection.MethodBase.GetCurrentMethod().Name);
-                return new List<DCR>();
+                throw;
             }
         }
         #endregion

@@ -23,16 +23,20 @@ namespace BrivaRel.Database {
                     lstDatabases.Add("SELECT");
                 }
                 objSdc.CommandText = "SELECT name FROM sys.databases -- [BYPASSQUERYINTERCEPT]";
-                using (IDataReader ccReaderSdc = objSdc.ExecuteReader()) {
-                    while (ccReaderSdc.Read()) {
-                        // Rows with a NULL name are skipped.
-                        if (ccReaderSdc["name"] != DBNull.Value) {
-                            string strDatabaseName = ccReaderSdc["name"].ToString();
-                            lstDatabases.Add(strDatabaseName);
+                try {
+                    using (IDataReader ccReaderSdc = objSdc.ExecuteReader()) {
+                        while (ccReaderSdc.Read()) {
+                            // Rows with a NULL name are skipped.
+                            if (ccReaderSdc["name"] != DBNull.Value) {
+                                string strDatabaseName = ccReaderSdc["name"].ToString();
+                                lstDatabases.Add(strDatabaseName);
+                            }
                         }
                     }
                 }
-                objSdc.Close();
+                finally {
+                    objSdc.Close();
+                }
                 return lstDatabases;
             }
             catch(SqlException sqle) {

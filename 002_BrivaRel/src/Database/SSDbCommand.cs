@@ -80,7 +80,8 @@ namespace BrivaRel.Database {
 		}
 
 		public int ExecuteScalar() {
-			int returnValue = (int)_command.ExecuteScalar();
+			object scalar = _command.ExecuteScalar();
+			int returnValue = (scalar == null || scalar is System.DBNull) ? 0 : System.Convert.ToInt32(scalar);
 			return returnValue;
 		}
 

@@ -1,7 +1,7 @@
 namespace BrivaRel {
     public partial class Designer {
         public static bool DoesFormulaColumnHasCommonFormula(System.Array arrayCellFormulas, string SignelCellValue) {
-            int UserRange = arrayCellFormulas.Length;
+            int UserRange = arrayCellFormulas != null ? arrayCellFormulas.Length : 3;
             System.Collections.Generic.List < string > formulas = new System.Collections.Generic.List < string > ();
             // Reads rows 3 through Length of column 1, because Excel arrays are 1-based. Null
             // cells count as empty formulas.

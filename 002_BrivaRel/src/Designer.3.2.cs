@@ -7,14 +7,14 @@ namespace BrivaRel
     {
         public static bool DoesFormulaColumnHasCommonFormula(Array arrayCellFormulas, string SignelCellValue)
         {
-            int maxLen = arrayCellFormulas.Length;
+            int maxLen = arrayCellFormulas != null ? arrayCellFormulas.Length : 3;
             List<string> lsFormulas = new List<string>();
-            for (int i = 14; i < maxLen; i += 10)
+            for (int i = 2; i < maxLen; i++)
             {
                 string strCell_val;
                 if (arrayCellFormulas != null)
                 {
-                    var v = arrayCellFormulas.GetValue(i + 4, 1);
+                    var v = arrayCellFormulas.GetValue(i + 1, 1);
 
                     if (v != null)
                         strCell_val = v.ToString();
@@ -25,7 +25,7 @@ namespace BrivaRel
                     strCell_val = SignelCellValue;
                 lsFormulas.Add(strCell_val);
             }
-            return lsFormulas.Any(kvp => kvp is null) ? false : true;
+            return lsFormulas.Distinct().Count() > 1 ? false : true;
         }
     }
 }

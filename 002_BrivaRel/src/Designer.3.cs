@@ -26,7 +26,7 @@ namespace BrivaRel
             };
 
 
-            List<SSDesignerFilter> lstFilters = lstFilterSettings.FindAll(x => !lstFilterKeysWithNoValue.Contains(x.ColumnFilterOperator.OperatorKey));
+            List<SSDesignerFilter> lstFilters = lstFilterSettings.FindAll(x => x.ColumnFilterOperator.OperatorKey != SSConstants.OperatorSuppress && x.ColumnFilterOperator.OperatorKey != SSConstants.OperatorSuppress2);
 
             if (lstFilters.Count > 0)
             {
@@ -93,14 +93,14 @@ namespace BrivaRel
                                             strReturn += strTableAlias + SSConstants.BracketOpen +
                                                             objFilter.DatabaseColumn +
                                                             "] LIKE '%" +
-                                                            objFilter.Value1.Replace("'", "''").Replace("%", "[%]") +
+                                                            objFilter.Value1.Replace("'", "''").Replace("[", "[[]").Replace("%", "[%]").Replace("_", "[_]") +
                                                             "%'";
                                             break;
                                         case SSConstants.OperatorDoesNotContain:
                                             strReturn += strTableAlias + SSConstants.BracketOpen +
                                                             objFilter.DatabaseColumn +
                                                             "] NOT LIKE '%" +
-                                                            objFilter.Value1.Replace("'", "''").Replace("%", "[%]") +
+                                                            objFilter.Value1.Replace("'", "''").Replace("[", "[[]").Replace("%", "[%]").Replace("_", "[_]") +
                                                             "%'";
                                             break;
                                         case SSConstants.OperatorIsEmpty:
@@ -260,7 +260,8 @@ namespace BrivaRel
 
                 if (OnlyAllowInserts)
                 {
-                    strForceInserts = SSConstants.Space + SSConstants.Space + SSConstants.Space + SSConstants.Space + SSConstants.Space + SSConstants.MetaDataRecordUserIdentifier + SSConstants.OperatorEquals + SSConstants.AssignSupressedComstantUser;
+                    strReturn = "(" + strReturn + ")";
+                    strForceInserts = SSConstants.Space + SSConstants.Space + "AND" + SSConstants.Space + SSConstants.Space + SSConstants.MetaDataRecordUserIdentifier + SSConstants.OperatorEquals + SSConstants.AssignSupressedComstantUser;
                 }
 
                 strReturn = SSConstants.Where + System.Environment.NewLine + strReturn + System.Environment.NewLine +

@@ -62,11 +62,11 @@ namespace BrivaRel
                                             break;
                                         case "CONTAINS":
                                         case "Contains":
-                                            strWHERE += strTableAlias + ".[" + EscapeIdentifier(objFilter.DatabaseColumn) + "] LIKE '%" + objFilter.Value1.Replace("'", "''").Replace("[", "[[]") + "%'";
+                                            strWHERE += strTableAlias + ".[" + EscapeIdentifier(objFilter.DatabaseColumn) + "] LIKE '%" + objFilter.Value1.Replace("'", "''").Replace("[", "[[]").Replace("%", "[%]").Replace("_", "[_]") + "%'";
                                             break;
                                         case "NOTCONTAIN":
                                         case "NotContains":
-                                            strWHERE += strTableAlias + ".[" + EscapeIdentifier(objFilter.DatabaseColumn) + "] NOT LIKE '%" + objFilter.Value1.Replace("'", "''").Replace("[", "[[]") + "%'";
+                                            strWHERE += strTableAlias + ".[" + EscapeIdentifier(objFilter.DatabaseColumn) + "] NOT LIKE '%" + objFilter.Value1.Replace("'", "''").Replace("[", "[[]").Replace("%", "[%]").Replace("_", "[_]") + "%'";
                                             break;
                                         case "Is EMPTY":
                                         case "Is NOT EMPTY":

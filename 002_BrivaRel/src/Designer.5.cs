@@ -28,6 +28,7 @@ namespace BrivaRel
             string strOrderBy = "";
             if (lstSortSettings.Count > 0)
             {
+                int intSortIndex = 0;
                 foreach (SSDesignerSort objSort in lstSortSettings.OrderBy(x => x.SortColumnsOrdering))
                 {
                     SSDesignerColumnLookup objLookup = lstDatabaseLookups.Find(x => x.DatabaseColumnName == objSort.SortColumn);
@@ -43,9 +44,9 @@ namespace BrivaRel
                         // stored key column.
                         strOrderBy = strOrderBy + "\t" + objLookup.GetLookupTextSQL() + (objSort.SortOrder == SSSortOrder.Asc.ToString() ? " ASC" : " DESC");
                     }
-                    // The index comes from the unsorted list, so this decides where separators go
-                    // by each entry's position in the caller's order.
-                    if (lstSortSettings.IndexOf(objSort) < lstSortSettings.Count - 1)
+                    // The count follows the sorted order, so this decides where separators go
+                    // by each entry's position in the ORDER BY clause.
+                    if (++intSortIndex < lstSortSettings.Count)
                     {
                         strOrderBy = strOrderBy + ", " + Environment.NewLine;
                     }

@@ -61,11 +61,6 @@ public partial class Designer
 			// columns and four pivoted keys give 9. Zero when there are no column settings.
 			int intCountOfColumns = (objDesignerSetting.lstColumnSettings.Count == 0) ? 0 : objDesignerSetting.lstColumnSettings.FindAll(x => x.ShowColumn).Count + (objDesignerSetting.lstPivotedColumns.Count == 0 ? 0 : (objDesignerSetting.lstPivotedColumns.Count - 1));
 
-			// Both tracking lists are refilled below, once the new import and export settings are
-			// in place.
-			objSSWorkbook.lstExportChangeTracking.Clear();
-			objSSWorkbook.lstImportChangeTracking.Clear();
-
             DesignerSettingsErrors objStartCell = objDesignerSetting.IsDesignerSettingsValid(objSSWorkbook.objPersistedDocSettings.DatabaseConnection, objSSWorkbook.SQLPasswordNotSavedInDocument);
 			//Designer Checks
 			switch (objStartCell)
@@ -101,6 +96,11 @@ public partial class Designer
 				default:
 					break;
 			}
+
+			// Both tracking lists are refilled below, once the new import and export settings are
+			// in place.
+			objSSWorkbook.lstExportChangeTracking.Clear();
+			objSSWorkbook.lstImportChangeTracking.Clear();
 
 			// The sheet is unprotected before any structural change and protected again before the
 			// data load. It is unprotected briefly afterwards to restore the text above the table,
@@ -542,7 +542,7 @@ public partial class Designer
 			{
 				dgItemText = new object[1, lstShownSettings.Count + intCountOfPivotedColumns - 1];
 				//We need to store the pivoted columns here.
-				foreach (SSDesignerColumn columnSetting in lstShownSettings.FindAll(x => x.IsPivotValueColumn(objDesignerSetting) == false))
+				foreach (SSDesignerColumn columnSetting in lstShownSettings)
 				{
 					SSColumnMapping mappingInfo = lst_Col_Mapping.Find(x => x.DatabaseColumnName == columnSetting.DatabaseColumnInfo.DatabaseColumnName);
 					int columnSettingIndex = lstShownSettings.IndexOf(columnSetting);
@@ -774,8 +774,8 @@ public partial class Designer
                                         {
                                             foreach (var objPivotedInfo in objDesignerSetting.lstPivotedColumns.OrderBy(x => x.ExcelColumnOrder))
                                             {
-                                                object removeFormats = objStartPoint.ListObject.ListColumns.get_Item(intIndex).DataBodyRange.ClearFormats();
                                                 int intPivotIndex = intIndex + objDesignerSetting.lstPivotedColumns.IndexOf(objPivotedInfo);
+                                                object removeFormats = objStartPoint.ListObject.ListColumns.get_Item(intPivotIndex).DataBodyRange.ClearFormats();
                                                 SetupColumnNumberFormatting(objDesignerColumnSetting, objStartPoint, intPivotIndex);
                                             }
                                             continue;

@@ -43,12 +43,12 @@ namespace BrivaRel
             List<String> lstSheetName = new List<String>();
             for (int index = 1; index <= Globals.SSAddIn.Application.ActiveWorkbook.Sheets.Count; index++)
             {
-                // Both hidden and very hidden sheets are left out.
-                if (((Microsoft.Office.Interop.Excel.Worksheet)
-                        Globals.SSAddIn.Application.ActiveWorkbook.Sheets[index]).Visible == Microsoft.Office.Interop.Excel.XlSheetVisibility.xlSheetVisible)
+                // Both hidden and very hidden sheets are left out, and so are chart sheets.
+                Microsoft.Office.Interop.Excel.Worksheet objSheet =
+                        Globals.SSAddIn.Application.ActiveWorkbook.Sheets[index] as Microsoft.Office.Interop.Excel.Worksheet;
+                if (objSheet != null && objSheet.Visible == Microsoft.Office.Interop.Excel.XlSheetVisibility.xlSheetVisible)
                 {
-                    lstSheetName.Add(((Microsoft.Office.Interop.Excel.Worksheet)
-                        Globals.SSAddIn.Application.ActiveWorkbook.Sheets[index]).Name);
+                    lstSheetName.Add(objSheet.Name);
                 }
             }
             return lstSheetName;
@@ -63,12 +63,12 @@ namespace BrivaRel
             for (int index = 1; index <= Globals.SSAddIn.Application.ActiveWorkbook.Sheets.Count; index++)
             {
                 // Only the add-in's own hidden sheet is left out; other hidden sheets are still
-                // listed.
-                if (((Microsoft.Office.Interop.Excel.Worksheet)
-                        Globals.SSAddIn.Application.ActiveWorkbook.Sheets[index]).Name != Common.SSHiddenWorksheetName)
+                // listed. Chart sheets are not worksheets and are left out too.
+                Microsoft.Office.Interop.Excel.Worksheet objSheet =
+                        Globals.SSAddIn.Application.ActiveWorkbook.Sheets[index] as Microsoft.Office.Interop.Excel.Worksheet;
+                if (objSheet != null && objSheet.Name != Common.SSHiddenWorksheetName)
                 {
-                    lstSheetName.Add(((Microsoft.Office.Interop.Excel.Worksheet)
-                        Globals.SSAddIn.Application.ActiveWorkbook.Sheets[index]).Name);
+                    lstSheetName.Add(objSheet.Name);
                 }
             }
             return lstSheetName;
@@ -126,6 +126,7 @@ namespace BrivaRel
                     if (shapeNameToDelete == nameOfAShape)
                     {
                         workbook.Worksheets[worksheetIndex].Shapes.Item(shapesIndex).Delete();
+                        shapesIndex--;
                     }
                 } 
             } 

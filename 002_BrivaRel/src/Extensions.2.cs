@@ -111,10 +111,11 @@ namespace BrivaRel
             }
             else
             {
-                // Only the first export with this ID is cleared. Find returns null when nothing
-                // matches, so the ID must belong to an existing export.
+                // Only the first export with this ID is cleared. When nothing matches, nothing
+                // changes.
                 var objRes = objDocSettings.lstSSExportSettings.Find(x => x.CreatedBySSDesignerSettingID == guidDesignerSettingID);
-                objRes.ExportHasUnsavedDBChanges = false;
+                if (objRes != null)
+                    objRes.ExportHasUnsavedDBChanges = false;
             }
 
 
@@ -141,12 +142,12 @@ namespace BrivaRel
                 // GO is a client batch separator, not T-SQL, so the script only runs in tools that
                 // split on it.
                 sw.WriteLine("go");
-                // For temporal tables the CREATE uses the History_ prefix, which is the same name
-                // the ALTER below passes as HISTORY_TABLE.
+                // For temporal tables the CREATE uses the mapped table name; the ALTER below
+                // passes the History_ prefixed name as HISTORY_TABLE.
                 sw.WriteLine("CREATE TABLE "
                     + setting.MappedToSchema
                     + "."
-                    + (setting.TableType == BrivaRel.GarvaNor.TableType.IsTemporalTable ? "History_" + setting.MappedToTable : setting.MappedToTable)
+                    + setting.MappedToTable
                     + "(");
                 foreach (var columnSetting in setting.lstColumnSettings)
                 {

@@ -115,9 +115,13 @@ namespace BrivaRel
             }
             else
             {
-                // If no export was created by this designer setting, Find returns null and this
-                // assignment throws; when several match, only the first is reset.
-                objDocSettings.lstSSExportSettings.Find(x => x.CreatedBySSDesignerSettingID == guidDesignerSettingID).ExportHasUnsavedDBChanges = default;
+                // If no export was created by this designer setting, nothing changes; when several
+                // match, only the first is reset.
+                var expSetting = objDocSettings.lstSSExportSettings.Find(x => x.CreatedBySSDesignerSettingID == guidDesignerSettingID);
+                if (expSetting != null)
+                {
+                    expSetting.ExportHasUnsavedDBChanges = default;
+                }
             }
         }
     }

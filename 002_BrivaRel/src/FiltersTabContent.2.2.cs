@@ -109,9 +109,9 @@ namespace BrivaRel
                     case GarvaNor.DatabaseColumnTypes.TypeNText: //.String
 
                         comboColumnFilterCondition.Enabled = true;
-                        // Text columns also lose =, <>, LIKE, NOT LIKE, IN and NOT IN; NText keeps
-                        // the full string list.
-                        comboColumnFilterCondition.DataSource = objColumnsInfo.ColumnType == GarvaNor.DatabaseColumnTypes.TypeText ? (_lstColumnFilterOperators.FindAll(x => x.ColumnFilterType == GarvaNor.DesignerColumnFilterOperatorType.String).ToList().FindAll(x => bColumnIsNullable || (x.OperatorKey != "IS NULL" && x.OperatorKey != "IS NOT NULL")).ToList().FindAll(x => x.OperatorKey != "=" && x.OperatorKey != "<>" && x.OperatorKey != "LIKE" && x.OperatorKey != "NOT LIKE" && x.OperatorKey != "IN" && x.OperatorKey != "NOT IN") as List<GarvaNor.SSDesignerColumnFilterOperator>) : (_lstColumnFilterOperators.FindAll(x => x.ColumnFilterType == GarvaNor.DesignerColumnFilterOperatorType.String).ToList().FindAll(x => bColumnIsNullable || (x.OperatorKey != "IS NULL" && x.OperatorKey != "IS NOT NULL")).ToList());
+                        // Text and NText columns also lose =, <>, LIKE, NOT LIKE, IN and NOT IN; the
+                        // other string types keep the full string list.
+                        comboColumnFilterCondition.DataSource = (objColumnsInfo.ColumnType == GarvaNor.DatabaseColumnTypes.TypeText || objColumnsInfo.ColumnType == GarvaNor.DatabaseColumnTypes.TypeNText) ? (_lstColumnFilterOperators.FindAll(x => x.ColumnFilterType == GarvaNor.DesignerColumnFilterOperatorType.String).ToList().FindAll(x => bColumnIsNullable || (x.OperatorKey != "IS NULL" && x.OperatorKey != "IS NOT NULL")).ToList().FindAll(x => x.OperatorKey != "=" && x.OperatorKey != "<>" && x.OperatorKey != "LIKE" && x.OperatorKey != "NOT LIKE" && x.OperatorKey != "IN" && x.OperatorKey != "NOT IN") as List<GarvaNor.SSDesignerColumnFilterOperator>) : (_lstColumnFilterOperators.FindAll(x => x.ColumnFilterType == GarvaNor.DesignerColumnFilterOperatorType.String).ToList().FindAll(x => bColumnIsNullable || (x.OperatorKey != "IS NULL" && x.OperatorKey != "IS NOT NULL")).ToList());
                         break;
                     case GarvaNor.DatabaseColumnTypes.TypeBit:
                         comboColumnFilterCondition.Enabled = true;

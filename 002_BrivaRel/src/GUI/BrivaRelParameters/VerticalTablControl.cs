@@ -32,10 +32,11 @@ namespace BrivaRel.GUI.BrivaRelParameters
                 Color borders = Color.FromArgb(191, 191, 191);
                 Color backColor = Color.FromArgb(228, 228, 228);
                 Color backColorSelected = SystemColors.Control;
-                Bitmap mapTemp = new Bitmap(Width, Height);
-                Graphics graph = Graphics.FromImage(mapTemp);
+                using (Bitmap mapTemp = new Bitmap(Width, Height))
+                using (Graphics graph = Graphics.FromImage(mapTemp))
+                {
 
-                if (!DesignMode)
+                if (!DesignMode && SelectedTab != null)
                 {
                     SelectedTab.BackColor = backColorSelected;
                 }
@@ -167,6 +168,7 @@ namespace BrivaRel.GUI.BrivaRelParameters
 
                 graph.Dispose();
                 mapTemp.Dispose();
+                }
             }
             catch (Exception ex)
             {

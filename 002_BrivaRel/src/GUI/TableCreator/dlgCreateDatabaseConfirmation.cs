@@ -94,13 +94,19 @@ namespace BrivaRel.GUI.TableCreator
                 }
 
                 SSDbCommand objSQLCommand = new SSDbCommand(_objDBConnection, _SQLPasswordNotSavedInDocument);
-                string strCollate = (NewDatabaseCollation == "- Use default") ? string.Empty : "COLLATE " + NewDatabaseCollation;
-                // The name is bracket-quoted with each "]" doubled, so a]b becomes [a]]b] and
-                // stays one identifier.
-                string strCommandText = "CREATE DATABASE [" + NewDatabaseName.Replace("]", "]]") + "] " + strCollate;
-                objSQLCommand.CommandText = strCommandText;
-                int i = objSQLCommand.ExecuteNonQuery();
-                objSQLCommand.Close();
+                try
+                {
+                    string strCollate = (NewDatabaseCollation == "- Use default") ? string.Empty : "COLLATE " + NewDatabaseCollation;
+                    // The name is bracket-quoted with each "]" doubled, so a]b becomes [a]]b] and
+                    // stays one identifier.
+                    string strCommandText = "CREATE DATABASE [" + NewDatabaseName.Replace("]", "]]") + "] " + strCollate;
+                    objSQLCommand.CommandText = strCommandText;
+                    int i = objSQLCommand.ExecuteNonQuery();
+                }
+                finally
+                {
+                    objSQLCommand.Close();
+                }
 
                 // OK is reported only after the command ran without throwing; on a SqlException
                 // the result stays Cancel.

@@ -110,8 +110,8 @@ namespace BrivaRel.GUI
                 else
                 {
                     // ShowDialog returns OK on success and Cancel on failure, the same result the
-                    // Cancel button gives.
-                    if (Result)
+                    // Cancel button gives. A Cancel already set while the work ran is kept.
+                    if (Result && this.DialogResult != DialogResult.Cancel)
                         this.DialogResult = DialogResult.OK;
                     else
                         this.DialogResult = DialogResult.Cancel;

@@ -38,7 +38,7 @@ namespace BrivaRel
             // tell user
             if (ex is TimeoutException)
             {
-                strMsg = "Processing your request has taken too long. It has been automatically canceled to prevent your application from becoming unresponsive. Please try again later or contact support if the problem persists. Error Message: ";
+                strMsg = "Processing your request has taken too long. It has been automatically canceled to prevent your application from becoming unresponsive. Please try again later or contact support if the problem persists. Error Message: " + ex.Message;
             }
             else
             {

@@ -62,6 +62,7 @@ namespace BrivaRel
 		private Stopwatch _swMeasureImportTime { get; set; }
 		private Boolean _switchEventsAndScreenupdating { get; set; }
 		private string _refreshOnlyThisFilter { get; set; }
+		private Dispatcher _uiDispatcher { get; set; }
 
 		#endregion
 
@@ -87,6 +88,7 @@ namespace BrivaRel
 				_bSaveAndRefreshDataForAllSheets = bSaveAndRefreshDataForAllSheets;
 				_refreshOnlyThisFilter = refreshOnlyThisFilter;
 				_switchEventsAndScreenupdating = switchEventsAndScreenupdating;
+				_uiDispatcher = Dispatcher.CurrentDispatcher;
 
 				// Import timing starts here, so it includes parameter parsing and any pre-loading
 				// scripts.
@@ -189,7 +191,7 @@ namespace BrivaRel
 				_preLoadingScriptsBgWorker.DoWork -= ExecutePreLoadingScripts_DoWork;
 				_preLoadingScriptsBgWorker.RunWorkerCompleted -= ExecutePreLoadingScripts_RunWorkerCompleted;
 
-				if (Dispatcher.CurrentDispatcher.CheckAccess())
+				if (_uiDispatcher.CheckAccess())
 				{
 					if (e.Error != null)
 					{
@@ -215,7 +217,7 @@ namespace BrivaRel
 				}
 				else
 				{
-					var uiThreadTask = Dispatcher.CurrentDispatcher.Invoke(new MethodInvoker(
+					var uiThreadTask = _uiDispatcher.Invoke(new MethodInvoker(
 						() =>
 						{
 							if (e.Error != null)
@@ -239,11 +241,11 @@ namespace BrivaRel
 			}
 			catch (Exception ex)
 			{
-				if (Dispatcher.CurrentDispatcher.CheckAccess())
+				if (_uiDispatcher.CheckAccess())
 					HandleError(ex);
 				else
 				{
-					var uiThreadTask = Dispatcher.CurrentDispatcher.Invoke(new MethodInvoker(
+					var uiThreadTask = _uiDispatcher.Invoke(new MethodInvoker(
 						() =>
 						{
 							HandleError(ex);

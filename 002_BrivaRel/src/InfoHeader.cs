@@ -9,6 +9,7 @@ namespace BrivaRel
         private System.ComponentModel.IContainer components;
         private GroupBox grpDB;
         private Label lblDatabaseAndTable;
+        private SSToolTip sstt;
 
         public InfoHeader()
         {
@@ -36,7 +37,10 @@ namespace BrivaRel
                 // The label cuts long text with an ellipsis, so the same string also goes on the
                 // hover tooltip, where it shows in full.
                 lblDatabaseAndTable.Text = strText;
-                var sstt = new SSToolTip { InitialDelay = 1000 };
+                if (sstt == null)
+                {
+                    sstt = new SSToolTip { InitialDelay = 1000 };
+                }
                 // Set up the ToolTip text for the Label
                 sstt.SetToolTip(lblDatabaseAndTable, strText);
             }

@@ -61,6 +61,7 @@ public static class Intro
 			{
 				Globals.SSAddIn.objPersistedApplicationSettings.ShowIntroDuringStartup = false;
 			}
+			welcomeDialog.Dispose();
 			Globals.SSAddIn.objPersistedApplicationSettings.IntroWelcomeScreenShown = true;
 			Globals.SSAddIn.objPersistedApplicationSettings.SaveAppSettingsToFile();
 			ShowDialog(IntroDialog.ClickDesignMode);

@@ -55,7 +55,7 @@ namespace BrivaRel
             excelHwnd = new System.IntPtr(Globals.SSAddIn.Application.Hwnd);
 
             hWinEventHook = NativeMethods.WinEventHookOne(
-                NativeMethods.SWEH_Events.EVENT_SYSTEM_FOREGROUND,
+                NativeMethods.SWEH_Events.EVENT_OBJECT_LOCATIONCHANGE,
                 winEventDelegate, 
                 (uint)Process.GetCurrentProcess().Id, 
                 ExcelthreadID);
@@ -80,7 +80,7 @@ namespace BrivaRel
         /// </summary>
         private static void WinEventCallback(IntPtr hWinEventHook, NativeMethods.SWEH_Events eventType, IntPtr hWnd, NativeMethods.SWEH_ObjectId idObject, long idChild, uint dwEventThread, uint dwmsEventTime)
         {
-            if (hWnd == excelHwnd && (uint)eventType == 0x0003)
+            if (hWnd == excelHwnd && eventType == NativeMethods.SWEH_Events.EVENT_OBJECT_LOCATIONCHANGE)
             {
                 if ((long)idObject == NativeMethods.SWEH_CHILDID_SELF)
                 {
@@ -196,6 +196,7 @@ namespace BrivaRel
                             DialogResult result = objdlgIntro00WelcomeBack.ShowDialog(objExcelWindow1);
                             objExcelWindow1.ReleaseHandle();
                             DontShowAgain = objdlgIntro00WelcomeBack.DontShowAgain;
+                            objdlgIntro00WelcomeBack.Dispose();
                         }
                         else
                         {
@@ -204,6 +205,7 @@ namespace BrivaRel
                             DialogResult result = objdlgIntro00Welcome.ShowDialog(objExcelWindow1);
                             objExcelWindow1.ReleaseHandle();
                             DontShowAgain = objdlgIntro00Welcome.DontShowAgain;
+                            objdlgIntro00Welcome.Dispose();
                         }
 
                         // Saved whatever the user chose, so the welcome screen is recorded as seen

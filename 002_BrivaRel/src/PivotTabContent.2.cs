@@ -192,6 +192,7 @@ namespace BrivaRel
             }
             catch (Exception ex)
             {
+                _bIsPivotingControlsUpdatedFromCode = false;
                 AddinUtilities.HandleError(ex.ToString(), MethodBase.GetCurrentMethod().Name);
                 AddinUtilities.ShowWarningMsg("There was a problem while updating the pivoting tab. See the logs for more information.");
             }
@@ -374,7 +375,7 @@ namespace BrivaRel
             {
                 List<SSPivotedColumnInfo> lstNewPivotColumnList = new List<SSPivotedColumnInfo>();
 
-                string strInputPivotKeys = txtColumnKeys.Text;
+                string strInputPivotKeys = _isPivotColumnsTextBoxActive ? txtColumnKeys.Text : "";
                 //split by new lines if it contains multiple entries
                 List<string> lstKeysStrings = strInputPivotKeys.Split(new string[] { Environment.NewLine}, StringSplitOptions.None).ToList();
 

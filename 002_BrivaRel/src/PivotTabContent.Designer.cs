@@ -126,12 +126,12 @@ namespace BrivaRel
                         | System.Windows.Forms.AnchorStyles.Left)
                         | System.Windows.Forms.AnchorStyles.Right)));
             this.txtColumnKeys.Font = new System.Drawing.Font("Segoe UI Semibold", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.txtColumnKeys.Location = new System.Drawing.Point(5, 95);
+            this.txtColumnKeys.Location = new System.Drawing.Point(5, 108);
             this.txtColumnKeys.Margin = new System.Windows.Forms.Padding(0);
             this.txtColumnKeys.Multiline = true;
             this.txtColumnKeys.Name = "txtColumnKeys";
             this.txtColumnKeys.ScrollBars = System.Windows.Forms.ScrollBars.Vertical;
-            this.txtColumnKeys.Size = new System.Drawing.Size(165, 120);
+            this.txtColumnKeys.Size = new System.Drawing.Size(165, 107);
             this.txtColumnKeys.TabIndex = 6;
             this.txtColumnKeys.Enter += new System.EventHandler(this.txtColumnKeys_Enter);
             this.txtColumnKeys.Leave += new System.EventHandler(this.txtColumnKeys_Leave);
@@ -141,7 +141,7 @@ namespace BrivaRel
             this.lblPivotColumnKeys.AutoSize = true;
             this.lblPivotColumnKeys.Font = new System.Drawing.Font("Segoe UI Semibold", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
             this.lblPivotColumnKeys.ForeColor = System.Drawing.SystemColors.ControlText;
-            this.lblPivotColumnKeys.Location = new System.Drawing.Point(5, 70);
+            this.lblPivotColumnKeys.Location = new System.Drawing.Point(5, 91);
             this.lblPivotColumnKeys.Margin = new System.Windows.Forms.Padding(0, 7, 0, 0);
             this.lblPivotColumnKeys.Name = "lblPivotColumnKeys";
             this.lblPivotColumnKeys.Size = new System.Drawing.Size(77, 13);
@@ -154,7 +154,7 @@ namespace BrivaRel
             this.comboPivotValueColumn.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
             this.comboPivotValueColumn.Font = new System.Drawing.Font("Segoe UI Semibold", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
             this.comboPivotValueColumn.FormattingEnabled = true;
-            this.comboPivotValueColumn.Location = new System.Drawing.Point(5, 45);
+            this.comboPivotValueColumn.Location = new System.Drawing.Point(5, 66);
             this.comboPivotValueColumn.Margin = new System.Windows.Forms.Padding(0);
             this.comboPivotValueColumn.Name = "comboPivotValueColumn";
             this.comboPivotValueColumn.Size = new System.Drawing.Size(165, 21);
@@ -166,7 +166,7 @@ namespace BrivaRel
             this.lblPivotValueColuumn.AutoSize = true;
             this.lblPivotValueColuumn.Font = new System.Drawing.Font("Segoe UI Semibold", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
             this.lblPivotValueColuumn.ForeColor = System.Drawing.SystemColors.ControlText;
-            this.lblPivotValueColuumn.Location = new System.Drawing.Point(5, 27);
+            this.lblPivotValueColuumn.Location = new System.Drawing.Point(5, 50);
             this.lblPivotValueColuumn.Margin = new System.Windows.Forms.Padding(0, 7, 0, 0);
             this.lblPivotValueColuumn.Name = "lblPivotValueColuumn";
             this.lblPivotValueColuumn.Size = new System.Drawing.Size(93, 13);
@@ -178,7 +178,7 @@ namespace BrivaRel
             this.comboPivotKeyColumn.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right)));
             this.comboPivotKeyColumn.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
             this.comboPivotKeyColumn.Font = new System.Drawing.Font("Segoe UI Semibold", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.comboPivotKeyColumn.Location = new System.Drawing.Point(5, 0);
+            this.comboPivotKeyColumn.Location = new System.Drawing.Point(5, 25);
             this.comboPivotKeyColumn.Name = "comboPivotKeyColumn";
             this.comboPivotKeyColumn.Size = new System.Drawing.Size(165, 21);
             this.comboPivotKeyColumn.TabIndex = 2;

@@ -333,6 +333,7 @@ namespace BrivaRel
             }
             catch (Exception ex)
             {
+                _bIsPivotingControlsUpdatedFromCode = false;
                 AddinUtilities.HandleError(ex.ToString(),System.Reflection.MethodBase.GetCurrentMethod().Name);
                 AddinUtilities.ShowWarningMsg("Sorry, something wentetting pivoting columns, please contact support to resolve this issue.");
             }
@@ -373,7 +374,8 @@ namespace BrivaRel
                 string[] seperator = new string[] { "\r\n", "\n", "\r" };
                 // "\r\n" is listed first so a Windows line break is not split into two separators;
                 // blank lines are dropped.
-                List<string> lstPivotColumnKeys = txtColumnKeys.Text.Split(seperator, StringSplitOptions.RemoveEmptyEntries).ToList();
+                // The grey hint is not user input, so it yields no keys.
+                List<string> lstPivotColumnKeys = _isPivotColumnsTextBoxActive ? txtColumnKeys.Text.Split(seperator, StringSplitOptions.RemoveEmptyEntries).ToList() : new List<string>();
 
                 foreach (string strKey in lstPivotColumnKeys)
                 {

@@ -26,10 +26,10 @@ namespace BrivaRel
             upperLeftShape.Name = createdBySSDesignerSettingID.ToString(); // first make this shape semi-identifyable
             upperLeftShape.TextFrame.AutoSize = true;
             upperLeftShape.TextEffect.FontSize = 16;
-            upperLeftShape.Fill.ForeColor.RGB = Color.FromArgb(
+            upperLeftShape.Fill.ForeColor.RGB = ColorTranslator.ToOle(Color.FromArgb(
                 160,
                 160,
-                160).ToArgb();
+                160));
 
             if (upperLeftShape.Type == MsoShapeType.msoTextBox)
             {

@@ -132,12 +132,13 @@ namespace BrivaRel
                     // while serial 60 and above are left unchanged.
                     if (dblExcelDate <= 59) // Excel/Lotus 2/29/1900 bug
                         dblExcelDate = dblExcelDate + 1;
-                    // Serials outside the OLE Automation range throw here. The empty catch then
-                    // returns default(DateTime).
+                    // Serials outside the OLE Automation range throw here, and the exception is
+                    // passed on to the caller.
                     objDateTime = DateTime.FromOADate(dblExcelDate);
                 }
                 catch
                 {
+                    throw;
                 }
             }
             else // if not excel date then try to read it as date
@@ -175,6 +176,7 @@ namespace BrivaRel
                 }
                 catch
                 {
+                    throw;
                 }
             }
             else // if not excel time then try to read it as time

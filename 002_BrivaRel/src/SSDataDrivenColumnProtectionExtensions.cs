@@ -114,8 +114,8 @@ namespace BrivaRel
                     // NumberOfColumnsToProtect + 1 to the last column. With 5 columns, 2 protected
                     // and 3 rows, that is rows 1-3 of columns 3-5.
                     r_RangeColumnsToProtect.Range[
-                        r_RangeColumnsToProtect.Worksheet.Cells[1, NumberOfColumnsToProtect + 1],
-                        r_RangeColumnsToProtect.Worksheet.Cells[NumberRowsToUnprotect, r_RangeColumnsToProtect.Columns.Count]]
+                        r_RangeColumnsToProtect.Cells[1, NumberOfColumnsToProtect + 1],
+                        r_RangeColumnsToProtect.Cells[NumberRowsToUnprotect, r_RangeColumnsToProtect.Columns.Count]]
                         .Cells.Locked = false;
                 }
             }
@@ -150,15 +150,15 @@ namespace BrivaRel
                         // to NumberOfColumnsToProtect. With 2 protected columns and 3 rows, that
                         // is rows 1-3 of columns 1-2.
                         r_RangeColumnsToProtect.Range[
-                            r_RangeColumnsToProtect.Worksheet.Cells[1, 1],
-                            r_RangeColumnsToProtect.Worksheet.Cells[NumberRowsToUnprotect, NumberOfColumnsToProtect]]
+                            r_RangeColumnsToProtect.Cells[1, 1],
+                            r_RangeColumnsToProtect.Cells[NumberRowsToUnprotect, NumberOfColumnsToProtect]]
                         .Interior.Color = XlColorIndex.xlColorIndexNone;
                     }
                     else
                     {
                         r_RangeColumnsToProtect.Range[
-                            r_RangeColumnsToProtect.Worksheet.Cells[1, 1],
-                            r_RangeColumnsToProtect.Worksheet.Cells[NumberRowsToUnprotect, NumberOfColumnsToProtect]]
+                            r_RangeColumnsToProtect.Cells[1, 1],
+                            r_RangeColumnsToProtect.Cells[NumberRowsToUnprotect, NumberOfColumnsToProtect]]
                         .Interior.Color = System.Drawing.ColorTranslator.ToOle(
                             System.Drawing.Color.FromArgb(datadrivenProtection.ProtectedColumnsColor));
                     }
@@ -176,15 +176,15 @@ namespace BrivaRel
                             // Same block as the one unlocked above, rows 1 to
                             // NumberRowsToUnprotect right of the protected columns.
                             r_RangeColumnsToProtect.Range[
-                                r_RangeColumnsToProtect.Worksheet.Cells[1, NumberOfColumnsToProtect + 1],
-                                r_RangeColumnsToProtect.Worksheet.Cells[NumberRowsToUnprotect, r_RangeColumnsToProtect.Columns.Count]]
+                                r_RangeColumnsToProtect.Cells[1, NumberOfColumnsToProtect + 1],
+                                r_RangeColumnsToProtect.Cells[NumberRowsToUnprotect, r_RangeColumnsToProtect.Columns.Count]]
                             .Interior.Color = XlColorIndex.xlColorIndexNone;
                         }
                         else
                         {
                             r_RangeColumnsToProtect.Range[
-                                r_RangeColumnsToProtect.Worksheet.Cells[1, NumberOfColumnsToProtect + 1],
-                                r_RangeColumnsToProtect.Worksheet.Cells[NumberRowsToUnprotect, r_RangeColumnsToProtect.Columns.Count]]
+                                r_RangeColumnsToProtect.Cells[1, NumberOfColumnsToProtect + 1],
+                                r_RangeColumnsToProtect.Cells[NumberRowsToUnprotect, r_RangeColumnsToProtect.Columns.Count]]
                             .Interior.Color = System.Drawing.ColorTranslator.ToOle(
                                 System.Drawing.Color.FromArgb(datadrivenProtection.UnprotectedColumnsColor));
                         }

@@ -116,6 +116,8 @@ namespace Microsoft.Office.Interop.Excel
         public Range get_Range(object Cell1, object Cell2 = null)
         {
             var target = Sheet.get_Range(Cell1, Cell2);
+            // Cells handed in as ranges stand where they are on the sheet; only text references count from this range.
+            if (Cell1 is Range) return target;
             return new Range(Sheet, target.AreaList.Select(a => new Area(a.R1 + A.R1 - 1, a.C1 + A.C1 - 1, a.R2 + A.R1 - 1, a.C2 + A.C1 - 1)));
         }
 

@@ -18,7 +18,7 @@ namespace BrivaRel
                 while (line != null)
                 {
                     KeyValuePair item;
-                    if (line.Contains(@";#"))
+                    if (line.Contains(@"|"))
                     {
                         item = new KeyValuePair(line.Split(new char[] { '|' })[0], line.Split(new char[] { '|' })[1]);
                     }

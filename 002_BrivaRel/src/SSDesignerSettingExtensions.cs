@@ -315,7 +315,7 @@ namespace BrivaRel
                     }
                 }
 
-                return objDesignerSetting;
+                return null;
             }
             catch (Exception ex)
             {

@@ -83,7 +83,7 @@ namespace BrivaRel
                                                         Excel.XlReferenceStyle.xlR1C1,
                                                         System.Reflection.Missing.Value, System.Reflection.Missing.Value);
 
-                ((Excel.Workbook)objExcelWS.Parent).Names.Add(strNewName, "=" + objExcelWS.Name + "!" + strRange, true,
+                ((Excel.Workbook)objExcelWS.Parent).Names.Add(strNewName, "='" + objExcelWS.Name.Replace("'", "''") + "'!" + strRange, true,
                                                         System.Reflection.Missing.Value, System.Reflection.Missing.Value,
                                                         System.Reflection.Missing.Value, System.Reflection.Missing.Value,
                                                         System.Reflection.Missing.Value, System.Reflection.Missing.Value,

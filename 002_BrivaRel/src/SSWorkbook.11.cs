@@ -208,6 +208,11 @@ namespace BrivaRel
                     CreateUserPanel();
 
                     UserCanceled = Init_OpenedSSWorkbook();
+
+                    if (UserCanceled)
+                    {
+                        return;
+                    }
                 }
 
 
@@ -223,6 +228,8 @@ namespace BrivaRel
             }
             catch (Exception ex)
             {
+                Globals.SSAddIn.lstSSWorkbooks.Remove(this);
+
                 AddinUtilities.HandleError(ex.ToString(), MethodBase.GetCurrentMethod().Name);
                 AddinUtilities.ShowWarningMsg(Properties.Resources.strErrorOccured);
             }
@@ -283,10 +290,8 @@ namespace BrivaRel
                             if (objServer.SavePasswordOnMachine)
                             {
                                 string dummy = "";
-                                Globals.SSAddIn.objPersistedApplicationSettings.LastUsedSQLServerInstances.DoesSavedPasswordExists(objPersistedDocSettings.DatabaseConnection.SQLServerName, objPersistedDocSettings.DatabaseConnection.SQLUserName, ref dummy);
+                                storedPasswordExists = Globals.SSAddIn.objPersistedApplicationSettings.LastUsedSQLServerInstances.DoesSavedPasswordExists(objPersistedDocSettings.DatabaseConnection.SQLServerName, objPersistedDocSettings.DatabaseConnection.SQLUserName, ref dummy);
                                 SQLPasswordNotSavedInDocument = dummy;
-
-                                storedPasswordExists = true;
                             }
                         }
 
@@ -313,17 +318,20 @@ namespace BrivaRel
                                     {
                                         if (dlgDatabaseConnection.strSQLPasswordNotSavedInDocument.Length == 0)
                                         {
-                                            bool dummyResult = Init_OpenedSSWorkbook();
+                                            dlgDatabaseConnection.Dispose();
+                                            return Init_OpenedSSWorkbook();
 
                                         }
                                     }
                                 }
                                 objPersistedDocSettings.DatabaseConnection = dlgDatabaseConnection.objUpdatedDBConnection;
                                 SQLPasswordNotSavedInDocument = dlgDatabaseConnection.strSQLPasswordNotSavedInDocument;
+                                dlgDatabaseConnection.Dispose();
                             }
                             else
                             {
                                 LogHandler.LogInfo(Properties.Resources.strWarning, Properties.Resources.strUserCanceledBecauseNoPasswordWasFound + Properties.Resources.strOpeningDocument);
+                                dlgDatabaseConnection.Dispose();
 
                                 Globals.SSAddIn.IsWorkbookClosedFromCode = true;
                                 objWB.Close();
@@ -400,6 +408,7 @@ namespace BrivaRel
                         NativeWindow myWindow = ExcelWorkbookUtilities.GetExcelWindow();
                         objTest.ShowDialog(myWindow);
                         myWindow.ReleaseHandle();
+                        objTest.Dispose();
                     }
                 }
 
@@ -449,7 +458,7 @@ namespace BrivaRel
             {
                 AddinUtilities.HandleError(ex.ToString(), MethodBase.GetCurrentMethod().Name);
                 AddinUtilities.ShowWarningMsg(Properties.Resources.strErrorOccured);
-                Globals.SSAddIn.Application.ScreenUpdating = false;
+                Globals.SSAddIn.Application.ScreenUpdating = true;
             }
         }
 

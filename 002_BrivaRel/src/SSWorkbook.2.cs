@@ -136,6 +136,7 @@ namespace BrivaRel
 					WindowsXPwindowForTaskBar.ReleaseHandle();
 
 					tasksFailed = dlgRefreshDataInProcess.TaskFailed;
+					dlgRefreshDataInProcess.Dispose();
 				}
 
 				// On failure the previous filter values are restored and the change is cancelled.
@@ -192,7 +193,7 @@ namespace BrivaRel
 					}
 				}
 			}
-			catch (System.InvalidOperationException ex)
+			catch (System.Runtime.InteropServices.COMException ex)
 			{
 				AddinUtilities.HandleError(ex.ToString(), System.Reflection.MethodBase.GetCurrentMethod().Name);
 				//COM ERR_E_CANTSAVEOTHERWHILESAVING             = -2147286758
@@ -275,7 +276,7 @@ namespace BrivaRel
 												objPersistedDocSettings.lstSSDesignerSettings.Find(x =>
 												(x.SubmitImportedDataSyncKey == currentSheetManagedSheetName));
 
-											GetImportFilterControl(false).RefreshFilterPane
+											GetImportFilterControl(false)?.RefreshFilterPane
 												(objPersistedDocSettings.lstSSImportFilters,
                                                 objPersistedDocSettings.lstLastSelectedFilterValues,
                                                 AddinUtilities.GetAddInSettings().objCurrentUser, objPersistedDocSettings.DatabaseConnection,

@@ -128,6 +128,7 @@ public partial class SSWorkbook : IDisposable
 		}
 		catch (System.Exception error)
 		{
+			Globals.SSAddIn.Application.Cursor = Excel.XlMousePointer.xlDefault;
 			AddinUtilities.HandleError(error.ToString(), System.Reflection.MethodBase.GetCurrentMethod().Name);
 			AddinUtilities.ShowWarningMsg("The SQL Spreads Exports or Imports may not be valid on the selected worksheet.");
 		}
@@ -139,9 +140,10 @@ public partial class SSWorkbook : IDisposable
 
 	private 	void Workbook_SheetSelectionChange(object Sh, Excel.Range Target)
 	{
+		Excel.Range rngParent = null;
 		try
 		{
-			Excel.Range rngParent = objWB.Application.ActiveCell;
+			rngParent = objWB.Application.ActiveCell;
 			// If an import into cell is being selected, pass the address of the active cell
 			// to the registered handler and continue to other handling.
 			if (this.IsImportIntoCellBeingSelected)
@@ -173,9 +175,11 @@ public partial class SSWorkbook : IDisposable
 					if (ExcelWorksheetUtilities.IsFullRowOrFullColumnSelected(Target))
 					{
 						AddinUtilities.ShowWarningMsg("Exports do not support selecting an *entire row* or an *entire column*. Only a cell or range of cells may be used for a SQL Export setup.");
-						((dynamic)Sh).Cells[1, 1].Select();
 						Globals.SSAddIn.Application.EnableEvents = false;
 						Globals.SSAddIn.Application.ScreenUpdating = false;
+						((dynamic)Sh).Cells[1, 1].Select();
+						Globals.SSAddIn.Application.EnableEvents = true;
+						Globals.SSAddIn.Application.ScreenUpdating = true;
 					}
 					else
 					{
@@ -191,8 +195,12 @@ public partial class SSWorkbook : IDisposable
 		}
 		catch (System.Exception error)
 		{
-			Globals.SSAddIn.Application.EnableEvents = false;
-			Globals.SSAddIn.Application.ScreenUpdating = false;
+			Globals.SSAddIn.Application.EnableEvents = true;
+			Globals.SSAddIn.Application.ScreenUpdating = true;
+			if (rngParent != null)
+			{
+				AddinUtilities.FinalReleaseComObject(rngParent);
+			}
 			if (error is System.TimeoutException)
 			{
 				AddinUtilities.ShowWarningMsg("It took too long to detect the Git credentials, please check the Microsoft Add-in configuration details and try again.");

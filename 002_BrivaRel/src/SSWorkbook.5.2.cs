@@ -39,7 +39,7 @@ namespace BrivaRel
                         int iStartRow = r.Row;
                         int iEndRow = r.Row + r.Rows.Count - 1;
 
-                        deletedRows.Add(iStartRow, iEndRow);
+                        deletedRows[iStartRow] = deletedRows.ContainsKey(iStartRow) ? Math.Max(deletedRows[iStartRow], iEndRow) : iEndRow;
                         AddinUtilities.FinalReleaseComObject(r);
                     }
 
@@ -115,7 +115,14 @@ namespace BrivaRel
 
                 if (!Target.Worksheet.ProtectContents)
                 {
-                    validCells = Globals.SSAddIn.Application.Intersect(Target, Target.SpecialCells(XlCellType.xlCellTypeConstants));
+                    try
+                    {
+                        validCells = Globals.SSAddIn.Application.Intersect(Target, Target.SpecialCells(XlCellType.xlCellTypeConstants));
+                    }
+                    catch (System.Runtime.InteropServices.COMException)
+                    {
+                        validCells = null;
+                    }
                     if (validCells == null)
                     {
                         validCells = Target;
@@ -151,13 +158,13 @@ namespace BrivaRel
                         //insert to the left => ignore
                         if (iStartCol < iTargetFirstCol && iEndCol < iTargetFirstCol)
                         {
-                            return;
+                            continue;
                         }
 
                         //insert to the right => ignore
                         if (iEndCol > iTargetLastCol && iStartCol > iTargetLastCol)
                         {
-                            return;
+                            continue;
                         }
 
                         //insert over header (if exists) => ignore
@@ -165,7 +172,7 @@ namespace BrivaRel
                         {
                             if (iEndRow < iTargetFirstRow)
                             {
-                                return;
+                                continue;
                             }
                         }
 
@@ -326,7 +333,6 @@ namespace BrivaRel
                             AddinUtilities.FinalReleaseComObject(objRange);
                         }
 
-                        pasteOverTableBorderFirstEventFired = false;
                         Globals.SSAddIn.Application.StatusBar = false;
 
                         if (blnPasteOverTableBorder)
@@ -344,6 +350,7 @@ namespace BrivaRel
                                 ExcelWorksheetUtilities.ClearUndo(r.Worksheet, objPersistedDocSettings);
                             }
                         }
+                        pasteOverTableBorderFirstEventFired = false;
 
                         if (objListObject != null && objListObject.ShowTotals)
                         {

@@ -22,12 +22,13 @@ namespace BrivaRel
         /// </summary>
         private void Workbook_SheetSelectionChange(object Sh, Microsoft.Office.Interop.Excel.Range Target)
         {
+            Microsoft.Office.Interop.Excel.Range sel = null;
             try
             {
                 
                 // The active cell is read once here and released below, so everything in between
                 // uses this one reference.
-                Microsoft.Office.Interop.Excel.Range sel = objWB.Application.ActiveCell;
+                sel = objWB.Application.ActiveCell;
                 if (IsImportIntoCellBeingSelected)
                 {
                     if (IsRangeBeingSelected == false)
@@ -40,7 +41,7 @@ namespace BrivaRel
                     if (IsImportIntoCellBeingSelected == false)
                     {
                         // Events and screen updating are switched on at entry. A rejected
-                        // selection switches them off again; an accepted one leaves them on.
+                        // selection switches them off while moving to A1, then back on.
                         Globals.SSAddIn.Application.EnableEvents = true;     
                         Globals.SSAddIn.Application.ScreenUpdating = true;
 
@@ -58,10 +59,12 @@ namespace BrivaRel
                         if (ExcelWorksheetUtilities.IsFullRowOrFullColumnSelected(Target))
                         {
                             AddinUtilities.ShowWarningMsg("Selection of a full row or full column is unsafe. Select a range.");
+                            Globals.SSAddIn.Application.EnableEvents = false;
+                            Globals.SSAddIn.Application.ScreenUpdating = false;
                             ((Microsoft.Office.Interop.Excel.Worksheet)Sh).Cells[1, 1].Select();
 
-                            Globals.SSAddIn.Application.EnableEvents = false;
-                            Globals.SSAddIn.Application.ScreenUpdating = false;                            
+                            Globals.SSAddIn.Application.EnableEvents = true;
+                            Globals.SSAddIn.Application.ScreenUpdating = true;
                         }
                         else
                         {
@@ -89,6 +92,9 @@ namespace BrivaRel
                 // either disabled.
                 Globals.SSAddIn.Application.EnableEvents = true;
                 Globals.SSAddIn.Application.ScreenUpdating = true;
+
+                if (sel != null)
+                    AddinUtilities.FinalReleaseComObject(sel);
 
                 if (exc is TimeoutException)
                 {

@@ -313,7 +313,7 @@ namespace BrivaRel
                                         sourceRow = changedRangeRowBottom - top + 1 + 1;
                                     }
                                     listObject.ListColumns[formulaRelColumn].DataBodyRange.Rows[sourceRow].Copy();
-                                    Microsoft.Office.Interop.Excel.Range formulaRange = Globals.SSAddIn.Application.Worksheets[worksheetName].Range[Globals.SSAddIn.Application.Worksheets[worksheetName].Cells[top, formulaRelColumn], Globals.SSAddIn.Application.Worksheets[worksheetName].Cells[bottom, formulaRelColumn]];
+                                    Microsoft.Office.Interop.Excel.Range formulaRange = Globals.SSAddIn.Application.Worksheets[worksheetName].Range[Globals.SSAddIn.Application.Worksheets[worksheetName].Cells[top, readOnlyColMap.AbsoluteSheetColumnIndex], Globals.SSAddIn.Application.Worksheets[worksheetName].Cells[bottom, readOnlyColMap.AbsoluteSheetColumnIndex]];
                                     object p1 = formulaRange.PasteSpecial(Microsoft.Office.Interop.Excel.XlPasteType.xlPasteFormulas, Microsoft.Office.Interop.Excel.XlPasteSpecialOperation.xlPasteSpecialOperationNone);
                                     object p2 = formulaRange.PasteSpecial(Microsoft.Office.Interop.Excel.XlPasteType.xlPasteFormats, Microsoft.Office.Interop.Excel.XlPasteSpecialOperation.xlPasteSpecialOperationNone);
                                     AddinUtilities.FinalReleaseComObject(formulaRange);

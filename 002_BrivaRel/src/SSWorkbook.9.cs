@@ -51,11 +51,14 @@ namespace BrivaRel
                     // handling that called this check.
                     Globals.SSAddIn.Application.EnableEvents = false;
                     Globals.SSAddIn.Application.Undo();
-                    Globals.SSAddIn.Application.EnableEvents = true;
                 }
                 catch
                 {
                     LogHandler.LogInfoLevelDebug("Failed to undo after sheet with syntax problems found (.e.g somebody change a DYANMIC SETTING column or tried to insert new column)", MethodInfo.GetCurrentMethod().Name);
+                }
+                finally
+                {
+                    Globals.SSAddIn.Application.EnableEvents = true;
                 }
 
                 // Returns false even if the undo failed.

@@ -164,6 +164,8 @@ namespace BrivaRel
             }
             catch (Exception ex)
             {
+                Globals.SSAddIn.lstSSWorkbooks.Remove(this);
+
                 AddinUtilities.HandleError(ex.ToString(), System.Reflection.MethodBase.GetCurrentMethod().Name);
 
                 AddinUtilities.ShowWarningMsg("An error occurred while initializing the SQL Spreads add-in, " + "contact your database administator to report the problem.");
@@ -248,7 +250,7 @@ namespace BrivaRel
                                         objPersistedDocSettings.DatabaseConnection.SQLServerName, objPersistedDocSettings.DatabaseConnection.SQLUserName, ref strSQLPassword);
 
                                 SQLPasswordNotSavedInDocument = strSQLPassword;
-                                passwordTakenFromMachine = true;
+                                passwordTakenFromMachine = PasswordExists;
                             }
                         }
 
@@ -271,7 +273,8 @@ namespace BrivaRel
                                         // do not save password, if no password has been entered request it again.
                                         if (dlgDBConnection.strSQLPasswordNotSavedInDocument.Length == 0)
                                         {
-                                            bool dontCare = Init_OpenedSSWorkbook();
+                                            dlgDBConnection.Dispose();
+                                            return Init_OpenedSSWorkbook();
                                         }
                                     }
                                 }
@@ -279,11 +282,13 @@ namespace BrivaRel
                                 objPersistedDocSettings.DatabaseConnection = dlgDBConnection.objUpdatedDBConnection;
 
                                 SQLPasswordNotSavedInDocument = dlgDBConnection.strSQLPasswordNotSavedInDocument;
+                                dlgDBConnection.Dispose();
 
                             }
                             else
                             {
                                 LogHandler.LogInfo("UserCanceled", "dlgDatabaseConnection.Windows.Forms.DialogResult.Cancel - Loading and initializing the workbook was cancelled. Calling Excel.Workbook.Close()");
+                                dlgDBConnection.Dispose();
 
                                 // Set before Close() so the flag is already in effect while Excel
                                 // raises its close events.
@@ -378,6 +383,7 @@ namespace BrivaRel
                         NativeWindow winExcel = ExcelWorkbookUtilities.GetExcelWindow();
                         DialogResult dlgResult = objProgress.ShowDialog(winExcel);
                         winExcel.ReleaseHandle();
+                        objProgress.Dispose();
                     }
 
                 }

@@ -753,9 +753,9 @@ namespace BrivaRel
 
                     TreeNode objFilterTreeNode = new TreeNode(objTreeFilter.FilterName);
                     objFilterTreeNode.Name = objTreeFilter.FilterName;                    
-                    // Tag records whether the active sheet uses this filter. The coloring code
+                    // Tag records whether the active sheet does not use this filter. The coloring code
                     // later reads it to paint the whole filter gray.
-                    objFilterTreeNode.Tag = lstTreeFiltersCurrentSheet.Contains(objTreeFilter);
+                    objFilterTreeNode.Tag = !lstTreeFiltersCurrentSheet.Contains(objTreeFilter);
                     
                     // Rows are grouped by Gr1 to Gr5, with one representative row per distinct
                     // group value, in first-seen order. An empty group value means those rows are
@@ -1100,12 +1100,12 @@ namespace BrivaRel
 
                         if (objFilterNode != null)
                         {
-                            foreach (string item in objSelectedFilterValue.FilterValues.Split(new char[] { ',' }).ToList())
+                            foreach (string item in SplitQuotedFilterValues(objSelectedFilterValue.FilterValues))
                             {
                                 // Stored multi-select values are comma-separated and
-                                // single-quoted. Stripping the first and last character turns
+                                // single-quoted. Unquoting turns
                                 // "'FR'" into the node name "FR".
-                                string strNodeName = item.Substring(1, item.Length - 2);
+                                string strNodeName = item;
 
                                 TreeNode objFilterSubNode = objFilterNode.Nodes.Find(strNodeName, true).FirstOrDefault();
 
@@ -1148,6 +1148,40 @@ namespace BrivaRel
                 AddinUtilities.HandleError(ex.ToString(), MethodBase.GetCurrentMethod().Name);
                 AddinUtilities.ShowWarningMsg(Language.GenericError); /* Generic error */
             }
+        }
+
+        private static List<string> SplitQuotedFilterValues(string strValues)
+        {
+            List<string> lstValues = new List<string>();
+            System.Text.StringBuilder sbValue = new System.Text.StringBuilder();
+            bool blnInQuotes = false;
+            for (int i = 0; i < strValues.Length; i++)
+            {
+                char c = strValues[i];
+                if (c == '\'')
+                {
+                    if (blnInQuotes && i + 1 < strValues.Length && strValues[i + 1] == '\'')
+                    {
+                        sbValue.Append('\'');
+                        i++;
+                    }
+                    else
+                    {
+                        blnInQuotes = !blnInQuotes;
+                    }
+                }
+                else if (c == ',' && !blnInQuotes)
+                {
+                    lstValues.Add(sbValue.ToString());
+                    sbValue.Clear();
+                }
+                else
+                {
+                    sbValue.Append(c);
+                }
+            }
+            lstValues.Add(sbValue.ToString());
+            return lstValues;
         }
 
         private void ShowWaitCursor()
@@ -1401,9 +1435,9 @@ namespace BrivaRel
                     string strFilterName = "";
                     lstCellParameters.AddRange(CellParameter.GetCellParametersInQuery(objfilter.SQLQuery, objfilter.FilterName, ref strMessage));
 
-                    if (strFilterName.Length > 0)
+                    if (strMessage.Length > 0)
                     {
-                        _strErrorMsg = strFilterName;
+                        _strErrorMsg = strMessage;
                         return;
                     }
                 }

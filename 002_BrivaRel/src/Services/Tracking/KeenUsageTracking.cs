@@ -114,6 +114,10 @@ namespace BrivaRel.Services.Tracking
                     .ContinueWith(respTask =>
                     {
                         // V1.0.0. Didn't do anything if sent successfully or not. Only for sending
+                        if (respTask.Status == TaskStatus.RanToCompletion)
+                            respTask.Result.Dispose();
+                        request.Dispose();
+                        httpClient.Dispose();
                         return;
                     });
 

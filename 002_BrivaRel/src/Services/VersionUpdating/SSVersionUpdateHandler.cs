@@ -382,7 +382,7 @@ namespace BrivaRel.Services.VersionUpdating
 
                         if (shouldShowDesigner) 
                         {
-                            DisplayAvailableUpdate(true); // Shows the new version dialog
+                            DisplayAvailableUpdate(); // Shows the new version dialog
 
                             // Date and version are recorded only when the dialog appears, so the
                             // one-month count starts from the last display.

@@ -512,9 +512,11 @@ namespace BrivaRel
                     System.Drawing.Point location = gvSort.PointToClient(new System.Drawing.Point(e.X, e.Y));
                     int indexOfItemUnderMouseToDrop = gvSort.HitTest(location.X, location.Y).RowIndex;
 
-                    // Nothing moves when no row was picked, when the target is row 0, or when the
-                    // row is dropped on itself.
-                    if (selected_pos_list.Count == 0 || indexOfItemUnderMouseToDrop == 0 ||
+                    // Nothing moves when no row was picked, when the picked row or the target is
+                    // not a clause row, or when the row is dropped on itself.
+                    if (selected_pos_list.Count == 0 || indexOfItemUnderMouseToDrop < 0 ||
+                        indexOfItemUnderMouseToDrop >= gvSort.Rows.Count - 1 ||
+                        selected_pos_list[0] >= gvSort.Rows.Count - 1 ||
                         selected_pos_list[0] == indexOfItemUnderMouseToDrop )
                     {
                         gvSort.ClearSelection();

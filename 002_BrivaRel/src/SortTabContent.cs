@@ -507,7 +507,8 @@ namespace BrivaRel
                     int iTargetRowIndex = gvSort.HitTest(clientPoint.X, clientPoint.Y).RowIndex;
                     // Nothing is moved when no row was picked up, the drop is outside the rows, or
                     // a row is dropped on itself.
-                    if (selected_pos_list.Count == 0 || iTargetRowIndex == -1 || selected_pos_list[0] == iTargetRowIndex)
+                    if (selected_pos_list.Count == 0 || iTargetRowIndex == -1 || selected_pos_list[0] == iTargetRowIndex
+                        || selected_pos_list[0] == gvSort.Rows.Count - 1 || iTargetRowIndex == gvSort.Rows.Count - 1)
                     {
                         gvSort.ClearSelection();
                         selected_pos_list.Clear();

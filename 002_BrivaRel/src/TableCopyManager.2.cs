@@ -106,6 +106,7 @@ namespace BrivaRel
                     if (OnProcessingFinished != null)
                         OnProcessingFinished();
 
+                    return;
                 }
                 
 

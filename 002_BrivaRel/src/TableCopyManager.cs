@@ -114,6 +114,7 @@ namespace BrivaRel
                 {
                     ErrorMessage = parallelLog;
                     OnProcessingFinished?.Invoke();
+                    return;
 
                 }
 

@@ -290,7 +290,7 @@ namespace BrivaRel.Services.Tracking
                 // Not awaited. The response and any fault are ignored, so the catch only sees
                 // failures raised before the request starts.
                 Task taskSend = httpClient.SendAsync(req).ContinueWith(
-                    respTask => { return; 
+                    respTask => { if (respTask.Status == TaskStatus.RanToCompletion) respTask.Result.Dispose(); req.Dispose(); httpClient.Dispose(); return; 
                     });
 
 

@@ -49,7 +49,7 @@ namespace BrivaRel.Utilities
                 uriBuilder.Query += utmParameters;
             }
             else
-                uriBuilder.Query = uriBuilder.Query + '&' + utmParameters;
+                uriBuilder.Query = uriBuilder.Query.TrimStart('?') + '&' + utmParameters;
 
             return uriBuilder.ToString();
         }

@@ -96,9 +96,9 @@ namespace BrivaRel.Utilities
             //lastly rename Filter List in Preferences
             foreach (SSFilterSelectedValue objFilterSeVal in objDocSettings.lstLastSelectedFilterValues)
             {
-                // Matched with Contains, so any stored name that includes the old filter name is
+                // Matched on exact equality, so only the stored name equal to the old filter name is
                 // replaced by the whole new name.
-                if (objFilterSeVal.FilterName.Contains(OldFilter.FilterName))
+                if (objFilterSeVal.FilterName == OldFilter.FilterName)
                     objFilterSeVal.FilterName = NewFilter.FilterName;
             }
 

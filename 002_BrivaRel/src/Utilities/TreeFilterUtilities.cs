@@ -150,7 +150,7 @@ namespace BrivaRel.Utilities
             //Last Selected Filter
             foreach (SSFilterSelectedValue Item in objDocSettings.lstLastSelectedFilterValues)
             {
-                if (Item.FilterName.Contains(OldFilter.FilterName))
+                if (Item.FilterName == OldFilter.FilterName)
                 {
                     Item.FilterName = NewFilter.FilterName;
                 }

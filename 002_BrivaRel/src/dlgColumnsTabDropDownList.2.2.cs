@@ -59,9 +59,11 @@ namespace BrivaRel {
 					// The tables worker reads LookupInDatabase, so it has to be assigned before
 					// RunWorkerAsync.
 					objUpdatedLookupColumn.LookupInDatabase = comboDatabases.SelectedItem.ToString();
-					_bwGetTables.DoWork += new DoWorkEventHandler(bwGetTables_DoWork);
-					_bwGetTables.RunWorkerCompleted += new RunWorkerCompletedEventHandler(bwGetTables_RunWorkerCompleted);
-					_bwGetTables.RunWorkerAsync();
+					if (!_bwGetTables.IsBusy) {
+						_bwGetTables.DoWork += new DoWorkEventHandler(bwGetTables_DoWork);
+						_bwGetTables.RunWorkerCompleted += new RunWorkerCompletedEventHandler(bwGetTables_RunWorkerCompleted);
+						_bwGetTables.RunWorkerAsync();
+					}
 				}
 			} catch (Exception ex) {
 				AddinUtilities.HandleError(ex.ToString(), System.Reflection.MethodBase.GetCurrentMethod().Name);
@@ -172,6 +174,7 @@ namespace BrivaRel {
 				_strErrorMsg = strErrorMsg;
 			} catch (Exception ex) {
 				AddinUtilities.HandleError(ex.ToString(), System.Reflection.MethodBase.GetCurrentMethod().Name);
+				_strErrorMsg = ex.Message;
 				if (ex is TimeoutException) {
 					AddinUtilities.ShowWarningMsg("Connection is taking too long or offline. Please check your connection settings.");
 				} else {
@@ -330,9 +333,9 @@ namespace BrivaRel {
 						comboTables.DisplayMember = "SchemaAndName";
 						progressBar.Hide();
 						comboTables.Enabled = true;
-						// FindString returns -1 when nothing matches. The check is "> 0", so a
-						// match at index 0 also falls through to the foreign-key default.
-						if (_objExistingLookupColumn.LookupTable != null && comboTables.FindString(_objExistingLookupColumn.LookupTable.Name) > 0) {
+						// FindString returns -1 when nothing matches, and then the foreign-key
+						// default is used.
+						if (_objExistingLookupColumn.LookupTable != null && comboTables.FindString(_objExistingLookupColumn.LookupTable.SchemaAndName) >= 0) {
 							comboTables.Text = _objExistingLookupColumn.LookupTable.SchemaAndName;
 						} else {
 							// Without an existing table or an intra-server foreign key, no table
@@ -354,7 +357,7 @@ namespace BrivaRel {
 					comboTables.DisplayMember = "SchemaAndName";
 					progressBar.Hide();
 					comboTables.Enabled = true;
-					if (_objExistingLookupColumn.LookupTable != null && comboTables.FindString(_objExistingLookupColumn.LookupTable.Name) > 0) {
+					if (_objExistingLookupColumn.LookupTable != null && comboTables.FindString(_objExistingLookupColumn.LookupTable.SchemaAndName) >= 0) {
 						comboTables.Text = _objExistingLookupColumn.LookupTable.SchemaAndName;
 					} else {
 						SSForeignKey objForeignKey = _lstForeignKeys.Find(x => x.IsIntraServerLookup == true);

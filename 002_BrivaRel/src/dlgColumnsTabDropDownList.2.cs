@@ -85,7 +85,7 @@ namespace BrivaRel
             {
 
                 // Index 0 never starts a table load. Only a selection at index 1 or higher does.
-                if (this.comboDatabases.SelectedIndex > 0)
+                if (this.comboDatabases.SelectedIndex > 0 && !_bwGetTables.IsBusy)
                 {
                     progressBar.Show();                    
                     // LookupInDatabase is set before the worker starts because bwGetTables_DoWork
@@ -234,6 +234,7 @@ namespace BrivaRel
             {
                 {
                     AddinUtilities.HandleError(ex.ToString(), System.Reflection.MethodBase.GetCurrentMethod().Name);
+                    _strErrorMsg = ex.Message;
                     if (ex is System.TimeoutException)
                     {
                         AddinUtilities.ShowWarningMsg(Constants.SS_Error_SQLConnectionTimeOut);
@@ -513,7 +514,7 @@ namespace BrivaRel
 
                                                             _lstTablesInSelectedDB =(List<TableInfo>)e.Result;                                                            
                                                             comboTables.DataSource = _lstTablesInSelectedDB;
-                                                            comboTables.DisplayMember = "SchemAndName";
+                                                            comboTables.DisplayMember = "SchemaAndName";
                                                             progressBar.Hide();
                                                             
                                                             comboTables.Enabled = true;
@@ -527,9 +528,9 @@ namespace BrivaRel
                                                             {
                                                                 // FindString is a case-insensitive prefix match on
                                                                 // each item's displayed text. So the existing
-                                                                // table's Name only has to match the start of an
+                                                                // table's SchemaAndName only has to match the start of an
                                                                 // item's text, and -1 means no match.
-                                                                if (comboTables.FindString(_objExistingLookupColumn.LookupTable.Name) != -1)
+                                                                if (comboTables.FindString(_objExistingLookupColumn.LookupTable.SchemaAndName) != -1)
                                                                 {comboTables.Text = _objExistingLookupColumn.LookupTable.SchemaAndName;}
                                                                 else
                                                                 {
@@ -564,13 +565,13 @@ namespace BrivaRel
 
                     _lstTablesInSelectedDB = (List<TableInfo>)e.Result;
                     comboTables.DataSource = _lstTablesInSelectedDB;
-                    comboTables.DisplayMember = "SchemAndName";
+                    comboTables.DisplayMember = "SchemaAndName";
                     progressBar.Hide();
 
                     comboTables.Enabled = true;
                     // Same rule as the invoked branch, folded into one condition: the existing
                     // table wins only if FindString locates it.
-                    if (_objExistingLookupColumn.LookupTable != null && comboTables.FindString(_objExistingLookupColumn.LookupTable.Name) != -1)
+                    if (_objExistingLookupColumn.LookupTable != null && comboTables.FindString(_objExistingLookupColumn.LookupTable.SchemaAndName) != -1)
                     { comboTables.Text = _objExistingLookupColumn.LookupTable.SchemaAndName; }
                     else
                     {

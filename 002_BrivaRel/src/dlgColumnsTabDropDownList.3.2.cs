@@ -83,13 +83,13 @@ namespace BrivaRel
                             comboKeyColumn.Text = objLocalFieldMatchWebField.DatabaseColumnName;
                         }
 
-                        // This runs after the name match and replaces it when found, so the first
-                        // column ending in "id" wins (e.g. "CustomerID" ends in "ID", which
-                        // lowercases to "id"). The length check keeps Substring from throwing on
-                        // names shorter than two characters.
+                        // Only when the name match found nothing, the first column ending in "id"
+                        // is taken (e.g. "CustomerID" ends in "ID", which lowercases to "id"). The
+                        // length check keeps Substring from throwing on names shorter than two
+                        // characters.
                         DatabaseColumnInfo objEndsColumnNameID = _lstTableColumns.Find(x => x.DatabaseColumnName.Length >= 2 && x.DatabaseColumnName.Substring(x.DatabaseColumnName.Length - 2, 2).ToLower() == "id");
 
-                        if (objEndsColumnNameID != null)
+                        if (objLocalFieldMatchWebField == null && objEndsColumnNameID != null)
                         {
                             comboKeyColumn.Text = objEndsColumnNameID.DatabaseColumnName;
                         }
@@ -124,7 +124,7 @@ namespace BrivaRel
                     {
                         comboText1Column.Text = objNameTextColumn.DatabaseColumnName;
                     }
-                    else if (lstTextDBColumns.Count > 1)
+                    else if (lstTextDBColumns.Count > 0)
                     {
                         comboText1Column.Text = lstTextDBColumns.First().DatabaseColumnName;
                     }
@@ -181,11 +181,11 @@ namespace BrivaRel
                 AddinUtilities.HandleError(ex.ToString(), MethodBase.GetCurrentMethod().Name);
                 if (ex is System.TimeoutException)
                 {
-                    AddinUtilities.ShowWarningMsg(ErrorMessages.DatabaseConnectionTimeoutError);
+                    _strErrorMsg = ErrorMessages.DatabaseConnectionTimeoutError;
                 }
                 else
                 {
-                    AddinUtilities.ShowWarningMsg(ErrorMessages.DatabaseMetadataNeededError);
+                    _strErrorMsg = ErrorMessages.DatabaseMetadataNeededError;
                 }
             }
         }

@@ -113,7 +113,7 @@ namespace BrivaRel
                 // names are joined with no separator, so Name and Code give [idxUniqueNameCode].
                 string strIndexName = "[idxUnique" + String.Join("", lstTextColumns).Replace("]", "]]") + "]";
                 string strDDLSQLQuery = "CREATE UNIQUE INDEX " + strIndexName + " ON [" +
-                    strDatabase.Replace("]", "]]") + "].[" + strSchema.Replace("]", "]]") + "].[" + strTable.Replace("]", "]]") + "] (" + strORDERBYClause;
+                    strDatabase.Replace("]", "]]") + "].[" + strSchema.Replace("]", "]]") + "].[" + strTable.Replace("]", "]]") + "] (" + strORDERBYClause + ")";
 
                 bool ExecutionSuccess = false;
                 var task = Task.Run(() => ExecutionSuccess = ExecuteSQL.ExecuteSQLNonQuery(strDDLSQLQuery, ref strErrorMessage, objDBConnection, strPassword));

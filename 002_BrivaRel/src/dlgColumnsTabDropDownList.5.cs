@@ -217,15 +217,17 @@ namespace BrivaRel
 
                 SSWorkbook ssWorkbook = SSWorkbookUtilities.GetActiveSSWorkbook(Globals.SSAddIn.Application.ActiveWorkbook);
                 List<string> sheetNames = ExcelWorkbookUtilities.GetVisibleSheetsInActiveWorkbook();
-                dlgInsertParameter insertParameter = new dlgInsertParameter(ssFilterColumns, ssWorkbook.objPersistedDocSettings.lstSSImportFilters, sheetNames, dlgInsertParameter.InsertFromDialog.DropDownList);
-                DialogResult result = insertParameter.ShowDialog();
-
-                if (insertParameter.DialogResult == DialogResult.OK)
+                using (dlgInsertParameter insertParameter = new dlgInsertParameter(ssFilterColumns, ssWorkbook.objPersistedDocSettings.lstSSImportFilters, sheetNames, dlgInsertParameter.InsertFromDialog.DropDownList))
                 {
-                    // Paste inserts at the caret and replaces any selected text, so the user's
-                    // existing filter text is kept.
-                    txtFilter.Paste(insertParameter.InsertedParameter);
-                    txtFilter.Focus();
+                    DialogResult result = insertParameter.ShowDialog();
+
+                    if (insertParameter.DialogResult == DialogResult.OK)
+                    {
+                        // Paste inserts at the caret and replaces any selected text, so the user's
+                        // existing filter text is kept.
+                        txtFilter.Paste(insertParameter.InsertedParameter);
+                        txtFilter.Focus();
+                    }
                 }
             }
             catch (Exception ex)

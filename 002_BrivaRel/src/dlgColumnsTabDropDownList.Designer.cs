@@ -68,7 +68,7 @@ namespace BrivaRel
 
                                 DatabaseColumnInfo objKeyColOption2 = _lstTableColumns.Find(x => x.DatabaseColumnName.Length >= 2 && x.DatabaseColumnName.Substring(x.DatabaseColumnName.Length - 2, 2).ToLower() == "id");
 
-                                if (objKeyColOption2 != null)
+                                if (objKeyCol == null && objKeyColOption2 != null)
                                 {
                                     comboKeyColumn.Text = objKeyColOption2.DatabaseColumnName;
                                 }
@@ -196,6 +196,12 @@ namespace BrivaRel
                     }
                     else
                     {
+                        if (e.Result == null)
+                        {
+                            progressBar.Hide();
+                            return;
+                        }
+
                         List<string> lstUniqueValues = (List<string>)e.Result;
 
                         string strTextValues = "";

@@ -267,6 +267,7 @@ namespace BrivaRel
                     txtFilter.Paste(dlgParams.InsertedParameter);
                     txtFilter.Focus();
                 }
+                dlgParams.Dispose();
             }
             catch (Exception ex)
             {

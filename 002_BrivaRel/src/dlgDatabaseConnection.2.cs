@@ -778,6 +778,7 @@ namespace BrivaRel
             }
             catch
             {
+                _bConnectionSucceeded = false;
                 LogHandler.LogInfoLevelHigh("Error testing DB connection. Please contact support.", MethodBase.GetCurrentMethod().Name);
             }
         }
@@ -964,6 +965,7 @@ namespace BrivaRel
                             else
                                 lstLocalServerInstances.Add(Environment.MachineName + @"\" + instanceName);
                         }
+                        instanceKey.Dispose();
                     }
 
                     // An instance listed under both keys is added once per key.
@@ -977,6 +979,7 @@ namespace BrivaRel
                             else
                                 lstLocalServerInstances.Add(Environment.MachineName + @"\" + instanceName);
                         }
+                        serverKey.Dispose();
                     }
                 }
 

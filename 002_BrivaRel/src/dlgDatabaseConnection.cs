@@ -451,6 +451,7 @@ namespace BrivaRel
                     this.objUpdatedDBConnection.iExecutionTimeout = objdlgAdv.iExecutionTimeout;
                     this.objUpdatedDBConnection.DefaultDatabase = objdlgAdv.strDefaultDatabase;
                 }
+                objdlgAdv.Dispose();
             }
             catch (Exception ex)
             {
@@ -788,9 +789,8 @@ namespace BrivaRel
                 string strSqlConn = this.objUpdatedDBConnection.GetConnectionString(this.strSQLPasswordNotSavedInDocument);
 
                 // Only SqlException counts as a failed connection, and its first error message is
-                // what the user sees. Any other exception goes to the outer catch, which logs it
-                // and leaves _bConnectionSucceeded and _connectionFailedMsg as they were before
-                // this run.
+                // what the user sees. Any other exception goes to the outer catch, which logs it,
+                // marks the test as failed and keeps its message in _connectionFailedMsg.
                 try
                 {
                     using (SqlConnection conn = new SqlConnection(strSqlConn))
@@ -808,8 +808,10 @@ namespace BrivaRel
                     this._connectionFailedMsg = sqlEx.Errors[0].Message;
                 }
             }
-            catch
+            catch (Exception ex)
             {
+                this._bConnectionSucceeded = false;
+                this._connectionFailedMsg = ex.Message;
                 LogHandler.LogInfoLevelHigh("Cancelled by user.", System.Reflection.MethodBase.GetCurrentMethod().Name);
             }
         }
@@ -908,7 +910,8 @@ namespace BrivaRel
                     }
                     else
                     {
-                        // The message is the first SqlException error captured in DoWork.
+                        // The message is the first SqlException error, or the message of any
+                        // other exception, captured in DoWork.
                         this.HideTestingConnectionControls();
                         AddinUtilities.ShowWarningMsg(this, "Error while connecting to server:\n\n" + this._connectionFailedMsg);
                     }
@@ -1004,6 +1007,7 @@ namespace BrivaRel
                                 lstServers.Add(Environment.MachineName + @"\" + instanceName);
                             }
                         }
+                        instanceKey.Dispose();
                     }
 
 
@@ -1024,6 +1028,7 @@ namespace BrivaRel
                                 lstServers.Add(Environment.MachineName + @"\" + dmInstanceName);
                             }
                         }
+                        dmInstanceKey.Dispose();
                     }
                 }
                 return lstServers;

@@ -139,13 +139,15 @@ namespace BrivaRel
                     // The new password is compared against the persisted value, not the
                     // DesignModePassword property, so edits made during this dialog cannot hide a
                     // change.
-                    dlgConfirmDesignModePassword dlgConfirmDesignerPwd = new dlgConfirmDesignModePassword(txtDesignerPassword.Text);
-                    DialogResult confirmResult = dlgConfirmDesignerPwd.ShowDialog();
-                    if (dlgConfirmDesignerPwd.DialogResult != System.Windows.Forms.DialogResult.OK)
+                    using (dlgConfirmDesignModePassword dlgConfirmDesignerPwd = new dlgConfirmDesignModePassword(txtDesignerPassword.Text))
                     {
-                        // Returning before any property is assigned leaves every setting as
-                        // loaded. btnOk sets no DialogResult of its own, so the form stays open.
-                        return;
+                        DialogResult confirmResult = dlgConfirmDesignerPwd.ShowDialog();
+                        if (dlgConfirmDesignerPwd.DialogResult != System.Windows.Forms.DialogResult.OK)
+                        {
+                            // Returning before any property is assigned leaves every setting as
+                            // loaded. btnOk sets no DialogResult of its own, so the form stays open.
+                            return;
+                        }
                     }
 
                 }
@@ -214,16 +216,18 @@ namespace BrivaRel
                 return;
             }
 
-            dlgEditAfterSaveSQLQuery dlgeditAfterSaveSQLQuery = new dlgEditAfterSaveSQLQuery(_objPersistedDocSettings, _SQLPasswordNotSavedInDocument);
-            DialogResult = System.Windows.Forms.DialogResult.Cancel;
-            dlgeditAfterSaveSQLQuery.ShowDialog(this);
-
-            // objUpdatedPostSaveSQLSetting is kept only when the editor returns OK. Otherwise any
-            // earlier value stays.
-            if (dlgeditAfterSaveSQLQuery.DialogResult == System.Windows.Forms.DialogResult.OK)
+            using (dlgEditAfterSaveSQLQuery dlgeditAfterSaveSQLQuery = new dlgEditAfterSaveSQLQuery(_objPersistedDocSettings, _SQLPasswordNotSavedInDocument))
             {
-                // keep the updated post-save SQL settings
-                objUpdatedPostSaveSQLSetting = dlgeditAfterSaveSQLQuery.objUpdatedPostSaveSQLSetting;
+                DialogResult = System.Windows.Forms.DialogResult.None;
+                dlgeditAfterSaveSQLQuery.ShowDialog(this);
+
+                // objUpdatedPostSaveSQLSetting is kept only when the editor returns OK. Otherwise any
+                // earlier value stays.
+                if (dlgeditAfterSaveSQLQuery.DialogResult == System.Windows.Forms.DialogResult.OK)
+                {
+                    // keep the updated post-save SQL settings
+                    objUpdatedPostSaveSQLSetting = dlgeditAfterSaveSQLQuery.objUpdatedPostSaveSQLSetting;
+                }
             }
         }
 

@@ -126,12 +126,10 @@ namespace BrivaRel
             
             chkReplaceNullWithZeros.Checked = ReplaceNullWithEmptyDefaultValue;
             
-            if (_bShowHiddenSettings)
+            if (!_bShowHiddenSettings)
             {   
                 chkReplaceNullWithZeros.Visible = false;
             }
-
-            btnAfterSaveSQL.Visible = string.IsNullOrWhiteSpace(_objPersistedDocSettings.PostSaveSQLSetting.SQLQueryText);
         }
 
         private void btnOk_Click(object sender, EventArgs e)
@@ -142,7 +140,7 @@ namespace BrivaRel
                 //if not ( different or new ) ask for confirmation
                 if (txtDesignerPassword.Text != _objPersistedDocSettings.DesignModePassword)
                 {
-                    dlgConfirmDesignModePassword d = new dlgConfirmDesignModePassword(txtDesignerPassword.Text);
+                    using dlgConfirmDesignModePassword d = new dlgConfirmDesignModePassword(txtDesignerPassword.Text);
                     if (d.ShowDialog() != DialogResult.OK)
                     {
                         // If the confirmation is cancelled, the dialog stays open and no property
@@ -224,6 +222,7 @@ namespace BrivaRel
             {
                 objUpdatedPostSaveSQLSetting = objEditAfterSaveSQLQueryForm.objUpdatedPostSaveSQLSetting;
             }
+            objEditAfterSaveSQLQueryForm.Dispose();
         }
                
         #endregion

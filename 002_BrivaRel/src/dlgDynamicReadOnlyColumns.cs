@@ -32,6 +32,7 @@ namespace BrivaRel
         private int _selectedWorksheetIndex { get; set; }
         private List<string> _initialDynamicReadOnlyWorksheets { get; set; }
         private string _initialNamedRangeOfDynamicReadOnlyColumns { get; set; }
+        private bool _setNamedRangeFailed { get; set; }
 
         public dlgDynamicReadOnlyColumns()
         {
@@ -74,7 +75,13 @@ namespace BrivaRel
                     AddinUtilities.ShowWarningMsg(strValidation);
                     return;
                 }
+                _setNamedRangeFailed = false;
                 UpdateDynamicReadOnlyColumns();
+                if (_setNamedRangeFailed)
+                {
+                    DialogResult = DialogResult.None;
+                    return;
+                }
 
                 // UpdatedByUser is true only when a named range is still assigned after the
                 // update.
@@ -158,9 +165,9 @@ namespace BrivaRel
                 // CancelButton.
                 if (DialogResult == DialogResult.Cancel)
                 {
-                    _objDesignerSetting.DynamicReadOnlyColumnsNamedRange = _initialNamedRangeOfDynamicReadOnlyColumns;
                     if (_initialNamedRangeOfDynamicReadOnlyColumns == "")
                         DeleteNamedRange();
+                    _objDesignerSetting.DynamicReadOnlyColumnsNamedRange = _initialNamedRangeOfDynamicReadOnlyColumns;
                 }
             }
             catch (Exception ex)
@@ -330,14 +337,14 @@ namespace BrivaRel
                 //Get the displayed worksheet
 
                 namedRangeWS = Globals.SSAddIn.Application.Worksheets[(string)selectedItem?.GetType().GetProperty("Value")?.GetValue(selectedItem)];
-                namedRange = namedRangeWS.Range[txtReadOnlyColumns.Text.ToUpper(), Type.Missing];
+                namedRange = namedRangeWS.Range[txtReadOnlyColumns.Text.ToUpper() + ":" + txtReadOnlyColumns.Text.ToUpper(), Type.Missing];
 
                 //Create the named range now
                 var strGUID = ReservedNamedRanges.DynamicReadOnlyPrefix + Guid.NewGuid().ToString("N");
-                // The address is stored in R1C1 form. The last argument controls whether the name
+                // The address is stored in A1 form. The last argument controls whether the name
                 // is visible in Excel.
                 _SSWorkbook.objWB.Names.Add(strGUID, "='" + (string)selectedItem?.GetType().GetProperty("Value")?.GetValue(selectedItem)
-                    + "'!" + namedRange.Address[Type.Missing, Type.Missing, Excel.XlReferenceStyle.xlR1C1
+                    + "'!" + namedRange.Address[Type.Missing, Type.Missing, Excel.XlReferenceStyle.xlA1
                         , Type.Missing, Type.Missing], Globals.SSAddIn.ShowHiddenNamedRangedForDebugging);
 
                 _objDesignerSetting.DynamicReadOnlyColumnsNamedRange = strGUID;
@@ -348,6 +355,7 @@ namespace BrivaRel
             catch (Exception ex)
             {
                 AddinUtilities.HandleError(ex.ToString(), MethodBase.GetCurrentMethod().Name);
+                _setNamedRangeFailed = true;
                 AddinUtilities.ShowWarningMsg("Error adding dynamic readonly columns to worksheet");
                 AddinUtilities.FinalReleaseComObject(namedRangeWS);
                 AddinUtilities.FinalReleaseComObject(namedRange);
@@ -374,7 +382,7 @@ namespace BrivaRel
                              namedRangeName.RefersToRange.Parent.Name) ||
                             (designerSetting.ManagedSheetName == _objDesignerSetting.ManagedSheetName)))
                     {
-                        _SSWorkbook.objWB.Names.Item(_objDesignerSetting.DynamicReadOnlyColumnsNamedRange
+                        _SSWorkbook.objWB.Names.Item(designerSetting.DynamicReadOnlyColumnsNamedRange
                             , Type.Missing, Type.Missing).Delete();
                         designerSetting.DynamicReadOnlyColumnsNamedRange = "";
                         break;

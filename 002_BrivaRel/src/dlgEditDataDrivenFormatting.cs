@@ -254,6 +254,7 @@ namespace BrivaRel
                     updatedDataDrivenProtection.UnprotectedColumnsIsTransparent = objChangeColors.UnlockedColumnsTransparent;
                     updatedDataDrivenProtection.ProtectedRowsIsTransparent = objChangeColors.LockedRowsTransparent;
                 }
+                objChangeColors.Dispose();
                 
                 
             }

@@ -21,7 +21,12 @@ namespace BrivaRel {
                     chkLstSheets.Items.Add(item);
                 }
 
-                currentDataProcessingScript.lstSheetsToExecute.ForEach(x => chkLstSheets.SetItemChecked(chkLstSheets.Items.IndexOf(x), true));
+                currentDataProcessingScript.lstSheetsToExecute.ForEach(x => {
+                    int index = chkLstSheets.Items.IndexOf(x);
+                    if (index >= 0) {
+                        chkLstSheets.SetItemChecked(index, true);
+                    }
+                });
             } catch (Exception ex) {
                 AddinUtilities.HandleError(ex.ToString(), System.Reflection.MethodInfo.GetCurrentMethod().Name);
                 AddinUtilities.ShowWarningMsg("An error occurred while executing the request.");
@@ -36,12 +41,12 @@ namespace BrivaRel {
                 if (firstDisappearanceOfDocPattern == -1) {
                     switch (checkState) {
                         case CheckState.Unchecked:
-                            return " (Doc)";
+                            return sheetNameDisplayedInCheckedListBox + " (Doc)";
                     }
                 }
 
                 if (firstDisappearanceOfProfPattern == -1 && checkState == CheckState.Unchecked) {
-                    return " (Prof)";
+                    return sheetNameDisplayedInCheckedListBox + " (Prof)";
                 }
                 return sheetNameDisplayedInCheckedListBox;
 

@@ -455,7 +455,7 @@ namespace BrivaRel
             // 
             this.grpSelectedTable.Controls.Add(this.grpEditTable);
             this.grpSelectedTable.Controls.Add(this.lblDatabaseAndTable);
-            this.grpSelectedTable.Controls.Add(this.btnOk);
+            this.splitContainer1.Panel2.Controls.Add(this.btnOk);
             this.grpSelectedTable.Location = new System.Drawing.Point(281, 15);
             this.grpSelectedTable.Name = "grpSelectedTable";
             this.grpSelectedTable.Size = new System.Drawing.Size(765, 514);

@@ -187,7 +187,7 @@ namespace BrivaRel
                 // The clear-filter picture hides only when both filter boxes are empty.
                 if ((txtDatabaseFilter.Text.Length == 0))
                 {
-                    if (txtTableFilter.Text.Length == 0)
+                    if (txtTableFilter.Text.Length == 0 || txtTableFilter.Text == "<Type name to filter list of tables>")
                     {
                         if (picShowDBFilter.Visible)
                         {

@@ -44,16 +44,18 @@ namespace BrivaRel
                 // The label reads "database.schema.table", so dropping the "database." prefix
                 // leaves the key that TableInfo.SchemaAndName is matched on, e.g.
                 // "Sales.dbo.Orders" gives "dbo.Orders".
-                var schemaAndName = lblDatabaseAndTable.Text.Replace(databaseName + ".", string.Empty);
+                var schemaAndName = lblDatabaseAndTable.Text.StartsWith(databaseName + ".") ? lblDatabaseAndTable.Text.Substring(databaseName.Length + 1) : lblDatabaseAndTable.Text;
                 // First throws when no table matches; the outer catch reports it as a failed
                 // rename.
                 currentTable = databaseInfo.Tables.First(t => t.SchemaAndName == schemaAndName);
 
                 var dlg = new dlgRenameExistingTable(databaseName, currentTable.Schema, currentTable.Name);
                 DialogResult result = dlg.ShowDialog(this);
-                if (dlg.DialogResult == DialogResult.OK)
+                var dlgNewTableName = dlg.NewTableName;
+                dlg.Dispose();
+                if (result == DialogResult.OK)
                 {
-                    var newTableName = dlg.NewTableName;
+                    var newTableName = dlgNewTableName;
 
                     // An empty string means success. Both catch blocks set non-empty text, and the
                     // Length test below relies on that.
@@ -79,7 +81,7 @@ namespace BrivaRel
                     }
                     catch (SqlException exSQL)
                     {
-                        string strError = "Failed to rename table. Error #" + exSQL.Errors[0].LineNumber + ", " + exSQL.Errors[0].Message + ", " + Environment.NewLine + Environment.NewLine + queryString;
+                        string strError = "Failed to rename table. Error #" + exSQL.Errors[0].Number + ", " + exSQL.Errors[0].Message + ", " + Environment.NewLine + Environment.NewLine + queryString;
                         LogHandler.LogInfoLevelDebug(strError, MethodBase.GetCurrentMethod().Name);
 
                         errorMessage = "Failed to rename" + Environment.NewLine + Environment.NewLine + exSQL.Errors[0].Message;
@@ -101,7 +103,22 @@ namespace BrivaRel
                     }
                     else
                     {
-                        master.CommitTransaction();
+                        try
+                        {
+                            master.CommitTransaction();
+                        }
+                        catch
+                        {
+                            try
+                            {
+                                master.RollbackTransaction();
+                            }
+                            finally
+                            {
+                                master.Close();
+                            }
+                            throw;
+                        }
                         master.Close();
 
                         // The cached table name and the label text change together, because later
@@ -225,7 +242,7 @@ namespace BrivaRel
             }
             var databaseName = lblDatabaseAndTable.Tag.ToString();
             var selectedDatabaseRecord = _lstDatabasesAndTablesOnServer.FirstOrDefault(d => d.Name == databaseName);
-            var schemaAndName = lblDatabaseAndTable.Text.Replace(databaseName + ".", string.Empty);
+            var schemaAndName = lblDatabaseAndTable.Text.StartsWith(databaseName + ".") ? lblDatabaseAndTable.Text.Substring(databaseName.Length + 1) : lblDatabaseAndTable.Text;
             var selectedTable = selectedDatabaseRecord.Tables.FirstOrDefault(t => t.SchemaAndName == schemaAndName);
 
             // The database is saved as last used before any change runs, so it is kept even if the

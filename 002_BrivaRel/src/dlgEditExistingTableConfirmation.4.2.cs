@@ -99,8 +99,15 @@ namespace BrivaRel
 
                 Microsoft.Data.SqlClient.SqlConnection objDatabaseConnection = AddinUtilities.GetDatabaseConnection(_objDBConnection, databaseName);
 
-                List<GarvaNor.DatabaseColumnInfo> lstColumns = await GarvaNor.GetDatabaseColumnInfoAsync(objDatabaseConnection, tableSchema, tableName);
-                objDatabaseConnection.Close();
+                List<GarvaNor.DatabaseColumnInfo> lstColumns;
+                try
+                {
+                    lstColumns = await GarvaNor.GetDatabaseColumnInfoAsync(objDatabaseConnection, tableSchema, tableName);
+                }
+                finally
+                {
+                    objDatabaseConnection.Close();
+                }
 
                 foreach (GarvaNor.DatabaseColumnInfo objColumn in lstColumns)
                 {
@@ -119,6 +126,7 @@ namespace BrivaRel
             }
             catch (Exception exc)
             {
+                gvTableColumns.Invoke((Action)(() => { gvTableColumns.SelectionChanged -= gvTableColumns_SelectionChanged; gvTableColumns.SelectionChanged += gvTableColumns_SelectionChanged; }));
                 AddinUtilities.HandleError(exc.ToString(), MethodBase.GetCurrentMethod().Name);
                 AddinUtilities.ShowWarningMsg("This table could not be loaded");
             }

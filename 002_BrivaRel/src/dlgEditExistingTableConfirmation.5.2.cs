@@ -68,6 +68,9 @@ namespace BrivaRel
                     _lstDatabasesAndTablesOnServer.Add(objNewDatabase);
                 }
 
+                if (strTableErrorMsg.Length > 0)
+                    AddinUtilities.ShowInfoMsg("Unable to retrieve database table metadata:" + Environment.NewLine + Environment.NewLine + strTableErrorMsg);
+
                 PopulateDatabaseTreeView();
                 lblSqlServer.Text = _objDBConnection.SQLServerName;
 
@@ -90,7 +93,7 @@ namespace BrivaRel
             try
             {
                 // If the database or table is not in the cached list, this throws. The catch then
-                // only re-enables the tree.
+                // reports the error and re-enables the tree.
                 var objTable = _lstDatabasesAndTablesOnServer.FirstOrDefault(x => x.DatabaseName == databaseName).Tables
                     .First(x => x.Schema == tableSchema && x.Name == tableName);
 
@@ -125,11 +128,11 @@ namespace BrivaRel
                 foreach (var objDatabaseColumn in _columnsOnServer)
                 {
                     if (objDatabaseColumn.ColumnType == DatabaseColumnTypes.nvarchar ||
-                        objDatabaseColumn.ColumnType == DatabaseColumnTypes.varbinary)
+                        objDatabaseColumn.ColumnType == DatabaseColumnTypes.nchar)
                     {
                         if (objDatabaseColumn.Length > 0) // i.e. -1 = max
                         {
-                            // For nvarchar and varbinary, a positive length is halved, e.g. 100
+                            // For nvarchar and nchar, a positive length is halved, e.g. 100
                             // becomes 50. The value -1, which stands for max, is kept as it is.
                             objDatabaseColumn.Length /= 2;
                         }
@@ -184,8 +187,9 @@ namespace BrivaRel
                 lboValidationErrors.Visible = false;
                 lboValidationErrors.Items.Clear();
             }
-            catch
+            catch (Exception ex)
             {
+                AddinUtilities.ShowInfoMsg("Unable to display the table structure:" + Environment.NewLine + Environment.NewLine + ex.Message);
                 tvDatabaseAndTables.Enabled = true;
             }
             finally

@@ -88,7 +88,8 @@ namespace BrivaRel
                             {
                                 string savedPassword = "";
                                 bool hasSavedPassword = Globals.SSAddIn.objPersistedApplicationSettings.LastUsedSQLServerInstances.DoesSavedPasswordExists(_objDBConnection.SQLServerName, _objDBConnection.SQLUserName, ref savedPassword);
-                                _SQLPasswordNotSavedInDocument = savedPassword;
+                                if (hasSavedPassword)
+                                    _SQLPasswordNotSavedInDocument = savedPassword;
                             }
                         }
                     }
@@ -113,6 +114,7 @@ namespace BrivaRel
                             _objDBConnection = dlgForm.objUpdatedDBConnection;
                             _SQLPasswordNotSavedInDocument = dlgForm.strSQLPasswordNotSavedInDocument;
                         }
+                        dlgForm.Dispose();
                     }
                 }
                 //ColumnDataType
@@ -323,12 +325,12 @@ namespace BrivaRel
                     // Text holds the database name, a dot, then the table's schema and name. For
                     // example, Tag "Sales" and Text "Sales.dbo.Orders" give "dbo.Orders", which is
                     // matched against TableInfo.Name.
-                    string schemaAndName = lblDatabaseAndTable.Text.Replace(databaseName + ".", string.Empty);
+                    string schemaAndName = lblDatabaseAndTable.Text.StartsWith(databaseName + ".") ? lblDatabaseAndTable.Text.Substring(databaseName.Length + 1) : lblDatabaseAndTable.Text;
                     TableInfo extable = table.Tables.FirstOrDefault(x => x.Name == schemaAndName);
                     GetColumnsAsync(databaseName, extable.Schema, extable.Name);
                 }
 
-                DialogResult = DialogResult.OK;
+                DialogResult = DialogResult.None;
             }
             catch (Exception ex)
             {

@@ -175,7 +175,10 @@ namespace BrivaRel
                             {
                                 string strSQlPasswordSavedOnMachine = string.Empty;
                                 bool doesPasswordExists = Globals.SSAddIn.objPersistedApplicationSettings.LastUsedSQLServerInstances.DoesSavedPasswordExists(_objDBConnection.SQLServerName, _objDBConnection.SQLUserName, ref strSQlPasswordSavedOnMachine);
-                                _SQLPasswordNotSavedInDocument = strSQlPasswordSavedOnMachine;
+                                if (doesPasswordExists)
+                                {
+                                    _SQLPasswordNotSavedInDocument = strSQlPasswordSavedOnMachine;
+                                }
                             }
                         }
                     }
@@ -199,6 +202,7 @@ namespace BrivaRel
                             _objDBConnection = objSQLServerPassword.objUpdatedDBConnection;
                             _SQLPasswordNotSavedInDocument = objSQLServerPassword.strSQLPasswordNotSavedInDocument;
                         }
+                        objSQLServerPassword.Dispose();
                     }
                 }
 
@@ -400,7 +404,7 @@ namespace BrivaRel
                     String selectedDatabaseName = lblDatabaseAndTable.Tag.ToString();
                     GarvaNor.DatabaseInfo objSelectedDatabase = _lstDatabasesAndTablesOnServer.FirstOrDefault(x => x.Name == selectedDatabaseName);
                     //displays SchemaName.TableName
-                    string strSelectedDatabaseAndTable = lblDatabaseAndTable.Text.Replace(selectedDatabaseName + ".", string.Empty);
+                    string strSelectedDatabaseAndTable = lblDatabaseAndTable.Text.StartsWith(selectedDatabaseName + ".") ? lblDatabaseAndTable.Text.Substring(selectedDatabaseName.Length + 1) : lblDatabaseAndTable.Text;
                     GarvaNor.TableInfo objSelectedTable = objSelectedDatabase.Tables.FirstOrDefault(x => x.SchemaAndName == strSelectedDatabaseAndTable);
                     RetrieveTableColumns(selectedDatabaseName, objSelectedTable.Schema, objSelectedTable.Name);
                 }

@@ -146,7 +146,7 @@ namespace BrivaRel
                     DatabaseColumnInfo dciMappedColumn = this._lstTableColumns.Find(delegate (DatabaseColumnInfo x) { return x.DatabaseColumnName == dtrMapping.Cells[DATABASE_COLUMN_HEADER_TEXT].Value.ToString(); });
 
                     int intColumnLength = dciMappedColumn.Length;
-                    if (dciMappedColumn.ColumnType.ToString().Substring(0, 4).ToLower() == "nchar" && dciMappedColumn.Length != -1)
+                    if (dciMappedColumn.ColumnType.ToString().ToLower().StartsWith("nchar") && dciMappedColumn.Length != -1)
                     {
                         intColumnLength = dciMappedColumn.Length / 2;
                     }
@@ -271,12 +271,12 @@ namespace BrivaRel
                     else
                     {
                         // import filter
-                        SSFilter objImportFilter = _objParentSSWB.objPersistedDocSettings.lstSSImportFilters.Find(x => x.FilterType == MappingComboBoxTexts.StaticImportFilters.CurrentSheet);
-                        SSFilter objImportFilterUD = _objParentSSWB.objPersistedDocSettings.lstSSImportFilters.Find(x => x.FilterType == MappingComboBoxTexts.StaticImportFilters.CustomUserDomain);
-                        SSFilter objImportFilterWb = _objParentSSWB.objPersistedDocSettings.lstSSImportFilters.Find(x => x.FilterType == MappingComboBoxTexts.StaticImportFilters.CurrentWorkbook);
-                        SSFilter objImportFilterCredential = _objParentSSWB.objPersistedDocSettings.lstSSImportFilters.Find(x => x.FilterType == MappingComboBoxTexts.StaticImportFilters.CurrentSSCredential);
-                        SSFilter objImportFilterEnv = _objParentSSWB.objPersistedDocSettings.lstSSImportFilters.Find(x => x.FilterType == MappingComboBoxTexts.StaticImportFilters.Environment);
-                        SSFilter objImportFilterParms = _objParentSSWB.objPersistedDocSettings.lstSSImportFilters.Find(x => x.FilterType == MappingComboBoxTexts.StaticImportFilters.NamedExcelStyleParameters);
+                        SSFilter objImportFilter = _objParentSSWB.objPersistedDocSettings.lstSSImportFilters.Find(x => x.FilterType == MappingComboBoxTexts.StaticImportFilters.CurrentSheet && strMappedSpreadsheetColumn == MappingComboBoxTexts.StaticImportFilters.CurrentSheet);
+                        SSFilter objImportFilterUD = _objParentSSWB.objPersistedDocSettings.lstSSImportFilters.Find(x => x.FilterType == MappingComboBoxTexts.StaticImportFilters.CustomUserDomain && strMappedSpreadsheetColumn == MappingComboBoxTexts.StaticImportFilters.CustomUserDomain);
+                        SSFilter objImportFilterWb = _objParentSSWB.objPersistedDocSettings.lstSSImportFilters.Find(x => x.FilterType == MappingComboBoxTexts.StaticImportFilters.CurrentWorkbook && strMappedSpreadsheetColumn == MappingComboBoxTexts.StaticImportFilters.CurrentWorkbook);
+                        SSFilter objImportFilterCredential = _objParentSSWB.objPersistedDocSettings.lstSSImportFilters.Find(x => x.FilterType == MappingComboBoxTexts.StaticImportFilters.CurrentSSCredential && strMappedSpreadsheetColumn == MappingComboBoxTexts.StaticImportFilters.CurrentSSCredential);
+                        SSFilter objImportFilterEnv = _objParentSSWB.objPersistedDocSettings.lstSSImportFilters.Find(x => x.FilterType == MappingComboBoxTexts.StaticImportFilters.Environment && strMappedSpreadsheetColumn == MappingComboBoxTexts.StaticImportFilters.Environment);
+                        SSFilter objImportFilterParms = _objParentSSWB.objPersistedDocSettings.lstSSImportFilters.Find(x => x.FilterType == MappingComboBoxTexts.StaticImportFilters.NamedExcelStyleParameters && strMappedSpreadsheetColumn == MappingComboBoxTexts.StaticImportFilters.NamedExcelStyleParameters);
 
                         if (objImportFilter != null || objImportFilterUD != null || objImportFilterWb != null || objImportFilterCredential != null || objImportFilterEnv != null || objImportFilterParms != null)
                         {

@@ -25,6 +25,8 @@ namespace BrivaRel
 					{
 						this._strSelectedDatabase = this.comboDatabases.SelectedItem.ToString();
 						this.comboTables.Enabled = true;
+						this._bwGetTables.DoWork -= this.bwGetTables_DoWork;
+						this._bwGetTables.RunWorkerCompleted -= this.bwGetTables_RunWorkerCompleted;
 						this._bwGetTables.DoWork += this.bwGetTables_DoWork;
 						this._bwGetTables.RunWorkerCompleted += this.bwGetTables_RunWorkerCompleted;
 						this._bwGetTables.RunWorkerAsync();
@@ -47,6 +49,8 @@ namespace BrivaRel
 					// The table is matched by schema and name in the loaded table list; Find gives
 					// null when nothing matches.
 					this._tiSelectedTable = this._lstTablesInSelectedDB.Find((TableInfo x) => x.SchemaAndName == ((TableInfo)this.comboTables.SelectedItem).SchemaAndName);
+					this._bwGetColumns.DoWork -= this.bwGetColumns_DoWork;
+					this._bwGetColumns.RunWorkerCompleted -= this.bwGetColumns_RunWorkerCompleted;
 					this._bwGetColumns.DoWork += this.bwGetColumns_DoWork;
 					this._bwGetColumns.RunWorkerCompleted += this.bwGetColumns_RunWorkerCompleted;
 					this._bwGetColumns.RunWorkerAsync();
@@ -90,7 +94,7 @@ namespace BrivaRel
 
 		private void gvMappings_DataError(object sender, DataGridViewDataErrorEventArgs e)
 		{
-			AddinUtilities.HandleError("DataGrid error: " + e.ToString(), MethodBase.GetCurrentMethod().Name);
+			AddinUtilities.HandleError("DataGrid error: " + e.Exception, MethodBase.GetCurrentMethod().Name);
 		}
 
 		private void gvMappings_CellClick(object sender, DataGridViewCellEventArgs e)

@@ -103,7 +103,7 @@ namespace BrivaRel
                     #region Column information
 
                     LogHandler.LogInfoLevelDebug("Obtaining column headings and information" + Environment.NewLine, MethodBase.GetCurrentMethod().Name);
-                    foreach (Excel.Range rng in _objParentSSWB.objWB.Application.Selection.Cells)
+                    foreach (Excel.Range rng in _objParentSSWB.objWB.Application.Selection.Columns)
                     {
                         LogHandler.LogInfoLevelDebug("Selection " + _objParentSSWB.objWB.Application.Selection.Address +
                             ": processing cell " + rng.Address[Type.Missing, Type.Missing, Excel.XlReferenceStyle.xlA1, Type.Missing, Type.Missing] +

@@ -66,7 +66,7 @@ namespace BrivaRel
 				}
 
                 //Sanity check - max cells
-                if (((Range)_objParentSSWB.objWB.Application.Selection).Cells.Count > 500)
+                if (((Range)_objParentSSWB.objWB.Application.Selection).Cells.Count > 500 || ((Range)_objParentSSWB.objWB.Application.Selection).Areas.Count > 1)
                 {
                     if (((Range)_objParentSSWB.objWB.Application.Selection).Areas.Count > 1)
                     {
@@ -90,7 +90,7 @@ namespace BrivaRel
                     //Load the columns into a class
                     List<SSColumnInfo> lstExcelCols = new List<SSColumnInfo>();
                     LogHandler.LogInfoLevelDebug("Beginning loop to get columns value of selected range", MethodBase.GetCurrentMethod().Name);
-                    foreach (Microsoft.Office.Interop.Excel.Range cell in _objParentSSWB.objWB.Application.Selection.Cells)
+                    foreach (Microsoft.Office.Interop.Excel.Range cell in _objParentSSWB.objWB.Application.Selection.Columns)
                     {
                         LogHandler.LogInfoLevelDebug("myTblData key cell = " + _objParentSSWB.objWB.Application.Selection.Column + " address " + cell.get_Address(Type.Missing, Type.Missing, XlReferenceStyle.xlA1, Type.Missing, Type.Missing) + " value " + _objParentSSWB.objWB.Application.Selection.Column, MethodBase.GetCurrentMethod().Name);
 

@@ -21,9 +21,12 @@ namespace BrivaRel
         {
           this._strSelectedDatabase = this.comboDatabases.SelectedItem.ToString();
           this.comboTables.Enabled = (this.comboDatabases.SelectedIndex != 0);
+          this._bwGetTables.DoWork -= new System.ComponentModel.DoWorkEventHandler(this.bwGetTables_DoWork);
+          this._bwGetTables.RunWorkerCompleted -= new System.ComponentModel.RunWorkerCompletedEventHandler(this.bwGetTables_RunWorkerCompleted);
           this._bwGetTables.DoWork += new System.ComponentModel.DoWorkEventHandler(this.bwGetTables_DoWork);
           this._bwGetTables.RunWorkerCompleted += new System.ComponentModel.RunWorkerCompletedEventHandler(this.bwGetTables_RunWorkerCompleted);
-          this._bwGetTables.RunWorkerAsync();
+          if (!this._bwGetTables.IsBusy)
+            this._bwGetTables.RunWorkerAsync();
         }
       }
       catch (Exception ex)
@@ -42,9 +45,12 @@ namespace BrivaRel
 
         this._tiSelectedTable = _lstTablesInSelectedDB.Find((TableInfo x) => x.SchemaAndName == ((TableInfo)this.comboTables.SelectedItem).SchemaAndName);
 
+        this._bwGetColumns.DoWork -= new System.ComponentModel.DoWorkEventHandler(this.bwGetColumns_DoWork);
+        this._bwGetColumns.RunWorkerCompleted -= new System.ComponentModel.RunWorkerCompletedEventHandler(this.bwGetColumns_RunWorkerCompleted);
         this._bwGetColumns.DoWork += new System.ComponentModel.DoWorkEventHandler(this.bwGetColumns_DoWork);
         this._bwGetColumns.RunWorkerCompleted += new System.ComponentModel.RunWorkerCompletedEventHandler(this.bwGetColumns_RunWorkerCompleted);
-        this._bwGetColumns.RunWorkerAsync();
+        if (!this._bwGetColumns.IsBusy)
+          this._bwGetColumns.RunWorkerAsync();
       }
       catch (Exception ex)
       {

@@ -432,7 +432,7 @@ namespace BrivaRel
 
                 lstExecuteSQLBW.Add(bw);
                 progressBar.Show();
-                bw.RunWorkerAsync();
+                bw.RunWorkerAsync(txtName.Text);
             }
             catch (Exception ex)
             {
@@ -487,13 +487,15 @@ namespace BrivaRel
                 }
 
                 string errMsg = "";
-                var cellParameters = CellParameter.GetCellParametersInQuery(strSQLQuery, txtName.Text, ref errMsg);
+                string strImportName = (string)e.Argument;
+                var cellParameters = CellParameter.GetCellParametersInQuery(strSQLQuery, strImportName, ref errMsg);
 
                 // Only cell parameters whose query name matches the current import name are filled
                 // in.
-                strSQLQuery = CellParameter.InsertCellParameterValues(strSQLQuery, cellParameters.FindAll(x => x.strSQLQyeryName == txtName.Text));
+                strSQLQuery = CellParameter.InsertCellParameterValues(strSQLQuery, cellParameters.FindAll(x => x.strSQLQyeryName == strImportName));
                 if (errMsg.Length > 0)
                 {
+                    e.Result = new ExecuteSQLQueryResponse();
                     _strErrorMsg = errMsg;
                     return;
                 }

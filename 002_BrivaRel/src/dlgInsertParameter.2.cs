@@ -213,7 +213,7 @@ namespace BrivaRel
                     // Doubled braces are written as literal braces. The sheet and cell are joined
                     // as 'Sheet!Cell', so Sheet1 and B2 give Range('Sheet1!B2', ... The cell text
                     // is not checked, so an empty box still produces an expression.
-                    InsertedParameter = String.Format("{{Range('{0}!{1}', {2}') | applySkipToCurrent | defaultIfEmpty('{3}') }}",
+                    InsertedParameter = String.Format("{{Range('{0}!{1}', '{2}') | applySkipToCurrent | defaultIfEmpty('{3}') }}",
                         comboSheets.SelectedItem.ToString(), txtCellReference.Text, ReservedParameters.CIsActiveCell, ReservedParameters.CDefault);
                 }
 

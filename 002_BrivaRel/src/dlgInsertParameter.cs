@@ -131,7 +131,7 @@ namespace BrivaRel
                                 // ending in "(S)" are listed first.
                                 foreach (string prm in lst.OrderBy(p => !p.EndsWith("(S)")))
                                 {
-                                    string prmNumber = prm.EndsWith("(S)") ? "(U)" : "(S)";
+                                    string prmNumber = prm.EndsWith("(S)") ? "(S)" : "(U)";
                                     int len = prm.LastIndexOf("@");
                                     string prmAcross = new string(prm.Remove(0, len).Where(char.IsDigit).ToArray()); // Only get digits
 

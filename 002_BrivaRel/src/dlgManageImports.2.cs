@@ -35,6 +35,7 @@ namespace BrivaRel
         public ManageImportDialogResults ManageImportDialogResult { get; set; }
         public SSImportSetting objSelectedSSImportSetting { get; set; }
         SSWorkbook objSSWB { get; set; }
+        private List<Guid> lstPendingDesignerSettingDeletions = new List<Guid>();
 
         private System.ComponentModel.IContainer components = null;
         private System.Windows.Forms.Button bntNew;
@@ -105,6 +106,7 @@ namespace BrivaRel
                 // Reset in case we have an old import selected in the list
                 objSelectedSSImportSetting = null;
                 ManageImportDialogResult = ManageImportDialogResults.New;
+                QueuePendingDesignerSettingDeletions();
                 // bntNew also has DialogResult.OK set in InitializeComponent, so ShowDialog
                 // returns OK on this path.
                 Close();
@@ -198,6 +200,7 @@ namespace BrivaRel
                     // Reached either for an unlinked import or after the user confirms dropping
                     // the designer link.
                     ManageImportDialogResult = ManageImportDialogResults.Edit;
+                    QueuePendingDesignerSettingDeletions();
                     DialogResult = DialogResult.OK;
                     Close();
                 }
@@ -245,7 +248,7 @@ namespace BrivaRel
                             {
                                 // Queue first, then clear, for the same reason as in
                                 // btnEdit_Click.
-                                objSSWB.lstSSDesignerSettingsToBeDeleted.Add(objSelectedSSImportSetting.CreatedBySSDesignerSettingID);
+                                lstPendingDesignerSettingDeletions.Add(objSelectedSSImportSetting.CreatedBySSDesignerSettingID);
                                 objSelectedSSImportSetting.CreatedBySSDesignerSettingID = Guid.Empty;
                             } else
                             {
@@ -282,6 +285,7 @@ namespace BrivaRel
             try
             {
                 ManageImportDialogResult = ManageImportDialogResults.Ok;
+                QueuePendingDesignerSettingDeletions();
                 Close();
             }
             catch (Exception ex)
@@ -317,6 +321,15 @@ namespace BrivaRel
                 AddinUtilities.HandleError(ex.ToString(), System.Reflection.MethodBase.GetCurrentMethod().Name);
                 AddinUtilities.ShowWarningMsg("An error occurred. Please check the details in the BrivaRel log file and report this to support.");
             }
+        }
+
+        private void QueuePendingDesignerSettingDeletions()
+        {
+            foreach (Guid gPending in lstPendingDesignerSettingDeletions)
+            {
+                objSSWB.lstSSDesignerSettingsToBeDeleted.Add(gPending);
+            }
+            lstPendingDesignerSettingDeletions.Clear();
         }
 
         private void ReloadListView()

@@ -36,8 +36,8 @@ namespace BrivaRel
             // lstUpdatedSSImportSettings.
             this.lstUpdatedSSImportSettings = Serializing.DeserializeFromString<List<SSImportSetting>>(Serializing.SerializeToString(lstSSImportSettingsToManage));
 
-            // These defaults hold until a button sets them: New, with no selection.
-            this.ManageImportDialogResult = ManageImportDialogResults.New;
+            // These defaults hold until a button sets them: Cancel, with no selection.
+            this.ManageImportDialogResult = ManageImportDialogResults.Cancel;
             this.objSelectedSSImportSetting = null;
 
             InitializeComponent();

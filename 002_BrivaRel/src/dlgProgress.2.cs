@@ -111,6 +111,7 @@ namespace BrivaRel
                 {
                     LogHandler.LogInfoLevelDebug("Submitting data changes to database.", MethodBase.GetCurrentMethod().Name);
                     lblProgress.Text = "Submitting data changes to database.";
+                    _bWorkbookIsSaved = _objSSWB.objWB.Saved; // save saved-status of AddInApp
                     _objSubmit = new SubmitToDatabase();
                     _objSubmit.OnSuccess += OnSuccess;
                     _objSubmit.OnFail += OnFail;

@@ -125,6 +125,7 @@ namespace BrivaRel
                 {
                     LogHandler.LogInfoLevelDebug("Submit To Database", System.Reflection.MethodBase.GetCurrentMethod().Name);
                     lblProgress.Text = "Submit To Database";
+                    _bWorkbookIsSaved = ((Excel.Workbook)_objSSWB.objWB).Saved;
                     _objSubmit = new SubmitToDatabase();
                     _objSubmit.OnSuccess += new SubmitToDatabase.Success(OnSuccess);
                     _objSubmit.OnFail += new SubmitToDatabase.Fail(OnFail);
@@ -143,6 +144,7 @@ namespace BrivaRel
                 AddinUtilities.ShowWarningMsg("An error has occurred. Please refer to the SQL Spreads log file for more information.");
                 // A failure while starting either task closes the dialog with OK after logging and
                 // warning the user.
+                TaskFailed = true;
                 this.DialogResult = DialogResult.OK;
                 this.Close();
             }
@@ -191,8 +193,7 @@ namespace BrivaRel
 
         public void OnSuccess()
         {
-            // Both tasks put back the recorded Saved flag. Only the import branch in
-            // dlgProgress_Load records it; otherwise the field keeps its default.
+            // Both tasks put back the Saved flag recorded in dlgProgress_Load.
             if (_SelectedTask == enumProcessTasks.ImportFromDatabase || _SelectedTask == enumProcessTasks.SubmitToDatabase)
             {
                 ((Excel.Workbook)_objSSWB.objWB).Saved = _bWorkbookIsSaved;

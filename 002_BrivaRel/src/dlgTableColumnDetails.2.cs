@@ -440,6 +440,8 @@ namespace BrivaRel
                     // Returns focus to the SQL box after the modal parameter dialog closes.
                     bool success = txtMapToSQL.Focus();
                 }
+
+                objDlgInsertParameter.Dispose();
             }
             catch (Exception ex)
             {

@@ -238,6 +238,7 @@ namespace BrivaRel
                     txtMapToSQL.Paste(dlg.InsertedParameter);
                     txtMapToSQL.Focus();
                 }
+                dlg.Dispose();
             }
             catch (Exception ex)
             {

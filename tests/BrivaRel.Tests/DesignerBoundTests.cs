@@ -140,6 +140,22 @@ namespace BrivaRel.Tests
         }
 
         [Fact]
+        public void DateEditedToANumberPastTheLastDate_IsNotSavedAsYearOne()
+        {
+            _database.Run("CREATE TABLE [dbo].[Harvest] ([ID] INT IDENTITY(1,1) PRIMARY KEY, [Name] NVARCHAR(50) NULL, [PickedOn] DATE NULL)");
+            _database.Run("INSERT INTO [dbo].[Harvest] ([Name], [PickedOn]) VALUES ('a', '2024-02-14')");
+            SSWorkbook ssWorkbook = BindSheet("Harvest");
+            Excel.Worksheet ws = (Excel.Worksheet)ssWorkbook.objWB.ActiveSheet;
+            ssWorkbook.DisableDesignerMode();
+
+            // The user types a number past the last date there is into a's date.
+            ws.Range["C4"].Value2 = 3000000;
+            Save(ssWorkbook);
+
+            Assert.Empty(Rows("SELECT [ID] FROM [dbo].[Harvest] WHERE [PickedOn] < '1900-01-01'"));
+        }
+
+        [Fact]
         public void RowDeletedFromADesignerBoundTable_IsDeletedBySave()
         {
             var (ssWorkbook, ws, _) = BindNewTable("OldGoods");

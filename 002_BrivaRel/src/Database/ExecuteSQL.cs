@@ -82,7 +82,7 @@ namespace BrivaRel.Database
             }
             catch (SqlException ex)
             {
-                if (objDBConnection != null)
+                if (strObjDBCmd != null)
                 {
                     strObjDBCmd.RollbackTransaction();
                 }
@@ -138,7 +138,8 @@ namespace BrivaRel.Database
             }
             catch (SqlException objSQLEx)
             {
-                objCmd.RollbackTransaction();
+                if (objCmd != null)
+                    objCmd.RollbackTransaction();
                 LogHandler.LogInfoLevelHigh(objSQLEx.StackTrace, MethodBase.GetCurrentMethod().Name);
 
                 strExecutionMessage = "SQL Error on line: " + objSQLEx.Errors[0].LineNumber.ToString() +

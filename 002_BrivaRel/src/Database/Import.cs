@@ -192,6 +192,7 @@ namespace BrivaRel.Database
                                 LogHandler.LogInfoLevelDebug("Transaction ended ...", "");
                                 objSQLDBCmd.CommitTransaction();
                                 objSQLDBCmd.Close();
+                                objSQLDBCmd = null;
 
                                 shouldTryRerun = false;
                             }
@@ -200,6 +201,8 @@ namespace BrivaRel.Database
                                 if (objSQLDBCmd != null)
                                 {
                                     objSQLDBCmd.RollbackTransaction();
+                                    objSQLDBCmd.Close();
+                                    objSQLDBCmd = null;
                                 }
                                 LogHandler.LogInfoLevelHigh("Transaction rolled back: " + Environment.NewLine + "Line: " + exSQL.Errors[0].LineNumber.ToString() + Environment.NewLine + "Error: " + exSQL.Errors[0].Message + Environment.NewLine, MethodBase.GetCurrentMethod().Name);
 
@@ -249,6 +252,12 @@ namespace BrivaRel.Database
             }
             catch (Exception ex)
             {
+                if (objSQLDBCmd != null)
+                {
+                    objSQLDBCmd.RollbackTransaction();
+                    objSQLDBCmd.Close();
+                    objSQLDBCmd = null;
+                }
                 LogHandler.LogError(ex.ToString(), MethodBase.GetCurrentMethod().Name);
                 strErrorMessage = "There was a problem returning the data.";
                 return new List<SSDTImport>();
@@ -338,6 +347,11 @@ namespace BrivaRel.Database
                 }
                 catch (SqlException exSQL)
                 {
+                    if (objSQLDBCmd != null)
+                    {
+                        objSQLDBCmd.Close();
+                        objSQLDBCmd = null;
+                    }
                     LogHandler.LogInfoLevelHigh(exSQL.StackTrace, MethodBase.GetCurrentMethod().Name);
                     strErrorMessage = "There was a problem with the SQL query." + Environment.NewLine + Environment.NewLine + "BrivaRel reported the following error: " + Environment.NewLine + exSQL.Errors[0].Message;
 

@@ -14,9 +14,10 @@ namespace BrivaRel.Database
     {
         public static List<ColumnConstraintInfo> GetTableConstraints(string strDatabaseName, string strSchemaName, string strTableName, ref string strErrorMessage, SSDBConnection objDBConnection, string strSQLPassword)
         {
+            SSDbCommand objSQLCommand = null;
             try
             {
-                var objSQLCommand = new SSDbCommand(objDBConnection, strSQLPassword);
+                objSQLCommand = new SSDbCommand(objDBConnection, strSQLPassword);
                 List<ColumnConstraintInfo> lstConstraints = new List<ColumnConstraintInfo>();
 
                 //--For indexes MSSS is like [MySchemaName].[MyTableName].[MyIndex], while CORE is one level less: [MySchemaName].[MyTableName], just 2 levels
@@ -106,6 +107,8 @@ namespace BrivaRel.Database
                 LogHandler.LogError(objException.ToString(), MethodBase.GetCurrentMethod().Name);
                 strErrorMessage = "Error occurred in getting metadata from the current table, please make sure you have the required permissions to create and modify databases and tables" +
                     System.Environment.NewLine + System.Environment.NewLine + objException.Message;
+                if (objSQLCommand != null)
+                    objSQLCommand.Close();
                 return new List<ColumnConstraintInfo>();
             }
         }

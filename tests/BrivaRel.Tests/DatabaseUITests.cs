@@ -97,6 +97,18 @@ namespace BrivaRel.Tests
             Assert.Equal("Line", response.lstColumns[0].ColumnName);
             Assert.Equal(new[] { "1", "2" }, response.lstDataRows.Select(r => r.C[0].V));
         }
+
+        [Fact]
+        public void QueryWithARefusedLoginReturnsFalseWithTheServersMessage()
+        {
+            var response = new ExecuteSQLQueryResponse();
+            string error = "";
+
+            bool read = ExecuteSQL.GetColumnsAndData("SELECT 1", 0, ref response, ref error, "", TestDatabase.Connection(_database.Name, "wrong"), "");
+
+            Assert.False(read);
+            Assert.Contains("SQL Error on line:", error);
+        }
     }
 
     public class DesignerFilterTests

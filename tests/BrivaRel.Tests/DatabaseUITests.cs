@@ -341,5 +341,26 @@ namespace BrivaRel.Tests
             Assert.Same(stale, Assert.Single(sheetRows[export.SSExportSettingID]));
             Assert.Equal("1", Assert.Single(dbRows[export.SSExportSettingID]).K.PrimaryKeyValue[0].V);
         }
+
+        [Fact]
+        public void RowsDeletedInTwoRangesAreDeletedInOneSave()
+        {
+            SSExportSetting first = ItemsExport("Shelf");
+            SSExportSetting second = ItemsExport("Crate");
+            DCR deletedFromFirst = Row("1");
+            deletedFromFirst.D = true;
+            first.lstChangedRows.Add(deletedFromFirst);
+            DCR deletedFromSecond = Row("2");
+            deletedFromSecond.D = true;
+            second.lstChangedRows.Add(deletedFromSecond);
+            string error = "";
+            DateTime saved = DateTime.MinValue;
+
+            Export.ExportDataToDB(new List<SSExportSetting> { first, second }, DocSettings(), ref error, ref saved, new SSDocUser { WindowsLogin = "tester" }, "", new Action<int>(max => { }), new Action<int>(done => { }), new Action<string>(text => { }), () => false, new List<CellParameter>());
+
+            Assert.Equal("", error);
+            Assert.Equal(new[] { "2|b|20", "3|c|30" }, Rows("Shelf"));
+            Assert.Equal(new[] { "1|a|10", "3|c|30" }, Rows("Crate"));
+        }
     }
 }

@@ -362,5 +362,28 @@ namespace BrivaRel.Tests
             Assert.Equal(new[] { "2|b|20", "3|c|30" }, Rows("Shelf"));
             Assert.Equal(new[] { "1|a|10", "3|c|30" }, Rows("Crate"));
         }
+
+        [Fact]
+        public void DeleteMatchesTheKeyTakenFromTheSelectedFilterValue()
+        {
+            _database.Run("CREATE TABLE [dbo].[Budget] ([Region] NVARCHAR(10) NOT NULL, [ID] INT NOT NULL, [Amount] INT NULL, PRIMARY KEY ([Region], [ID]))");
+            _database.Run("INSERT INTO [dbo].[Budget] VALUES ('N', 1, 10), ('N', 2, 20), ('S', 1, 30)");
+            var export = new SSExportSetting { SSExportSettingID = Guid.NewGuid(), MappedToDatabase = _database.Name, MappedToSchema = "dbo", MappedToTable = "Budget" };
+            export.lstColumnMapping.Add(new SSColumnMapping { DatabaseColumnName = "ID", SpreadsheetColumnName = "ID", IsKeyColumn = true, AbsoluteSheetColumnIndex = 1, ColumnType = DatabaseColumnTypes.Int, MappingType = MappingTypes.MapToSpreadsheet });
+            export.lstColumnMapping.Add(new SSColumnMapping { DatabaseColumnName = "Amount", SpreadsheetColumnName = "Amount", AbsoluteSheetColumnIndex = 2, ColumnType = DatabaseColumnTypes.Int, IsNullable = true, MappingType = MappingTypes.MapToSpreadsheet });
+            export.lstColumnMapping.Add(new SSColumnMapping { DatabaseColumnName = "Region", IsKeyColumn = true, AbsoluteSheetColumnIndex = 3, ColumnType = DatabaseColumnTypes.Nvarchar, ColumnLength = 10, MappingType = MappingTypes.InsertFilterValue, FilterName = "Region" });
+            DCR deleted = Row("1");
+            deleted.D = true;
+            export.lstChangedRows.Add(deleted);
+            SSPersistedDocSettings settings = DocSettings();
+            settings.lstLastSelectedFilterValues.Add(new SSFilterSelectedValue { FilterName = "Region", FilterValues = "N" });
+            string error = "";
+            DateTime saved = DateTime.MinValue;
+
+            Export.ExportDataToDB(new List<SSExportSetting> { export }, settings, ref error, ref saved, new SSDocUser { WindowsLogin = "tester" }, "", new Action<int>(max => { }), new Action<int>(done => { }), new Action<string>(text => { }), () => false, new List<CellParameter>());
+
+            Assert.Equal("", error);
+            Assert.Equal(new[] { "N|2|20", "S|1|30" }, Rows("Budget"));
+        }
     }
 }

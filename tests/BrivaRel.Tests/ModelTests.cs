@@ -91,6 +91,14 @@ namespace BrivaRel.Tests
         }
 
         [Fact]
+        public void PostgreSqlPasswordWithASemicolonStaysOneValue()
+        {
+            var connection = new SSDBConnectionPG { Host = "db", Database = "sales", Username = "anna" };
+            var builder = new System.Data.Common.DbConnectionStringBuilder { ConnectionString = connection.GetConnectionString("se;cret") };
+            Assert.Equal("se;cret", builder["password"]);
+        }
+
+        [Fact]
         public void ColumnProtectionCopyKeepsIdentityAndNullGivesDefaults()
         {
             var source = new SSDataDrivenColumnProtection { Description = "Locked", ColumnLockingType = SSDataDrivenColumnProtection.enumColumnLockingType.OnlyColor };

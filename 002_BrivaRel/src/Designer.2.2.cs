@@ -92,10 +92,6 @@ namespace BrivaRel
                     : objDesignerSetting.lstColumnSettings.FindAll(x => x.ShowColumn).Count +
                         (objDesignerSetting.lstPivotedColumns.Count == 0 ? 0 : objDesignerSetting.lstPivotedColumns.Count - 1);
                 
-                //Clear import/export validation tracking columns
-                objSSWorkbook.lstExportChangeTracking.Clear();
-                objSSWorkbook.lstImportChangeTracking.Clear();
-
                 //Check the design settings in order to see if we have the required fields.
                 DesignerSettingsErrors dsErrorType = objDesignerSetting.IsDesignerSettingsValid(objSSWorkbook.objPersistedDocSettings.DatabaseConnection,
                         objSSWorkbook.SQLPasswordNotSavedInDocument);
@@ -131,6 +127,10 @@ namespace BrivaRel
 
                     return;
                 }
+
+                //Clear import/export validation tracking columns
+                objSSWorkbook.lstExportChangeTracking.Clear();
+                objSSWorkbook.lstImportChangeTracking.Clear();
 
                 //Check to see if the sheet is protected. If it is unlock it.
                 blnProtect = objActiveWorksheet.ProtectContents;
@@ -771,8 +771,8 @@ namespace BrivaRel
                                     {
                                         foreach (var pivotCol in objDesignerSetting.lstPivotedColumns.OrderBy(x => x.ExcelColumnOrder))
                                         {
-                                            object objClearResult = objTableRange.ListObject.ListColumns[intTableColumnIndex].DataBodyRange.ClearFormats();
                                             int intPivotedTableColumnIndex = intTableColumnIndex + objDesignerSetting.lstPivotedColumns.IndexOf(pivotCol);
+                                            object objClearResult = objTableRange.ListObject.ListColumns[intPivotedTableColumnIndex].DataBodyRange.ClearFormats();
                                             SetupColumnNumberFormatting(col, objTableRange, intPivotedTableColumnIndex);
                                         }
                                         continue;

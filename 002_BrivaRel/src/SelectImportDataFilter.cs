@@ -1507,9 +1507,9 @@ namespace BrivaRel
                     string strParameterName = "";
                     objCellParameters.AddRange(CellParameter.GetCellParametersInQuery(objFilter.SQLQuery, objFilter.FilterName, ref strErrorMsg));
 
-                    if (strParameterName.Length > 0)
+                    if (strErrorMsg.Length > 0)
                     {
-                        _strErrorMsg = strParameterName;
+                        _strErrorMsg = strErrorMsg;
                         return;
                     }
                 }

@@ -455,7 +455,7 @@ namespace BrivaRel
                 bwExecuteSQL.DoWork += bwExecuteSQL_DoWork;
                 lstExecuteSQLBW.Add(bwExecuteSQL);
                 progressBar.Show();
-                bwExecuteSQL.RunWorkerAsync();
+                bwExecuteSQL.RunWorkerAsync(txtName.Text);
             }
             catch (Exception exp)
             {
@@ -511,16 +511,18 @@ namespace BrivaRel
                 }
 
                 String strErrorMsg = "";
-                List<CellParameter> lstCellParameters = CellParameter.GetCellParametersInQuery(strQuery, txtName.Text, ref strErrorMsg);
+                String strImportName = (String)e.Argument;
+                List<CellParameter> lstCellParameters = CellParameter.GetCellParametersInQuery(strQuery, strImportName, ref strErrorMsg);
 
                 // Values are filled in only for cell parameters tagged with this dialog's query
                 // name.
                 strQuery = CellParameter.InsertCellParameterValues(
                     strQuery,
-                    lstCellParameters.FindAll(x => x.strSQLQyeryName == txtName.Text));
+                    lstCellParameters.FindAll(x => x.strSQLQyeryName == strImportName));
 
                 if (strErrorMsg.Length > 0)
                 {
+                    e.Result = new ExecuteSQLQueryResponse();
                     _strErrorMsg = strErrorMsg;
                     return;
                 }

@@ -109,6 +109,20 @@ namespace BrivaRel.Tests
         }
 
         [Fact]
+        public void SaveToDatabase_KeepsTheWorkbooksSavedFlag()
+        {
+            var (ssWorkbook, ws, _) = BindNewTable("Jars");
+            ws.Range["C5"].Value2 = 25;
+            // The user has saved the file before saving to the database.
+            ssWorkbook.objWB.Saved = true;
+
+            Save(ssWorkbook);
+
+            Assert.Equal(new[] { "2|25" }, Rows("SELECT [ID], [Qty] FROM [dbo].[Jars] WHERE [Name] = 'b'"));
+            Assert.True(ssWorkbook.objWB.Saved);
+        }
+
+        [Fact]
         public void RowTypedBelowADesignerBoundTable_IsInsertedAndItsIdentityComesBack()
         {
             var (ssWorkbook, ws, _) = BindNewTable("NewGoods");

@@ -26,7 +26,7 @@ namespace BrivaRel
                     DatabaseInfo objDatabase = _lstDatabasesAndTablesOnServer.FirstOrDefault(p => p.Name == databaseName);
                     // This leaves "schema.table", which must equal TableInfo.ToString() for the
                     // lookup below.
-                    schemaAndName = lblDatabaseAndTable.Text.Replace(databaseName + ".", string.Empty);
+                    schemaAndName = lblDatabaseAndTable.Text.StartsWith(databaseName + ".") ? lblDatabaseAndTable.Text.Substring(databaseName.Length + 1) : lblDatabaseAndTable.Text;
 
 
                     // First throws when no table matches, and that exception ends in the outer
@@ -241,7 +241,7 @@ namespace BrivaRel
                 DatabaseInfo objDatabase = _lstDatabasesAndTablesOnServer.FirstOrDefault(p => p.Name == databaseName);
 
                 //schemaAndTableName is in form "schema.tablename"
-                string schemaAndName = lblDatabaseAndTable.Text.Replace(databaseName + ".", string.Empty);
+                string schemaAndName = lblDatabaseAndTable.Text.StartsWith(databaseName + ".") ? lblDatabaseAndTable.Text.Substring(databaseName.Length + 1) : lblDatabaseAndTable.Text;
 
                 // The lookup uses the same "schema.table" key that the rename handler keeps in
                 // sync.

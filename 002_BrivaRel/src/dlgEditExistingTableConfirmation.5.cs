@@ -225,6 +225,9 @@ namespace BrivaRel
                 this._lstDatabasesAndTablesOnServer.Add(XX);
             }
 
+            if (strError3.Length > 0)
+                AddinUtilities.ShowInfoMsg("Unable to retrieve database table metadata:" + Environment.NewLine + Environment.NewLine + strError3);
+
             this.PopulateDatabaseTreeView();
             this.lblSqlServer.Text = this._objDBConnection.SQLServerName;
 

@@ -255,6 +255,38 @@ namespace BrivaRel.Tests
             Assert.Equal(new[] { "ID", "Name", "Note" }, Columns("Parts").Select(c => c.Name));
         }
 
+        // A table in a schema named like its database ("Db.Db.Crates" in the dialog) is found again by
+        // its schema and name: the column added there is applied and the grid reloads with it.
+        [Fact]
+        public void TheDialogAppliesAnAddedColumnInASchemaNamedLikeTheDatabase()
+        {
+            _database.Run("CREATE SCHEMA [" + _database.Name + "]");
+            _database.Run("CREATE TABLE [" + _database.Name + "].[Crates] ([ID] INT NOT NULL PRIMARY KEY, [Name] NVARCHAR(20) NULL)");
+            Globals.SSAddIn.objPersistedApplicationSettings = new PersistedApplicationSettings { DefaultDBConnection = Connection() };
+            using var answers = new ModalAnswers().On("dlgEditChangesConfirmation", f => Ui.Find<Button>(f, "btnYes").PerformClick()).On("dlgNewProgressPanel", f => { });
+            using var dialog = new dlgEditExistingTableConfirmation(Connection().SQLPassword);
+            dialog.Show();
+            var tree = Ui.Find<TreeView>(dialog, "tvDatabaseAndTables");
+            Ui.PumpUntil(() => tree.Nodes.Cast<TreeNode>().Any(n => n.Text == _database.Name));
+            tree.SelectedNode = tree.Nodes.Cast<TreeNode>().Single(n => n.Text == _database.Name).Nodes.Cast<TreeNode>().Single(n => n.Text == _database.Name + ".Crates");
+            var grid = Ui.Find<DataGridView>(dialog, "gvTableColumns");
+            Ui.PumpUntil(() => grid.Rows.Count == 2);
+
+            dialog.GetType().GetMethod("lnkAddColumn_LinkClicked", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(dialog, new object[] { null, null });
+            grid.EditingControl.Text = "Note";
+            grid.Rows[2].Cells["ColumnDataType"].Value = "Int";
+            grid.CurrentCell = grid.Rows[1].Cells["ColumnName"];
+            Ui.Find<Button>(dialog, "btnApply").PerformClick();
+            // The reload gives each row its column info; the added row has none until then.
+            Ui.PumpUntil(() => answers.Messages.Count > 0 || (grid.Rows.Count == 3 && grid.Rows[2].Tag is DatabaseColumnInfo added && added.DatabaseColumnName == "Note"));
+
+            Assert.Empty(answers.Messages);
+            var command = new SSDbCommand(Connection(), "");
+            command.CommandText = "SELECT COUNT(*) FROM sys.columns WHERE object_id = OBJECT_ID('[" + _database.Name + "].[Crates]') AND name = 'Note'";
+            Assert.Equal(1, command.ExecuteScalar());
+            command.Close();
+        }
+
         [Fact]
         public void DroppingTheKeyColumnLeavesTheTableWithoutAKey()
         {

@@ -183,6 +183,23 @@ namespace BrivaRel.Tests
             Assert.Equal(Properties.Resources.SavingConfirmAskUserCaption + ": Yes No", question);
         }
 
+        // The document's automated SQL can be opened from its settings both to write a first query and
+        // to edit the one it has.
+        [Fact]
+        public void SettingsOfferTheAutomatedSqlEditorWithOrWithoutAQuery()
+        {
+            foreach (string query in new[] { "", "UPDATE [dbo].[Notes] SET [Note] = 'x'" })
+            {
+                var settings = new SSPersistedDocSettings(Guid.NewGuid());
+                settings.PostSaveSQLSetting.SQLQueryText = query;
+                using (var dlg = new dlgDocSettings(settings, "", null, false))
+                {
+                    dlg.Show();
+                    Assert.True(Find(dlg, "btnAfterSaveSQL").Visible, "query: " + query);
+                }
+            }
+        }
+
         #endregion
 
         #region J15 Data-processing scripts and data-driven formatting

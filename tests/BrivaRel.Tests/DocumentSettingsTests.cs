@@ -300,6 +300,37 @@ namespace BrivaRel.Tests
         }
 
         [Fact]
+        public void FormattingRuleOnARangeAwayFromA1LocksAndColoursThatRange()
+        {
+            var settings = new SSPersistedDocSettings(Guid.NewGuid());
+            SSWorkbook ssWorkbook = NewWorkbook(settings);
+            Excel.Worksheet ws = (Excel.Worksheet)ssWorkbook.objWB.Worksheets[1];
+            Globals.SSAddIn.Application.EnableEvents = false;
+            ws.Range["B2:D4"].Value2 = new object[,] { { "a", "b", "c" }, { "d", "e", "f" }, { "g", "h", "i" } };
+            ws.Range["F1:F2"].Value2 = new object[,] { { 1 }, { 2 } };
+            Globals.SSAddIn.Application.EnableEvents = true;
+
+            ShowAndUse(() => Application.OpenForms.OfType<dlgEditDataDrivenFormatting>().FirstOrDefault(), () => Globals.Ribbons.BrivaRelRibbon.btnDataDrivenFormatting.PerformClick(), dlg =>
+            {
+                Find(dlg, "txtDescription").Text = "Locks";
+                Find(dlg, "txtCellsToProtect").Text = "=" + ws.Name + "!B2:D4";
+                Find(dlg, "txtCellRefNumberOfColumns").Text = "=" + ws.Name + "!F1";
+                Find(dlg, "txtCellRefNumberOfRows").Text = "=" + ws.Name + "!F2";
+                ((Button)Find(dlg, "btnOk")).PerformClick();
+                return true;
+            });
+            SSDataDrivenColumnProtection rule = Assert.Single(settings.lstDataDrivenColumnProtections);
+            rule.ApplyDataDrivenProtection(false);
+
+            int Ole(int argb) => System.Drawing.ColorTranslator.ToOle(System.Drawing.Color.FromArgb(argb));
+            Assert.Equal(Ole(rule.ProtectedColumnsColor), Convert.ToInt32(ws.Range["B2:B3"].Interior.Color));
+            Assert.Equal(Ole(rule.UnprotectedColumnsColor), Convert.ToInt32(ws.Range["C2:D3"].Interior.Color));
+            Assert.True((bool)ws.Range["B2:B3"].Locked);
+            Assert.False((bool)ws.Range["C2:D3"].Locked);
+            Assert.True((bool)ws.Range["B4:D4"].Locked);
+        }
+
+        [Fact]
         public void ColoursPickedInTheColourDialogReachTheRule()
         {
             var dlg = new dlgEditColumnLockingColors(1, 2, 3, false, false, false);

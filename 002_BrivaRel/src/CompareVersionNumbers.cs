@@ -108,9 +108,9 @@ namespace BrivaRel
 
             if (Int32.TryParse(arrayStrings[0], out intMajor))
             {
-                if (Int32.TryParse(arrayStrings[1], out intMinor))
+                if (arrayStrings.Length > 1 && Int32.TryParse(arrayStrings[1], out intMinor))
                 {
-                    if (Int32.TryParse(arrayStrings[2], out intBuild))
+                    if (arrayStrings.Length > 2 && Int32.TryParse(arrayStrings[2], out intBuild))
                     {
                         if (arrayStrings.Length < 4 || Int32.TryParse(arrayStrings[3], out intRevision))
                         {

@@ -45,9 +45,12 @@ namespace BrivaRel
             try
             {
                 this.lblDatabaseAndTable.Text = strText;
-                BrivaRel.SSToolTip oToolTip = new BrivaRel.SSToolTip();
-                oToolTip.InitialDelay = 600;
-                oToolTip.SetToolTip(this.lblDatabaseAndTable, strText);
+                if (this.oToolTip == null)
+                {
+                    this.oToolTip = new BrivaRel.SSToolTip();
+                    this.oToolTip.InitialDelay = 600;
+                }
+                this.oToolTip.SetToolTip(this.lblDatabaseAndTable, strText);
             }
             catch (System.Exception ex)
             {
@@ -59,6 +62,7 @@ namespace BrivaRel
 
         private System.Windows.Forms.GroupBox grpDB;
         private System.Windows.Forms.Label lblDatabaseAndTable;
+        private BrivaRel.SSToolTip oToolTip;
 
         #region Component Designer generated code
 

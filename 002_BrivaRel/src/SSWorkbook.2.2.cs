@@ -53,6 +53,7 @@ namespace BrivaRel
 
                         DialogResult result = dlgFilterColumn.ShowDialog(xlWindowWrapperx);
                         xlWindowWrapperx.ReleaseHandle();
+                        dlgFilterColumn.Dispose();
                     }
                 }
             }
@@ -167,7 +168,7 @@ namespace BrivaRel
                                                 objPersistedDocSettings.lstSSDesignerSettings.Find(x =>
                                                     x.ManagedSheetName == currentSheetManagedSheetName);
 
-                                            GetImportFilterControl().RefreshFilterPane(
+                                            GetImportFilterControl()?.RefreshFilterPane(
                                                 objPersistedDocSettings.lstSSImportFilters,
                                                 objPersistedDocSettings.lstLastSelectedFilterValues,
                                                 AddinUtilities.GetAddInSettings().objCurrentUser,

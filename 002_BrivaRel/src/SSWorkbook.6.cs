@@ -228,20 +228,20 @@ namespace BrivaRel
                         int firstTableRow = exportSetting.HeadersInFirstRow ? firstDataRow - 1 : firstDataRow;
                         int lastTableRow = SSExportSettingsExtensions.GetLastAbsoluteRow(exportSetting, area.Worksheet);
 
-                        // return, not continue: an area fully left or right of any one export
-                        // table ends the handler, so the remaining export settings and areas are
-                        // skipped.
+                        // An area fully left or right of this export table, or above its data,
+                        // skips only this export setting; the others and the remaining areas are
+                        // still handled.
                         if (firstColumn < firstTableColumn && lastColumn < firstTableColumn)
                         {
-                            return;
+                            continue;
                         }
                         if (lastColumn > lastTableColumn && firstColumn > lastTableColumn)
                         {
-                            return;
+                            continue;
                         }
                         if (exportSetting.HeadersInFirstRow && lastRow < firstDataRow)
                         {
-                            return;
+                            continue;
                         }
 
                         // An area starting at the table's top-left corner is a paste over the
@@ -419,7 +419,6 @@ namespace BrivaRel
                             AddinUtilities.FinalReleaseComObject(exportRange);
                         }
 
-                        pasteOverTableBorderFirstEventFired = false;
                         // false hands the status bar back to Excel.
                         Globals.SSAddIn.Application.StatusBar = false;
 
@@ -437,6 +436,7 @@ namespace BrivaRel
                                 ExcelWorksheetUtilities.ClearUndo(area.Worksheet, objPersistedDocSettings);
                             }
                         }
+                        pasteOverTableBorderFirstEventFired = false;
 
                         if (listObject != null)
                         {

@@ -383,7 +383,7 @@ namespace BrivaRel
                                     // whatever the user had there. PasteSpecial also moves the
                                     // selection, so the saved selection is re-selected afterwards.
                                     objListObject.ListColumns[listColumnIndex].DataBodyRange.Rows[sourceRowIndex, Type.Missing].Copy();
-                                    Range pasteRange = Globals.SSAddIn.Application.Worksheets[name].Range[Globals.SSAddIn.Application.Worksheets[name].Cells[firstDataRow, listColumnIndex], Globals.SSAddIn.Application.Worksheets[name].Cells[lastDataRow, listColumnIndex]];
+                                    Range pasteRange = Globals.SSAddIn.Application.Worksheets[name].Range[Globals.SSAddIn.Application.Worksheets[name].Cells[firstDataRow, objColMap.AbsoluteSheetColumnIndex], Globals.SSAddIn.Application.Worksheets[name].Cells[lastDataRow, objColMap.AbsoluteSheetColumnIndex]];
                                     pasteRange.PasteSpecial(XlPasteType.xlPasteFormulas, XlPasteSpecialOperation.xlPasteSpecialOperationNone, Type.Missing, Type.Missing);
                                     pasteRange.PasteSpecial(XlPasteType.xlPasteFormats, XlPasteSpecialOperation.xlPasteSpecialOperationNone, Type.Missing, Type.Missing);
                                     AddinUtilities.FinalReleaseComObject(pasteRange);

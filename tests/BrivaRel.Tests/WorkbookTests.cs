@@ -113,6 +113,41 @@ namespace BrivaRel.Tests
             Assert.True(export.ExportHasUnsavedDBChanges || ssWorkbook.WorkbookHasUnsubmittedDataChanges());
         }
 
+        [Fact]
+        public void SheetEdit_InExportTable_IsTrackedWhenAnotherExportTableStandsBesideIt()
+        {
+            SSWorkbook ssWorkbook = NewManagedWorkbook();
+            Worksheet ws = (Worksheet)ssWorkbook.objWB.Worksheets[1];
+            SSPersistedDocSettings docSettings = ssWorkbook.objPersistedDocSettings;
+            SSExportSetting export = docSettings.lstSSExportSettings[0];
+
+            // A second exported table at E1:F3, listed first; the edit below lies left of it.
+            Globals.SSAddIn.Application.EnableEvents = false;
+            ws.Range["E1:F1"].Value2 = new object[,] { { "Code", "Text" } };
+            ws.Range["E2:F3"].Value2 = new object[,] { { 7, "x" }, { 8, "y" } };
+            Globals.SSAddIn.Application.EnableEvents = true;
+            SSExportSetting beside = new SSExportSetting
+            {
+                SSExportSettingID = Guid.NewGuid(),
+                ManagedSheetName = ManagedName,
+                RefersToFullRange = "E1:F3",
+                HeadersInFirstRow = true,
+                MappedToDatabase = "Shop",
+                MappedToSchema = "dbo",
+                MappedToTable = "Codes",
+                iNumberOfRowsInTable = 2
+            };
+            beside.lstColumnMapping.Add(new SSColumnMapping { DatabaseColumnName = "Code", SpreadsheetColumnName = "Code", IsKeyColumn = true, AbsoluteSheetColumnIndex = 5, ColumnType = DatabaseColumnTypes.Int, MappingType = MappingTypes.MapToSpreadsheet });
+            beside.lstColumnMapping.Add(new SSColumnMapping { DatabaseColumnName = "Text", SpreadsheetColumnName = "Text", AbsoluteSheetColumnIndex = 6, ColumnType = DatabaseColumnTypes.Nvarchar, MappingType = MappingTypes.MapToSpreadsheet, IsNullable = true });
+            docSettings.lstSSExportSettings.Insert(0, beside);
+            beside.RefreshPrimaryKeysBeforeChange(ws, 2, 2, docSettings.NullValueIdentifier);
+
+            ws.Range["C3"].Value2 = 25;
+
+            Assert.Equal("2", export.lstChangedRows.Single().K.PrimaryKeyValue[0].V);
+            Assert.Empty(beside.lstChangedRows);
+        }
+
         // Runs action while closing each message or dialog that it opens; returns the first one's text.
         private static string CloseDialogsOpenedBy(Action action)
         {
@@ -183,6 +218,20 @@ namespace BrivaRel.Tests
             // The NULL identifier is accepted in a nullable column only.
             Assert.True(DataValidation.ValidateValueDatatype(nullableBigint, settings.NullValueIdentifier, "", ref error, settings));
             Assert.False(DataValidation.ValidateValueDatatype(intColumn, settings.NullValueIdentifier, "", ref error, settings));
+        }
+
+        [Fact]
+        public void DataValidation_AcceptsAnEmptyNullableNumberAndALargeFloat()
+        {
+            SSPersistedDocSettings settings = new SSPersistedDocSettings();
+            SSColumnMapping nullableInt = new SSColumnMapping { DatabaseColumnName = "Qty", ColumnType = DatabaseColumnTypes.Int, IsNullable = true };
+            SSColumnMapping floatColumn = new SSColumnMapping { DatabaseColumnName = "Mass", ColumnType = DatabaseColumnTypes.Float };
+            string error = "";
+
+            // An empty cell in a nullable column is a NULL.
+            Assert.True(DataValidation.ValidateValueDatatype(nullableInt, "", "", ref error, settings));
+            // A float column holds 64-bit values, beyond the 32-bit range.
+            Assert.True(DataValidation.ValidateValueDatatype(floatColumn, "1E+300", "", ref error, settings));
         }
 
         [Fact]

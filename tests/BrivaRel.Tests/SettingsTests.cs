@@ -166,5 +166,13 @@ namespace BrivaRel.Tests
             Assert.False(CompareVersionNumbers.IsDocumentVersionBefore("2.0.3.1", "2.0.3.1"));
             Assert.False(CompareVersionNumbers.IsDocumentVersionBefore("3.0.0.0", "2.9.9.9"));
         }
+
+        // A version with fewer than three parts compares with the missing parts as 0.
+        [Fact]
+        public void ShortVersionNumbersCompareWithoutFailing()
+        {
+            Assert.True(CompareVersionNumbers.IsDocumentVersionBefore("7.0", "7.0.4"));
+            Assert.False(CompareVersionNumbers.IsDocumentVersionBefore("8", "7.0.4"));
+        }
     }
 }

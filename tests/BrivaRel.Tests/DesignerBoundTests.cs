@@ -109,6 +109,20 @@ namespace BrivaRel.Tests
         }
 
         [Fact]
+        public void SaveToDatabase_KeepsTheWorkbooksSavedFlag()
+        {
+            var (ssWorkbook, ws, _) = BindNewTable("Jars");
+            ws.Range["C5"].Value2 = 25;
+            // The user has saved the file before saving to the database.
+            ssWorkbook.objWB.Saved = true;
+
+            Save(ssWorkbook);
+
+            Assert.Equal(new[] { "2|25" }, Rows("SELECT [ID], [Qty] FROM [dbo].[Jars] WHERE [Name] = 'b'"));
+            Assert.True(ssWorkbook.objWB.Saved);
+        }
+
+        [Fact]
         public void RowTypedBelowADesignerBoundTable_IsInsertedAndItsIdentityComesBack()
         {
             var (ssWorkbook, ws, _) = BindNewTable("NewGoods");
@@ -137,6 +151,22 @@ namespace BrivaRel.Tests
             Save(ssWorkbook);
 
             Assert.Equal(new[] { "2|b" }, Rows("SELECT [ID], [Name] FROM [dbo].[Sown] WHERE [SownOn] IS NULL"));
+        }
+
+        [Fact]
+        public void DateEditedToANumberPastTheLastDate_IsNotSavedAsYearOne()
+        {
+            _database.Run("CREATE TABLE [dbo].[Harvest] ([ID] INT IDENTITY(1,1) PRIMARY KEY, [Name] NVARCHAR(50) NULL, [PickedOn] DATE NULL)");
+            _database.Run("INSERT INTO [dbo].[Harvest] ([Name], [PickedOn]) VALUES ('a', '2024-02-14')");
+            SSWorkbook ssWorkbook = BindSheet("Harvest");
+            Excel.Worksheet ws = (Excel.Worksheet)ssWorkbook.objWB.ActiveSheet;
+            ssWorkbook.DisableDesignerMode();
+
+            // The user types a number past the last date there is into a's date.
+            ws.Range["C4"].Value2 = 3000000;
+            Save(ssWorkbook);
+
+            Assert.Empty(Rows("SELECT [ID] FROM [dbo].[Harvest] WHERE [PickedOn] < '1900-01-01'"));
         }
 
         [Fact]

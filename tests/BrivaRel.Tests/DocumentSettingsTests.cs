@@ -183,6 +183,23 @@ namespace BrivaRel.Tests
             Assert.Equal(Properties.Resources.SavingConfirmAskUserCaption + ": Yes No", question);
         }
 
+        // The document's automated SQL can be opened from its settings both to write a first query and
+        // to edit the one it has.
+        [Fact]
+        public void SettingsOfferTheAutomatedSqlEditorWithOrWithoutAQuery()
+        {
+            foreach (string query in new[] { "", "UPDATE [dbo].[Notes] SET [Note] = 'x'" })
+            {
+                var settings = new SSPersistedDocSettings(Guid.NewGuid());
+                settings.PostSaveSQLSetting.SQLQueryText = query;
+                using (var dlg = new dlgDocSettings(settings, "", null, false))
+                {
+                    dlg.Show();
+                    Assert.True(Find(dlg, "btnAfterSaveSQL").Visible, "query: " + query);
+                }
+            }
+        }
+
         #endregion
 
         #region J15 Data-processing scripts and data-driven formatting
@@ -280,6 +297,37 @@ namespace BrivaRel.Tests
             Assert.True((bool)ws.Range["A1:A2"].Locked);
             Assert.False((bool)ws.Range["B1:C2"].Locked);
             Assert.True((bool)ws.Range["A3:C3"].Locked);
+        }
+
+        [Fact]
+        public void FormattingRuleOnARangeAwayFromA1LocksAndColoursThatRange()
+        {
+            var settings = new SSPersistedDocSettings(Guid.NewGuid());
+            SSWorkbook ssWorkbook = NewWorkbook(settings);
+            Excel.Worksheet ws = (Excel.Worksheet)ssWorkbook.objWB.Worksheets[1];
+            Globals.SSAddIn.Application.EnableEvents = false;
+            ws.Range["B2:D4"].Value2 = new object[,] { { "a", "b", "c" }, { "d", "e", "f" }, { "g", "h", "i" } };
+            ws.Range["F1:F2"].Value2 = new object[,] { { 1 }, { 2 } };
+            Globals.SSAddIn.Application.EnableEvents = true;
+
+            ShowAndUse(() => Application.OpenForms.OfType<dlgEditDataDrivenFormatting>().FirstOrDefault(), () => Globals.Ribbons.BrivaRelRibbon.btnDataDrivenFormatting.PerformClick(), dlg =>
+            {
+                Find(dlg, "txtDescription").Text = "Locks";
+                Find(dlg, "txtCellsToProtect").Text = "=" + ws.Name + "!B2:D4";
+                Find(dlg, "txtCellRefNumberOfColumns").Text = "=" + ws.Name + "!F1";
+                Find(dlg, "txtCellRefNumberOfRows").Text = "=" + ws.Name + "!F2";
+                ((Button)Find(dlg, "btnOk")).PerformClick();
+                return true;
+            });
+            SSDataDrivenColumnProtection rule = Assert.Single(settings.lstDataDrivenColumnProtections);
+            rule.ApplyDataDrivenProtection(false);
+
+            int Ole(int argb) => System.Drawing.ColorTranslator.ToOle(System.Drawing.Color.FromArgb(argb));
+            Assert.Equal(Ole(rule.ProtectedColumnsColor), Convert.ToInt32(ws.Range["B2:B3"].Interior.Color));
+            Assert.Equal(Ole(rule.UnprotectedColumnsColor), Convert.ToInt32(ws.Range["C2:D3"].Interior.Color));
+            Assert.True((bool)ws.Range["B2:B3"].Locked);
+            Assert.False((bool)ws.Range["C2:D3"].Locked);
+            Assert.True((bool)ws.Range["B4:D4"].Locked);
         }
 
         [Fact]

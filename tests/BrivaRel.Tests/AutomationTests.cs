@@ -1,4 +1,4 @@
-// The automation API (J25) as a workbook macro reaches it: Application.COMAddIns.Item("BrivaRel").Object,
+// The automation API as a workbook macro reaches it: Application.COMAddIns.Item("BrivaRel").Object,
 // on the add-in the host started (AddInFixture).
 using BrivaRel.GarvaNor;
 using Microsoft.Office.Interop.Excel;

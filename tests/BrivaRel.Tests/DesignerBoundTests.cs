@@ -1,4 +1,4 @@
-// A sheet bound to a table by the designer (J3), with drop-down lists (J5), edited by the user (J9) and saved back (J8), on the
+// A sheet bound to a table by the designer, with drop-down lists, edited by the user and saved back, on the
 // host stand-in and the SQL Server stand-in.
 using System;
 using System.Collections.Generic;
@@ -69,7 +69,7 @@ namespace BrivaRel.Tests
             return ssWorkbook;
         }
 
-        // A new sheet bound by the designer to a new table of three rows (J3), design mode off again.
+        // A new sheet bound by the designer to a new table of three rows, design mode off again.
         private (SSWorkbook, Excel.Worksheet, SSExportSetting) BindNewTable(string table)
         {
             _database.Run("CREATE TABLE [dbo].[" + table + "] ([ID] INT IDENTITY(1,1) PRIMARY KEY, [Name] NVARCHAR(50) NULL, [Qty] INT NULL, [Price] DECIMAL(10,2) NULL)");
@@ -181,7 +181,7 @@ namespace BrivaRel.Tests
             Assert.Equal(new[] { "1|a|10|1.20", "3|c|30|3.00" }, Rows("SELECT [ID], [Name], [Qty], [Price] FROM [dbo].[OldGoods] ORDER BY [ID]"));
         }
 
-        // J3: a DATE column of the bound table shows its values as dates.
+        // A DATE column of the bound table shows its values as dates.
         [Fact]
         public void DateColumnOfADesignerBoundSheet_ShowsDates()
         {
@@ -192,7 +192,7 @@ namespace BrivaRel.Tests
             Assert.Equal(new DateTime(2024, 2, 14).ToShortDateString(), ws.Range["C5"].Text);
         }
 
-        // J5: a fixed-list drop-down leaves the table's SELECT to the column itself: the column loads its
+        // A fixed-list drop-down leaves the table's SELECT to the column itself: the column loads its
         // values and its cells offer the list.
         [Fact]
         public void FixedListDropDown_ColumnLoadsAndOffersTheList()
@@ -206,7 +206,7 @@ namespace BrivaRel.Tests
             Assert.Equal("1,2,3", ws.Range["C5"].Validation.Formula1);
         }
 
-        // J5: a drop-down whose list broke the table's load (its table is gone) can be deleted; the column
+        // A drop-down whose list broke the table's load (its table is gone) can be deleted; the column
         // then loads plain.
         [Fact]
         public void DropDownThatBrokeTheLoad_IsDeleted_ColumnLoadsPlain()
@@ -227,7 +227,7 @@ namespace BrivaRel.Tests
             Assert.Null(ws.Range["C5"].Validation.Formula1);
         }
 
-        // J9: a value typed into a column made read-only is undone, and nothing is recorded.
+        // A value typed into a column made read-only is undone, and nothing is recorded.
         [Fact]
         public void EditInAReadOnlyColumn_IsUndone()
         {
@@ -247,7 +247,7 @@ namespace BrivaRel.Tests
             Assert.Empty(ssWorkbook.objPersistedDocSettings.lstSSExportSettings[0].lstChangedRows);
         }
 
-        // J5/J8: a sheet with a fixed-list drop-down saves an edit (the list's items are its values).
+        // A sheet with a fixed-list drop-down saves an edit (the list's items are its values).
         [Fact]
         public void EditInASheetWithAFixedList_IsSaved()
         {
@@ -262,7 +262,7 @@ namespace BrivaRel.Tests
             Assert.Equal(new[] { "1|10|S", "2|25|M" }, Rows("SELECT [ID], [Qty], [Size] FROM [dbo].[Sized] ORDER BY [ID]"));
         }
 
-        // J5: Delete in the Columns tab's drop-down dialog takes the list off its column, which stays in the table.
+        // Delete in the Columns tab's drop-down dialog takes the list off its column, which stays in the table.
         [Fact]
         public void FixedListDeletedInTheColumnsTab_ColumnStaysInTheTable()
         {

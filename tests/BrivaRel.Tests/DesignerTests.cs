@@ -1,5 +1,5 @@
-// The designer pane's Database tab after the ribbon's Database Connection (J1), its Columns, Filters and Sort
-// tabs, the drop-down list dialog and the filter row count (jobs J4, J5, J6)
+// The designer pane's Database tab after the ribbon's Database Connection, its Columns, Filters and Sort
+// tabs, the drop-down list dialog and the filter row count
 // on the started add-in and the SQL Server stand-in.
 using System;
 using System.Collections.Generic;
@@ -57,7 +57,7 @@ namespace BrivaRel.Tests
             Globals.SSAddIn.CustomTaskPanes.Changed -= showPanes;
         }
 
-        // J1: a connection made with the ribbon's Database Connection reaches the open designer pane, which
+        // A connection made with the ribbon's Database Connection reaches the open designer pane, which
         // lists the new server's databases.
         [Fact]
         public void RibbonConnection_OpenDesignerPaneListsItsDatabases()
@@ -111,7 +111,7 @@ namespace BrivaRel.Tests
             return Enumerable.Range(4, count).Select(r => System.Convert.ToString((object)ws.Range["B" + r].Value2)).ToArray();
         }
 
-        // J4: the Columns tab sends a hidden column as removed at its sheet column and a ticked
+        // The Columns tab sends a hidden column as removed at its sheet column and a ticked
         // read-only box as a read-only column; an edit that ends on the stored value sends nothing.
         [Fact]
         public void ColumnsTab_HideAndReadOnlySendTheirSheetColumn_UnchangedEditSendsNothing()
@@ -139,7 +139,7 @@ namespace BrivaRel.Tests
             Assert.True(sent[1].lstColumnSettings.Single(c => c.DatabaseColumnInfo.DatabaseColumnName == "Name").IsReadOnly);
         }
 
-        // J4: the column details' Select Keys link opens the key dialog, and the keys picked there are sent.
+        // The column details' Select Keys link opens the key dialog, and the keys picked there are sent.
         [Fact]
         public void ColumnDetails_SelectKeysSendsTheKeysPickedInTheKeyDialog()
         {
@@ -168,7 +168,7 @@ namespace BrivaRel.Tests
             Assert.Equal(new[] { "Name" }, Assert.Single(sent).lstNewKeyColumns);
         }
 
-        // J5: a fixed list with distinct items is accepted and handed back as the column's lookup.
+        // A fixed list with distinct items is accepted and handed back as the column's lookup.
         [Fact]
         public void DropDownListDialog_DistinctFixedListIsAccepted()
         {
@@ -194,7 +194,7 @@ namespace BrivaRel.Tests
             }
         }
 
-        // J6: a column filter picked in the Filters tab's grid (Mono's grid commits the type's shown name), its
+        // A column filter picked in the Filters tab's grid (Mono's grid commits the type's shown name), its
         // condition picked by its shown text and a number typed for it reload the sheet with the rows that match.
         [Fact]
         public void FiltersTab_ColumnFilterPickedInItsGridReloadsTheMatchingRows()
@@ -219,7 +219,7 @@ namespace BrivaRel.Tests
             Assert.Equal(new[] { "b", "c" }, SheetItems(2));
         }
 
-        // J6: the Sort tab can be used once a table is picked, and a sort on one column (its order picked as Mono's
+        // The Sort tab can be used once a table is picked, and a sort on one column (its order picked as Mono's
         // grid commits it, by its shown text) orders the sheet's rows.
         [Fact]
         public void SortTab_IsUsableAfterATableIsPickedAndItsSortOrdersTheRows()
@@ -236,7 +236,7 @@ namespace BrivaRel.Tests
             Assert.Equal(new[] { "b", "c", "a" }, SheetItems(3));
         }
 
-        // J6: the row count the designer checks its filters with (ValidateCustomWHEREFilter: the WHERE
+        // The row count the designer checks its filters with (ValidateCustomWHEREFilter: the WHERE
         // on the table's own name) follows the filters.
         [Fact]
         public void RowCount_FollowsTheDesignerFilters()
@@ -278,7 +278,7 @@ namespace BrivaRel.Tests
             return tab;
         }
 
-        // J6: reopening the designer on a sheet with a saved filter opens the Filters tab without a warning.
+        // Reopening the designer on a sheet with a saved filter opens the Filters tab without a warning.
         [Fact]
         public void FiltersTab_OpensQuietlyOnASavedFilter()
         {
@@ -289,7 +289,7 @@ namespace BrivaRel.Tests
             Assert.Empty(answers.Messages);
         }
 
-        // J6: a saved column filter shows its column, condition and value (a number and a date condition).
+        // A saved column filter shows its column, condition and value (a number and a date condition).
         [Fact]
         public void FiltersTab_ShowsASavedColumnFilterBack()
         {
@@ -304,7 +304,7 @@ namespace BrivaRel.Tests
             Assert.Equal(new object[] { "Planted", "is Greater than", "2000-01-01" }, new object[] { Ui.Find<ComboBox>(tab, "comboColumnFilterColumn").SelectedItem, condition.Text, value.Text });
         }
 
-        // J6: Combine Filters shows the stored choice; a new designer setting joins its filters with AND.
+        // Combine Filters shows the stored choice; a new designer setting joins its filters with AND.
         [Fact]
         public void FiltersTab_CombineFiltersShowsTheStoredAnd()
         {
@@ -312,7 +312,7 @@ namespace BrivaRel.Tests
             Assert.True(Ui.Find<RadioButton>(SavedFiltersTab(new SSDesignerSetting().FilterOperator), "rdbtnAND").Checked);
         }
 
-        // J6: the trash icon of a row other than the selected one deletes the clicked row's filter.
+        // The trash icon of a row other than the selected one deletes the clicked row's filter.
         [Fact]
         public void FiltersTab_DeletesTheClickedFilterNotTheSelectedOne()
         {
@@ -328,7 +328,7 @@ namespace BrivaRel.Tests
             Assert.Equal(new[] { "Planted" }, reached.Select(x => x.DatabaseColumn));
         }
 
-        // J6/J7: with Auto-size Excel table on, a narrower filter reloads the sheet and its last data row keeps
+        // With Auto-size Excel table on, a narrower filter reloads the sheet and its last data row keeps
         // its formats (the date column's format).
         [Fact]
         public void AutoSizedTable_NarrowerFilterKeepsTheLastRowsFormats()
@@ -348,7 +348,7 @@ namespace BrivaRel.Tests
             Assert.Equal((string)ws.Range["D4"].NumberFormat, (string)ws.Range["D5"].NumberFormat);
         }
 
-        // J6: in column-filter mode the list of filters keeps its room above the column-filter editor, so it
+        // In column-filter mode the list of filters keeps its room above the column-filter editor, so it
         // can be clicked (and another filter added).
         [Fact]
         public void FiltersTab_ColumnFilterModeLeavesTheListOfFiltersInView()

@@ -1,4 +1,4 @@
-// The document settings (J14), data-processing scripts and data-driven formatting (J15) on the host
+// The document settings, data-processing scripts and data-driven formatting on the host
 // stand-in and the SQL Server stand-in.
 using System;
 using System.Collections.Generic;
@@ -78,7 +78,7 @@ namespace BrivaRel.Tests
             return dlg.Controls.Find(name, true).Single();
         }
 
-        #region J14 Document settings
+        #region Document settings
 
         private static List<SSExportSetting> Save(SSPersistedDocSettings settings, string table, DCR row, ref string error)
         {
@@ -202,7 +202,7 @@ namespace BrivaRel.Tests
 
         #endregion
 
-        #region J15 Data-processing scripts and data-driven formatting
+        #region Data-processing scripts and data-driven formatting
 
         [Fact]
         public void PreLoadingScriptsRunBeforeTheImportReadsAndAFailingOneUndoesThemAll()

@@ -1,4 +1,4 @@
-// The import filter pane (J10) of an opened workbook: its filter values read from the database, a value picked
+// The import filter pane of an opened workbook: its filter values read from the database, a value picked
 // in it and the sheet's import loaded again for that value.
 using System;
 using System.Linq;

@@ -1,4 +1,4 @@
-// Custom SQL imports, import filters and exports (J11-J13) as the ribbon and their dialogs run them, on the
+// Custom SQL imports, import filters and exports as the ribbon and their dialogs run them, on the
 // started add-in (AddInFixture), a workbook of its own and a database of its own (TestDatabase).
 using System;
 using System.Collections.Generic;

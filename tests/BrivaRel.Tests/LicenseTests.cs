@@ -10,7 +10,7 @@ using Xunit;
 
 namespace BrivaRel.Tests
 {
-    // The licence and trial machinery (JOBS.md §4, J21) on the licence-library stand-in, whose
+    // The licence and trial machinery on the licence-library stand-in, whose
     // licence server refuses every call and which accepts no key.
     [Collection("Globals.SSAddIn")]
     public class LicenseTests

@@ -10,7 +10,7 @@ using Xunit;
 
 namespace BrivaRel.Tests
 {
-    // J16: the table editor's ALTER script, run in one transaction on the SQL Server stand-in.
+    // The table editor's ALTER script, run in one transaction on the SQL Server stand-in.
     // It logs its SQL errors through the add-in's settings (Globals.SSAddIn).
     [Collection("Globals.SSAddIn")]
     public class TableEditorTests : IClassFixture<TestDatabase>
@@ -307,7 +307,7 @@ namespace BrivaRel.Tests
         }
     }
 
-    // J17-J19 as the ribbon's Tables group runs them: Create Database (its dialog), Create Table from
+    // The table tools as the ribbon's Tables group runs them: Create Database (its dialog), Create Table from
     // current range (TableCreatorManager on a list object) and Copy Table (TableCopyManager), on the
     // SQL Server stand-in.
     [Collection("Globals.SSAddIn")]
@@ -556,7 +556,7 @@ namespace BrivaRel.Tests
             inputBox.Controls.OfType<Button>().Single(b => b.Text == "OK").PerformClick();
         }
 
-        // J18 through the ribbon: the table and its rows go to the database picked in the pane.
+        // Create Table from current range through the ribbon: the table and its rows go to the database picked in the pane.
         [Fact]
         public void CreateTableFromRangeOnTheRibbonWorksInTheDatabasePickedInThePane()
         {
@@ -576,7 +576,7 @@ namespace BrivaRel.Tests
             Assert.Equal(new[] { "1|A1|Bolt", "2|B2|Nut" }, Rows(TestDatabase.Connection(_database.Name), "SELECT [ID], [Code], [Label] FROM [dbo].[Widgets] ORDER BY [ID]"));
         }
 
-        // J19 through the ribbon: the table of the database picked in the pane is copied there, rows too.
+        // Copy Table through the ribbon: the table of the database picked in the pane is copied there, rows too.
         [Fact]
         public void CopyTableOnTheRibbonWorksInTheDatabasePickedInThePane()
         {

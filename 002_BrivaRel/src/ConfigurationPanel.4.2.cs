@@ -115,7 +115,7 @@ namespace BrivaRel
                         ChangedSomething = false;
                         //We need to change the named range from the previousDatabase and table to the new one.  The the stuff below won't work unless that's done first
 
-                        //#182 Lets do this so that they can change protected sheets
+                        //Lets do this so that they can change protected sheets
                         dynamic objSheet = Globals.SSAddIn.Application.Worksheets[SheetToActivate];
                         bool setToTrue = objSheet.ProtectContents;
                         if (setToTrue) ExcelWorksheetUtilities.UnProtectWorksheet(objSheet, _objDocSettings.ProtectionPassword);

@@ -49,7 +49,7 @@ namespace BrivaRel.Utilities
                 // A configured server name shows the add-in was set up before these flags existed.
                 // Every step is marked as tracked without sending, so such installations never
                 // report first-time steps.
-                if (Globals.SSAddIn.objPersistedApplicationSettings.DefaultDBConnection.SQLServerName.Length > 0) //if initial DB connection is configured then addin was first time configured before this release. Issue#164
+                if (Globals.SSAddIn.objPersistedApplicationSettings.DefaultDBConnection.SQLServerName.Length > 0) //if initial DB connection is configured then addin was first time configured before this release.
                 {
                     Globals.SSAddIn.objPersistedApplicationSettings.ActivationFunnelStep30Tracked  = true;
                     Globals.SSAddIn.objPersistedApplicationSettings.ActivationFunnelStep40Tracked  = true;

@@ -431,7 +431,7 @@ namespace BrivaRel.Database
             {
                 strErrorMessage = sqlex.Errors[0].Message;
             }
-            else if (sqlex.Number == 4060 || sqlex.Number == 18456)
+            else if (sqlex.Number == DBVariables.InvalidDatabaseError || sqlex.Number == DBVariables.InvalidLoginError)
             {
                 SSUsedServers objUsedServer = Globals.SSAddIn.objPersistedApplicationSettings.LastUsedSQLServerInstances.Find(x => (x.SQLServerName == objDocSettings.DatabaseConnection.SQLServerName && x.SQLUserName == objDocSettings.DatabaseConnection.SQLUserName));
 

@@ -46,9 +46,9 @@ namespace BrivaRel
                 strMsg = "The Import Request failed." + Environment.NewLine + Environment.NewLine + ex.Message;
             }
 
-            if (qw != null)
+            if (OnFail != null)
             {
-                qw(strMsg);
+                OnFail(strMsg);
             }
         }
 

@@ -344,8 +344,8 @@ namespace BrivaRel
             {
                 Color clrconvert = Color.FromArgb(ColorToStrip);
 
-                Color clrTemp = Color.FromArgb((int)255, (int)clrconvert.R,
-                        (int)clrconvert.G, (int)clrconvert.B);
+                Color clrTemp = Color.FromArgb(255, clrconvert.R,
+                        clrconvert.G, clrconvert.B);
 
 
                 return clrTemp.ToArgb();

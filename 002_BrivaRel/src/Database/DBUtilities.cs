@@ -114,7 +114,7 @@ namespace BrivaRel.Database
                         {
                             if (objDocSettings.ReplaceNullWithEmptyDefaultValue == true)
                             {
-                                objExcelValue = (bool)false;
+                                objExcelValue = false;
                             }
                             else
                             {
@@ -371,7 +371,7 @@ namespace BrivaRel.Database
                     {
                         if (objDocSettings.ReplaceNullWithEmptyDefaultValue == true)
                         {
-                            objSQLParam.Value = (bool)false;
+                            objSQLParam.Value = false;
                             break;
                         }
                         else

@@ -463,7 +463,7 @@ namespace Microsoft.Office.Interop.Excel
                 object first = null; bool any = false;
                 foreach (var (r, c) in _r.CellPositions())
                 {
-                    object v = (object)_r.Sheet.Look(r, c).InteriorColor ?? 16777215;
+                    object v = _r.Sheet.Look(r, c).InteriorColor ?? 16777215;
                     if (!any) { first = v; any = true; } else if (!Equals(first, v)) return null;
                 }
                 return first;

@@ -64,8 +64,8 @@ namespace BrivaRel
             {
                 // Events and screen updating are always switched on here, not set back to whatever
                 // they were before.
-                Globals.SSAddIn.Application.EnableEvents = Convert.ToBoolean(1);
-                Globals.SSAddIn.Application.ScreenUpdating = Convert.ToBoolean(1);
+                Globals.SSAddIn.Application.EnableEvents = true;
+                Globals.SSAddIn.Application.ScreenUpdating = true;
 
                 if (_ExcelCalculationMethod == ExcelCalculationMethod.Automatic)
                 {
@@ -84,7 +84,7 @@ namespace BrivaRel
             }
 
             // Setting StatusBar to false gives the status bar back to Excel's own messages.
-            Globals.SSAddIn.Application.StatusBar = Convert.ToBoolean(0);
+            Globals.SSAddIn.Application.StatusBar = false;
             Globals.SSAddIn.Application.Cursor = XlMousePointer.xlDefault;
         }
 
@@ -110,7 +110,7 @@ namespace BrivaRel
         public SSBackgroundWorker()
         {
             // Without this, CancelAsync throws InvalidOperationException.
-            this.WorkerSupportsCancellation = Convert.ToBoolean(1);
+            this.WorkerSupportsCancellation = true;
         }
     }
 
@@ -207,9 +207,9 @@ namespace BrivaRel
 
             this.ReshowDelay = 500;
 
-            this.IsBalloon = Convert.ToBoolean(1);
+            this.IsBalloon = true;
 
-            this.ShowAlways = Convert.ToBoolean(1);
+            this.ShowAlways = true;
         }
     }
 }

@@ -28,8 +28,8 @@ namespace BrivaRel
             txtPwd.Enabled = false;
             btnOk.Enabled = false;
             btnCancel.Enabled = false;
-            // Convert.ToInt32(true) is 1, so this pauses the UI thread for 1 ms.
-            System.Threading.Thread.Sleep(Convert.ToInt32((true)));
+            // Pauses the UI thread for 1 ms.
+            System.Threading.Thread.Sleep(1);
             _strDesignModePassword = txtPwd.Text;
             Close();
         }
@@ -59,33 +59,33 @@ namespace BrivaRel
             // lblText
             // 
             lblText.Anchor = AnchorStyles.Left | AnchorStyles.Right;
-            lblText.Font = new System.Drawing.Font("Arial", Convert.ToSingle((8.25f)), System.Drawing.FontStyle.Regular,
+            lblText.Font = new System.Drawing.Font("Arial", 8.25f, System.Drawing.FontStyle.Regular,
                 System.Drawing.GraphicsUnit.Point, 0);
-            lblText.Location = new System.Drawing.Point(Convert.ToInt32((12)), Convert.ToInt32((22)));
+            lblText.Location = new System.Drawing.Point(12, 22);
             lblText.Name = "lblText";
-            lblText.Size = new System.Drawing.Size(Convert.ToInt32((306)), Convert.ToInt32((41)));
-            lblText.TabIndex = Convert.ToInt32((3));
+            lblText.Size = new System.Drawing.Size(306, 41);
+            lblText.TabIndex = 3;
             lblText.Text = "Enter Password for Design Mode";
             // 
             // txtPwd
             // 
-            txtPwd.Font = new System.Drawing.Font("Arial", Convert.ToSingle((8.25f)), System.Drawing.FontStyle.Regular,
+            txtPwd.Font = new System.Drawing.Font("Arial", 8.25f, System.Drawing.FontStyle.Regular,
                 System.Drawing.GraphicsUnit.Point, 0);
-            txtPwd.Location = new System.Drawing.Point(Convert.ToInt32((13)), Convert.ToInt32((66)));
+            txtPwd.Location = new System.Drawing.Point(13, 66);
             txtPwd.Name = "txtPwd";
-            txtPwd.Size = new System.Drawing.Size(Convert.ToInt32((296)), Convert.ToInt32((27)));
-            txtPwd.TabIndex = Convert.ToInt32((4));
+            txtPwd.Size = new System.Drawing.Size(296, 27);
+            txtPwd.TabIndex = 4;
             txtPwd.UseSystemPasswordChar = true;
             // 
             // btnCancel
             // 
             btnCancel.Anchor = AnchorStyles.Top;
-            btnCancel.Font = new System.Drawing.Font("Arial", Convert.ToSingle((8.25f)), System.Drawing.FontStyle.Regular,
+            btnCancel.Font = new System.Drawing.Font("Arial", 8.25f, System.Drawing.FontStyle.Regular,
                 System.Drawing.GraphicsUnit.Point, 0);
-            btnCancel.Location = new System.Drawing.Point(Convert.ToInt32((181)), Convert.ToInt32((110)));
+            btnCancel.Location = new System.Drawing.Point(181, 110);
             btnCancel.Name = "btnCancel";
-            btnCancel.Size = new System.Drawing.Size(Convert.ToInt32((124)), Convert.ToInt32((34)));
-            btnCancel.TabIndex = Convert.ToInt32((6));
+            btnCancel.Size = new System.Drawing.Size(124, 34);
+            btnCancel.TabIndex = 6;
             btnCancel.Text = "Cancel";
             btnCancel.UseVisualStyleBackColor = true;
             btnCancel.Click += btnCancel_Click;
@@ -93,12 +93,12 @@ namespace BrivaRel
             // btnOk
             // 
             btnOk.Anchor = AnchorStyles.Top;
-            btnOk.Font = new System.Drawing.Font("Arial", Convert.ToSingle((8.25f)), System.Drawing.FontStyle.Regular,
+            btnOk.Font = new System.Drawing.Font("Arial", 8.25f, System.Drawing.FontStyle.Regular,
                 System.Drawing.GraphicsUnit.Point, 0);
-            btnOk.Location = new System.Drawing.Point(Convert.ToInt32((51)), Convert.ToInt32((110)));
+            btnOk.Location = new System.Drawing.Point(51, 110);
             btnOk.Name = "btnOk";
-            btnOk.Size = new System.Drawing.Size(Convert.ToInt32((124)), Convert.ToInt32((34)));
-            btnOk.TabIndex = Convert.ToInt32((5));
+            btnOk.Size = new System.Drawing.Size(124, 34);
+            btnOk.TabIndex = 5;
             btnOk.Text = "Ok";
             btnOk.UseVisualStyleBackColor = true;
             btnOk.Click += btnOk_Click;
@@ -106,10 +106,10 @@ namespace BrivaRel
             // dlgAskForDesignModePassword
             // 
             AcceptButton = btnOk;
-            AutoScaleDimensions = new System.Drawing.SizeF(Convert.ToSingle((6F)), Convert.ToSingle((13F)));
+            AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
             AutoScaleMode = AutoScaleMode.Font;
             BackColor = System.Drawing.Color.White;
-            ClientSize = new System.Drawing.Size(Convert.ToInt32((335)), Convert.ToInt32((157)));
+            ClientSize = new System.Drawing.Size(335, 157);
             Controls.Add(txtPwd);
             Controls.Add(btnCancel);
             Controls.Add(btnOk);
@@ -122,7 +122,7 @@ namespace BrivaRel
             SizeGripStyle = SizeGripStyle.Hide;
             StartPosition = FormStartPosition.CenterParent;
             Text = "Password";
-            ResumeLayout((bool)(Convert.ToBoolean(0)));
+            ResumeLayout(false);
             PerformLayout();
         }
     }

@@ -380,7 +380,7 @@ namespace BrivaRel
                                 {
                                     for (int j = _iStartColumnTransfer; j <= _iEndColumnTransfer; j += 1)
                                     {
-                                        string a1 = objSSImport.lstSSDataRows[(_intUploadCharge * a) + i].C[j].V;
+                                        string _strCellValue = objSSImport.lstSSDataRows[(_intUploadCharge * a) + i].C[j].V;
 
                                         switch (objSSImport.lstSpreadsheetColumns[j].ColumnType)
                                         {
@@ -392,9 +392,9 @@ namespace BrivaRel
                                                 // Date values arrive as DateTime ticks in text.
                                                 // Empty values and the null identifier are both
                                                 // written as the null identifier.
-                                                if (a1.Length > 0)
+                                                if (_strCellValue.Length > 0)
                                                 {
-                                                    if (a1 != _objDocSettings.NullValueIdentifier)
+                                                    if (_strCellValue != _objDocSettings.NullValueIdentifier)
                                                     {
                                                         long _lngTicks = long.Parse(objSSImport.lstSSDataRows[(_intUploadCharge * a) + i].C[j].V);
 

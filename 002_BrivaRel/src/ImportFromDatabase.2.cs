@@ -620,7 +620,7 @@ namespace BrivaRel
                         int _iInsertHeadersRowCount = objSSImport.InsertHeaderRow ? 1 : 0;
 
                         int _iIntegrityColBehindImportCol = objWSExport.Range[objSSImport.InsertIntoCell].Column;
-                        int _iIntegrityCrowns = objWSExport.Range[objSSImport.InsertIntoCell].Row + _iInsertHeadersRowCount; // row under all headers
+                        int _iIntegrityStartRow = objWSExport.Range[objSSImport.InsertIntoCell].Row + _iInsertHeadersRowCount; // row under all headers
 
                         List<int> lstImportMapping = objSSExportSetting.lstColumnMapping.FindAll(x => x.MappingType == MappingTypes.MapToSpreadsheet).Select(x => x.AbsoluteSheetColumnIndex).ToList();
                         if (lstImportMapping.Count == 0) continue;
@@ -637,8 +637,8 @@ namespace BrivaRel
                         // equals the export's first row.
                         Excel.Range _objIntegrityColumnsRange = _objExportFullRange.EntireRow.Range[objWSExport.Cells[1, _iMinIntegCol], objWSExport.Cells[1, _iMaxIntegCol]];
 
-                        Excel.Range _objIntegrityTableRange = objWSExport.Range[objWSExport.Cells[_iIntegrityCrowns, _iIntegrityColBehindImportCol],
-                            objWSExport.Cells[_iIntegrityCrowns + _iRowsInImportCount - 1, _iIntegrityColBehindImportCol + _iColumnsInImportCount]];
+                        Excel.Range _objIntegrityTableRange = objWSExport.Range[objWSExport.Cells[_iIntegrityStartRow, _iIntegrityColBehindImportCol],
+                            objWSExport.Cells[_iIntegrityStartRow + _iRowsInImportCount - 1, _iIntegrityColBehindImportCol + _iColumnsInImportCount]];
 
                         // Intersect returns null when there is no overlap. The snapshot is
                         // refreshed only when the integrity table shares columns with the
@@ -650,8 +650,8 @@ namespace BrivaRel
                             AddinUtilities.FinalReleaseComObject(_objIntegrityTableRange);
                             AddinUtilities.FinalReleaseComObject(_objExportFullRange);
                         }
-                        else if (_iIntegrityCrowns + _iRowsInImportCount - 1 < _objExportFullRange.Row ||
-                            !objSSExportSetting.ExportAllRows && _iIntegrityCrowns > _iExportLastRow)
+                        else if (_iIntegrityStartRow + _iRowsInImportCount - 1 < _objExportFullRange.Row ||
+                            !objSSExportSetting.ExportAllRows && _iIntegrityStartRow > _iExportLastRow)
                         {
                             // not overlapping with the export
                             AddinUtilities.FinalReleaseComObject(_objIntegrityColumnsRange);
@@ -668,10 +668,10 @@ namespace BrivaRel
                             // and the export starting at row 5, the snapshot starts at row 5 with
                             // 8 rows. Without ExportAllRows it is also capped to the export body,
                             // so an export of 6 rows including a header gives 5.
-                            int _iIntegrityTableStart = _iIntegrityCrowns < _objIntegrityColumnsRange.Row ? _objIntegrityColumnsRange.Row : _iIntegrityCrowns;
+                            int _iIntegrityTableStart = _iIntegrityStartRow < _objIntegrityColumnsRange.Row ? _objIntegrityColumnsRange.Row : _iIntegrityStartRow;
 
                             int _iRowsEitherInBordersOrInData =
-                                _iRowsInImportCount - (_iIntegrityCrowns < _objIntegrityColumnsRange.Row ? _objIntegrityColumnsRange.Row - _iIntegrityCrowns : 0);
+                                _iRowsInImportCount - (_iIntegrityStartRow < _objIntegrityColumnsRange.Row ? _objIntegrityColumnsRange.Row - _iIntegrityStartRow : 0);
 
                             if (objSSExportSetting.ExportAllRows == false)
                             {

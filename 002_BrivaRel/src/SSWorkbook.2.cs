@@ -84,7 +84,7 @@ namespace BrivaRel
 		protected virtual void OnImportFilterPanelVisibilitySet()
 		{
 			// Raised only when a handler is attached.
-			wx?.Invoke(this, new UserExecutableScriptsEventArgs { SSWorkbook = this });
+			ImportFilterPanelVisibilitySet?.Invoke(this, new UserExecutableScriptsEventArgs { SSWorkbook = this });
 		}
 
 

@@ -33,7 +33,7 @@ namespace BrivaRel
                 {
                     if (IsRangeBeingSelected == false)
                     {
-                        ww($"{((Microsoft.Office.Interop.Excel.Worksheet)Target.Application.ActiveSheet).Name}:{Target.Application.ActiveCell.Address}");
+                        OnImportIntoCellAddressChanged($"{((Microsoft.Office.Interop.Excel.Worksheet)Target.Application.ActiveSheet).Name}:{Target.Application.ActiveCell.Address}");
                     }
                 }
                 if (IsRangeBeingSelected)

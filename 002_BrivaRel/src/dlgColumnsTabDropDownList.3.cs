@@ -7,7 +7,7 @@ namespace BrivaRel
       /// <summary>
       /// True when x has the selected table's schema and name.
       /// </summary>
-      private bool up(GarvaNor.TableInfo x)
+      private bool IsSelectedTable(GarvaNor.TableInfo x)
       {
          // Throws unless comboTables has a TableInfo selected.
          return x.SchemaAndName == ((GarvaNor.TableInfo)comboTables.SelectedItem).SchemaAndName;

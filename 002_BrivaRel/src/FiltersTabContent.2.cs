@@ -335,8 +335,8 @@ namespace BrivaRel
                         UpdateSpreadsheetWithFilterChanges();
                         // Update the filter tree to see which filters are in use
                         SSWorkbook wb = SSWorkbookUtilities.GetActiveSSWorkbook(Globals.SSAddIn.Application.ActiveWorkbook);
-                        SelectImportDataFilter ig = wb.GetImportFilterControl(false);
-                        ig?.ShowTreeFiltersInUseByWorksheet(wb);
+                        SelectImportDataFilter importFilterControl = wb.GetImportFilterControl(false);
+                        importFilterControl?.ShowTreeFiltersInUseByWorksheet(wb);
                     }
                 }
             }

@@ -69,7 +69,7 @@ namespace BrivaRel
                 // The previous column count is captured before the list is replaced. The selection
                 // is restored below only when the new count matches it, so _lastSelectedRowIndex
                 // still points at an existing row.
-                var xy = _columnsOnServer.Count;
+                var previousColumnsOnServerCount = _columnsOnServer.Count;
                 this._columnsOnServer = new List<DatabaseColumnInfo>();
                 await Task.Run(() => _columnsOnServer = Database.Metadata.GetTableColumns(databaseName, tableSchema, tableName, ref strErrorMsg, this._objDBConnection, this._SQLPasswordNotSavedInDocument));
 
@@ -151,7 +151,7 @@ namespace BrivaRel
 
                 if (_restoreColumnSelection)
                 {
-                    if (xy == _columnsOnServer.Count)
+                    if (previousColumnsOnServerCount == _columnsOnServer.Count)
                     {
                         this.gvTableColumns.Rows[_lastSelectedRowIndex].Selected = true;
                         this.gvTableColumns.Rows[_lastSelectedRowIndex].Cells[0].Selected = true;

@@ -118,15 +118,15 @@ namespace BrivaRel
                         objColumn.Length = 0;
                     }
 
-                    var xyz = this.gvTableColumns.Rows.Add(new DataGridViewRow());
-                    this.gvTableColumns.Rows[xyz].Tag = objColumn;
+                    var intRow = this.gvTableColumns.Rows.Add(new DataGridViewRow());
+                    this.gvTableColumns.Rows[intRow].Tag = objColumn;
 
-                    this.gvTableColumns.Rows[xyz].Cells["ColumnName"].Value = objColumn.DatabaseColumnName;
-                    this.gvTableColumns.Rows[xyz].Cells["ColumnDataType"].Value = objColumn.ColumnType.ToString();
-                    this.gvTableColumns.Rows[xyz].Cells["AllowNull"].Value = objColumn.IsNullable;
-                    this.gvTableColumns.Rows[xyz].Cells["IsPrimaryKey"].Value = objColumn.IsPrimaryKey;
-                    this.gvTableColumns.Rows[xyz].Cells["IsIdentity"].Value = objColumn.IsIdentity.ToString();
-                    this.gvTableColumns.Rows[xyz].Cells["HasDefaultValue"].Value = objColumn.HasDefaultValue.ToString();
+                    this.gvTableColumns.Rows[intRow].Cells["ColumnName"].Value = objColumn.DatabaseColumnName;
+                    this.gvTableColumns.Rows[intRow].Cells["ColumnDataType"].Value = objColumn.ColumnType.ToString();
+                    this.gvTableColumns.Rows[intRow].Cells["AllowNull"].Value = objColumn.IsNullable;
+                    this.gvTableColumns.Rows[intRow].Cells["IsPrimaryKey"].Value = objColumn.IsPrimaryKey;
+                    this.gvTableColumns.Rows[intRow].Cells["IsIdentity"].Value = objColumn.IsIdentity.ToString();
+                    this.gvTableColumns.Rows[intRow].Cells["HasDefaultValue"].Value = objColumn.HasDefaultValue.ToString();
 
                     if (objColumn.HasDefaultValue)
                     {
@@ -141,7 +141,7 @@ namespace BrivaRel
                             strdefault = strdefault.Substring(1, strdefault.Length - 2);
                         }
 
-                        this.gvTableColumns.Rows[xyz].Cells["DefaultValue"].Value = strdefault;
+                        this.gvTableColumns.Rows[intRow].Cells["DefaultValue"].Value = strdefault;
                     }
 
 

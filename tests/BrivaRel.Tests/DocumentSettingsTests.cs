@@ -258,6 +258,25 @@ namespace BrivaRel.Tests
             Assert.Equal(new[] { "1" }, Rows("SELECT [Line] FROM [dbo].[Runs]"));
         }
 
+        // A formatting rule made with the ribbon's dialog on cells of ws, its numbers of columns and rows in two other
+        // cells; returns it with the locking type that the dialog showed for the new rule.
+        private static (SSDataDrivenColumnProtection, string) RuleMadeOnTheRibbon(SSPersistedDocSettings settings, Excel.Worksheet ws, string cells, string columnsCell, string rowsCell)
+        {
+            string shownType = null;
+            ShowAndUse(() => Application.OpenForms.OfType<dlgEditDataDrivenFormatting>().FirstOrDefault(), () => Globals.Ribbons.BrivaRelRibbon.btnDataDrivenFormatting.PerformClick(), dlg =>
+            {
+                // A new rule shows its default type as the selected entry of the list.
+                shownType = Convert.ToString(((ComboBox)Find(dlg, "comboLockingColoring")).SelectedValue);
+                Find(dlg, "txtDescription").Text = "Locks";
+                Find(dlg, "txtCellsToProtect").Text = "=" + ws.Name + "!" + cells;
+                Find(dlg, "txtCellRefNumberOfColumns").Text = "=" + ws.Name + "!" + columnsCell;
+                Find(dlg, "txtCellRefNumberOfRows").Text = "=" + ws.Name + "!" + rowsCell;
+                ((Button)Find(dlg, "btnOk")).PerformClick();
+                return true;
+            });
+            return (Assert.Single(settings.lstDataDrivenColumnProtections), shownType);
+        }
+
         [Fact]
         public void FormattingRuleMadeOnTheRibbonLocksAndColoursItsRangeAtRefresh()
         {
@@ -269,22 +288,10 @@ namespace BrivaRel.Tests
             ws.Range["A1:C3"].Value2 = new object[,] { { "a", "b", "c" }, { "d", "e", "f" }, { "g", "h", "i" } };
             ws.Range["E1:E2"].Value2 = new object[,] { { 1 }, { 2 } };
             Globals.SSAddIn.Application.EnableEvents = true;
-            string shownType = null;
 
-            ShowAndUse(() => Application.OpenForms.OfType<dlgEditDataDrivenFormatting>().FirstOrDefault(), () => Globals.Ribbons.BrivaRelRibbon.btnDataDrivenFormatting.PerformClick(), dlg =>
-            {
-                // A new rule shows its default type as the selected entry of the list.
-                shownType = Convert.ToString(((ComboBox)Find(dlg, "comboLockingColoring")).SelectedValue);
-                Find(dlg, "txtDescription").Text = "Locks";
-                Find(dlg, "txtCellsToProtect").Text = "=" + ws.Name + "!A1:C3";
-                Find(dlg, "txtCellRefNumberOfColumns").Text = "=" + ws.Name + "!E1";
-                Find(dlg, "txtCellRefNumberOfRows").Text = "=" + ws.Name + "!E2";
-                ((Button)Find(dlg, "btnOk")).PerformClick();
-                return true;
-            });
+            var (rule, shownType) = RuleMadeOnTheRibbon(settings, ws, "A1:C3", "E1", "E2");
 
             // As the refresh applies the document's rules.
-            SSDataDrivenColumnProtection rule = Assert.Single(settings.lstDataDrivenColumnProtections);
             Assert.True(rule.AreDataDrivenProtectionReferencesValid());
             rule.ApplyDataDrivenProtection(false);
 
@@ -310,16 +317,7 @@ namespace BrivaRel.Tests
             ws.Range["F1:F2"].Value2 = new object[,] { { 1 }, { 2 } };
             Globals.SSAddIn.Application.EnableEvents = true;
 
-            ShowAndUse(() => Application.OpenForms.OfType<dlgEditDataDrivenFormatting>().FirstOrDefault(), () => Globals.Ribbons.BrivaRelRibbon.btnDataDrivenFormatting.PerformClick(), dlg =>
-            {
-                Find(dlg, "txtDescription").Text = "Locks";
-                Find(dlg, "txtCellsToProtect").Text = "=" + ws.Name + "!B2:D4";
-                Find(dlg, "txtCellRefNumberOfColumns").Text = "=" + ws.Name + "!F1";
-                Find(dlg, "txtCellRefNumberOfRows").Text = "=" + ws.Name + "!F2";
-                ((Button)Find(dlg, "btnOk")).PerformClick();
-                return true;
-            });
-            SSDataDrivenColumnProtection rule = Assert.Single(settings.lstDataDrivenColumnProtections);
+            var (rule, _) = RuleMadeOnTheRibbon(settings, ws, "B2:D4", "F1", "F2");
             rule.ApplyDataDrivenProtection(false);
 
             int Ole(int argb) => System.Drawing.ColorTranslator.ToOle(System.Drawing.Color.FromArgb(argb));

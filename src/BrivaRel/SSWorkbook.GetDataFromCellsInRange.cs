@@ -193,7 +193,7 @@ namespace BrivaRel
                 {
                     lockColumnList.Add(int.Parse(cellValueWithLockColumn));
                 }
-                lockedColumns = lockedColumns.Union(lockColumnList).ToList<int>();
+                lockedColumns = lockedColumns.Union(lockColumnList.Select(x => (iRangeFirstAbsColumn + x) - 1)).ToList<int>();
                 foreach (int lockColumn in lockColumnList)
                 {
                     int absoluteLockColumn;

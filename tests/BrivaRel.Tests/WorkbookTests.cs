@@ -15,17 +15,18 @@ namespace BrivaRel.Tests
     {
         private const string ManagedName = "SSManagedSheet_1";
 
-        // A workbook with a 3-column table at A1:C4 (header + 3 rows, key in A) exported to dbo.Items,
-        // wrapped in an SSWorkbook as the add-in does for a workbook it manages.
-        private static SSWorkbook NewManagedWorkbook()
+        // A workbook with a 3-column table at A1:C4 (header + 3 rows, key in A; or from the given first
+        // column on) exported to dbo.Items, wrapped in an SSWorkbook as the add-in does for a workbook it manages.
+        private static SSWorkbook NewManagedWorkbook(int firstColumn = 1)
         {
             Globals.SSAddIn.objPersistedApplicationSettings = new PersistedApplicationSettings();
             Globals.SSAddIn.objAddInSettings = new SSAddInSettings();
 
             Workbook wb = Globals.SSAddIn.Application.Workbooks.Add();
             Worksheet ws = (Worksheet)wb.Worksheets[1];
-            ws.Range["A1:C1"].Value2 = new object[,] { { "ID", "Name", "Qty" } };
-            ws.Range["A2:C4"].Value2 = new object[,] { { 1, "a", 10 }, { 2, "b", 20 }, { 3, "c", 30 } };
+            string first = ((char)('A' + firstColumn - 1)).ToString(), last = ((char)('A' + firstColumn + 1)).ToString();
+            ws.Range[first + "1:" + last + "1"].Value2 = new object[,] { { "ID", "Name", "Qty" } };
+            ws.Range[first + "2:" + last + "4"].Value2 = new object[,] { { 1, "a", 10 }, { 2, "b", 20 }, { 3, "c", 30 } };
             wb.Names.Add(ManagedName, "=" + ws.Name + "!$A$1");
 
             SSPersistedDocSettings docSettings = new SSPersistedDocSettings(Guid.NewGuid());
@@ -34,7 +35,7 @@ namespace BrivaRel.Tests
             {
                 SSExportSettingID = Guid.NewGuid(),
                 ManagedSheetName = ManagedName,
-                RefersToFullRange = "A1:C4",
+                RefersToFullRange = first + "1:" + last + "4",
                 HeadersInFirstRow = true,
                 MappedToDatabase = "Shop",
                 MappedToSchema = "dbo",
@@ -43,9 +44,9 @@ namespace BrivaRel.Tests
                 AllowRowInsert = true,
                 AllowRowDelete = true
             };
-            export.lstColumnMapping.Add(new SSColumnMapping { DatabaseColumnName = "ID", SpreadsheetColumnName = "ID", IsKeyColumn = true, AbsoluteSheetColumnIndex = 1, ColumnType = DatabaseColumnTypes.Int, MappingType = MappingTypes.MapToSpreadsheet });
-            export.lstColumnMapping.Add(new SSColumnMapping { DatabaseColumnName = "Name", SpreadsheetColumnName = "Name", AbsoluteSheetColumnIndex = 2, ColumnType = DatabaseColumnTypes.Nvarchar, MappingType = MappingTypes.MapToSpreadsheet, IsNullable = true });
-            export.lstColumnMapping.Add(new SSColumnMapping { DatabaseColumnName = "Qty", SpreadsheetColumnName = "Qty", AbsoluteSheetColumnIndex = 3, ColumnType = DatabaseColumnTypes.Int, MappingType = MappingTypes.MapToSpreadsheet });
+            export.lstColumnMapping.Add(new SSColumnMapping { DatabaseColumnName = "ID", SpreadsheetColumnName = "ID", IsKeyColumn = true, AbsoluteSheetColumnIndex = firstColumn, ColumnType = DatabaseColumnTypes.Int, MappingType = MappingTypes.MapToSpreadsheet });
+            export.lstColumnMapping.Add(new SSColumnMapping { DatabaseColumnName = "Name", SpreadsheetColumnName = "Name", AbsoluteSheetColumnIndex = firstColumn + 1, ColumnType = DatabaseColumnTypes.Nvarchar, MappingType = MappingTypes.MapToSpreadsheet, IsNullable = true });
+            export.lstColumnMapping.Add(new SSColumnMapping { DatabaseColumnName = "Qty", SpreadsheetColumnName = "Qty", AbsoluteSheetColumnIndex = firstColumn + 2, ColumnType = DatabaseColumnTypes.Int, MappingType = MappingTypes.MapToSpreadsheet });
             docSettings.lstSSExportSettings.Add(export);
             export.RefreshPrimaryKeysBeforeChange(ws, 2, 3, docSettings.NullValueIdentifier);
 
@@ -146,6 +147,22 @@ namespace BrivaRel.Tests
 
             Assert.Equal("2", export.lstChangedRows.Single().K.PrimaryKeyValue[0].V);
             Assert.Empty(beside.lstChangedRows);
+        }
+
+        [Fact]
+        public void RejectedEditOfAGrownTable_RightOfColumnA_ClearsTheColumnNamedInTheLockColumnList()
+        {
+            // The table at B1:D4: "2" in the lock-column list is its second column, sheet column C.
+            SSWorkbook ssWorkbook = NewManagedWorkbook(2);
+            Worksheet ws = (Worksheet)ssWorkbook.objWB.Worksheets[1];
+            SSExportSetting export = ssWorkbook.objPersistedDocSettings.lstSSExportSettings[0];
+
+            // An edit of row 3 over the lock column, while the table has grown: rejected, and the
+            // edited row's lock column is cleared.
+            Assert.True(ssWorkbook.GetDataFromCellsInRange(ws.Range["B3:D3"], export, false, true, false, false, "2", ssWorkbook.objPersistedDocSettings.NullValueIdentifier));
+
+            Assert.Null(ws.Range["C3"].Value2);
+            Assert.Equal(2d, Convert.ToDouble(ws.Range["B3"].Value2));
         }
 
         // Runs action while closing each message or dialog that it opens; returns the first one's text.

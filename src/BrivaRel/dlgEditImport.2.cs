@@ -188,12 +188,13 @@ namespace BrivaRel
                 objUpdatedSSImportSetting.ManagedSheetName = strSheetManagedName;
                 objUpdatedSSImportSetting.InsertIntoCell = txtInsertIntoCell.Text.Split('!')[1];
                 
-                // Close does not leave this method, so in these modes the remaining settings, the
-                // list update and the deletion queue below still run.
+                // In these modes the dialog closes here: the remaining settings, the list update
+                // and the deletion queue below do not run.
                 if (AddinUtilities.GetAddInSettings().objApplicationMode == Constants.ApplicationMode.BrivaRel || objSSWB.objDocumentUserMode == Constants.DocumentUserMode.BrivaRelViewer)
                 {
                     Hide();
                     Close();
+                    return;
                 }
 
                 objUpdatedSSImportSetting.SQLQueryText = txtSQLQuery.Text;

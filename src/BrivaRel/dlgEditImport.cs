@@ -209,6 +209,7 @@ namespace BrivaRel
                 {
                     this.Hide();
                     Close();
+                    return;
                 }
                 objUpdatedSSImportSetting.SQLQueryText = txtSQLQuery.Text;
                 objUpdatedSSImportSetting.MinimumNumberOfReturnedRows = (Int32)numericMinimumNumberOfReturnedRows.Value;

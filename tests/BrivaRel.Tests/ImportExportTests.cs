@@ -253,6 +253,30 @@ namespace BrivaRel.Tests
         }
 
         [Fact]
+        public void ImportEditorOk_OutsideDesignMode_ClosesWithTheImportsAsTheOwnerIsHandedThem()
+        {
+            using var answers = new ModalAnswers();
+            SSWorkbook ssWorkbook = NewWorkbook();
+            ((Worksheet)ssWorkbook.objWB.ActiveSheet).Range["A1"].Select();
+            var imports = ssWorkbook.objPersistedDocSettings.lstSSImportSettings;
+            var editor = new dlgEditImport(ssWorkbook, imports);
+            int importsHandedBack = -1;
+            editor.OnCloseEditImport += sender => importsHandedBack = sender.lstUpdatedSSImportSetting.Count;
+            editor.Show();
+            // Design Mode is turned off while the editor is open: its OK closes it and adds nothing after
+            // the owner has been handed the list.
+            ssWorkbook.objDocumentUserMode = SSDocumentMode.UserMode;
+            Ui.Find<TextBox>(editor, "txtName").Text = "Outside";
+            Ui.Find<TextBox>(editor, "txtSQLQuery").Text = "SELECT 1";
+
+            Ui.Find<Button>(editor, "btnOk").PerformClick();
+
+            Assert.Equal(0, importsHandedBack);
+            Assert.Empty(imports);
+            Assert.Empty(answers.Messages);
+        }
+
+        [Fact]
         public void ImportFilter_MadeThroughTheRibbon_IsStoredAndThePaneListsItsValues()
         {
             _database.Run("CREATE TABLE [dbo].[Products] ([ID] INT PRIMARY KEY, [Category] NVARCHAR(20))");

@@ -383,7 +383,6 @@ namespace BrivaRel
 
                         isChangeReverted = GetDataFromCellsInRange(area, exportSetting, false, isPastedOverTableBorder, pasteOverTableBorderFirstEventFired, isColumnAddedToTable,
                             dynamicColumnsName?.RefersToRange.Value2?.ToString(), objPersistedDocSettings.NullValueIdentifier);
-                        AddinUtilities.FinalReleaseComObject(dynamicColumnsName);
 
                         if (objPersistedDocSettings.lstSSDesignerSettings.Find(ds => IsDesignerSettingForExport(ds, exportSetting)) != null && !isChangeReverted)
                         {
@@ -454,6 +453,8 @@ namespace BrivaRel
                     AddinUtilities.FinalReleaseComObject(area);
                 }
                 AddinUtilities.FinalReleaseComObject(changedRange);
+                // Released once every area and export setting has read it.
+                AddinUtilities.FinalReleaseComObject(dynamicColumnsName);
             }
             catch (Exception ex)
             {

@@ -68,13 +68,13 @@ namespace BrivaRel
             {
                 AddinUtilities.HandleError(ex.ToString(), MethodBase.GetCurrentMethod().Name);
                 AddinUtilities.ShowWarningMsg(ObfuscatedConstants.notAbleToConnectDesignerSettingsEvents);
-                // On failure the sheet's COM wrapper is released, and the returned count decides
-                // whether the deferred unlock runs.
+                // On failure the sheet's COM wrapper is released. With the returned count 0, the
+                // deferred unlock runs whenever the check left the workbook protected.
                 ns = Marshal.FinalReleaseComObject(objWS);
             }
             finally
             {
-                if (ns != 0)
+                if (ns == 0 && objWB.ProtectStructure)
                 {
                     // The worker has no DoWork handler, so it only serves to raise
                     // RunWorkerCompleted, unlocking after this handler returns.

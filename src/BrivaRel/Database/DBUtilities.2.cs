@@ -201,7 +201,7 @@ namespace BrivaRel.Database
             }
             objReturnValue = new Guid(strValue); break;
           case DatabaseColumnTypes.DATE:
-          case DatabaseColumnTypes.TIME:
+          case DatabaseColumnTypes.SMALLDATETIME:
           case DatabaseColumnTypes.DATETIME:
           case DatabaseColumnTypes.DATETIME2:
             if (objColMapping.IsNullable)
@@ -230,7 +230,7 @@ namespace BrivaRel.Database
             }
             objReturnValue = (DateTimeOffset)objColMapping.GetDateTimeFromExcelDate(strValue);
             break;
-          case DatabaseColumnTypes.SMALLDATETIME:
+          case DatabaseColumnTypes.TIME:
             if (objColMapping.IsNullable && (strValue.Length == 0))
             {
               objReturnValue = DBNull.Value;

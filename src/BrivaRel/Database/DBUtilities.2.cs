@@ -45,7 +45,7 @@ namespace BrivaRel.Database
         case SqlDbType.DateTimeOffset:
           objSQLParam.SqlValue = DateTime.Now.Date; break;
         case SqlDbType.Time:
-          objSQLParam.SqlValue = DateTime.Now; break;
+          objSQLParam.SqlValue = new TimeSpan(); break;
         case SqlDbType.UniqueIdentifier:
           objSQLParam.SqlValue = new Guid(); break;
       }

@@ -844,19 +844,17 @@ namespace BrivaRel
 
                 foreach (BrivaRel.GarvaNor.SSColumnMapping objColumn in lstSQLColumns)
                 {
-                    // Numeric and money columns get "(precision,scale)". Text and binary types get
-                    // their length, or MAX when the length is 0.
+                    // Numeric columns get "(precision,scale)" and money columns neither. Text and
+                    // binary types get their length, or MAX when the length is 0.
                     strCreate = strCreate
                         + "[" + EscapeSqlIdentifier(objColumn.DatabaseColumnName)
                         + "] [" + objColumn.ColumnType.ToString().ToUpper() + "]"
                         + ( 
-                            (objColumn.ColumnType == DatabaseColumnTypes.Numeric || 
-                            objColumn.ColumnType == DatabaseColumnTypes.Money)
+                            (objColumn.ColumnType == DatabaseColumnTypes.Numeric)
                             ? "(" + objColumn.ColumnLength.ToString() + "," + objColumn.ColumnLengthScale.ToString() + ")" 
                             : ""
                         )
-                        + ( objColumn.ColumnType == DatabaseColumnTypes.Money 
-                            || objColumn.ColumnType == DatabaseColumnTypes.Varchar
+                        + ( objColumn.ColumnType == DatabaseColumnTypes.Varchar
                             || objColumn.ColumnType == DatabaseColumnTypes.Char
                             || objColumn.ColumnType == DatabaseColumnTypes.Varbinary
                             ? "(" + (objColumn.ColumnLength > 0 

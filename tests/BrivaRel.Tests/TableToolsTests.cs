@@ -421,13 +421,15 @@ namespace BrivaRel.Tests
             Assert.Empty(Rows(TestDatabase.Connection(""), "SELECT name FROM sys.databases WHERE name = '" + name + "'"));
         }
 
-        // A sheet with a list object over A1:C4 (headers and three rows), and the table creator set up
-        // on it as the ribbon's Create Table from current range sets it up.
-        private TableCreatorManager CreatorForNewListObject(string table)
+        // A sheet with a list object over A1:C4 (headers and three rows: these cells if given, those in
+        // textCells formatted as text), and the table creator set up on it as the ribbon's Create Table
+        // from current range sets it up.
+        private TableCreatorManager CreatorForNewListObject(string table, object[,] cells = null, string textCells = null)
         {
             Workbook wb = Globals.SSAddIn.Application.Workbooks.Add();
             Worksheet ws = (Worksheet)wb.Worksheets[1];
-            ws.Range["A1:C4"].Value2 = new object[,] { { "Name", "Qty", "Price" }, { "Apple", 3, 1.5 }, { "Pear", 5, 2.25 }, { "Plum", null, 0.75 } };
+            if (textCells != null) ws.Range[textCells].NumberFormat = "@";
+            ws.Range["A1:C4"].Value2 = cells ?? new object[,] { { "Name", "Qty", "Price" }, { "Apple", 3, 1.5 }, { "Pear", 5, 2.25 }, { "Plum", null, 0.75 } };
             ListObject listObject = ws.ListObjects.Add(XlListObjectSourceType.xlSrcRange, ws.Range["A1:C4"], Type.Missing, XlYesNoGuess.xlYes, Type.Missing);
             var creator = new TableCreatorManager(listObject)
             {
@@ -458,6 +460,19 @@ namespace BrivaRel.Tests
             Assert.Equal("", creator.ErrorMessage);
             Assert.Equal(new[] { "1|Apple|3|1.5", "2|Pear|5|2.25", "3|Plum|NULL|0.75" },
                 Rows(TestDatabase.Connection(_database.Name), "SELECT [ID], [Name], [Qty], CAST([Price] AS FLOAT) FROM [dbo].[Fruit] ORDER BY [ID]"));
+        }
+
+        // Numbers written with an exponent (kept as text) make a money column.
+        [Theory]
+        [InlineData("Fees", "5E-1", "2.5E-2", "1E-3", "0.5|0.025|0.001")]
+        public void CreateTableFromAListObjectTakesNumbersWithAnExponentAsMoney(string table, string fee1, string fee2, string fee3, string fees)
+        {
+            TableCreatorManager creator = CreatorForNewListObject(table, new object[,] { { "Name", "Fee", "Price" }, { "Apple", fee1, 1.5 }, { "Pear", fee2, 2.25 }, { "Plum", fee3, 0.75 } }, "B2:B4");
+
+            creator.CreateTableAndInsertData();
+
+            Assert.Equal("", creator.ErrorMessage);
+            Assert.Equal(fees.Split('|'), Rows(TestDatabase.Connection(_database.Name), "SELECT CAST([Fee] AS FLOAT) FROM [dbo].[" + table + "] ORDER BY [ID]"));
         }
 
         [Fact]

@@ -465,6 +465,7 @@ namespace BrivaRel.Tests
         // Numbers written with an exponent (kept as text) make a money column.
         [Theory]
         [InlineData("Fees", "5E-1", "2.5E-2", "1E-3", "0.5|0.025|0.001")]
+        [InlineData("LargeFees", "1E3", "2.5E2", "4E1", "1000|250|40")]
         public void CreateTableFromAListObjectTakesNumbersWithAnExponentAsMoney(string table, string fee1, string fee2, string fee3, string fees)
         {
             TableCreatorManager creator = CreatorForNewListObject(table, new object[,] { { "Name", "Fee", "Price" }, { "Apple", fee1, 1.5 }, { "Pear", fee2, 2.25 }, { "Plum", fee3, 0.75 } }, "B2:B4");

@@ -148,7 +148,7 @@ namespace BrivaRel.Database
                         else
                         {
                             string nfiDecSep = NumberFormatInfo.CurrentInfo.NumberDecimalSeparator;
-                            if (strValue.ToLower().Contains("e-"))
+                            if (strValue.ToLower().Contains("e"))
                             {
                                 objExcelValue = double.Parse(strValue.Replace(".", nfiDecSep));
                             }
@@ -406,7 +406,7 @@ namespace BrivaRel.Database
 
                     }
                     string nfiDecSep = NumberFormatInfo.CurrentInfo.NumberDecimalSeparator;
-                    if (strValue.ToLower().Contains("e-"))
+                    if (strValue.ToLower().Contains("e"))
                     {
                         objSQLParam.Value = double.Parse(strValue.Replace(".", nfiDecSep));
                         break;

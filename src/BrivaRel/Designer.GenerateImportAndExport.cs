@@ -778,7 +778,8 @@ namespace BrivaRel
                                         continue;
                                     }
                                     if (!objColMapping.IsKeyColumn && objColMapping.MappingType != MappingTypes.ModifiedBy && objColMapping.MappingType != MappingTypes.ModifiedDateTime
-                                        && objColMapping.MappingType != MappingTypes.CreatedBy && objColMapping.MappingType != MappingTypes.CreatedDateTime)
+                                        && objColMapping.MappingType != MappingTypes.CreatedBy && objColMapping.MappingType != MappingTypes.CreatedDateTime
+                                        && objTableRange.ListObject.ListColumns.Count < intTableColumnIndex)
                                     {
                                         objTableRange.ListObject.ListColumns.Add();
                                     }

@@ -781,11 +781,11 @@ public partial class Designer
                                             continue;
                                         }
                                         // Key and audit columns add no table column. Every other
-                                        // shown column appends one at the end before its formats
-                                        // are reset.
+                                        // shown column that the table has no column for yet
+                                        // appends one at the end before its formats are reset.
                                         if (!objColMapping.IsKeyColumn && objColMapping.MappingType != MappingTypes.CreatedBy && objColMapping.MappingType != MappingTypes.CreatedDateTime && objColMapping.MappingType != MappingTypes.ModifiedBy)
                                         {
-                                            if (objColMapping.MappingType != MappingTypes.ModifiedDateTime)
+                                            if (objColMapping.MappingType != MappingTypes.ModifiedDateTime && objStartPoint.ListObject.ListColumns.Count < intIndex)
                                             {
                                                 objStartPoint.ListObject.ListColumns.Add();
                                             }

@@ -286,5 +286,19 @@ namespace BrivaRel.Tests
             Assert.Equal(3, ws.Range["A3"].ListObject.ListColumns.Count);
             Assert.Null(ws.Range["C5"].Validation.Formula1);
         }
+
+        // A change of the columns' types reformats the table's columns and adds none to it.
+        [Fact]
+        public void ColumnTypeChange_AddsNoColumnToTheTable()
+        {
+            _database.Run("CREATE TABLE [dbo].[Typed] ([ID] INT IDENTITY(1,1) PRIMARY KEY, [Name] NVARCHAR(50) NULL, [Qty] INT NULL)");
+            _database.Run("INSERT INTO [dbo].[Typed] ([Name], [Qty]) VALUES ('a', 10), ('b', 20)");
+            SSWorkbook ssWorkbook = BindSheet("Typed");
+            using var answers = new ModalAnswers().On("dlgProgress", f => { });
+
+            Designer.GenerateImportAndExportFromDesignSetting(ssWorkbook.objPersistedDocSettings.lstSSDesignerSettings[0], ssWorkbook.objWB, "", new SSExcelTableChanges { ColumnChange = SSExcelTableChanges.ColumnChangeType.ColumnTypeChanged });
+
+            Assert.Equal(3, ((Excel.Worksheet)ssWorkbook.objWB.ActiveSheet).Range["A3"].ListObject.ListColumns.Count);
+        }
     }
 }

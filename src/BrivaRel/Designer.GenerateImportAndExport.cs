@@ -934,7 +934,7 @@ namespace BrivaRel
                                 }
                                 foreach (int addedColumn in excelTableChange.AddedColumnsIndexes)
                                 {
-                                    ListColumn objNewListColumn = objTableRange.ListObject.ListColumns.Add();
+                                    ListColumn objNewListColumn = objTableRange.ListObject.ListColumns.Add(addedColumn);
                                     object objClearResult = objTableRange.ListObject.ListColumns[addedColumn].Range.ClearFormats();
                                     SSColumnMapping objColMapping = lstColumnMapping.Find(x => x.AbsoluteSheetColumnIndex == intExcelTableTopLeftColumn + addedColumn - 1);
                                     SSDesignerColumn designerColumn = lstColumnSettings.Find(x => x.DatabaseColumnInfo.DatabaseColumnName == objColMapping.DatabaseColumnName);

@@ -963,10 +963,10 @@ public partial class Designer
                                     }
                                     foreach (int intAddedColumn in excelTableChange.AddedColumnsIndexes)
                                     {
-                                        // Each added column is appended at the end of the table.
+                                        // Each added column is inserted at its table position.
                                         // Its mapping is found by sheet column intColumnNotTrimmed
                                         // + position - 1.
-                                        Excel.ListColumn newAddedColumn = objStartPoint.ListObject.ListColumns.Add();
+                                        Excel.ListColumn newAddedColumn = objStartPoint.ListObject.ListColumns.Add(intAddedColumn);
                                         object removeAddedFormats = objStartPoint.ListObject.ListColumns.get_Item(intAddedColumn).Range.ClearFormats();
                                         SSColumnMapping addedColMapping = lst_Col_Mapping.Find(x => x.AbsoluteSheetColumnIndex == intColumnNotTrimmed + intAddedColumn - 1);
                                         SSDesignerColumn addedDesignerColumn = lstShownSettings.Find(x => x.DatabaseColumnInfo.DatabaseColumnName == addedColMapping.DatabaseColumnName);

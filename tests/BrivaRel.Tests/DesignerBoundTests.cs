@@ -300,5 +300,28 @@ namespace BrivaRel.Tests
 
             Assert.Equal(3, ((Excel.Worksheet)ssWorkbook.objWB.ActiveSheet).Range["A3"].ListObject.ListColumns.Count);
         }
+
+        // A column new in the table's middle, with another removed in the same change, goes in at its place: the
+        // column to its right keeps its formats.
+        [Fact]
+        public void ColumnAddedInTheMiddleWithAnotherRemoved_ColumnToItsRightKeepsItsFormats()
+        {
+            _database.Run("CREATE TABLE [dbo].[Beds] ([ID] INT IDENTITY(1,1) PRIMARY KEY, [Planted] DATE NULL, [Qty] INT NULL)");
+            _database.Run("INSERT INTO [dbo].[Beds] ([Planted], [Qty]) VALUES ('2024-02-14', 10)");
+            SSWorkbook ssWorkbook = BindSheet("Beds");
+            SSDesignerSetting designerSetting = ssWorkbook.objPersistedDocSettings.lstSSDesignerSettings[0];
+            // Qty leaves the sheet and the table's new Name comes in after ID.
+            _database.Run("ALTER TABLE [dbo].[Beds] ADD [Name] NVARCHAR(50) NULL");
+            string error = "";
+            DatabaseColumnInfo name = Metadata.GetTableColumns(_database.Name, "dbo", "Beds", ref error, TestDatabase.Connection(_database.Name), "").Find(x => x.DatabaseColumnName == "Name");
+            designerSetting.lstColumnSettings.RemoveAll(x => x.DatabaseColumnInfo.DatabaseColumnName == "Qty");
+            designerSetting.lstColumnSettings[1].ColumnOrder = 3;
+            designerSetting.lstColumnSettings.Add(new SSDesignerColumn { DatabaseColumnInfo = name, CustomColumnName = "Name", ColumnOrder = 2, ShowColumn = true });
+            using var answers = new ModalAnswers().On("dlgProgress", f => { });
+
+            Designer.GenerateImportAndExportFromDesignSetting(designerSetting, ssWorkbook.objWB, "", new SSExcelTableChanges { ColumnChange = SSExcelTableChanges.ColumnChangeType.ColumnsAddedAndRemoved, DeletedColumnsIndexes = { 3 }, AddedColumnsIndexes = { 2 } });
+
+            Assert.Equal(new DateTime(2024, 2, 14).ToShortDateString(), ((Excel.Worksheet)ssWorkbook.objWB.ActiveSheet).Range["C4"].Text);
+        }
     }
 }

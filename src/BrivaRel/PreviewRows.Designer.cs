@@ -205,11 +205,11 @@ namespace BrivaRel
 
                 if (iPreviewLimit == 0)
                 {
-                    this.chkShowAll.Checked = false;
+                    this.chkShowAll.Checked = true;
                 }
                 else
                 {
-                    this.chkShowAll.Checked = true;
+                    this.chkShowAll.Checked = false;
                 }
 
                 this.lblNmbrOfRows.Refresh();

@@ -129,10 +129,10 @@ namespace BrivaRel
                         // Need to set Pivot Key Header (Column as it will appear in Excel)
                         if (strKey.Contains("_"))
                         {
-                            // The distinct value serves as both header and key, e.g. "East"
-                            // becomes "East_East", which the parser splits back into header East
-                            // and key East.
-                            lstPivotKeys.Add(strKey + "_" + strKey);
+                            // The distinct value serves as both header and key. One holding "_" is
+                            // joined with " _ ", e.g. "North_East" becomes "North_East _ North_East",
+                            // which the parser splits back at " _ ".
+                            lstPivotKeys.Add(strKey + " _ " + strKey);
                         }
                         else
                         {
@@ -302,11 +302,12 @@ namespace BrivaRel
                     foreach (SSPivotedColumnInfo objPivot in _objDesignerSettings.lstPivotedColumns)
                     {
                         // Each stored pivot is shown as ExcelColumnName_DatabaseKey, the same form
-                        // the parser reads, e.g. "North_N".
+                        // the parser reads, e.g. "North_N"; one whose name or key holds "_" as
+                        // "ExcelColumnName _ DatabaseKey".
                         if (!objPivot.ExcelColumnName.Contains("_") && !objPivot.DatabaseKey.Contains("_"))
                         { lstPivotExcelHeaders.Add(objPivot.ExcelColumnName + "_" + objPivot.DatabaseKey); }
                         else
-                        { lstPivotExcelHeaders.Add(objPivot.ExcelColumnName + "_" + objPivot.DatabaseKey); }
+                        { lstPivotExcelHeaders.Add(objPivot.ExcelColumnName + " _ " + objPivot.DatabaseKey); }
                     }
 
                     UpdateKeyHeaderTextBox(lstPivotExcelHeaders);
@@ -394,12 +395,15 @@ namespace BrivaRel
                                 strColumnKey = strKey.Split('_')[1];
                             }
 
-                        // With two or more underscores, the line is accepted only if it also holds
-                        // a comma, and only the first two segments are kept: "A_B,C_D" gives name
-                        // A and key "B,C".
+                        // With two or more underscores, a line holding " _ " (the form of a name
+                        // or key that holds "_") is split there: "North_East _ North_East" gives
+                        // name and key North_East. Any other line is accepted only if it also
+                        // holds a comma, and only the first two segments are kept: "A_B,C_D"
+                        // gives name A and key "B,C".
                         if (strKey.Count(x => x == '_') > 1)
                         {
-                            if(!strKey.Contains(","))
+                            string strSeparator = strKey.Contains(" _ ") ? " _ " : "_";
+                            if(strSeparator == "_" && !strKey.Contains(","))
                             {
                                 AddinUtilities.ShowInfoMsg("Info: Found multiple columns entered, but can't tell which column name is related to column keys." + Environment.NewLine + Environment.NewLine +
                                                             "Please remove extra column(s) to have only one column name and multiple column keys such as: SalesPerson_John,Mary,Jane,Joe");
@@ -407,8 +411,8 @@ namespace BrivaRel
                                 // no pivot key.
                                 continue;
                             }
-                            strColumnName = strKey.Split(new string[] { "_" }, StringSplitOptions.None)[0];
-                            strColumnKey = strKey.Split(new string[] { "_" }, StringSplitOptions.None)[1];
+                            strColumnName = strKey.Split(new string[] { strSeparator }, StringSplitOptions.None)[0];
+                            strColumnKey = strKey.Split(new string[] { strSeparator }, StringSplitOptions.None)[1];
                         }
 
                         // Order is the 1-based position among non-empty lines, counting skipped

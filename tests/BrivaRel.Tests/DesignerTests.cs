@@ -1,4 +1,4 @@
-// The designer pane's Database tab after the ribbon's Database Connection, its Columns, Filters and Sort
+// The designer pane's Database tab after the ribbon's Database Connection, its Columns, Filters, Sort and Pivot
 // tabs, the drop-down list dialog and the filter row count
 // on the started add-in and the SQL Server stand-in.
 using System;
@@ -358,6 +358,39 @@ namespace BrivaRel.Tests
             Ui.Pump(300);
 
             Assert.True(Ui.Find<DataGridView>(tab, "gvFilter").Bottom <= Ui.Find<GroupBox>(tab, "grColumnFilter").Top);
+        }
+
+        // Picking a pivot key column keys each of its values, those with an underscore too.
+        [Fact]
+        public void PivotTab_KeyColumnPickedKeysItsValuesWithAnUnderscore()
+        {
+            _database.Run("CREATE TABLE [dbo].[Sales] ([ID] INT PRIMARY KEY, [Region] NVARCHAR(20), [Amount] INT)");
+            _database.Run("INSERT INTO [dbo].[Sales] VALUES (1, 'North_East', 5), (2, 'South', 7)");
+            var setting = new SSDesignerSetting { MappedToDatabase = _database.Name, MappedToSchema = "dbo", MappedToTable = "Sales" };
+            setting.lstColumnSettings.Add(Column("ID", 1, DatabaseColumnTypes.Int, true));
+            setting.lstColumnSettings.Add(Column("Region", 2, DatabaseColumnTypes.Nvarchar));
+            setting.lstColumnSettings.Add(Column("Amount", 3, DatabaseColumnTypes.Int));
+            var tab = new PivotTabContent();
+            List<SSPivotedColumnInfo> keys = null;
+            tab.OnPivotingChanged += (s, e) => keys = e.lstPivotKeys;
+            tab.UpdatePivotingTab(setting, TestDatabase.Connection(_database.Name), "");
+            using var answers = new ModalAnswers();
+
+            Ui.Find<ComboBox>(tab, "comboPivotValueColumn").SelectedItem = "Amount";
+            Ui.Find<ComboBox>(tab, "comboPivotKeyColumn").SelectedItem = "Region";
+
+            Assert.Empty(answers.Messages);
+            Assert.Equal(new[] { "North_East|North_East", "South|South" }, keys.Select(x => x.ExcelColumnName + "|" + x.DatabaseKey));
+
+            // The tab reopened on the keys stored, and its keys saved again.
+            setting.PivotKeyColumn = "Region";
+            setting.PivotValueColumn = "Amount";
+            setting.lstPivotedColumns = keys;
+            tab.UpdatePivotingTab(setting, TestDatabase.Connection(_database.Name), "");
+            tab.GetType().GetMethod("lnkSavePivotKeys_LinkClicked", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(tab, new object[] { null, null });
+
+            Assert.Empty(answers.Messages);
+            Assert.Equal(new[] { "North_East|North_East", "South|South" }, keys.Select(x => x.ExcelColumnName + "|" + x.DatabaseKey));
         }
     }
 }

@@ -236,6 +236,21 @@ namespace BrivaRel.Tests
             Assert.Equal(new[] { "b", "c", "a" }, SheetItems(3));
         }
 
+        // Two sorts listed out of their order make one ORDER BY in their order, a comma between them.
+        [Fact]
+        public void SortsListedOutOfTheirOrder_OrderByTakesThemInTheirOrder()
+        {
+            var sorts = new List<SSDesignerSort>
+            {
+                new SSDesignerSort { SortColumn = "Qty", SortOrder = SSSortOrder.ZtoA.ToString(), SortColumnsOrdering = 2 },
+                new SSDesignerSort { SortColumn = "Item", SortOrder = SSSortOrder.AtoZ.ToString(), SortColumnsOrdering = 1 }
+            };
+
+            string orderBy = Designer.GenerateORDERBYFromSorting(sorts, new List<SSDesignerColumnLookup>(), "Shelf");
+
+            Assert.Equal("ORDER BY [Shelf].[Item] ASC , [Shelf].[Qty] DESC", string.Join(" ", orderBy.Split(new[] { ' ', '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries)));
+        }
+
         // The row count the designer checks its filters with (ValidateCustomWHEREFilter: the WHERE
         // on the table's own name) follows the filters.
         [Fact]

@@ -124,17 +124,17 @@ namespace BrivaRel
                 // leaves can be clicked in single-select mode.
                 if (HasUnsubmittedDataChanges())
                 {
-                    bool selectionHasChanged = false;
+                    bool selectionHasChanged = true;
 
-                    // The prompt is shown only when some top-level filter other than the clicked
-                    // one is unchecked.
+                    // The prompt is shown only when every top-level filter other than the clicked
+                    // one is checked, as only then does the click refresh the data below.
                     foreach (TreeNode objNode in tvFilters.Nodes)
                     {
                         if (objNode != GetFilterTopNode(e.Node))
                         {
                             if (!objNode.Checked)
                             {
-                                selectionHasChanged = true;
+                                selectionHasChanged = false;
                             }
                         }
                     }

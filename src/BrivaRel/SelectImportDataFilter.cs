@@ -158,14 +158,14 @@ namespace BrivaRel
                 //Check if there's any unsubmitted data changes and warn user
                 if (HasUnsubmittedDataChanges.Invoke())
                 {
-                    bool showWarning = false;
+                    bool showWarning = true;
                     foreach (TreeNode objTreeNode in tvFilters.Nodes)
                     {
                         if (objTreeNode != GetFilterTopNode(e.Node))
                         {
                             if (!objTreeNode.Checked)
                             {
-                                showWarning = true;
+                                showWarning = false;
                             }
                         }
                     }

@@ -65,5 +65,39 @@ namespace BrivaRel.Tests
             new dlgProgress(dlgProgress.enumProcessTasks.ImportFromDatabase, ssWorkbook, false, true, "Category", null).ShowDialog();
             Assert.Equal(new[] { "apple", "pear", "" }, new[] { "A1", "A2", "A3" }.Select(a => Convert.ToString((object)ws.Range[a].Value2)));
         }
+
+        // With only one filter, picking a value reloads the sheet: unsaved changes on it are warned of first.
+        [Fact]
+        public void PickingAFilterValueWithUnsavedChanges_WarnsBeforeTheReload()
+        {
+            _database.Run("CREATE TABLE [dbo].[Regions] ([Code] NVARCHAR(10) PRIMARY KEY, [Name] NVARCHAR(20))");
+            _database.Run("INSERT INTO [dbo].[Regions] VALUES ('N', 'North'), ('S', 'South')");
+            Workbook wb = Globals.SSAddIn.Application.Workbooks.Add();
+            Worksheet ws = (Worksheet)wb.Worksheets[1];
+            wb.Activate();
+            wb.Names.Add("SSManagedSheet_1", "=" + ws.Name + "!$A$1");
+            var settings = new SSPersistedDocSettings { DatabaseConnection = TestDatabase.Connection(_database.Name), SSDoc_GUID = Guid.NewGuid(), IsUserPanelVisible = false };
+            settings.lstSSManagedSheetNames.Add("SSManagedSheet_1");
+            settings.lstSSImportSettings.Add(new SSImportSetting { ImportName = "Stores", ManagedSheetName = "SSManagedSheet_1", InsertIntoCell = "A1", DefaultDatabase = _database.Name,
+                SQLQueryText = "SELECT [Name] FROM [dbo].[Stores] WHERE [Region] = @Region_Code" });
+            settings.lstSSImportFilters.Add(new SSFilter { FilterName = "Region", FilterOrder = 1, SQLQuery = "SELECT [Code] AS [Value], [Name] AS [Text] FROM [dbo].[Regions] ORDER BY [Name]" });
+            // The sheet's table, made in the designer, holds an edit not yet saved to the database.
+            var designer = new SSDesignerSetting { SSDesignerSettingID = Guid.NewGuid(), ManagedSheetName = "SSManagedSheet_1" };
+            settings.lstSSDesignerSettings.Add(designer);
+            settings.lstSSExportSettings.Add(new SSExportSetting { ManagedSheetName = "SSManagedSheet_1", CreatedBySSDesignerSettingID = designer.SSDesignerSettingID, ExportHasUnsavedDBChanges = true });
+            using var answers = new ModalAnswers();
+            bool canceled = false;
+            var ssWorkbook = new SSWorkbook(wb, settings, ref canceled);
+            ssWorkbook.SetImportFilterPanelVisability(true);
+            TreeView tree = Ui.Find<TreeView>(ssWorkbook.GetImportFilterControl(), "tvFilters");
+            Ui.PumpUntil(() => tree.Nodes.Count > 0 && tree.Nodes[0].Nodes.Count > 0);
+            TreeNode north = tree.Nodes[0].Nodes[0];
+            answers.Messages.Clear();
+
+            typeof(TreeView).GetMethod("OnNodeMouseClick", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                .Invoke(tree, new object[] { new TreeNodeMouseClickEventArgs(north, MouseButtons.Left, 1, north.Bounds.X + 2, north.Bounds.Y + 2) });
+
+            Assert.Contains(answers.Messages, m => m.Contains(Properties.Resources.uMsgDataChangesWarning));
+        }
     }
 }

@@ -38,7 +38,7 @@ namespace BrivaRel.Tests
                 SQLQueryText = "SELECT [Name] FROM [dbo].[Products] WHERE [Category] = @Category_Code ORDER BY [ID]" });
             settings.lstSSImportFilters.Add(new SSFilter { FilterName = "Category", FilterOrder = 1,
                 SQLQuery = "SELECT [Code] AS [Value], [Name] AS [Text] FROM [dbo].[Categories] ORDER BY [Name]" });
-            using var answers = new ModalAnswers();
+            using var answers = new ModalAnswers().On("dlgProgress", f => { });
             bool canceled = false;
             var ssWorkbook = new SSWorkbook(wb, settings, ref canceled);
 

@@ -393,8 +393,10 @@ using Process = System.Diagnostics.Process;
                 if (strDynamicParameters.Length> 0)
                 {
                     // The result here is the dynamic parameter text, not an
-                    // ExecuteSQLQueryResponse, and no query is run.
+                    // ExecuteSQLQueryResponse, and no query is run. The completed handler shows
+                    // it as the error message.
                     e.Result = strDynamicParameters;
+                    this._strErrorMsg = strDynamicParameters;
                     return;
                 }
                 //get the columns and data and store it in a DataGridView

@@ -207,15 +207,15 @@ namespace BrivaRel
                     {
                         case BrivaRel.GarvaNor.DesignerFilterTypes.NewFilter:
                             {
-                                // Values of 100 characters or fewer add nothing, and both Value1
-                                // and Value2 must be non-null. With a 150-character Value1 and a
-                                // 120-character Value2 the cell reads "(Col op
-                                // [..]<Value1>[..][..]120[..])".
+                                // Values longer than 100 characters are cut to their first 100
+                                // and marked "[..]"; an empty or null Value2 is left out, and
+                                // Value1 must be non-null. With Value1 "10" and Value2 "20" the
+                                // cell reads "(Col op 10 and 20)".
                                 gvFilter.Rows[iRowCount].Cells["FilterDetails"].Value =
                                 "(" + objDesignerFilter.DatabaseColumn + " " +
                                 objDesignerFilter.ColumnFilterOperator.OperatorName.ToLower() + " " +
-                                (objDesignerFilter.Value1.Length > 100 ? "[..]" + objDesignerFilter.Value1 + "[..]" : "") +
-                                (objDesignerFilter.Value2.Length > 100 ? "[..]" + objDesignerFilter.Value2.Length.ToString() + "[..]" : "") + ")"; break;
+                                (objDesignerFilter.Value1.Length > 100 ? objDesignerFilter.Value1.Substring(0, 100) + "[..]" : objDesignerFilter.Value1) +
+                                (string.IsNullOrEmpty(objDesignerFilter.Value2) ? "" : " and " + (objDesignerFilter.Value2.Length > 100 ? objDesignerFilter.Value2.Substring(0, 100) + "[..]" : objDesignerFilter.Value2)) + ")"; break;
                             }
                         case BrivaRel.GarvaNor.DesignerFilterTypes.CustomWHERE:
                             {

@@ -1,7 +1,9 @@
-// The import filter editor's preview of a query.
+// The designer's Filters tab on a saved setting (the filters' details in its list) and the import filter
+// editor's preview of a query.
 using System.Collections.Generic;
 using System.Windows.Forms;
 using BrivaRel.GarvaNor;
+using BrivaRel.GarvaNor.Data;
 using Microsoft.Office.Interop.Excel;
 using Xunit;
 
@@ -10,6 +12,48 @@ namespace BrivaRel.Tests
     [Collection("Globals.SSAddIn")]
     public class FilterDialogTests
     {
+        private static SSDesignerColumn Column(string name, int order, DatabaseColumnTypes type)
+        {
+            return new SSDesignerColumn { DatabaseColumnInfo = new DatabaseColumnInfo { DatabaseColumnName = name, ColumnType = type, IsNullable = true }, CustomColumnName = name, ColumnOrder = order, ShowColumn = true };
+        }
+
+        // The Filters tab as the designer opens it, shown, on a saved setting of dbo.Plants (Qty, Active) with the given filters.
+        private static FiltersTabContent SavedFiltersTab(Form form, params SSDesignerFilter[] filters)
+        {
+            var setting = new SSDesignerSetting { MappedToTable = "Plants", FilterOperator = "And" };
+            setting.lstColumnSettings.Add(Column("Qty", 1, DatabaseColumnTypes.Int));
+            setting.lstColumnSettings.Add(Column("Active", 2, DatabaseColumnTypes.Bit));
+            setting.lstFilterSettings.AddRange(filters);
+            var tab = new FiltersTabContent { Dock = DockStyle.Fill };
+            form.Controls.Add(tab);
+            form.Show();
+            tab.UpdateFiltersTab(setting);
+            return tab;
+        }
+
+        private static SSDesignerColumnFilterOperator Operator(DesignerColumnFilterOperatorType type, string key)
+        {
+            return new SSDesignerColumnFilterOperator().GetColumnFilterOperators().Find(x => x.ColumnFilterType == type && x.OperatorKey == key);
+        }
+
+        // A saved row filter's details show its values: both of a between, a long one cut at 100 characters, and
+        // a missing second value is left out.
+        [Fact]
+        public void FiltersTab_RowFilterDetailsShowTheirValues()
+        {
+            using var answers = new ModalAnswers();
+            using var form = new Form();
+            string longValue = new string('x', 150);
+            FiltersTabContent tab = SavedFiltersTab(form,
+                new SSDesignerFilter { DatabaseColumn = "Qty", Value1 = "10", Value2 = "20", ColumnFilterOperator = Operator(DesignerColumnFilterOperatorType.NumberFilter, "Between") },
+                new SSDesignerFilter { DatabaseColumn = "Qty", Value1 = longValue, Value2 = null, ColumnFilterOperator = Operator(DesignerColumnFilterOperatorType.NumberFilter, "=") });
+            var grid = Ui.Find<DataGridView>(tab, "gvFilter");
+
+            Assert.Empty(answers.Messages);
+            Assert.Equal("(Qty is between 10 and 20)", grid.Rows[0].Cells["FilterDetails"].Value);
+            Assert.Equal("(Qty is equal to " + longValue.Substring(0, 100) + "[..])", grid.Rows[1].Cells["FilterDetails"].Value);
+        }
+
         // Previewing a filter query whose cell parameter points at a sheet that isn't there tells so.
         [Fact]
         public void ImportFilterEditor_PreviewWithAMissingCellParameterSheetSaysSo()

@@ -308,8 +308,10 @@ namespace BrivaRel
 
                     case DesignerColumnFilterOperatorType.BitFilter:
 
-                        txtColumnFilterSingleValue.Visible = true;
-                        txtFilterDoubleValue1.Visible = true;
+                        // Bit operators carry their value (= 1, = 0, IS NULL), so no value box is
+                        // shown and the filter is built at once.
+                        txtColumnFilterSingleValue.Visible = false;
+                        txtFilterDoubleValue1.Visible = false;
                         txtFilterDoubleValue2.Visible = false;
                         lblBetween.Visible = false;
                         bHaveAllColumnFilterDetails = true;

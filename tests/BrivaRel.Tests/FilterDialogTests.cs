@@ -1,5 +1,5 @@
-// The designer's Filters tab on a saved setting (the filters' details in its list) and the import filter
-// editor's preview of a query.
+// The designer's Filters tab on a saved setting (the filters' details in its list, a column filter on a
+// bit column) and the import filter editor's preview of a query.
 using System.Collections.Generic;
 using System.Windows.Forms;
 using BrivaRel.GarvaNor;
@@ -52,6 +52,27 @@ namespace BrivaRel.Tests
             Assert.Empty(answers.Messages);
             Assert.Equal("(Qty is between 10 and 20)", grid.Rows[0].Cells["FilterDetails"].Value);
             Assert.Equal("(Qty is equal to " + longValue.Substring(0, 100) + "[..])", grid.Rows[1].Cells["FilterDetails"].Value);
+        }
+
+        // A bit column's condition needs no value: it shows no value box and makes the filter at once.
+        [Fact]
+        public void FiltersTab_BitConditionShowsNoValueBoxAndMakesTheFilter()
+        {
+            using var answers = new ModalAnswers();
+            using var form = new Form();
+            FiltersTabContent tab = SavedFiltersTab(form, new SSDesignerFilter { Type = DesignerFilterTypes.ColumnFilter, DatabaseColumn = "Qty",
+                ColumnFilterOperator = Operator(DesignerColumnFilterOperatorType.NumberFilter, "IsEmpty") });
+            List<SSDesignerFilter> sent = null;
+            tab.OnFilterSettingsChanged += (s, e) => sent = e.lstFiltersSettings;
+
+            Ui.Find<ComboBox>(tab, "comboColumnFilterColumn").SelectedItem = "Active";
+            var condition = Ui.Find<ComboBox>(tab, "comboColumnFilterCondition");
+            condition.SelectedIndex = condition.FindStringExact("is Checked");
+
+            Assert.Equal("[Active] is checked", Ui.Find<DataGridView>(tab, "gvFilter").Rows[0].Cells["FilterDetails"].Value);
+            Assert.Equal("Checked", Assert.Single(sent).ColumnFilterOperator.OperatorKey);
+            Assert.False(Ui.Find<TextBox>(tab, "txtColumnFilterSingleValue").Visible);
+            Assert.False(Ui.Find<TextBox>(tab, "txtFilterDoubleValue1").Visible);
         }
 
         // Previewing a filter query whose cell parameter points at a sheet that isn't there tells so.

@@ -31,13 +31,13 @@ namespace BrivaRel
 
             {
                 const string QF = "QF";
-                // Exact, case-sensitive match. Any other value, including null, takes the second
-                // branch.
-                if (strSelectedFilterType == QF)
-                    //if it's a QF, show generic column filter and hide custom where
+                // Exact, case-sensitive match. QF takes the second branch; any other value,
+                // including null, takes the first.
+                if (strSelectedFilterType != QF)
+                    //if it's not a QF, show custom where and hide generic column filter
                 {
-                    grColumnFilter.Visible = true;
-                    grCustomWHERE.Visible = false;
+                    grColumnFilter.Visible = false;
+                    grCustomWHERE.Visible = true;
 
                     // set row styles to have custom row content 
                     tbllayoutFilter.RowStyles[0].SizeType = SizeType.Absolute;
@@ -55,10 +55,10 @@ namespace BrivaRel
                     return;
                 }
                 else
-                    //in all other cases, show custom where and hide column filters
+                    //if it's a QF, show generic column filter and hide custom where
                 {
-                    grColumnFilter.Visible = false;
-                    grCustomWHERE.Visible = true;
+                    grColumnFilter.Visible = true;
+                    grCustomWHERE.Visible = false;
 
                     // set row styles to have custom row content 
                     tbllayoutFilter.RowStyles[0].SizeType = SizeType.Absolute;

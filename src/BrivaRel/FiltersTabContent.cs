@@ -121,7 +121,7 @@ namespace BrivaRel
                     case DatabaseColumnTypes.Uniqueidentifier:
 
                         comboColumnFilterCondition.Enabled = true;
-                        // Text columns and uniqueidentifier only get "Other" operators that are
+                        // Text columns and uniqueidentifier only get text operators that are
                         // not tied to a specific column type (null or empty
                         // SupportsDatabaseColumnType).
                         comboColumnFilterCondition.DataSource = _lstColumnFilterOperators.FindAll(x => x.ColumnFilterType == DesignerColumnFilterOperatorType.TextFilter).FindAll(x => string.IsNullOrEmpty(x.SupportsDatabaseColumnType));

@@ -13,7 +13,7 @@ namespace BrivaRel
             string strWHERE = "";
             List<string> lstFilterKeysWithNoValue = new List<string> { "Is THIS WEEK", "Is THIS MONTH", "Is THIS YEAR", "Is MONTH TO DATE", "Is YEAR TO DATE", "Is TODAY", "Is EMPTY", "Is NOT EMPTY", "Is NULL", "Is NOT NULL", "Yes", "No" };
 
-            List<GarvaNor.SSDesignerFilter> lstFilters = lstFilterSettings.FindAll(x => lstFilterKeysWithNoValue.Contains(x.ColumnFilterOperator.OperatorKey) == true || x.Value1 != "" || x.ColumnFilterOperator.OperatorKey == "Is CHANGED");
+            List<GarvaNor.SSDesignerFilter> lstFilters = lstFilterSettings.FindAll(x => lstFilterKeysWithNoValue.Contains(x.ColumnFilterOperator.OperatorKey) == true || x.Value1 != "" || x.ColumnFilterOperator.OperatorKey == "Is CHANGED" || x.ColumnFilterOperator.ColumnFilterType == GarvaNor.DesignerColumnFilterOperatorType.BitFilter);
             if (lstFilters.Count > 0)
             {
                 foreach (GarvaNor.SSDesignerFilter objFilter in lstFilters)

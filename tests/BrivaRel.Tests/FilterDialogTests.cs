@@ -75,6 +75,26 @@ namespace BrivaRel.Tests
             Assert.False(Ui.Find<TextBox>(tab, "txtFilterDoubleValue1").Visible);
         }
 
+        // A bit column's condition, picked in the tab with no value, is in the WHERE the designer loads the sheet with.
+        [Fact]
+        public void FiltersTab_BitConditionIsInTheDesignersWhere()
+        {
+            using var answers = new ModalAnswers();
+            using var form = new Form();
+            FiltersTabContent tab = SavedFiltersTab(form, new SSDesignerFilter { Type = DesignerFilterTypes.ColumnFilter, DatabaseColumn = "Qty",
+                ColumnFilterOperator = Operator(DesignerColumnFilterOperatorType.NumberFilter, "IsEmpty") });
+            List<SSDesignerFilter> sent = null;
+            tab.OnFilterSettingsChanged += (s, e) => sent = e.lstFiltersSettings;
+            var columns = new List<SSDesignerColumn> { Column("Active", 1, DatabaseColumnTypes.Bit) };
+            Ui.Find<ComboBox>(tab, "comboColumnFilterColumn").SelectedItem = "Active";
+            var condition = Ui.Find<ComboBox>(tab, "comboColumnFilterCondition");
+
+            condition.SelectedIndex = condition.FindStringExact("is Checked");
+            Assert.Contains("[Plants].[Active] = 1", Designer.GenerateWHEREFromDesignerFilters(columns, sent, "AND", "[Plants]", false));
+            condition.SelectedIndex = condition.FindStringExact("is Empty");
+            Assert.Contains("[Plants].[Active] IS NULL", Designer.GenerateWHEREFromDesignerFilters(columns, sent, "AND", "[Plants]", false));
+        }
+
         // Previewing a filter query whose cell parameter points at a sheet that isn't there tells so.
         [Fact]
         public void ImportFilterEditor_PreviewWithAMissingCellParameterSheetSaysSo()

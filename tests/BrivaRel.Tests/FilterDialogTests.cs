@@ -54,7 +54,8 @@ namespace BrivaRel.Tests
             Assert.Equal("(Qty is equal to " + longValue.Substring(0, 100) + "[..])", grid.Rows[1].Cells["FilterDetails"].Value);
         }
 
-        // A bit column's condition needs no value: it shows no value box and makes the filter at once.
+        // A bit column's condition needs no value: it shows no value box and makes the filter at once, which
+        // is in the WHERE the designer loads the sheet with.
         [Fact]
         public void FiltersTab_BitConditionShowsNoValueBoxAndMakesTheFilter()
         {
@@ -64,6 +65,7 @@ namespace BrivaRel.Tests
                 ColumnFilterOperator = Operator(DesignerColumnFilterOperatorType.NumberFilter, "IsEmpty") });
             List<SSDesignerFilter> sent = null;
             tab.OnFilterSettingsChanged += (s, e) => sent = e.lstFiltersSettings;
+            var columns = new List<SSDesignerColumn> { Column("Active", 1, DatabaseColumnTypes.Bit) };
 
             Ui.Find<ComboBox>(tab, "comboColumnFilterColumn").SelectedItem = "Active";
             var condition = Ui.Find<ComboBox>(tab, "comboColumnFilterCondition");
@@ -73,23 +75,6 @@ namespace BrivaRel.Tests
             Assert.Equal("Checked", Assert.Single(sent).ColumnFilterOperator.OperatorKey);
             Assert.False(Ui.Find<TextBox>(tab, "txtColumnFilterSingleValue").Visible);
             Assert.False(Ui.Find<TextBox>(tab, "txtFilterDoubleValue1").Visible);
-        }
-
-        // A bit column's condition, picked in the tab with no value, is in the WHERE the designer loads the sheet with.
-        [Fact]
-        public void FiltersTab_BitConditionIsInTheDesignersWhere()
-        {
-            using var answers = new ModalAnswers();
-            using var form = new Form();
-            FiltersTabContent tab = SavedFiltersTab(form, new SSDesignerFilter { Type = DesignerFilterTypes.ColumnFilter, DatabaseColumn = "Qty",
-                ColumnFilterOperator = Operator(DesignerColumnFilterOperatorType.NumberFilter, "IsEmpty") });
-            List<SSDesignerFilter> sent = null;
-            tab.OnFilterSettingsChanged += (s, e) => sent = e.lstFiltersSettings;
-            var columns = new List<SSDesignerColumn> { Column("Active", 1, DatabaseColumnTypes.Bit) };
-            Ui.Find<ComboBox>(tab, "comboColumnFilterColumn").SelectedItem = "Active";
-            var condition = Ui.Find<ComboBox>(tab, "comboColumnFilterCondition");
-
-            condition.SelectedIndex = condition.FindStringExact("is Checked");
             Assert.Contains("[Plants].[Active] = 1", Designer.GenerateWHEREFromDesignerFilters(columns, sent, "AND", "[Plants]", false));
             condition.SelectedIndex = condition.FindStringExact("is Empty");
             Assert.Contains("[Plants].[Active] IS NULL", Designer.GenerateWHEREFromDesignerFilters(columns, sent, "AND", "[Plants]", false));

@@ -21,6 +21,28 @@ namespace BrivaRel.Tests
             Globals.SSAddIn.objAddInSettings = new SSAddInSettings { objCurrentUser = new SSDocUser { WindowsLogin = "tester" } };
         }
 
+        // The settings of a workbook whose first sheet is managed: one import into its A1, and one filter.
+        private SSPersistedDocSettings ManagedSheetSettings(Workbook wb, string importName, string importQuery, SSFilter filter)
+        {
+            Worksheet ws = (Worksheet)wb.Worksheets[1];
+            wb.Activate();
+            wb.Names.Add("SSManagedSheet_1", "=" + ws.Name + "!$A$1");
+            var settings = new SSPersistedDocSettings { DatabaseConnection = TestDatabase.Connection(_database.Name), SSDoc_GUID = Guid.NewGuid(), IsUserPanelVisible = false };
+            settings.lstSSManagedSheetNames.Add("SSManagedSheet_1");
+            settings.lstSSImportSettings.Add(new SSImportSetting { ImportName = importName, ManagedSheetName = "SSManagedSheet_1", InsertIntoCell = "A1", DefaultDatabase = _database.Name,
+                SQLQueryText = importQuery });
+            settings.lstSSImportFilters.Add(filter);
+            return settings;
+        }
+
+        // The user clicks node (under Mono a synthesized mouse down/up does not reach the tree's nodes, so the
+        // tree raises its NodeMouseClick as its click handling does).
+        private static void ClickNode(TreeView tree, TreeNode node)
+        {
+            typeof(TreeView).GetMethod("OnNodeMouseClick", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                .Invoke(tree, new object[] { new TreeNodeMouseClickEventArgs(node, MouseButtons.Left, 1, node.Bounds.X + 2, node.Bounds.Y + 2) });
+        }
+
         [Fact]
         public void PickingAFilterValueInThePane_StoresItAndReloadsTheSheetWithItsRows()
         {
@@ -30,14 +52,8 @@ namespace BrivaRel.Tests
             _database.Run("INSERT INTO [dbo].[Products] VALUES (1, 'apple', 'F'), (2, 'bread', 'B'), (3, 'pear', 'F')");
             Workbook wb = Globals.SSAddIn.Application.Workbooks.Add();
             Worksheet ws = (Worksheet)wb.Worksheets[1];
-            wb.Activate();
-            wb.Names.Add("SSManagedSheet_1", "=" + ws.Name + "!$A$1");
-            var settings = new SSPersistedDocSettings { DatabaseConnection = TestDatabase.Connection(_database.Name), SSDoc_GUID = Guid.NewGuid(), IsUserPanelVisible = false };
-            settings.lstSSManagedSheetNames.Add("SSManagedSheet_1");
-            settings.lstSSImportSettings.Add(new SSImportSetting { ImportName = "Products", ManagedSheetName = "SSManagedSheet_1", InsertIntoCell = "A1", DefaultDatabase = _database.Name,
-                SQLQueryText = "SELECT [Name] FROM [dbo].[Products] WHERE [Category] = @Category_Code ORDER BY [ID]" });
-            settings.lstSSImportFilters.Add(new SSFilter { FilterName = "Category", FilterOrder = 1,
-                SQLQuery = "SELECT [Code] AS [Value], [Name] AS [Text] FROM [dbo].[Categories] ORDER BY [Name]" });
+            SSPersistedDocSettings settings = ManagedSheetSettings(wb, "Products", "SELECT [Name] FROM [dbo].[Products] WHERE [Category] = @Category_Code ORDER BY [ID]",
+                new SSFilter { FilterName = "Category", FilterOrder = 1, SQLQuery = "SELECT [Code] AS [Value], [Name] AS [Text] FROM [dbo].[Categories] ORDER BY [Name]" });
             using var answers = new ModalAnswers().On("dlgProgress", f => { });
             bool canceled = false;
             var ssWorkbook = new SSWorkbook(wb, settings, ref canceled);
@@ -52,10 +68,7 @@ namespace BrivaRel.Tests
             Assert.Equal(new[] { "Bakery", "Fruit" }, category.Nodes.Cast<TreeNode>().Select(n => n.Text));
 
             TreeNode fruit = category.Nodes[1];
-            // The user clicks 'Fruit' (under Mono a synthesized mouse down/up does not reach the tree's nodes, so the
-            // tree raises its NodeMouseClick as its click handling does).
-            typeof(TreeView).GetMethod("OnNodeMouseClick", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
-                .Invoke(tree, new object[] { new TreeNodeMouseClickEventArgs(fruit, MouseButtons.Left, 1, fruit.Bounds.X + 2, fruit.Bounds.Y + 2) });
+            ClickNode(tree, fruit);
 
             SSFilterSelectedValue picked = Assert.Single(ssWorkbook.objPersistedDocSettings.lstLastSelectedFilterValues);
             Assert.Equal(new[] { "Category", "Fruit", "F" }, new[] { picked.FilterName, picked.FilterTexts, picked.FilterValues });
@@ -73,14 +86,8 @@ namespace BrivaRel.Tests
             _database.Run("CREATE TABLE [dbo].[Regions] ([Code] NVARCHAR(10) PRIMARY KEY, [Name] NVARCHAR(20))");
             _database.Run("INSERT INTO [dbo].[Regions] VALUES ('N', 'North'), ('S', 'South')");
             Workbook wb = Globals.SSAddIn.Application.Workbooks.Add();
-            Worksheet ws = (Worksheet)wb.Worksheets[1];
-            wb.Activate();
-            wb.Names.Add("SSManagedSheet_1", "=" + ws.Name + "!$A$1");
-            var settings = new SSPersistedDocSettings { DatabaseConnection = TestDatabase.Connection(_database.Name), SSDoc_GUID = Guid.NewGuid(), IsUserPanelVisible = false };
-            settings.lstSSManagedSheetNames.Add("SSManagedSheet_1");
-            settings.lstSSImportSettings.Add(new SSImportSetting { ImportName = "Stores", ManagedSheetName = "SSManagedSheet_1", InsertIntoCell = "A1", DefaultDatabase = _database.Name,
-                SQLQueryText = "SELECT [Name] FROM [dbo].[Stores] WHERE [Region] = @Region_Code" });
-            settings.lstSSImportFilters.Add(new SSFilter { FilterName = "Region", FilterOrder = 1, SQLQuery = "SELECT [Code] AS [Value], [Name] AS [Text] FROM [dbo].[Regions] ORDER BY [Name]" });
+            SSPersistedDocSettings settings = ManagedSheetSettings(wb, "Stores", "SELECT [Name] FROM [dbo].[Stores] WHERE [Region] = @Region_Code",
+                new SSFilter { FilterName = "Region", FilterOrder = 1, SQLQuery = "SELECT [Code] AS [Value], [Name] AS [Text] FROM [dbo].[Regions] ORDER BY [Name]" });
             // The sheet's table, made in the designer, holds an edit not yet saved to the database.
             var designer = new SSDesignerSetting { SSDesignerSettingID = Guid.NewGuid(), ManagedSheetName = "SSManagedSheet_1" };
             settings.lstSSDesignerSettings.Add(designer);
@@ -94,8 +101,7 @@ namespace BrivaRel.Tests
             TreeNode north = tree.Nodes[0].Nodes[0];
             answers.Messages.Clear();
 
-            typeof(TreeView).GetMethod("OnNodeMouseClick", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
-                .Invoke(tree, new object[] { new TreeNodeMouseClickEventArgs(north, MouseButtons.Left, 1, north.Bounds.X + 2, north.Bounds.Y + 2) });
+            ClickNode(tree, north);
 
             Assert.Contains(answers.Messages, m => m.Contains(Properties.Resources.uMsgDataChangesWarning));
         }

@@ -129,10 +129,10 @@ using Process = System.Diagnostics.Process;
                 //get the name for the passed import filter and put it 
                 if (_objImportFilterToUpdate != null)
                 {
-                    // Each tab, \n and \r becomes its own NewLine, so "A\r\nB" shows as "A", a
-                    // blank line, then "B", and tabs turn into line breaks. Only the text box gets
-                    // this text, and OK saves what the text box holds.
-                    String strSQLQuery = (Regex.Replace(_objImportFilterToUpdate.SQLQuery, @"\t|\n|\r", Environment.NewLine));
+                    // Each line break (\r\n, \n or \r) becomes one NewLine, so "A\nB" shows on two
+                    // lines in the text box; tabs are kept. Only the text box gets this text, and OK
+                    // saves what the text box holds.
+                    String strSQLQuery = (Regex.Replace(_objImportFilterToUpdate.SQLQuery, @"\r\n|\n|\r", Environment.NewLine));
                     
                     txtName.Text = _objImportFilterToUpdate.FilterName;
                     chkExpandTopNode.Checked = _objImportFilterToUpdate.IsExpanded;

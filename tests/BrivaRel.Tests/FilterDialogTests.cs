@@ -1,5 +1,5 @@
 // The designer's Filters tab on a saved setting (the filters' details in its list, a column filter on a
-// bit column) and the import filter editor's preview of a query.
+// bit column), the import filter editor's preview of a query and its OK on a saved filter.
 using System.Collections.Generic;
 using System.Windows.Forms;
 using BrivaRel.GarvaNor;
@@ -98,6 +98,23 @@ namespace BrivaRel.Tests
             Ui.PumpUntil(() => answers.Messages.Count > 0);
             Assert.Contains("[NoSuchSheet]", Assert.Single(answers.Messages));
             editor.Close();
+        }
+
+        // OK on a saved filter keeps its query: one line break for each of its line breaks, and its tabs.
+        [Fact]
+        public void ImportFilterEditor_OkKeepsTheQuerysLineBreaksAndTabs()
+        {
+            using var answers = new ModalAnswers();
+            Workbook wb = Globals.SSAddIn.Application.Workbooks.Add();
+            wb.Activate();
+            var filter = new SSFilter { FilterName = "Region", SQLQuery = "SELECT [Code] AS [Value],\r\n\t[Name] AS [Text]\nFROM [dbo].[Regions]" };
+            var editor = new dlgEditImportFilter(new SSWorkbook(wb), filter, new List<SSFilter> { filter });
+            editor.Show();
+
+            Ui.Find<Button>(editor, "btnOk").PerformClick();
+
+            string nl = System.Environment.NewLine;
+            Assert.Equal("SELECT [Code] AS [Value]," + nl + "\t[Name] AS [Text]" + nl + "FROM [dbo].[Regions]", editor.objUpdatedImportFilter.SQLQuery);
         }
     }
 }

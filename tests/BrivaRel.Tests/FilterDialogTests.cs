@@ -1,5 +1,6 @@
 // The designer's Filters tab on a saved setting (the filters' details in its list, a column filter on a
-// bit column), the import filter editor's preview of a query and its OK on a saved filter.
+// bit column), the import filter editor's preview of a query and its OK on a saved filter, and the filter
+// placeholders a query uses.
 using System.Collections.Generic;
 using System.Windows.Forms;
 using BrivaRel.GarvaNor;
@@ -115,6 +116,17 @@ namespace BrivaRel.Tests
 
             string nl = System.Environment.NewLine;
             Assert.Equal("SELECT [Code] AS [Value]," + nl + "\t[Name] AS [Text]" + nl + "FROM [dbo].[Regions]", editor.objUpdatedImportFilter.SQLQuery);
+        }
+
+        // A filter's placeholder used twice in a query is one parameter to ask for.
+        [Fact]
+        public void FilterPlaceholderUsedTwice_IsOneParameter()
+        {
+            var filters = new List<SSFilter> { new SSFilter { FilterName = "Region" } };
+
+            Dictionary<string, string> used = BrivaRel.Database.DBUtilities.GetSQLParametersInUse("SELECT [Name] FROM [dbo].[Stores] WHERE [Region] = $Region_ID$ OR [Area] = $Region_ID$", filters);
+
+            Assert.Equal(new[] { "$Region_ID" }, used.Keys);
         }
     }
 }

@@ -632,12 +632,12 @@ namespace BrivaRel.Database
 
                 foreach (Match matMatch in Regex.Matches(SQLQuery, "(\\$)" + objImportFilter.FilterName + "(_ID)", RegexOptions.IgnoreCase))
                 {
-                    selectedSQLParams.Add(matMatch.Value, "");
+                    selectedSQLParams[matMatch.Value] = "";
                 }
 
                 foreach (Match matMatch in Regex.Matches(SQLQuery, "(\\$)" + objImportFilter.FilterName + "(_Text)", RegexOptions.IgnoreCase))
                 {
-                    selectedSQLParams.Add(matMatch.Value, "");
+                    selectedSQLParams[matMatch.Value] = "";
                 }
 
             }

@@ -1239,7 +1239,8 @@ namespace BrivaRel
         {
             try
             {
-                if (objFilterParentNode.Nodes.Count == 0)
+                // A leaf below the filter's top node is a value; the top node of a filter without values is none.
+                if (objFilterParentNode.Nodes.Count == 0 && objFilterParentNode.Parent != null)
                 {
                     // Each checked leaf appends ",'text'" and ",'name'" with single quotes
                     // doubled. For example, O'Brien becomes ,'O''Brien'.

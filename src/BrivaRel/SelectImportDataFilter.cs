@@ -1309,7 +1309,8 @@ namespace BrivaRel
             try
             {
 
-                if (objFilterParentNode.Nodes.Count == 0)
+                // A leaf below the filter's top node is a value; the top node of a filter without values is none.
+                if (objFilterParentNode.Nodes.Count == 0 && objFilterParentNode.Parent != null)
                 {
                     strFilterText = strFilterText + @"\" + objFilterParentNode.Text.Replace(@"\", string.Empty) + @"\";
                     strFilterValue = strFilterValue + @"\" + objFilterParentNode.Name.Replace(@"\", string.Empty) + @"\";

@@ -1,5 +1,5 @@
 // The import filter pane of an opened workbook: its filter values read from the database, a value picked
-// in it and the sheet's import loaded again for that value.
+// (or checked) in it and the sheet's import loaded again for that value.
 using System;
 using System.Linq;
 using System.Windows.Forms;
@@ -104,6 +104,32 @@ namespace BrivaRel.Tests
             ClickNode(tree, north);
 
             Assert.Contains(answers.Messages, m => m.Contains(Properties.Resources.uMsgDataChangesWarning));
+        }
+
+        // Multi-select: checking a value while another filter has no values stores that value alone, without an error.
+        [Fact]
+        public void CheckingAValueWhileAnotherFilterHasNone_StoresItAlone()
+        {
+            _database.Run("CREATE TABLE [dbo].[Sizes] ([Code] NVARCHAR(10) PRIMARY KEY, [Name] NVARCHAR(20))");
+            _database.Run("INSERT INTO [dbo].[Sizes] VALUES ('S', 'Small'), ('L', 'Large')");
+            _database.Run("CREATE TABLE [dbo].[Colours] ([Code] NVARCHAR(10) PRIMARY KEY, [Name] NVARCHAR(20))");
+            Workbook wb = Globals.SSAddIn.Application.Workbooks.Add();
+            SSPersistedDocSettings settings = ManagedSheetSettings(wb, "Shirts", "SELECT [Name] FROM [dbo].[Shirts] WHERE [Size] IN (@Size_Code) AND [Colour] IN (@Colour_Code)",
+                new SSFilter { FilterName = "Size", FilterOrder = 1, SQLQuery = "SELECT [Code] AS [Value], [Name] AS [Text] FROM [dbo].[Sizes] ORDER BY [Name]" });
+            settings.lstSSImportFilters.Add(new SSFilter { FilterName = "Colour", FilterOrder = 2, SQLQuery = "SELECT [Code] AS [Value], [Name] AS [Text] FROM [dbo].[Colours]" });
+            settings.EnableMultiSelectImportFilter = true;
+            using var answers = new ModalAnswers();
+            bool canceled = false;
+            var ssWorkbook = new SSWorkbook(wb, settings, ref canceled);
+            ssWorkbook.SetImportFilterPanelVisability(true);
+            TreeView tree = Ui.Find<TreeView>(ssWorkbook.GetImportFilterControl(), "tvFilters");
+            Ui.PumpUntil(() => tree.Nodes.Count == 2 && tree.Nodes[0].Nodes.Count > 0);
+            answers.Messages.Clear();
+
+            tree.Nodes[0].Nodes[0].Checked = true;
+
+            Assert.DoesNotContain(answers.Messages, m => m.Contains(Properties.Resources.uMsgErrorOccurred));
+            Assert.Equal("Size", Assert.Single(ssWorkbook.objPersistedDocSettings.lstLastSelectedFilterValues).FilterName);
         }
     }
 }

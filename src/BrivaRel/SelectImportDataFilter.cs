@@ -1570,6 +1570,7 @@ namespace BrivaRel
                         CancelLoadFilter();
                         tvFilters.Nodes.Clear();
                         AddinUtilities.ShowWarningMsg(_strErrorMsg);
+                        _strErrorMsg = "";
                         return;
                     }
 

@@ -1,5 +1,5 @@
 // The import filter pane of an opened workbook: its filter values read from the database, a value picked
-// (or checked) in it and the sheet's import loaded again for that value.
+// (or checked) in it and the sheet's import loaded again for that value, and a script run from it.
 using System;
 using System.Linq;
 using System.Windows.Forms;
@@ -130,6 +130,33 @@ namespace BrivaRel.Tests
 
             Assert.DoesNotContain(answers.Messages, m => m.Contains(Properties.Resources.uMsgErrorOccurred));
             Assert.Equal("Size", Assert.Single(ssWorkbook.objPersistedDocSettings.lstLastSelectedFilterValues).FilterName);
+        }
+
+        // A filter that could not be loaded, then a script run from the pane: the script's success is taken as one.
+        [Fact]
+        public void RunningAScriptAfterAFilterFailedToLoad_Succeeds()
+        {
+            _database.Run("CREATE TABLE [dbo].[Runs] ([ID] INT)");
+            Workbook wb = Globals.SSAddIn.Application.Workbooks.Add();
+            SSPersistedDocSettings settings = ManagedSheetSettings(wb, "Stores", "SELECT [Name] FROM [dbo].[Stores] WHERE [Region] = @Region_Code",
+                new SSFilter { FilterName = "Region", FilterOrder = 1, SQLQuery = "SELECT [Code] AS [Value], [Name] AS [Text] FROM [dbo].[Regions] WHERE [Code] = CellParameter:[NoSuchSheet].[A1]" });
+            var script = new SSDataProcessingScript { Name = "Log run", ScriptType = DataProcessingScriptType.USER_EXECUTABLE, IsEnabled = true, ExecuteForAllSheets = true, SQLQueryText = "INSERT INTO [dbo].[Runs] VALUES (1)" };
+            settings.DataProcessingScripts.Add(script);
+            Globals.Ribbons.BrivaRelRibbon.UserExecutedDataProcessingScript = null;
+            using var answers = new ModalAnswers();
+            bool canceled = false;
+            var ssWorkbook = new SSWorkbook(wb, settings, ref canceled);
+            ssWorkbook.SetImportFilterPanelVisability(true);
+            SelectImportDataFilter pane = ssWorkbook.GetImportFilterControl();
+            pane.OnImportFilterPanelVisibilitySet(ssWorkbook, new SSWorkbook.UserExecutableScriptsEventArgs { SSWorkbook = ssWorkbook });
+            Ui.PumpUntil(() => answers.Messages.Any(m => m.Contains("[NoSuchSheet]")));
+            answers.Messages.Clear();
+
+            pane.DynamicLinkLabel_LinkClicked(Ui.Find<FlowLayoutPanel>(pane, "flpUserExecutableScriptsButtons").Controls[0], EventArgs.Empty);
+
+            Ui.PumpUntil(() => Globals.Ribbons.BrivaRelRibbon.UserExecutedDataProcessingScript != null || answers.Messages.Count > 0);
+            Assert.Empty(answers.Messages);
+            Assert.Same(script, Globals.Ribbons.BrivaRelRibbon.UserExecutedDataProcessingScript);
         }
     }
 }

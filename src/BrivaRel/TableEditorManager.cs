@@ -107,9 +107,9 @@ namespace BrivaRel
 
                 // Modify
                 foreach (var col in lstkvpTableColumns.Where(col => col.Key != null && 
-                    col.Key.DatabaseColumnName == col.Value.DatabaseColumnName &&
-                    // The column exists, check if it has changed
-                    IsDatabaseColumnInfoEqual(col.Key, col.Value) == false))
+                    // The column exists, check if it has changed. A renamed column is renamed by
+                    // now, so only its other properties are compared.
+                    IsDatabaseColumnInfoEqual(col.Key, col.Value, false) == false))
                 {
                     strReturnText = ChangeColumnProperties(DatabaseName, SchemaName, TableName, col.Value, col.Key);
                     if (strReturnText.Length > 0)
@@ -773,13 +773,14 @@ namespace BrivaRel
         /// Length is compared only for binary, varbinary, (n)char and (n)varchar, and precision and
         /// scale only for numeric and decimal. Other types ignore those fields. DefaultValue is
         /// compared as stored, without the parenthesis stripping done in ChangeColumnProperties.
+        /// The names are compared unless bCompareNames is false.
         /// </summary>
-        public static bool IsDatabaseColumnInfoEqual(DatabaseColumnInfo databaseColumnInfo1, DatabaseColumnInfo databaseColumnInfo2)
+        public static bool IsDatabaseColumnInfoEqual(DatabaseColumnInfo databaseColumnInfo1, DatabaseColumnInfo databaseColumnInfo2, bool bCompareNames = true)
         {
             if (databaseColumnInfo1.IsNullable != databaseColumnInfo2.IsNullable ||
                         databaseColumnInfo1.IsIdentity != databaseColumnInfo2.IsIdentity ||
                         databaseColumnInfo1.IsPrimaryKey != databaseColumnInfo2.IsPrimaryKey ||
-                        databaseColumnInfo1.DatabaseColumnName != databaseColumnInfo2.DatabaseColumnName ||
+                        (bCompareNames && databaseColumnInfo1.DatabaseColumnName != databaseColumnInfo2.DatabaseColumnName) ||
                         databaseColumnInfo1.ColumnType != databaseColumnInfo2.ColumnType ||
                         databaseColumnInfo1.HasDefaultValue != databaseColumnInfo2.HasDefaultValue ||
                         databaseColumnInfo1.DefaultValue != databaseColumnInfo2.DefaultValue)

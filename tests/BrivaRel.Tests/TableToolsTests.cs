@@ -130,6 +130,7 @@ namespace BrivaRel.Tests
 
             DatabaseColumnInfo title = Copy(name);
             title.DatabaseColumnName = "Title";
+            title.IsNullable = false;
             DatabaseColumnInfo bigQty = Copy(qty);
             bigQty.ColumnType = DatabaseColumnTypes.Bigint;
             bigQty.IsNullable = false;
@@ -148,6 +149,8 @@ namespace BrivaRel.Tests
             var after = Columns("Items");
             Assert.Equal(new[] { "ID", "Title", "Qty", "Note" }, after.Select(c => c.Name));
             Assert.Equal(("bigint", false), (after[2].Type, after[2].Nullable));
+            // The renamed column's other change is applied too.
+            Assert.False(after[1].Nullable);
             // The new VARCHAR column holds 30 characters, not 1 (SQL Server's VARCHAR without a
             // length) and not any number.
             _database.Run("UPDATE [dbo].[Items] SET [Note] = '" + new string('n', 30) + "'");

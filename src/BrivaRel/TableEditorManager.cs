@@ -303,12 +303,10 @@ namespace BrivaRel
                 // Check for default constraint
                 if (column.HasDefaultValue)
                 {
-                    // Example:
-                    // ALTER TABLE [BrivaRel].[dbo].[TestChild]
-                    // DROP CONSTRAINT DF_TestChild_ChildName ;
-                    strAlterSql = strAlterSql + "ALTER TABLE " + QualifiedTableName(strDatabaseName, strSchemaName, strTableName) +
+                    // Look up the current default constraint of the column, whatever its name, and drop it.
+                    strAlterSql = strAlterSql + "DECLARE @dfName NVARCHAR(128) = (SELECT dc.name FROM " + QuoteIdentifier(strDatabaseName) + ".sys.tables t INNER JOIN " + QuoteIdentifier(strDatabaseName) + ".sys.schemas s ON t.schema_id = s.schema_id INNER JOIN " + QuoteIdentifier(strDatabaseName) + ".sys.default_constraints dc ON dc.parent_object_id = t.object_id INNER JOIN " + QuoteIdentifier(strDatabaseName) + ".sys.columns c ON c.object_id = t.object_id AND c.column_id = dc.parent_column_id WHERE t.name = '" + EscapeLiteral(strTableName) + "' AND s.name = '" + EscapeLiteral(strSchemaName) + "' AND c.name = '" + EscapeLiteral(column.DatabaseColumnName) + "');" +
                     System.Environment.NewLine +
-                    "DROP CONSTRAINT " + QuoteIdentifier("DF_" + strTableName + "_" + column.DatabaseColumnName) + System.Environment.NewLine;
+                    "IF @dfName IS NOT NULL EXEC('ALTER TABLE " + EscapeLiteral(QualifiedTableName(strDatabaseName, strSchemaName, strTableName)) + " DROP CONSTRAINT [' + @dfName + ']');" + System.Environment.NewLine;
                 }
 
                 // Check constraints
@@ -316,11 +314,10 @@ namespace BrivaRel
                     {
                     if (constraintInfo.HasCheck)
                     {
-                        // This drops a check constraint by the name CK_<table>_<column>. No lookup
-                        // is done.
-                        strAlterSql = strAlterSql + "ALTER TABLE " + QualifiedTableName(strDatabaseName, strSchemaName, strTableName) +
+                        // Look up the check constraint of the column, whatever its name, and drop it.
+                        strAlterSql = strAlterSql + "DECLARE @ckName NVARCHAR(128) = (SELECT cc.name FROM " + QuoteIdentifier(strDatabaseName) + ".sys.tables t INNER JOIN " + QuoteIdentifier(strDatabaseName) + ".sys.schemas s ON t.schema_id = s.schema_id INNER JOIN " + QuoteIdentifier(strDatabaseName) + ".sys.check_constraints cc ON cc.parent_object_id = t.object_id INNER JOIN " + QuoteIdentifier(strDatabaseName) + ".sys.columns c ON c.object_id = t.object_id AND c.column_id = cc.parent_column_id WHERE t.name = '" + EscapeLiteral(strTableName) + "' AND s.name = '" + EscapeLiteral(strSchemaName) + "' AND c.name = '" + EscapeLiteral(column.DatabaseColumnName) + "');" +
                         System.Environment.NewLine +
-                        "DROP CONSTRAINT " + QuoteIdentifier("CK_" + strTableName + "_" + column.DatabaseColumnName) + System.Environment.NewLine;
+                        "IF @ckName IS NOT NULL EXEC('ALTER TABLE " + EscapeLiteral(QualifiedTableName(strDatabaseName, strSchemaName, strTableName)) + " DROP CONSTRAINT [' + @ckName + ']');" + System.Environment.NewLine;
                         _alterActionTexts.Add("- Check constraint will be deleted");
                     }
                 }
@@ -329,8 +326,8 @@ namespace BrivaRel
                 {
                     if (constraintInfo.IsUnique)
                     {
-                        // Look up the unique constraint of the table and drop it.
-                        strAlterSql = strAlterSql + "DECLARE @uqName NVARCHAR(128) = (SELECT kc.name FROM " + QuoteIdentifier(strDatabaseName) + ".sys.tables t INNER JOIN " + QuoteIdentifier(strDatabaseName) + ".sys.schemas s ON t.schema_id = s.schema_id INNER JOIN " + QuoteIdentifier(strDatabaseName) + ".sys.key_constraints kc ON kc.parent_object_id = t.object_id AND kc.type = 'UQ' WHERE t.name = '" + EscapeLiteral(strTableName) + "' AND s.name = '" + EscapeLiteral(strSchemaName) + "');" +
+                        // Look up the unique constraint of the column and drop it.
+                        strAlterSql = strAlterSql + "DECLARE @uqName NVARCHAR(128) = (SELECT kc.name FROM " + QuoteIdentifier(strDatabaseName) + ".sys.tables t INNER JOIN " + QuoteIdentifier(strDatabaseName) + ".sys.schemas s ON t.schema_id = s.schema_id INNER JOIN " + QuoteIdentifier(strDatabaseName) + ".sys.key_constraints kc ON kc.parent_object_id = t.object_id AND kc.type = 'UQ' INNER JOIN " + QuoteIdentifier(strDatabaseName) + ".sys.index_columns ic ON ic.object_id = t.object_id AND ic.index_id = kc.unique_index_id INNER JOIN " + QuoteIdentifier(strDatabaseName) + ".sys.columns c ON c.object_id = t.object_id AND c.column_id = ic.column_id WHERE t.name = '" + EscapeLiteral(strTableName) + "' AND s.name = '" + EscapeLiteral(strSchemaName) + "' AND c.name = '" + EscapeLiteral(column.DatabaseColumnName) + "');" +
                         System.Environment.NewLine +
                         "IF @uqName IS NOT NULL EXEC('ALTER TABLE " + EscapeLiteral(QualifiedTableName(strDatabaseName, strSchemaName, strTableName)) + " DROP CONSTRAINT [' + @uqName + ']');" +
                         System.Environment.NewLine;

@@ -293,12 +293,17 @@ namespace BrivaRel.Tests
         [Fact]
         public void DroppingTheKeyColumnLeavesTheTableWithoutAKey()
         {
-            _database.Run("CREATE TABLE [dbo].[Tags] ([ID] INT NOT NULL PRIMARY KEY, [Tag] NVARCHAR(10) NULL)");
-            var server = new List<DatabaseColumnInfo> { Column("ID", DatabaseColumnTypes.Int, false, key: true), Column("Tag", DatabaseColumnTypes.Nvarchar, true, 10) };
+            // Code, removed too, has a unique constraint, and a default and a check named otherwise than
+            // DF_/CK_<table>_<column>; Tag's unique constraint is not the removed columns' and stays.
+            _database.Run("CREATE TABLE [dbo].[Tags] ([ID] INT NOT NULL PRIMARY KEY, [Tag] NVARCHAR(10) NULL UNIQUE, [Code] NVARCHAR(10) NULL UNIQUE CONSTRAINT [CodeDefault] DEFAULT N'a' CONSTRAINT [CodeCheck] CHECK ([Code] LIKE 'a%'))");
+            var server = new List<DatabaseColumnInfo> { Column("ID", DatabaseColumnTypes.Int, false, key: true), Column("Tag", DatabaseColumnTypes.Nvarchar, true, 10), Column("Code", DatabaseColumnTypes.Nvarchar, true, 10) };
+            server[2].HasDefaultValue = true;
+            server[2].DefaultValue = "(N'a')";
             var editor = Editor("Tags", server, new List<KeyValuePair<DatabaseColumnInfo, DatabaseColumnInfo>>
             {
                 Row(server[1], Copy(server[1]))
             });
+            editor.constraintsOnServer.Add(new ColumnConstraintInfo { DatabaseColumnName = "Code", IsUnique = true, HasCheck = true });
 
             List<string> changes = editor.PrepareAlterActions();
             RunAlter(editor);
@@ -307,6 +312,8 @@ namespace BrivaRel.Tests
             Assert.Contains(changes, c => c.Contains("Primary Key constraint will be deleted"));
             Assert.Equal(new[] { "Tag" }, Columns("Tags").Select(c => c.Name));
             Assert.Empty(KeyColumns("Tags"));
+            _database.Run("INSERT INTO [dbo].[Tags] VALUES (N'x')");
+            Assert.ThrowsAny<Exception>(() => _database.Run("INSERT INTO [dbo].[Tags] VALUES (N'x')"));
         }
     }
 

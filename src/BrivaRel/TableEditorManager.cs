@@ -109,7 +109,10 @@ namespace BrivaRel
                 foreach (var col in lstkvpTableColumns.Where(col => col.Key != null && 
                     // The column exists, check if it has changed. A renamed column is renamed by
                     // now, so only its other properties are compared.
-                    IsDatabaseColumnInfoEqual(col.Key, col.Value, false) == false))
+                    IsDatabaseColumnInfoEqual(col.Key, col.Value, false) == false)
+                    // Columns that are not key in the edit come first, so a column that loses the
+                    // key drops it before a column that gains the key flags the key as dropped.
+                    .OrderBy(col => col.Value.IsPrimaryKey))
                 {
                     strReturnText = ChangeColumnProperties(DatabaseName, SchemaName, TableName, col.Value, col.Key);
                     if (strReturnText.Length > 0)

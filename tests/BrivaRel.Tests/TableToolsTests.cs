@@ -228,6 +228,26 @@ namespace BrivaRel.Tests
             _database.Run("INSERT INTO [dbo].[Prices] VALUES (1, N'EU', 5), (1, N'US', 6)");
         }
 
+        // The key moves to a column listed before the old key column, which is made nullable.
+        [Fact]
+        public void MovingTheKeyToAnEarlierColumnDropsTheOldKeyBeforeAlteringItsColumn()
+        {
+            _database.Run("CREATE TABLE [dbo].[Moves] ([Code] NVARCHAR(10) NOT NULL, [ID] INT NOT NULL PRIMARY KEY)");
+            var server = new List<DatabaseColumnInfo> { Column("Code", DatabaseColumnTypes.Nvarchar, false, 10), Column("ID", DatabaseColumnTypes.Int, false, key: true) };
+            DatabaseColumnInfo codeKey = Copy(server[0]), id = Copy(server[1]);
+            codeKey.IsPrimaryKey = true;
+            id.IsPrimaryKey = false;
+            id.IsNullable = true;
+            var editor = Editor("Moves", server, new List<KeyValuePair<DatabaseColumnInfo, DatabaseColumnInfo>> { Row(server[0], codeKey), Row(server[1], id) });
+
+            editor.PrepareAlterActions();
+            RunAlter(editor);
+
+            Assert.Equal("", editor.ErrorMessage);
+            Assert.Equal(new[] { "Code" }, KeyColumns("Moves"));
+            Assert.True(Columns("Moves")[1].Nullable);
+        }
+
         // The dialog itself: its column grid and Add Column link lie inside its editor panel, the loaded
         // columns keep their names, and a column added there is applied.
         [Fact]

@@ -140,6 +140,7 @@ namespace BrivaRel
 
                     switch (objDatabaseColumn.ColumnType)
                     {
+                        case DatabaseColumnTypes.@char:
                         case DatabaseColumnTypes.nchar:
                         case DatabaseColumnTypes.nvarchar:
                         case DatabaseColumnTypes.varchar:

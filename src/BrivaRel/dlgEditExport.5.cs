@@ -37,14 +37,14 @@ namespace BrivaRel
                             int iRow = gvMappings.RowCount - 1;
                             DataGridViewRow rowToBeFilled = gvMappings.Rows[iRow];
 
-                            rowToBeFilled.Cells["MappedSpreadsheetColumnName"].Value = column.DatabaseColumnName;
-                            rowToBeFilled.Cells["RemoteTableColumn"].Value = column.ColumnType;
+                            rowToBeFilled.Cells["DatabaseField"].Value = column.DatabaseColumnName;
+                            rowToBeFilled.Cells["DBType"].Value = column.ColumnType;
                             rowToBeFilled.Cells["Length"].Value = column.GetColumnLengthAsString();
-                            rowToBeFilled.Cells["SpreadsheetColumnName"].Value = MappingComboBoxTexts.Unmapped;
+                            rowToBeFilled.Cells["MappedColumn"].Value = MappingComboBoxTexts.Unmapped;
 
-                            rowToBeFilled.Cells["includePK"].Value = false;
-                            rowToBeFilled.Cells["copyToResultSpreadsheetColumn"].Value = false;
-                            rowToBeFilled.Cells["destResultSpreadsheetColumnName"].Value = string.Empty;
+                            rowToBeFilled.Cells["IsKey"].Value = false;
+                            rowToBeFilled.Cells["UpdateForAllRows"].Value = false;
+                            rowToBeFilled.Cells["IntegrityCheck"].Value = string.Empty;
                         }
 
                         if (objModifiedSSExportSetting.ConflictDetectionSpreadsheetColumn != null)
@@ -79,14 +79,14 @@ namespace BrivaRel
                         int iRow = gvMappings.RowCount - 1;
                         DataGridViewRow rowToBeFilled = gvMappings.Rows[iRow];
 
-                        rowToBeFilled.Cells["MappedSpreadsheetColumnName"].Value = column.DatabaseColumnName;
-                        rowToBeFilled.Cells["RemoteTableColumn"].Value = column.ColumnType;
+                        rowToBeFilled.Cells["DatabaseField"].Value = column.DatabaseColumnName;
+                        rowToBeFilled.Cells["DBType"].Value = column.ColumnType;
                         rowToBeFilled.Cells["Length"].Value = column.GetColumnLengthAsString();
-                        rowToBeFilled.Cells["SpreadsheetColumnName"].Value = MappingComboBoxTexts.Unmapped;
+                        rowToBeFilled.Cells["MappedColumn"].Value = MappingComboBoxTexts.Unmapped;
 
-                        rowToBeFilled.Cells["includePK"].Value = false;
-                        rowToBeFilled.Cells["copyToResultSpreadsheetColumn"].Value = false;
-                        rowToBeFilled.Cells["destResultSpreadsheetColumnName"].Value = string.Empty;
+                        rowToBeFilled.Cells["IsKey"].Value = false;
+                        rowToBeFilled.Cells["UpdateForAllRows"].Value = false;
+                        rowToBeFilled.Cells["IntegrityCheck"].Value = string.Empty;
                     }
 
                     if (objModifiedSSExportSetting.ConflictDetectionSpreadsheetColumn != null)

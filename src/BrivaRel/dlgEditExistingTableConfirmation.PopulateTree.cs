@@ -116,9 +116,9 @@ namespace BrivaRel
 						while (reader.Read())
 						{
 
-							// The column info object is passed as the row's first cell value.
-							var rowIndex = gvTableColumns.Rows.Add(
-								new DatabaseColumnInfo(
+							// The column info object is passed as the row's first cell value and kept
+							// in the row's Tag.
+							var objColumn = new DatabaseColumnInfo(
 									reader["COLUMN_NAME"].ToString(),
 									reader["IS_NULLABLE"].ToString() == "YES",
 									reader["DATA_TYPE"].ToString(),
@@ -128,8 +128,9 @@ namespace BrivaRel
 									Convert.ToInt32(reader["CHARACTER_MAXIMUM_LENGTH"]),
 									Convert.ToInt32(reader["NUMERIC_PRECISION"]),
 									Convert.ToInt32(reader["NUMERIC_SCALE"])
-									)
-							);
+									);
+							var rowIndex = gvTableColumns.Rows.Add(objColumn);
+							gvTableColumns.Rows[rowIndex].Tag = objColumn;
 							// The length cell is set up only when the row carries its column info
 							// in Tag.
 							if (gvTableColumns.Rows[rowIndex].Tag != null)

@@ -22,7 +22,8 @@ namespace BrivaRel
 
         /// <summary>
         /// Every failure path re-enables OK and hides the progress bar before returning.
-        /// DialogResult.OK is set only after both uniqueness checks pass and any index is created.
+        /// DialogResult.OK is set only after both uniqueness checks pass, or the user answers Yes to
+        /// proceed past the duplicates they find, and any index is created.
         /// </summary>
         private async void btnOk_ClickAsync(string strDatabase, string strSchema, string strTable, string strKeyColumn, List<string> lstTextColumns, string strWHEREClause, string strORDERBYClause, SSDBConnection objDBConnection, string strPassword, string strSeparator)
         {
@@ -58,10 +59,13 @@ namespace BrivaRel
                 DialogResult ExecutionSuccessDlgResult = MessageBox.Show("The following is not unique in the destination:"
                     + strKeyColumn + ": " + Environment.NewLine + Environment.NewLine
                     + "Do you wish to proceed?  (This would generate an error the next time the table is opened.)" + Environment.NewLine
-                    + strMessage, "Existing Duplicates Found");
-                btnOk.Enabled = true;
-                this.progressBar.Hide();
-                return;
+                    + strMessage, "Existing Duplicates Found", MessageBoxButtons.YesNo);
+                if (ExecutionSuccessDlgResult != DialogResult.Yes)
+                {
+                    btnOk.Enabled = true;
+                    this.progressBar.Hide();
+                    return;
+                }
             }
 
             // Check for Text Columns uniqueness:
@@ -100,10 +104,13 @@ namespace BrivaRel
                     + Environment.NewLine
                     + "Do you wish to proceed anyway?" + Environment.NewLine
                     + strMessage + Environment.NewLine + Environment.NewLine
-                    + "(This would generate an error the next time the table is opened if the chosen Text Columns are not unique and you attempt an Update, Delete, Move to History, or Download to Worksheet.  To avoid this, go back and select different Text Columns.)", "Chosen Text Columns Are Not Unique");
-                btnOk.Enabled = true;
-                this.progressBar.Hide();
-                return;
+                    + "(This would generate an error the next time the table is opened if the chosen Text Columns are not unique and you attempt an Update, Delete, Move to History, or Download to Worksheet.  To avoid this, go back and select different Text Columns.)", "Chosen Text Columns Are Not Unique", MessageBoxButtons.YesNo);
+                if (ExecutionSuccessDlgResult != DialogResult.Yes)
+                {
+                    btnOk.Enabled = true;
+                    this.progressBar.Hide();
+                    return;
+                }
             }
 
             // Create a unique index on the Columns

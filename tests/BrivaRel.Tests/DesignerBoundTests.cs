@@ -287,6 +287,23 @@ namespace BrivaRel.Tests
             Assert.Null(ws.Range["C5"].Validation.Formula1);
         }
 
+        // OK of the drop-down dialog's lookup check on a key column whose values repeat in its table: the user,
+        // asked whether to proceed, answers Yes and the dialog closes with OK.
+        [Fact]
+        public void DuplicateLookupKeysAnsweredYes_DropDownDialogClosesWithOk()
+        {
+            _database.Run("CREATE TABLE [dbo].[Kinds] ([Code] NVARCHAR(5) NULL, [Name] NVARCHAR(20) NULL)");
+            _database.Run("INSERT INTO [dbo].[Kinds] ([Code], [Name]) VALUES ('A', 'Apple'), ('A', 'Apricot')");
+            using var answers = new ModalAnswers();
+            using var dialog = new dlgColumnsTabDropDownList(new SSDesignerColumnLookup { DatabaseColumnName = "Code" }, _database.Name, "dbo", "Kinds", "Code", true, TestDatabase.Connection(_database.Name), "");
+            dialog.Show();
+
+            dialog.GetType().GetMethod("btnOk_ClickAsync", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(dialog, new object[] { _database.Name, "dbo", "Kinds", "Code", new List<string> { "Name" }, "", "", TestDatabase.Connection(_database.Name), "", " " });
+
+            Ui.PumpUntil(() => dialog.DialogResult == System.Windows.Forms.DialogResult.OK);
+            Assert.Contains(answers.Messages, m => m.Contains("not unique"));
+        }
+
         // A change of the columns' types reformats the table's columns and adds none to it.
         [Fact]
         public void ColumnTypeChange_AddsNoColumnToTheTable()

@@ -194,9 +194,9 @@ namespace BrivaRel
         }
 
         /// <summary>
-        /// Returns false only when the user declines the primary key adjustment or when
-        /// PrepareAlterActions reports an error. Every other outcome returns true, including
-        /// validation errors, cancels and no changes.
+        /// Returns false when the user declines the primary key adjustment, when validation finds
+        /// errors, or when PrepareAlterActions or the alter reports an error, so the edits stay in
+        /// the grid. Every other outcome returns true, including cancels and no changes.
         /// </summary>
         private bool ApplyChanges(bool showNoChangesNotification)
         {
@@ -219,7 +219,7 @@ namespace BrivaRel
                 lboValidationErrors.Items.Add(strValidationErrors);
                 lboValidationErrors.Visible = true;
                 AddinUtilities.ShowWarningMsg(strValidationErrors);
-                return true;
+                return false;
             }
             lboValidationErrors.Visible = false;
 
@@ -325,7 +325,7 @@ namespace BrivaRel
             if (errorMessage.Length > 0)
             {
                 AddinUtilities.ShowWarningMsg(errorMessage);
-                return true;
+                return false;
             }
 
             ExistingTableUpdated = true;

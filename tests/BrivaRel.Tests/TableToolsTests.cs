@@ -310,6 +310,33 @@ namespace BrivaRel.Tests
             command.Close();
         }
 
+        // OK on an edit that fails validation (a second column named Name) shows the errors and leaves the dialog
+        // open with the edit, to be corrected and applied.
+        [Fact]
+        public void TheDialogStaysOpenWithAnEditThatFailsValidationOnOk()
+        {
+            _database.Run("CREATE TABLE [dbo].[Bolts] ([ID] INT NOT NULL PRIMARY KEY, [Name] NVARCHAR(20) NULL)");
+            Globals.SSAddIn.objPersistedApplicationSettings = new PersistedApplicationSettings { DefaultDBConnection = Connection() };
+            using var answers = new ModalAnswers();
+            using var dialog = new dlgEditExistingTableConfirmation(Connection().SQLPassword);
+            dialog.Show();
+            var tree = Ui.Find<TreeView>(dialog, "tvDatabaseAndTables");
+            Ui.PumpUntil(() => tree.Nodes.Cast<TreeNode>().Any(n => n.Text == _database.Name));
+            tree.SelectedNode = tree.Nodes.Cast<TreeNode>().Single(n => n.Text == _database.Name).Nodes.Cast<TreeNode>().Single(n => n.Text == "dbo.Bolts");
+            var grid = Ui.Find<DataGridView>(dialog, "gvTableColumns");
+            Ui.PumpUntil(() => grid.Rows.Count == 2);
+
+            dialog.GetType().GetMethod("lnkAddColumn_LinkClicked", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(dialog, new object[] { null, null });
+            grid.EditingControl.Text = "Name";
+            grid.Rows[2].Cells["ColumnDataType"].Value = "Int";
+            grid.CurrentCell = grid.Rows[1].Cells["ColumnName"];
+            Ui.Find<Button>(dialog, "btnOk").PerformClick();
+
+            Assert.Contains(answers.Messages, m => m.Contains("appears more than once"));
+            Assert.NotEqual(DialogResult.OK, dialog.DialogResult);
+            Assert.Equal("Name", grid.Rows[2].Cells["ColumnName"].Value);
+        }
+
         [Fact]
         public void DroppingTheKeyColumnLeavesTheTableWithoutAKey()
         {

@@ -57,8 +57,11 @@ namespace BrivaRel.Database
                 // connection's current database. Otherwise the name is bracketed with ']' doubled,
                 // e.g. a]b becomes [a]]b].
                 string strDatabasePrefix = objDBConnection.ServerEdition == ServerEditions.AzureSynapseAnalyticsServerEdition ? "" : "[" + (strDatabaseName ?? "").Replace("]", "]]") + "].";
+                // The names below without that prefix, OBJECT_NAME, OBJECT_SCHEMA_NAME and the check
+                // definitions read next on this command resolve in the database made current by USE.
+                string strUseDatabase = objDBConnection.ServerEdition == ServerEditions.AzureSynapseAnalyticsServerEdition ? "" : "USE [" + (strDatabaseName ?? "").Replace("]", "]]") + "];" + System.Environment.NewLine;
 
-                objDBCmd.CommandText = "SELECT [column].name as [Name], object_name([constraint].id) schemaname, 1 AS IsUnique, 0 AS IsForeignKey" + System.Environment.NewLine +
+                objDBCmd.CommandText = strUseDatabase + "SELECT [column].name as [Name], object_name([constraint].id) schemaname, 1 AS IsUnique, 0 AS IsForeignKey" + System.Environment.NewLine +
                                     "FROM " + strDatabasePrefix + "[sys].[sysconstraints] as [constraint]" + System.Environment.NewLine +
                                     "JOIN syscolumns [column] on [column].colid = [constraint].colid and [column].id = [constraint].id" + System.Environment.NewLine +
                                     "JOIN sysobjects object on [constraint].constid = object.id" + System.Environment.NewLine +

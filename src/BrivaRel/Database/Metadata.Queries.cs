@@ -38,7 +38,7 @@ namespace BrivaRel.Database
                 string strSys = objServerEdition == SQLServerEditions.SQL_Azure ? "" : "[" + EscapeSqlIdentifier(strDatabaseName) + "].";
                 objSQLCommand.CommandText = "SELECT cc.definition FROM " + strSys + "sys.check_constraints cc WHERE cc.parent_object_id = OBJECT_ID(@TableName)";
                 objSQLCommand.Parameters.Clear();
-                objSQLCommand.Parameters.AddWithValue("@TableName", "[" + EscapeSqlIdentifier(strSchemaName) + "].[" + EscapeSqlIdentifier(strTableName) + "]");
+                objSQLCommand.Parameters.AddWithValue("@TableName", strSys + "[" + EscapeSqlIdentifier(strSchemaName) + "].[" + EscapeSqlIdentifier(strTableName) + "]");
                 using (IDataReader objReader = objSQLCommand.ExecuteReader())
                 {
                     while (objReader.Read())

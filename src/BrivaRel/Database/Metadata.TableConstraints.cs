@@ -37,7 +37,7 @@ namespace BrivaRel.Database
                 "WHERE FKC.parent_object_id = ic.object_id" + Environment.NewLine+
                 "AND FKC.parent_column_id = ic.column_id) fk" + Environment.NewLine+
                 "where " + Environment.NewLine +
-                "i.object_id = OBJECT_ID('[" + EscapeSqlIdentifier(strSchemaName).Replace("'", "''") + "].[" + EscapeSqlIdentifier(strTableName).Replace("'", "''") + "]');";
+                "i.object_id = OBJECT_ID('" + strSys.Replace("'", "''") + "[" + EscapeSqlIdentifier(strSchemaName).Replace("'", "''") + "].[" + EscapeSqlIdentifier(strTableName).Replace("'", "''") + "]');";
                 try
                 {
                     using (IDataReader objReader = objSQLCommand.ExecuteReader())

@@ -81,34 +81,28 @@ namespace BrivaRel.Database
                 {
                     tableNames.Add(new TableInfo { Schema = "", Name = "Only Tables Allowed" });
                 }
-                var dbprefix = objDBConnection.ServerEdition != SQLServerEditions.SQL_Azure ? "" : "[" + strDatabaseName + "].";
-                // Tables in dbo show as the bare name, and others as "schema.name". For example,
-                // dbo.Orders becomes "Orders" and sales.Orders stays "sales.Orders".
+                var dbprefix = objDBConnection.ServerEdition != SQLServerEditions.SQL_Azure ? "USE [" + (strDatabaseName ?? "").Replace("]", "]]") + "]" : "";
+                // Each row gives the schema and the bare name apart, e.g. sales.Orders gives "sales"
+                // and "Orders"; the first half lists the tables and the second the views.
                 dbCommand.CommandText = dbprefix + Environment.NewLine + @"SELECT 
-CASE 
-	WHEN TABLE_CATALOG IS NOT NULL AND TABLE_SCHEMA = 'dbo' THEN [TABLE_NAME] 
-	WHEN TABLE_SCHEMA IS NOT NULL THEN TABLE_SCHEMA + '.' + [TABLE_NAME] 
-	ELSE [TABLE_NAME]
-END  AS [TABLE_NAME]
+[TABLE_NAME]
+,TABLE_SCHEMA
 ,TABLE_TYPE
 FROM [INFORMATION_SCHEMA].[TABLES]
 WHERE TABLE_SCHEMA NOT IN('extsrv_vw','smewatch','sme_ae')
 AND TABLE_TYPE LIKE '%T%' AND TABLE_NAME NOT IN (SELECT [name] FROM sys.extended_procedures)
 UNION ALL 
 SELECT 
-CASE 
-	WHEN TABLE_CATALOG IS NOT NULL AND TABLE_SCHEMA = 'dbo' THEN [TABLE_NAME] 
-	WHEN TABLE_SCHEMA IS NOT NULL THEN TABLE_SCHEMA + '.' + [TABLE_NAME] 
-	ELSE [TABLE_NAME]
-   END  AS [TABLE_NAME]
+[TABLE_NAME]
+,TABLE_SCHEMA
 ,TABLE_TYPE
  FROM INFORMATION_SCHEMA.[TABLES] v
 WHERE TABLE_SCHEMA NOT IN('extsrv_vw','smewatch','sme_ae')
-AND TABLE_TYPE LIKE '%T%' AND TABLE_NAME NOT IN (SELECT [name] FROM sys.extended_procedures)
+AND TABLE_TYPE = 'VIEW' AND TABLE_NAME NOT IN (SELECT [name] FROM sys.extended_procedures)
 ORDER BY 1" + Environment.NewLine;
                 // A SqlException while reading is handled here. The header and any rows already
                 // read are still returned, with the message set. Other exceptions reach the outer
-                // catch and give an empty list.
+                // catch and give an empty list. The command is closed either way.
                 try
                 {
                     using (var dataReader = dbCommand.ExecuteReader())
@@ -120,9 +114,8 @@ ORDER BY 1" + Environment.NewLine;
                                 var tiv = new TableInfo();
                                 tiv.Schema = dataReader["TABLE_SCHEMA"].ToString();
                                 tiv.Name = dataReader["TABLE_NAME"].ToString();
-                                // If the type text has no TableType member of that exact name,
-                                // this throws, and the outer catch returns an empty list.
-                                tiv.Type = (TableType)Enum.Parse(typeof(TableType), dataReader["TABLE_TYPE"].ToString());
+                                // The type text is BASE TABLE or VIEW.
+                                tiv.Type = dataReader["TABLE_TYPE"].ToString() == "VIEW" ? TableType.View : TableType.Table;
                                 tableNames.Add(tiv);
                             }
                         }
@@ -135,8 +128,10 @@ ORDER BY 1" + Environment.NewLine;
                       + "BrivaRel Error Line: " + ex.Errors[0].LineNumber + "." + Environment.NewLine
                       + ex.Errors[0].Message;
                 }
-
-                dbCommand.Close();
+                finally
+                {
+                    dbCommand.Close();
+                }
                 return tableNames;
             }
             catch (Exception ex)

@@ -33,6 +33,7 @@ namespace BrivaRel.Database
                                        " FROM [" + strDatabaseName?.Replace("]", "]]") + "].[" + strSchemaName?.Replace("]", "]]") + "].[" + strTableName?.Replace("]", "]]") + "]" + Environment.NewLine +
                                        (strWHEREClause.Length > 0 ? " WHERE " + strWHEREClause + " " + Environment.NewLine  : "") +
                                        " GROUP BY " + strColumns +
+                                       " HAVING COUNT(*) > 1" +
                                        " ORDER BY COUNT(*) DESC;";
                 try
                 {

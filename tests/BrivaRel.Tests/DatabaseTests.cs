@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using BrivaRel.Database;
 using BrivaRel.GarvaNor;
 using Microsoft.Data.SqlClient;
@@ -85,6 +86,32 @@ namespace BrivaRel.Tests
 
             Assert.Equal(1, count);
             Assert.Contains("counted", command.Result);
+        }
+
+        [Fact]
+        public void PivotedValuesToInsertAreTheCellsWhoseKeyHasNoRowYet()
+        {
+            _database.Run("CREATE TABLE [dbo].[Sales] ([Product] NVARCHAR(10) NOT NULL, [Region] NVARCHAR(10) NOT NULL, [Amount] NVARCHAR(10), PRIMARY KEY ([Product], [Region]))");
+            _database.Run("INSERT INTO [dbo].[Sales] VALUES ('P1', 'North', '5')");
+            // Sheet: Product in column 1, then one Amount column per region key: North in 2, South in 3.
+            var range = new SSExportSetting { MappedToDatabase = _database.Name, MappedToSchema = "dbo", MappedToTable = "Sales", PivotKeyColumn = "Region", PivotValueColumn = "Amount" };
+            range.lstColumnMapping = new List<SSColumnMapping>
+            {
+                new SSColumnMapping { DatabaseColumnName = "Product", ColumnType = DatabaseColumnTypes.Nvarchar, IsKeyColumn = true, MappingType = MappingTypes.MapToSpreadsheet, AbsoluteSheetColumnIndex = 1 },
+                new SSColumnMapping { DatabaseColumnName = "Region", ColumnType = DatabaseColumnTypes.Nvarchar, IsKeyColumn = true, MappingType = MappingTypes.PivotKeyColumn, AbsoluteSheetColumnIndex = 0 },
+                new SSColumnMapping { DatabaseColumnName = "Amount", ColumnType = DatabaseColumnTypes.Nvarchar, MappingType = MappingTypes.MapToSpreadsheet, AbsoluteSheetColumnIndex = 2 }
+            };
+            range.lstPivotedColumns = new List<SSPivotedColumnInfo> { new SSPivotedColumnInfo { DatabaseKey = "North", ExcelColumnOrder = 1 }, new SSPivotedColumnInfo { DatabaseKey = "South", ExcelColumnOrder = 2 } };
+            var row = new DCR { M = true, I = false, D = false };
+            row.K.PrimaryKeyValue.Add(new C { I = 1, V = "P1" });
+            row.C.Add(new C { I = 2, V = "6" });
+            row.C.Add(new C { I = 3, V = "7" });
+            range.lstChangedRows = new List<DCR> { row };
+
+            List<DCR> toInsert = Metadata.GetNewPivotedValuesToInsert(range, new SSPersistedDocSettings { DatabaseConnection = TestDatabase.Connection(_database.Name) }, "");
+
+            // North has its row (an update); only South's cell is a new row.
+            Assert.Equal(new[] { "3=7" }, toInsert.SelectMany(r => r.C).Select(c => c.I + "=" + c.V));
         }
 
         [Fact]

@@ -125,7 +125,7 @@ namespace BrivaRel.Database
                         {
                             if ((pivotValueColumn.UserDefinedDefaultValue.Length > 0 || iPivotIndexes.Contains(pivotColumnAbsIndex)))
                             {
-                                SSPivotedColumnInfo objPivotedColumnInfo = objExportRange.lstPivotedColumns.Find(x => x.ExcelColumnOrder == pivotColumnAbsIndex - firstPivotedColumnAbsoluteSheetIndex + 2);
+                                SSPivotedColumnInfo objPivotedColumnInfo = objExportRange.lstPivotedColumns.Find(x => x.ExcelColumnOrder == pivotColumnAbsIndex - firstPivotedColumnAbsoluteSheetIndex + 1);
                                 if (objPivotedColumnInfo != null)
                                 {
                                     DBUtilities.SetParameterValue(objSSDbCommand.Parameters["@InsertColumnStatic"], objPivotedColumnInfo.DatabaseKey, keyValueColumn, objDocSettings);

@@ -358,42 +358,46 @@ namespace BrivaRel
                     }
                 case "nvarchar":
                     {
-                        if (!(strValue.Length > Math.Pow(2, 31) - 1))
+                        // The declared length counts characters; -1 (max) keeps the two-billion limit.
+                        double dMaxLength = objColMap.ColumnLength > 0 ? objColMap.ColumnLength : Math.Pow(2, 31) - 1;
+                        if (!(strValue.Length > dMaxLength))
                         {
                             return true;
                         }
                         else
                         {
                             strValidationErrorMsg = "This value " +
-                                    "\nhas an invalid length for the nVarChar datatype. The length of this column is " + (Math.Pow(2, 31) - 1).ToString() + ".\nPlease check your database documentation for the column bounds.";
+                                    "\nhas an invalid length for the nVarChar datatype. The length of this column is " + dMaxLength.ToString() + ".\nPlease check your database documentation for the column bounds.";
 
                             return false;
                         }
                     }
                 case "char":
                     {
-                        if (!(strValue.Length > Math.Pow(2, 31) - 1))
+                        double dMaxLength = objColMap.ColumnLength > 0 ? objColMap.ColumnLength : Math.Pow(2, 31) - 1;
+                        if (!(strValue.Length > dMaxLength))
                         {
                             return true;
                         }
                         else
                         {
                             strValidationErrorMsg = "This value " +
-                                    "\nhas an invalid length for the nChar datatype. The length of this column is " + (Math.Pow(2, 31) - 1).ToString() + ".\nPlease check your database documentation for the column bounds.";
+                                    "\nhas an invalid length for the nChar datatype. The length of this column is " + dMaxLength.ToString() + ".\nPlease check your database documentation for the column bounds.";
 
                             return false;
                         }
                     }
                 case "nchar":
                     {
-                        if (!(strValue.Length > Math.Pow(2, 31) - 1))
+                        double dMaxLength = objColMap.ColumnLength > 0 ? objColMap.ColumnLength : Math.Pow(2, 31) - 1;
+                        if (!(strValue.Length > dMaxLength))
                         {
                             return true;
                         }
                         else
                         {
                             strValidationErrorMsg = "This value " +
-                                    "\nhas an invalid length for the nChar datatype. The length of this column is " + (Math.Pow(2, 31) - 1).ToString() + ".\nPlease check your database documentation for the column bounds.";
+                                    "\nhas an invalid length for the nChar datatype. The length of this column is " + dMaxLength.ToString() + ".\nPlease check your database documentation for the column bounds.";
 
                             return false;
                         }

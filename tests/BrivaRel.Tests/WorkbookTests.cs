@@ -235,6 +235,13 @@ namespace BrivaRel.Tests
             // The NULL identifier is accepted in a nullable column only.
             Assert.True(DataValidation.ValidateValueDatatype(nullableBigint, settings.NullValueIdentifier, "", ref error, settings));
             Assert.False(DataValidation.ValidateValueDatatype(intColumn, settings.NullValueIdentifier, "", ref error, settings));
+            // Text is held to the column's declared length; a max column (-1) takes any length.
+            foreach (DatabaseColumnTypes type in new[] { DatabaseColumnTypes.Nvarchar, DatabaseColumnTypes.Char, DatabaseColumnTypes.Nchar })
+            {
+                Assert.True(DataValidation.ValidateValueDatatype(new SSColumnMapping { ColumnType = type, ColumnLength = 5 }, "abcde", "", ref error, settings));
+                Assert.False(DataValidation.ValidateValueDatatype(new SSColumnMapping { ColumnType = type, ColumnLength = 5 }, "abcdef", "", ref error, settings));
+            }
+            Assert.True(DataValidation.ValidateValueDatatype(new SSColumnMapping { ColumnType = DatabaseColumnTypes.Nvarchar, ColumnLength = -1 }, "abcdef", "", ref error, settings));
         }
 
         [Fact]

@@ -24,6 +24,8 @@ namespace BrivaRel
     {
         private void Load_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
+            List<string> _lstProtectedWorksheets = new List<string>();
+
             try
             {
                 _objBGWorker.DoWork -= Load_DoWork;
@@ -71,7 +73,6 @@ namespace BrivaRel
                         }
 
                         string strDebugInfo = "";
-                        List<string> _lstProtectedWorksheets = new List<string>();
                         bool _bPreviewMode = AddinUtilities.GetAddInSettings().objApplicationMode != SSApplicationMode.StaticReport && 
                             _objSSWorkbook.objDocumentUserMode == DocumentUserModeType.PreviewMode;
 
@@ -875,6 +876,14 @@ namespace BrivaRel
             }
             catch(Exception ex)
             {
+                // Worksheets unprotected above are protected again on an error too.
+                if (_objSSWorkbook.VBAAPI_DisableProtectionAfterImport == false)
+                {
+                    foreach (string lsWorksheetName in _lstProtectedWorksheets)
+                    {
+                        ExcelWorksheetUtilities.ProtectWorksheetWrapper(_objSSWorkbook.objWB.Worksheets[lsWorksheetName], _objDocSettings.ProtectionPassword);
+                    }
+                }
                 CleanUp();
                 HandleError(ex);
             }

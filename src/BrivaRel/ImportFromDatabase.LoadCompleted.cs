@@ -12,6 +12,8 @@ namespace BrivaRel
     {
         private void Load_RunWorkerCompleted(object sender, System.ComponentModel.RunWorkerCompletedEventArgs e)
         {
+            List<string> lstWorksheetNamesUnprotected = new List<string>();
+
             try
             {
                 // The handlers are removed first so a later run of the same worker does not call
@@ -71,8 +73,6 @@ namespace BrivaRel
                 }
 
                 string _strResultStateChangeUserCount = "";
-
-                List<string> lstWorksheetNamesUnprotected = new List<string>();
 
                 // Outside production and in design mode, this flag also enables preview updates,
                 // the duplicate warning and the intro dialog.
@@ -892,7 +892,15 @@ namespace BrivaRel
             }
             catch (Exception ex)
             {
-                // Any exception in the steps above ends here after CleanUp.
+                // Any exception in the steps above ends here: the sheets unprotected above are
+                // protected again, as on success, then CleanUp runs.
+                if (_objSSWorkbook.VBAAPI_DisableProtectionAfterImport == false)
+                {
+                    foreach (string strWorksheetName in lstWorksheetNamesUnprotected)
+                    {
+                        ExcelWorksheetUtilities.ProtectWorksheetWrapper(_objSSWorkbook.objWB.Worksheets[strWorksheetName], _objDocSettings.ProtectionPassword);
+                    }
+                }
                 CleanUp();
 
                 HandleError(ex);

@@ -226,6 +226,26 @@ namespace BrivaRel.Tests
             Assert.Equal("kept", ((Worksheet)ssWorkbook.objWB.ActiveSheet).Range["A1"].Value2);
         }
 
+        // A load that fails after it has unprotected its sheets protects them again: here the second import's
+        // sheet is protected with the user's own password, which the load cannot lift.
+        [Fact]
+        public void ImportThatFails_ProtectsTheSheetsItUnprotectedAgain()
+        {
+            using var answers = new ModalAnswers();
+            SSWorkbook ssWorkbook = NewWorkbook();
+            SSPersistedDocSettings settings = ssWorkbook.objPersistedDocSettings;
+            settings.ProtectionPassword = "pw";
+            var userProtected = (Worksheet)ssWorkbook.objWB.ActiveSheet;
+            var documentProtected = (Worksheet)ssWorkbook.objWB.Worksheets.Add(Before: userProtected);
+            foreach (Worksheet ws in new[] { documentProtected, userProtected })
+                settings.lstSSImportSettings.Add(new SSImportSetting { ImportName = ws.Name, SQLQueryText = "SELECT 1 AS [One]", ManagedSheetName = settings.lstSSManagedSheetNames.GetOrAddStaticSheetName(ws), InsertIntoCell = "$A$1", InsertHeaderRow = true });
+            documentProtected.Protect("pw");
+            userProtected.Protect("mine");
+
+            Assert.NotEqual("", Refresh(ssWorkbook));
+            Assert.True(documentProtected.ProtectContents);
+        }
+
         [Fact]
         public void ImportName_TakenByAnotherImport_IsRefusedAndEditingKeepsTheImportsOrder()
         {

@@ -977,7 +977,7 @@ namespace BrivaRel
                             if (!objDesignerSetting.HasPivotedColumns())
                             {
                                 blnIsConflictDetectionColChosen = true;
-                                strConflictDetectionColumn = lstColumnMapping.Find(x => x.MappingType == MappingTypes.ModifiedDateTime).DatabaseColumnName;
+                                strConflictDetectionColumn = lstColumnMapping.Find(x => x.MappingType == MappingTypes.ModifiedDateTime).SpreadsheetColumnName;
                             }
                         }
                     }

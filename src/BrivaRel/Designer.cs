@@ -1013,7 +1013,7 @@ public partial class Designer
 						if (objDesignerSetting.HasPivotedColumns() == false)
 						{
 							boolcreateConflict = true;
-							strConflictDetectionColumn = lst_Col_Mapping.Find(x => x.MappingType == MappingTypes.ModifiedDateTime).DatabaseColumnName;
+							strConflictDetectionColumn = lst_Col_Mapping.Find(x => x.MappingType == MappingTypes.ModifiedDateTime).SpreadsheetColumnName;
 						}
 					}
 				}
@@ -1085,8 +1085,8 @@ public partial class Designer
 			objExportSetting.AllowRowDelete = objDesignerSetting.AllowRowDelete;
 			objExportSetting.AllowRowInsert = objDesignerSetting.AllowRowInsert;
 			objExportSetting.IsConflictDetectionEnabled = boolcreateConflict;
-			// The conflict column is matched by its spreadsheet name against the database column
-			// name. When nothing matches, an empty SSColumnInfo is stored instead of null.
+			// The conflict column is matched by its spreadsheet name. When nothing matches, an
+			// empty SSColumnInfo is stored instead of null.
 			objExportSetting.ConflictDetectionSpreadsheetColumn = lstSpreadsheetColumns.Find(x => x.ColumnName == strConflictDetectionColumn) ?? new SSColumnInfo();
 			objExportSetting.lstPivotedColumns = objDesignerSetting.lstPivotedColumns;
 			objExportSetting.PivotKeyColumn = objDesignerSetting.PivotKeyColumn;

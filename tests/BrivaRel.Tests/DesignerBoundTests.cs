@@ -340,5 +340,22 @@ namespace BrivaRel.Tests
 
             Assert.Equal(new DateTime(2024, 2, 14).ToShortDateString(), ((Excel.Worksheet)ssWorkbook.objWB.ActiveSheet).Range["C4"].Text);
         }
+
+        // With conflict detection on, the export names the modified-date column by its name on the sheet.
+        [Fact]
+        public void ConflictDetection_NamesTheModifiedDateColumnByItsSheetName()
+        {
+            _database.Run("CREATE TABLE [dbo].[Stamped] ([ID] INT IDENTITY(1,1) PRIMARY KEY, [Name] NVARCHAR(50) NULL, [Changed] DATETIME NULL)");
+            SSWorkbook ssWorkbook = BindSheet("Stamped", s =>
+            {
+                s.IsConflictDetectionEnabled = true;
+                s.ModifiedDateColumnName = "Changed";
+                s.lstColumnSettings[2].CustomColumnName = "Last change";
+            });
+
+            SSExportSetting export = Assert.Single(ssWorkbook.objPersistedDocSettings.lstSSExportSettings);
+            Assert.True(export.IsConflictDetectionEnabled);
+            Assert.Equal("Last change", export.ConflictDetectionSpreadsheetColumn?.ColumnName);
+        }
     }
 }

@@ -307,9 +307,7 @@ namespace BrivaRel
                 if (column.HasDefaultValue)
                 {
                     // Look up the current default constraint of the column, whatever its name, and drop it.
-                    strAlterSql = strAlterSql + "DECLARE @dfName NVARCHAR(128) = (SELECT dc.name FROM " + QuoteIdentifier(strDatabaseName) + ".sys.tables t INNER JOIN " + QuoteIdentifier(strDatabaseName) + ".sys.schemas s ON t.schema_id = s.schema_id INNER JOIN " + QuoteIdentifier(strDatabaseName) + ".sys.default_constraints dc ON dc.parent_object_id = t.object_id INNER JOIN " + QuoteIdentifier(strDatabaseName) + ".sys.columns c ON c.object_id = t.object_id AND c.column_id = dc.parent_column_id WHERE t.name = '" + EscapeLiteral(strTableName) + "' AND s.name = '" + EscapeLiteral(strSchemaName) + "' AND c.name = '" + EscapeLiteral(column.DatabaseColumnName) + "');" +
-                    System.Environment.NewLine +
-                    "IF @dfName IS NOT NULL EXEC('ALTER TABLE " + EscapeLiteral(QualifiedTableName(strDatabaseName, strSchemaName, strTableName)) + " DROP CONSTRAINT [' + @dfName + ']');" + System.Environment.NewLine;
+                    strAlterSql = strAlterSql + DropDefaultConstraintSql(strDatabaseName, strSchemaName, strTableName, column.DatabaseColumnName);
                 }
 
                 // Check constraints
@@ -625,9 +623,7 @@ namespace BrivaRel
                         if (column.DefaultValue != strOriginalDefaultValue)
                         {
                             // Look up the current default constraint of the column and drop it.
-                            string strDropConstraint = "DECLARE @dfName NVARCHAR(128) = (SELECT dc.name FROM " + QuoteIdentifier(strDatabaseName) + ".sys.tables t INNER JOIN " + QuoteIdentifier(strDatabaseName) + ".sys.schemas s ON t.schema_id = s.schema_id INNER JOIN " + QuoteIdentifier(strDatabaseName) + ".sys.default_constraints dc ON dc.parent_object_id = t.object_id INNER JOIN " + QuoteIdentifier(strDatabaseName) + ".sys.columns c ON c.object_id = t.object_id AND c.column_id = dc.parent_column_id WHERE t.name = '" + EscapeLiteral(strTableName) + "' AND s.name = '" + EscapeLiteral(strSchemaName) + "' AND c.name = '" + EscapeLiteral(column.DatabaseColumnName) + "');" +
-                            System.Environment.NewLine +
-                            "IF @dfName IS NOT NULL EXEC('ALTER TABLE " + EscapeLiteral(QualifiedTableName(strDatabaseName, strSchemaName, strTableName)) + " DROP CONSTRAINT [' + @dfName + ']');" + System.Environment.NewLine;
+                            string strDropConstraint = DropDefaultConstraintSql(strDatabaseName, strSchemaName, strTableName, column.DatabaseColumnName);
 
                             // Re-add constraint, Example:
                             // ALTER TABLE [BrivaRel].[dbo].[TestChild]
@@ -664,9 +660,7 @@ namespace BrivaRel
                     else
                     {
                         // Look up the current default constraint of the column and drop it.
-                        string strDropConstraint = "DECLARE @dfName NVARCHAR(128) = (SELECT dc.name FROM " + QuoteIdentifier(strDatabaseName) + ".sys.tables t INNER JOIN " + QuoteIdentifier(strDatabaseName) + ".sys.schemas s ON t.schema_id = s.schema_id INNER JOIN " + QuoteIdentifier(strDatabaseName) + ".sys.default_constraints dc ON dc.parent_object_id = t.object_id INNER JOIN " + QuoteIdentifier(strDatabaseName) + ".sys.columns c ON c.object_id = t.object_id AND c.column_id = dc.parent_column_id WHERE t.name = '" + EscapeLiteral(strTableName) + "' AND s.name = '" + EscapeLiteral(strSchemaName) + "' AND c.name = '" + EscapeLiteral(column.DatabaseColumnName) + "');" +
-                        System.Environment.NewLine +
-                        "IF @dfName IS NOT NULL EXEC('ALTER TABLE " + EscapeLiteral(QualifiedTableName(strDatabaseName, strSchemaName, strTableName)) + " DROP CONSTRAINT [' + @dfName + ']');" + System.Environment.NewLine;
+                        string strDropConstraint = DropDefaultConstraintSql(strDatabaseName, strSchemaName, strTableName, column.DatabaseColumnName);
                         _alterSqls.Add(strDropConstraint);
                         _alterActionTexts.Add("- Default constraint " + column.DatabaseColumnName + " will be deleted");
                     }
@@ -762,6 +756,14 @@ namespace BrivaRel
             // Single quotes are doubled for use inside a T-SQL string literal. For example,
             // "O'Neil" becomes "O''Neil".
             return value.Replace("'", "''");
+        }
+
+        // Looks up the column's current default constraint, whatever its name, and drops it.
+        private static string DropDefaultConstraintSql(string strDatabaseName, string strSchemaName, string strTableName, string strColumnName)
+        {
+            return "DECLARE @dfName NVARCHAR(128) = (SELECT dc.name FROM " + QuoteIdentifier(strDatabaseName) + ".sys.tables t INNER JOIN " + QuoteIdentifier(strDatabaseName) + ".sys.schemas s ON t.schema_id = s.schema_id INNER JOIN " + QuoteIdentifier(strDatabaseName) + ".sys.default_constraints dc ON dc.parent_object_id = t.object_id INNER JOIN " + QuoteIdentifier(strDatabaseName) + ".sys.columns c ON c.object_id = t.object_id AND c.column_id = dc.parent_column_id WHERE t.name = '" + EscapeLiteral(strTableName) + "' AND s.name = '" + EscapeLiteral(strSchemaName) + "' AND c.name = '" + EscapeLiteral(strColumnName) + "');" +
+            System.Environment.NewLine +
+            "IF @dfName IS NOT NULL EXEC('ALTER TABLE " + EscapeLiteral(QualifiedTableName(strDatabaseName, strSchemaName, strTableName)) + " DROP CONSTRAINT [' + @dfName + ']');" + System.Environment.NewLine;
         }
 
         private static string QualifiedTableName(string strDatabaseName, string strSchemaName, string strTableName)

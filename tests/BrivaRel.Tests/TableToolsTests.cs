@@ -248,6 +248,28 @@ namespace BrivaRel.Tests
             Assert.True(Columns("Moves")[1].Nullable);
         }
 
+        // Shows the dialog and selects the table at that node of the current database; returns its column grid
+        // once the table's two columns are loaded.
+        private DataGridView ShowTable(dlgEditExistingTableConfirmation dialog, string tableNode)
+        {
+            dialog.Show();
+            var tree = Ui.Find<TreeView>(dialog, "tvDatabaseAndTables");
+            Ui.PumpUntil(() => tree.Nodes.Cast<TreeNode>().Any(n => n.Text == _database.Name));
+            tree.SelectedNode = tree.Nodes.Cast<TreeNode>().Single(n => n.Text == _database.Name).Nodes.Cast<TreeNode>().Single(n => n.Text == tableNode);
+            var grid = Ui.Find<DataGridView>(dialog, "gvTableColumns");
+            Ui.PumpUntil(() => grid.Rows.Count == 2);
+            return grid;
+        }
+
+        // Clicks Add Column, which puts the new row's name in edit: the user types it, picks Int and leaves the row.
+        private static void AddIntColumn(dlgEditExistingTableConfirmation dialog, DataGridView grid, string name)
+        {
+            dialog.GetType().GetMethod("lnkAddColumn_LinkClicked", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(dialog, new object[] { null, null });
+            grid.EditingControl.Text = name;
+            grid.Rows[2].Cells["ColumnDataType"].Value = "Int";
+            grid.CurrentCell = grid.Rows[1].Cells["ColumnName"];
+        }
+
         // The dialog itself: its column grid and Add Column link lie inside its editor panel, the loaded
         // columns keep their names, and a column added there is applied.
         [Fact]
@@ -257,21 +279,12 @@ namespace BrivaRel.Tests
             Globals.SSAddIn.objPersistedApplicationSettings = new PersistedApplicationSettings { DefaultDBConnection = Connection() };
             using var answers = new ModalAnswers().On("dlgEditChangesConfirmation", f => Ui.Find<Button>(f, "btnYes").PerformClick()).On("dlgNewProgressPanel", f => { });
             using var dialog = new dlgEditExistingTableConfirmation(Connection().SQLPassword);
-            dialog.Show();
-            var tree = Ui.Find<TreeView>(dialog, "tvDatabaseAndTables");
-            Ui.PumpUntil(() => tree.Nodes.Cast<TreeNode>().Any(n => n.Text == _database.Name));
-            tree.SelectedNode = tree.Nodes.Cast<TreeNode>().Single(n => n.Text == _database.Name).Nodes.Cast<TreeNode>().Single(n => n.Text == "dbo.Parts");
-            var grid = Ui.Find<DataGridView>(dialog, "gvTableColumns");
-            Ui.PumpUntil(() => grid.Rows.Count == 2);
+            var grid = ShowTable(dialog, "dbo.Parts");
             GroupBox editor = Ui.Find<GroupBox>(dialog, "grpEditTable");
             LinkLabel addColumn = Ui.Find<LinkLabel>(dialog, "lnkAddColumn");
             Assert.True(grid.Bottom < editor.Height && grid.Right < editor.Width && addColumn.Left > 0, grid.Bounds + " " + addColumn.Bounds + " in " + editor.Size);
 
-            dialog.GetType().GetMethod("lnkAddColumn_LinkClicked", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(dialog, new object[] { null, null });
-            // The link puts the new row's name in edit: the user types it.
-            grid.EditingControl.Text = "Note";
-            grid.Rows[2].Cells["ColumnDataType"].Value = "Int";
-            grid.CurrentCell = grid.Rows[1].Cells["ColumnName"];
+            AddIntColumn(dialog, grid, "Note");
             Ui.Find<Button>(dialog, "btnApply").PerformClick();
 
             Assert.Empty(answers.Messages);
@@ -288,17 +301,9 @@ namespace BrivaRel.Tests
             Globals.SSAddIn.objPersistedApplicationSettings = new PersistedApplicationSettings { DefaultDBConnection = Connection() };
             using var answers = new ModalAnswers().On("dlgEditChangesConfirmation", f => Ui.Find<Button>(f, "btnYes").PerformClick()).On("dlgNewProgressPanel", f => { });
             using var dialog = new dlgEditExistingTableConfirmation(Connection().SQLPassword);
-            dialog.Show();
-            var tree = Ui.Find<TreeView>(dialog, "tvDatabaseAndTables");
-            Ui.PumpUntil(() => tree.Nodes.Cast<TreeNode>().Any(n => n.Text == _database.Name));
-            tree.SelectedNode = tree.Nodes.Cast<TreeNode>().Single(n => n.Text == _database.Name).Nodes.Cast<TreeNode>().Single(n => n.Text == _database.Name + ".Crates");
-            var grid = Ui.Find<DataGridView>(dialog, "gvTableColumns");
-            Ui.PumpUntil(() => grid.Rows.Count == 2);
+            var grid = ShowTable(dialog, _database.Name + ".Crates");
 
-            dialog.GetType().GetMethod("lnkAddColumn_LinkClicked", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(dialog, new object[] { null, null });
-            grid.EditingControl.Text = "Note";
-            grid.Rows[2].Cells["ColumnDataType"].Value = "Int";
-            grid.CurrentCell = grid.Rows[1].Cells["ColumnName"];
+            AddIntColumn(dialog, grid, "Note");
             Ui.Find<Button>(dialog, "btnApply").PerformClick();
             // The reload gives each row its column info; the added row has none until then.
             Ui.PumpUntil(() => answers.Messages.Count > 0 || (grid.Rows.Count == 3 && grid.Rows[2].Tag is DatabaseColumnInfo added && added.DatabaseColumnName == "Note"));
@@ -319,17 +324,9 @@ namespace BrivaRel.Tests
             Globals.SSAddIn.objPersistedApplicationSettings = new PersistedApplicationSettings { DefaultDBConnection = Connection() };
             using var answers = new ModalAnswers();
             using var dialog = new dlgEditExistingTableConfirmation(Connection().SQLPassword);
-            dialog.Show();
-            var tree = Ui.Find<TreeView>(dialog, "tvDatabaseAndTables");
-            Ui.PumpUntil(() => tree.Nodes.Cast<TreeNode>().Any(n => n.Text == _database.Name));
-            tree.SelectedNode = tree.Nodes.Cast<TreeNode>().Single(n => n.Text == _database.Name).Nodes.Cast<TreeNode>().Single(n => n.Text == "dbo.Bolts");
-            var grid = Ui.Find<DataGridView>(dialog, "gvTableColumns");
-            Ui.PumpUntil(() => grid.Rows.Count == 2);
+            var grid = ShowTable(dialog, "dbo.Bolts");
 
-            dialog.GetType().GetMethod("lnkAddColumn_LinkClicked", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(dialog, new object[] { null, null });
-            grid.EditingControl.Text = "Name";
-            grid.Rows[2].Cells["ColumnDataType"].Value = "Int";
-            grid.CurrentCell = grid.Rows[1].Cells["ColumnName"];
+            AddIntColumn(dialog, grid, "Name");
             Ui.Find<Button>(dialog, "btnOk").PerformClick();
 
             Assert.Contains(answers.Messages, m => m.Contains("appears more than once"));
